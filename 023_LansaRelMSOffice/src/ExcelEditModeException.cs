@@ -1,0 +1,20 @@
+namespace LansaRel.MSOffice 
+{
+	using System;
+	using OfficeRC = LansaRel.MSOffice.RC.Office;
+
+	/// <summary>
+	/// Reported when a command cannot run because Excel is editing a cell; the message always comes
+	/// from resources.
+	/// </summary>
+	internal class ExcelEditModeException : Exception
+	{
+		public override string Message
+		{
+			get
+			{
+				return OfficeRC.Messages.CommandFailEditMode;
+			}
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+namespace LansaRel.Win32.Shell
+{
+/// <summary>
+/// The return values are HRESULTs, not exceptions; QueryContextMenu reports its result as signed.
+/// </summary>
+[ComImport]
+[Guid("000214e4-0000-0000-c000-000000000046")]
+[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+public interface IContextMenu
+{
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    Int32 QueryContextMenu(IntPtr hmenu, UInt32 iMenu,
+            Int32 idCmdFirst, Int32 idCmdLast, UInt32 uFlags);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    UInt32 InvokeCommand(ref CMINVOKECOMMANDINFO ici);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    UInt32 GetCommandString(Int32 idcmd, UInt32 uflags, IntPtr reserved,
+            IntPtr pszName, Int32 cch);
+}
+
+}
