@@ -18,6 +18,12 @@ namespace LansaRel.Record
 			None =0,
 			Add				,//= 1
 			Rename			,//= 2
+			Description		,//= 3, the members from Description on line up with Info.eInfoCategory
+			Location		,//= 4
+			Type			,//= 5
+			IsDisposalInherited,//= 6
+			Value			,
+			Information		,
 		}
 
 

@@ -94,7 +94,7 @@ namespace LansaRel.Record
 					0, //default value
 					DateTime.Now, //default value
 					comment,
-					eFileFactCategory.Add);
+					FileFact.eFileFactCategory.Add);
 
 				Add(fileSystem);
 				return fileSystem;

@@ -220,8 +220,8 @@ namespace LansaRel.Record
 				}
 
 				DateTime calculatedDate;
-				// Any base date other than CreationDate counts from the modified date.
-				if(disposal.baseDate == DisposalData.eBaseDate.CreationDate)
+				// Any base date other than Creation counts from the modified date.
+				if(disposal.baseDate == DisposalData.eBaseDate.Creation)
 				{
 					calculatedDate = creationDate;
 				}

@@ -294,7 +294,7 @@ namespace LansaRel.Record
 					return disposal.date = disposal.Date;
 				}
 
-				if(disposal.baseDate == DisposalData.eBaseDate.Created)
+				if(disposal.baseDate == DisposalData.eBaseDate.Creation)
 				{
 					calc = creationDate;
 				}

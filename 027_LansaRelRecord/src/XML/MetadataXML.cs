@@ -38,7 +38,7 @@ namespace LansaRel.Record.XML
         /// </summary>
         public MetadataXML() : base(
         	 "<?xml version=\"1.0\" encoding=\"UTF-8\"?> "+
-			 "<fs:document-meta xmlns:fs=\"http://www.lansarel.example/schemas/LansaRelRecord#\""+
+			 "<fs:document-meta xmlns:fs=\"http://www.docvault.example/schemas/LansaRelRecord#\""+
 			 	" xmlns:dc=\"http://purl.org/dc/elements/1.1/\""+
          		" xmlns:meta=\"http://www.lansarel.example/schemas/LansaRelRecord#\" >"     +
          		" <fs:lansaRel>"	+
