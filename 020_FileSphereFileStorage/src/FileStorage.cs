@@ -9,7 +9,7 @@ using System.Reflection;
 using Microsoft.Win32;
 
 
-namespace FileSphere.FileStorage
+namespace LansaRel.FileStorage
 {
 	public class FileDriver
 	{

@@ -68,5 +68,93 @@ namespace LansaRel.FileStorage.Setting
 		}
 
 		#endregion
+
+		#region Service
+
+		private AdminIndexServer AdminIdxSrv
+		{
+			get { return (AdminIndexServer)_adminIdxSrv; }
+		}
+
+		public bool IsRunning()
+		{
+			return AdminIdxSrv.IsRunning();
+		}
+
+		public void Start()
+		{
+			AdminIdxSrv.Start();
+		}
+
+		public void Stop()
+		{
+			AdminIdxSrv.Stop();
+		}
+
+		#endregion
+
+		#region Catalog
+
+		public bool IsCatalogExist(string catalogName)
+		{
+			try
+			{
+				AdminIdxSrv.GetCatalogByName(catalogName);
+				return true;
+			}
+			catch
+			{
+				return false;
+			}
+		}
+
+		public void AddCatalog(string catalogName, string catalogPath)
+		{
+			if(catalogPath == null || !System.IO.Directory.Exists(catalogPath))
+				throw new ArgumentException(GlobalDef.InvalidPath, "catalogPath");
+			if(IsCatalogExist(catalogName))
+				throw new ArgumentException(GlobalDef.CatalogExist, "catalogName");
+			AdminIdxSrv.AddCatalog(catalogName, catalogPath);
+		}
+
+		public void RemoveCatalog(string catalogName)
+		{
+			AdminIdxSrv.RemoveCatalog(catalogName, true);
+		}
+
+		#endregion
+
+		#region Directory
+
+		public bool IsDirectoryExist(string catalogName, string directory)
+		{
+			try
+			{
+				return AdminIdxSrv.GetCatalogByName(catalogName).ScopeExists(directory);
+			}
+			catch
+			{
+				return false;
+			}
+		}
+
+		public void AddDirectory(string catalogName, string catalogPath, string directory, string userName, string password)
+		{
+			// UNC paths are indexed under the given account; local paths take none.
+			bool unc = directory.StartsWith(@"\\");
+			bool logon = userName != null && userName != "" && password != null;
+			if(unc != logon)
+				throw new ArgumentException(GlobalDef.InvalidArg);
+			if(!IsCatalogExist(catalogName))
+				AddCatalog(catalogName, catalogPath);
+			AdminIdxSrv.GetCatalogByName(catalogName).AddScope(directory, false, logon ? userName : null, logon ? password : null);
+		}
+
+		public void RemoveDirectory(string catalogName, string directory)
+		{
+			AdminIdxSrv.GetCatalogByName(catalogName).RemoveScope(directory);
+		}
+
+		#endregion
 	}
 }
