@@ -108,6 +108,23 @@ namespace MessengerUA
         public virtual extern object get_MyProperty([In] MCONTACTPROPERTY ePropType);
         [DispId(1306), MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void set_MyProperty([In] MCONTACTPROPERTY ePropType, [In, MarshalAs(UnmanagedType.Struct)] object pvPropVal);
+        public virtual extern object MyContacts { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.IDispatch)] get; }
+        public virtual extern MISTATUS MyStatus { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+    }
+    /// <summary>
+    /// The coclass interface: `new MessengerUIAutomation()` creates the class that CoClass names. There is
+    /// no COM on Linux, so that is the Messenger stand-in (stubs/Messenger), built into this assembly.
+    /// </summary>
+    [ComImport, Guid("D50C3186-0F89-48F8-B204-3604629DEE10"), CoClass(typeof(MessengerUIAutomationStandIn))]
+    public interface MessengerUIAutomation : IMessenger, DMessengerEvents_Event
+    {
+    }
+    /// <summary>
+    /// The .NET event side of DMessengerEvents; no caller subscribes to these events.
+    /// </summary>
+    [ComVisible(false), TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface DMessengerEvents_Event
+    {
     }
     /// <summary>
     /// Members get implicit values from 0 upward in the order listed, so adding or reordering

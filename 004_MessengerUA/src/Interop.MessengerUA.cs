@@ -437,6 +437,25 @@ namespace MessengerUA
         void set_MyProperty(
 [In()] MCONTACTPROPERTY ePropType, 
 [In()] [MarshalAs(UnmanagedType.Struct)] object pvPropVal);
+        
+        /// <summary>
+        /// The signed-in user's contact list, an IMessengerContacts object.
+        /// </summary>
+        object MyContacts
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.IDispatch)]
+            get;
+        }
+        
+        /// <summary>
+        /// The signed-in user's status; MISTATUS_OFFLINE when not signed in.
+        /// </summary>
+        MISTATUS MyStatus
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
     }
 
     /// <summary>

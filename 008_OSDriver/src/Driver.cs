@@ -43,6 +43,7 @@ namespace OSDriver
 		}
 
 		public Boolean SetProperty(String Key, String value) { return false; }
-		public Boolean Commite() { return false; }
+		public Boolean Commit() { return false; }
+		public Boolean isValid { get { return file != null; } }
 	}
 }

@@ -936,97 +936,97 @@ namespace LansaRel.Events
         public void OnPeerStatusChanged(string peerIP, int newStatus, string reserved)
         {
             EventRaiser.Raise(this.eventObject, 
-                Event.PEER_STATUS_CHANGED, 
+                Event.PeerStatusChanged, 
                 new object[] { peerIP, newStatus, reserved });
         }
         
         public void OnPeerSettingsChanged(string reserved)
         {
             EventRaiser.Raise(this.eventObject, 
-                Event.PEER_SETTINGS_CHANGED, 
+                Event.PeerSettingsChanged, 
 				new object[] { reserved });
         }
 
         public void OnSpaceSecurityChanged(int spaceID, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.SPACE_SECURITY_CHANGED, new object[] { spaceID, reserved });
+            EventRaiser.Raise(this.eventObject, Event.SpaceSecurityChanged, new object[] { spaceID, reserved });
         }
 
         public void OnAssociatedDocumentTypeChanged(string extension, string oldSchameID, string newSchameID, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.ASSOCIATED_DOCUMENT_TYPE_CHANGED, new object[] { extension, oldSchameID, newSchameID, reserved });
+            EventRaiser.Raise(this.eventObject, Event.AssociatedDocumentTypeChanged, new object[] { extension, oldSchameID, newSchameID, reserved });
         }
 
         public void OnAssociatedDriverChanged(string schemaID, string driver, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.ASSOCIATED_DRIVER_CHANGED, new object[] { schemaID, driver, reserved });
+            EventRaiser.Raise(this.eventObject, Event.AssociatedDriverChanged, new object[] { schemaID, driver, reserved });
         }
 
         public void OnActorPrivilegeChanged(string actorId, int oldPrivilege, int newPrivilege, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.ACTOR_PRIVILEGE_CHANGED, new object[] { actorId, oldPrivilege, newPrivilege, reserved });
+            EventRaiser.Raise(this.eventObject, Event.ActorPrivilegeChanged, new object[] { actorId, oldPrivilege, newPrivilege, reserved });
         }
 
         public void OnAccessLevelChanged(int oldAccessLevel, int newAccessLevel, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.ACCESS_LEVEL_CHANGED, new object[] { oldAccessLevel, newAccessLevel, reserved });
+            EventRaiser.Raise(this.eventObject, Event.AccessLevelChanged, new object[] { oldAccessLevel, newAccessLevel, reserved });
         }
 
         public void OnAccessLevelActorChanged(int accessLevel, string actorId, bool added, bool allowed, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.ACCESS_LEVEL_ACTOR_CHANGED, new object[] { accessLevel, actorId, added, allowed, reserved });
+            EventRaiser.Raise(this.eventObject, Event.AccessLevelActorChanged, new object[] { accessLevel, actorId, added, allowed, reserved });
         }
 
         public void OnDocumentMetadataChanged(int docId, string from, string to, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_METADATA_CHANGED, new object[] { docId, from, to, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentMetadataChanged, new object[] { docId, from, to, reserved });
         }
 
         public void OnDocumentRenamed(int docId, string oldName, string newName, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_RENAMED, new object[] { docId, oldName, newName, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentRenamed, new object[] { docId, oldName, newName, reserved });
         }
 
         public void OnDocumentAdded(int docId, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_ADDED, new object[] { docId, reserved});
+            EventRaiser.Raise(this.eventObject, Event.DocumentAdded, new object[] { docId, reserved});
         }
 
         public void OnDocumentStatusChanged(int docId, int oldStatus, int newStatus, string newLastVersion, string by, string reserved)
         {
             // This sends six values in a fixed order: id, old status, new status, last version,
             // actor, reserved.
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_STATUS_CHANGED, new object[] { docId, oldStatus, newStatus, newLastVersion, by, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentStatusChanged, new object[] { docId, oldStatus, newStatus, newLastVersion, by, reserved });
         }
 
         public void OnDocumentVersionCountChanged(int docId, int oldVersionCount, int newVersionCount, string newLastVersion, string by, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_VERSION_COUNT_CHANGED, new object[] { docId, oldVersionCount, newVersionCount, newLastVersion, by, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentVersionCountChanged, new object[] { docId, oldVersionCount, newVersionCount, newLastVersion, by, reserved });
         }
 
         public void OnDocumentDeletedChanged(int docId, int oldDeleteStatus, int newDeleteStatus, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_DELETED_CHANGED, new object[] { docId, oldDeleteStatus, newDeleteStatus, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentDeletedChanged, new object[] { docId, oldDeleteStatus, newDeleteStatus, reserved });
         }
 
         public void OnDocumentOpened(int openActivityId, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_OPENED, new object[] { openActivityId, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentOpened, new object[] { openActivityId, reserved });
         }
 
         public void OnDocumentAccessLevelChanged(int docId, int oldAccessLevel, int newAccessLevel, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_ACCESS_LEVEL_CHANGED, new object[] { docId, oldAccessLevel, newAccessLevel, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentAccessLevelChanged, new object[] { docId, oldAccessLevel, newAccessLevel, reserved });
         }
 
         public void OnDocumentReturned(int openActivityId, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_RETURNED, new object[] { openActivityId, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentReturned, new object[] { openActivityId, reserved });
         }
 
         public void OnDocumentExpiryDateChanged(int docId, long oldExpiryDate, long newExpiryDate, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.DOCUMENT_EXPIRY_DATE_CHANGED, new object[] { docId, oldExpiryDate, newExpiryDate, reserved });
+            EventRaiser.Raise(this.eventObject, Event.DocumentExpiryDateChanged, new object[] { docId, oldExpiryDate, newExpiryDate, reserved });
         }
 
         /// <summary>
@@ -1036,48 +1036,48 @@ namespace LansaRel.Events
         public void OnCollaborationReceived(int activityId, string reciverACRID, string reserved)
         {
             EventRaiser.Raise(this.eventObject, 
-                Event.COLLABORATION_RECEIVED, 
+                Event.CollaborationReceived, 
                 new object[] { activityId, reciverACRID, reserved });
         }
 
         public void OnCollaborationSent(int activityId, string ActorID, string PeerName, string reserved)
         {
             EventRaiser.Raise(this.eventObject, 
-                Event.COLLABORATION_SENT,
+                Event.CollaborationSent,
                 new object[] { activityId, ActorID, PeerName, reserved });
         }
 
         public void OnCollaborationSentDeActive(int activityId, string ActorID, string PeerName, string reserved)
         {
             EventRaiser.Raise(this.eventObject,
-                Event.COLLABORATION_SENT_DEACTIVE,
+                Event.CollaborationSentDeActive,
                 new object[] { activityId, ActorID, PeerName, reserved });
         }
 
         public void OnCollaborationReceivedDeActive(int activityId, string reciverACRID, string reserved)
         {
             EventRaiser.Raise(this.eventObject,
-                Event.COLLABORATION_RECEIVED_DEACTIVE,
+                Event.CollaborationReceivedDeActive,
                 new object[] { activityId, reciverACRID, reserved });
         }
 
         public void OnSchemaAdded(string schemaId, string reserved)
         {
             EventRaiser.Raise(this.eventObject, 
-                Event.SCHEMA_ADDED, 
+                Event.SchemaAdded, 
                 new object[] { schemaId, reserved });
         }
 
         public void OnSchemaRemoved(string schemaId, string reserved)
         {
             EventRaiser.Raise(this.eventObject, 
-                Event.SCHEMA_REMOVED, 
+                Event.SchemaRemoved, 
                 new object[] { schemaId, reserved });
         }
 
         public void OnSchemaUpdated(string schemaId, string reserved)
         {
-            EventRaiser.Raise(this.eventObject, Event.SCHEMA_UPDATED, new object[] { schemaId, reserved });
+            EventRaiser.Raise(this.eventObject, Event.SchemaUpdated, new object[] { schemaId, reserved });
         }
 
         /// <summary>

@@ -685,7 +685,7 @@ namespace PDFDriver
 					chars = new byte[2048];
 
 					//Buscamos el startxref
-					writeStream.Seek(-2048,SeekOrigin.End);
+					writeStream.Seek(-Math.Min(2048, writeStream.Length),SeekOrigin.End);
 
 					int read = writeStream.Read(chars,0,chars.Length);	
 
@@ -804,7 +804,7 @@ namespace PDFDriver
 
 					//Write Creation Date (if not found the doc was probably 
 					//created with 1.3
-					if(properties.ContainsKey("CreationDate"))
+					if(properties.ContainsKey("CreationDate") && (string)properties["CreationDate"] != "")
 					{
 						objProps += "/CreationDate(" + EncodeDate(System.DateTime.FromFileTime(
 							Convert.ToInt64((string)properties["CreationDate"])))  + ")";
@@ -813,7 +813,7 @@ namespace PDFDriver
 
 					objProps += ">>endobj\r\n";
         
-					objProps += "endobj";
+					objProps += "\r\n";
                     
 
 					#endregion

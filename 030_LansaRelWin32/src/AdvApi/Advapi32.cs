@@ -51,7 +51,9 @@ namespace LansaRel.Win32.AdvApi
 		/// <summary>
 		/// The new process does not inherit the error mode of the calling process.
 		/// </summary>
-		DefaultErrorMode = 0x04000000	
+		DefaultErrorMode = 0x04000000,
+		CREATE_UNICODE_ENVIRONMENT = UnicodeEnvironment,
+		NORMAL_PRIORITY_CLASS = (int)PriorityFlags.NormalPriority
 	}
 
 	/// <summary>

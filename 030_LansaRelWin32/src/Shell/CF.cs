@@ -17,6 +17,7 @@ public enum CF : uint
     UNICODETEXT      =   13,
     ENHMETAFILE      =   14,
     HDROP            =   15,
+    CF_HDROP         =   HDROP,
     LOCALE           =   16,
     /// <summary>
     /// MAX is one past LOCALE, not a format; adding a standard format shifts it.

@@ -12,7 +12,7 @@ namespace LansaRel.Win32.Shell
 [ComImport]
 [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 [Guid("000214e4-0000-0000-c000-000000000046")]
-public interface IContextMenuPtr
+public interface IContextMenu_0
 {
     [MethodImpl(MethodImplOptions.PreserveSig)]
     Int32 QueryContextMenu(IntPtr hmenu, UInt32 iMenu,

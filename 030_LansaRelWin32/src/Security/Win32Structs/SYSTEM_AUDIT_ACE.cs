@@ -8,7 +8,7 @@ namespace LansaRel.Win32.Security.Win32Structs
 public struct SYSTEM_AUDIT_ACE
 {
     public ACE_HEADER Header;
-    public AccessMask Mask;
+    public AccessType Mask;
     public UInt32     SidStart;
 };
 

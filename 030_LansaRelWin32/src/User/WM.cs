@@ -1,0 +1,18 @@
+namespace LansaRel.Win32.User
+{
+	/// <summary>
+	/// Window messages. Callers name some with the WM_ prefix and some without; each message is
+	/// listed once, under the name its callers use.
+	/// </summary>
+	public enum WM : uint
+	{
+		WM_PAINT = 0x000F,
+		SETTINGCHANGE = 0x001A,
+		WM_NOTIFY = 0x004E,
+		WM_KEYDOWN = 0x0100,
+		WM_INITDIALOG = 0x0110,
+		WM_COMMAND = 0x0111,
+		LBUTTONDOWN = 0x0201,
+		RBUTTONDOWN = 0x0204
+	}
+}
