@@ -168,7 +168,7 @@ namespace LansaRel.Core
 				DBCommand bcmd = new DBCommand(peer.Config.OleDBConnectionString);
 				level = (int) bcmd.ExecProcedure("Insert_AccessLevel", level, name, description)[0];
 				// -1 as the old level announces a level that did not exist before.
-				peer.EventServer.OnAccessLevelChanged(-1, level);
+				peer.EventServer.OnAccessLevelChanged(-1, level, null);
 			}
 			catch(Exception ex)
 			{
@@ -220,7 +220,7 @@ namespace LansaRel.Core
 				DBCommand bcmd = new DBCommand(peer.Config.OleDBConnectionString);
 				string sqlstr = string.Format("Update {0} Set Name='{1}', Description='{2}' WHERE Lvl = {3} ", "AccessLevel", newName.Replace("'", "''"), newDesctiption.Replace("'", "''"), level);
 				bcmd.ExecQuery(sqlstr);
-				peer.EventServer.OnAccessLevelChanged(level, level);
+				peer.EventServer.OnAccessLevelChanged(level, level, null);
 			}
 			catch(Exception ex)
 			{
@@ -243,7 +243,7 @@ namespace LansaRel.Core
                 Refresh();
                 // retval from Set_AccessLevel is announced as the old level and level as the new
                 // one.
-                peer.EventServer.OnAccessLevelChanged(retval, level);
+                peer.EventServer.OnAccessLevelChanged(retval, level, null);
 			}
 			catch(Exception ex)
 			{
@@ -306,7 +306,7 @@ namespace LansaRel.Core
 				// every level.
 				string sqlstr = string.Format("Delete From {0} WHERE {1} ACRID = '{2}'", "AccessLevelActor", level > 0 ? "AccessLevel = " + level + " And " : "", Quote(actorId));
 				bcmd.ExecQuery(sqlstr);
-				peer.EventServer.OnAccessLevelActorChanged(level, actorId, false, false);
+				peer.EventServer.OnAccessLevelActorChanged(level, actorId, false, false, null);
 			}
 			catch(Exception ex)
 			{
@@ -340,7 +340,7 @@ namespace LansaRel.Core
 					sqlstr = string.Format("Insert Into {0} Values ({1}, '{2}', {3})", "AccessLevelActor", level, Quote(actorId), allow ? 1 : 0);
 					bcmd.ExecQuery(sqlstr);
 				}
-				peer.EventServer.OnAccessLevelActorChanged(level, actorId, true, allow);
+				peer.EventServer.OnAccessLevelActorChanged(level, actorId, true, allow, null);
 			}
 			catch(Exception ex)
 			{

@@ -6,7 +6,6 @@ namespace LansaRel.Core {
 	using LansaRel.Rdf;
 	using LansaRel.Win32;
 	using System.Collections;
-	using RC = LansaRel.Core.Resources.ResourceController;
 
 	/// <summary>
 	/// مجموعه عملیاتهای ثبت شده
@@ -448,7 +447,7 @@ namespace LansaRel.Core {
 			string String;
 			
 			try {
-				String = peer.lansarelService.Activities__Get(( LansaRel.Core.LansaRelService.eAction)action, docID, version);
+				String = peer.lansarelService.Activities__Get((eAction)action, docID, version);
 			} catch (Exception exp) {
 				ExceptionWrapper.HandleWebException(peer, exp);
 				return Web_Get(action, docID, version);
@@ -463,7 +462,7 @@ namespace LansaRel.Core {
 			string String;
 			
 			try {
-				String = peer.lansarelService.Activities___Get(( LansaRel.Core.LansaRelService.eAction)action, docIDTemp);
+				String = peer.lansarelService.Activities___Get((eAction)action, docIDTemp);
 			} catch (Exception exp) {
 				ExceptionWrapper.HandleWebException(peer, exp);
 				return Web_Get(action, docIDTemp);

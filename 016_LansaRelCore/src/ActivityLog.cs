@@ -92,8 +92,8 @@ namespace LansaRel.Core
 
 				// A plain string-prefix test against the number of the Collaboration entity. A
 				// null ActorID or ReciverACRID throws, and the entry is then silently dropped.
-				IsCollab = activity.ActorID.StartsWith(((int)eACREntity.Collaboration).ToString()) || 
-					activity.ReciverACRID.StartsWith(((int)eACREntity.Collaboration).ToString());
+				IsCollab = activity.ActorID.StartsWith(((int)eActorKind.Collaboration).ToString()) || 
+					activity.ReciverACRID.StartsWith(((int)eActorKind.Collaboration).ToString());
 
 				if (!IsCollab)
 					Add(peer, action, Convert.ToString(activity.DocID), activity.DocName, activity.DocVersion, activity.Comment, type, Format(

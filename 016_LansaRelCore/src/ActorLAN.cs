@@ -596,7 +596,7 @@ namespace LansaRel.Core
                 if (aSid.AccountName == "<unknown>")
                 {
                     domain = "";
-                    UdpInfo info = ActorPeer.GetUdpInfo(EndPointPacket.eHeader.eHeader_Sid, aSid.SidString, false);
+                    UdpInfo info = ActorPeer.GetUdpInfo(EndPointPacket.Sid, aSid.SidString, false);
                     if (info == null)
                     {
                         type = eActorType.Unknown;

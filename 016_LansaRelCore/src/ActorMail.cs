@@ -144,7 +144,7 @@ namespace LansaRel.Core
                                 filelist += Path.GetFileName(file) + "\r\n";
                             }
                         }
-                        else if (File.Exists(path))
+                        else if (System.IO.File.Exists(path))
                         {
                             MapiSession.Attach(path);
                             filelist += Path.GetFileName(path) + "\r\n";

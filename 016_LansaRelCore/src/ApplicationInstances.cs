@@ -17,7 +17,7 @@ namespace LansaRel.Core
     /// </summary>
     public class ApplicationInstances : MarshalByRefObject
 	{
-		public enum eServiceType { Storage, Notification, Web, PickupFolder }
+		public enum eServiceType { Storage = 0, FileStorage = 0, FileStorageServer = 0, Notification = 1, NotificationsServer = 1, Web = 2, WebServer = 2, WebService = 2, PickupFolder = 3, Import = 3, PickupUser = 3 }
 		private const string EndpointKey = "ENDPOINT_KEY_PLACEHOLDER";
 		private ServicePublisher udpPublisher = new ServicePublisher(Environment.MulticastServiceId, Environment.MulticastIP, Environment.MulticastServerPort, Environment.MulticastPacketTTL, Environment.ApplicationInstancesPort);
 
@@ -377,7 +377,7 @@ namespace LansaRel.Core
                             wvc.Close();
                             return ret;
                         }
-                        if (!File.Exists(c.WebServerConfigFile))
+                        if (!System.IO.File.Exists(c.WebServerConfigFile))
 							p = (Process)((Hashtable)Processes[(int)type])[System.Environment.MachineName];
                     }
                 }

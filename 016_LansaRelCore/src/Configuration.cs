@@ -11,7 +11,6 @@ using System.Security.Principal;
 using Microsoft.Win32;
 
 using LansaRel.Core;
-using LansaRel.Security.Principal;
 
 namespace LansaRel.Core 
 {
@@ -609,7 +608,7 @@ namespace LansaRel.Core
 		{
 			// Falls back to the shared WebServer.config in the base Config folder when the
 			// instance has none.
-			webServerCxFile = new ConfigXmlFile(File.Exists(WebServerConfigFile) ? WebServerConfigFile : Environment.Path.Config + "WebServer.config");
+			webServerCxFile = new ConfigXmlFile(System.IO.File.Exists(WebServerConfigFile) ? WebServerConfigFile : Environment.Path.Config + "WebServer.config");
 			webServerport = 0;
 			// Type, protocol, physical path and licence values stay cached and are not reset here.
 			webServerVirtualRoot = webServerAuthenticationMethod = null;

@@ -62,7 +62,7 @@ namespace LansaRel.Core
 				connectionString = Configuration.SetConnectionStringValue(connectionString, "Provider", null);
 
 				// Any provider type other than SQLServer falls through to Oracle.
-				dbConnection = (type == eDatabaseType.SQLServer ? (IDbConnection)new SqlConnection(connectionString) : (IDbConnection)new OracleConnection(connectionString));
+				dbConnection = (type == eDatabaseType.MsSql ? (IDbConnection)new SqlConnection(connectionString) : (IDbConnection)new OracleConnection(connectionString));
 			}
 			catch (Exception ex)
 			{
@@ -149,7 +149,7 @@ namespace LansaRel.Core
 				// second connection built from the same connection string.
 				if (state == ConnectionState.Executing || state == ConnectionState.Fetching)
 				{
-					connection = type == eDatabaseType.SQLServer ?
+					connection = type == eDatabaseType.MsSql ?
 						(IDbConnection)new SqlConnection(dbConnection.ConnectionString)
 						: (IDbConnection)new OracleConnection(dbConnection.ConnectionString);
 				}
@@ -158,14 +158,14 @@ namespace LansaRel.Core
 					connection = dbConnection;
 				}
 
-				dataAdapter = type == eDatabaseType.SQLServer ? (IDbDataAdapter)new SqlDataAdapter() : (IDbDataAdapter)new OracleDataAdapter();
+				dataAdapter = type == eDatabaseType.MsSql ? (IDbDataAdapter)new SqlDataAdapter() : (IDbDataAdapter)new OracleDataAdapter();
 
 				if (Environment.DebugMode)
 				{
 					Log.Add("LansaRel.Query.log", RC.LogHeaders.Query, sql);
 				}
 
-				dataAdapter.SelectCommand = type == eDatabaseType.SQLServer ? (IDbCommand)new SqlCommand(sql) : (IDbCommand)new OracleCommand(sql);
+				dataAdapter.SelectCommand = type == eDatabaseType.MsSql ? (IDbCommand)new SqlCommand(sql) : (IDbCommand)new OracleCommand(sql);
 				dataAdapter.SelectCommand.Connection = connection;
 				dataAdapter.SelectCommand.CommandTimeout = Environment.QueryTimeout;
 				// Because the command is tied to dbTransaction, a query on the shared connection
@@ -207,7 +207,7 @@ namespace LansaRel.Core
 					dbConnection.Open();
 				}
 
-				IDbCommand dbCommand = type == eDatabaseType.SQLServer ? (IDbCommand)new SqlCommand() : (IDbCommand)new OracleCommand();
+				IDbCommand dbCommand = type == eDatabaseType.MsSql ? (IDbCommand)new SqlCommand() : (IDbCommand)new OracleCommand();
 				dbCommand.Connection = dbConnection;
 				dbCommand.Transaction = dbTransaction;
 				if (Environment.DebugMode)
@@ -241,6 +241,88 @@ namespace LansaRel.Core
 			}
 		}
 
+		/// <summary>
+		/// Command over the shared connection and transaction with the values bound as parameters
+		/// p0, p1, ... (written @p0 in sql; Oracle takes them as :p0).
+		/// </summary>
+		private IDbCommand CreateCommand(string sql, object[] args)
+		{
+			if (type != eDatabaseType.MsSql)
+				sql = sql.Replace("@p", ":p");
+			IDbCommand dbCommand = type == eDatabaseType.MsSql ? (IDbCommand)new SqlCommand(sql) : (IDbCommand)new OracleCommand(sql);
+			dbCommand.Connection = dbConnection;
+			dbCommand.Transaction = dbTransaction;
+			dbCommand.CommandTimeout = Environment.QueryTimeout;
+			for (int i = 0; i < args.Length; i++)
+			{
+				IDbDataParameter dataParam = dbCommand.CreateParameter();
+				dataParam.ParameterName = (type == eDatabaseType.MsSql ? "@p" : "p") + i;
+				dataParam.Value = args[i] == null ? DBNull.Value : args[i];
+				dbCommand.Parameters.Add(dataParam);
+			}
+			if (Environment.DebugMode)
+			{
+				Log.Add("LansaRel.Query.log", RC.LogHeaders.Query, sql);
+			}
+			return dbCommand;
+		}
+
+		/// <summary>
+		/// Runs a query with parameters (see CreateCommand).
+		/// </summary>
+		internal void ExecQuery(string sql, out DataTable dataTable, params object[] args)
+		{
+			try
+			{
+				if (dbConnection.State != ConnectionState.Open)
+				{
+					dbConnection.Open();
+				}
+				IDbDataAdapter dataAdapter = type == eDatabaseType.MsSql ? (IDbDataAdapter)new SqlDataAdapter() : (IDbDataAdapter)new OracleDataAdapter();
+				dataAdapter.SelectCommand = CreateCommand(sql, args);
+				DataSet dataSet = new DataSet();
+				dataAdapter.Fill(dataSet);
+				dataTable = dataSet.Tables.Count > 0 ? dataSet.Tables[0] : new DataTable();
+			}
+			catch (Exception ex)
+			{
+				throw new LansaRelException(RC.Messages.DatabaseConnectionFailed, ex);
+			}
+			finally
+			{
+				if (dbTransaction == null && dbConnection != null)
+				{
+					dbConnection.Close();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Runs a statement with parameters (see CreateCommand).
+		/// </summary>
+		internal void ExecNonQuery(string sql, params object[] args)
+		{
+			try
+			{
+				if (dbConnection.State != ConnectionState.Open)
+				{
+					dbConnection.Open();
+				}
+				CreateCommand(sql, args).ExecuteNonQuery();
+			}
+			catch (Exception ex)
+			{
+				throw new LansaRelException(RC.Messages.DatabaseConnectionFailed, ex);
+			}
+			finally
+			{
+				if (dbTransaction == null && dbConnection != null)
+				{
+					dbConnection.Close();
+				}
+			}
+		}
+
 		//Execute procedure
 		public object[] ExecProcedure(string procedureName, params object[] args)
 		{
@@ -253,7 +335,7 @@ namespace LansaRel.Core
 					dbConnection.Open();
 				}
 
-				IDbCommand dbCommand = type == eDatabaseType.SQLServer ? (IDbCommand)new SqlCommand() : (IDbCommand)new OracleCommand();
+				IDbCommand dbCommand = type == eDatabaseType.MsSql ? (IDbCommand)new SqlCommand() : (IDbCommand)new OracleCommand();
 				dbCommand.Connection = dbConnection;
 				dbCommand.Transaction = dbTransaction;
 				dbCommand.CommandType = CommandType.StoredProcedure;
@@ -261,7 +343,7 @@ namespace LansaRel.Core
 
 				// SQL Server parameter names carry an @ prefix and Oracle names have none, so
 				// every lookup by name below must use the same prefix.
-				string charParam = type == eDatabaseType.SQLServer ? "@" : "";
+				string charParam = type == eDatabaseType.MsSql ? "@" : "";
 				int index = 0;
 				// Each name in the procedure's list is bound to args by position; a procedure
 				// missing from proceduresParams fails here and is rethrown as a connection
@@ -278,7 +360,7 @@ namespace LansaRel.Core
 					catch { }
 
 					IDbDataParameter dataParam;
-					if (type == eDatabaseType.SQLServer)
+					if (type == eDatabaseType.MsSql)
 					{
 						dataParam = ((SqlCommand)dbCommand).Parameters.AddWithValue(charParam + param, paramValue);
 					}
@@ -288,7 +370,7 @@ namespace LansaRel.Core
 						// unchanged.
 						if (paramValue != null && paramValue.GetType() == typeof(string) && paramValue.ToString().Length == 0)
 							paramValue = null;
-						dataParam = ((OracleCommand)dbCommand).Parameters.AddWithValue(charParam + param, paramValue);
+						dataParam = ((OracleCommand)dbCommand).Parameters.Add(new OracleParameter(charParam + param, paramValue));
 					}
 
 					// Output and InputOutput directions are set per procedure; each one set here
@@ -342,7 +424,7 @@ namespace LansaRel.Core
 										dataParam.Size = 20;
 										continue;
 									case "docsize_":
-										if (type == eDatabaseType.SQLServer)
+										if (type == eDatabaseType.MsSql)
 											dataParam.DbType = DbType.Int64;
 										else
 											((OracleParameter)dataParam).OracleType = OracleType.Number;

@@ -1138,7 +1138,7 @@ namespace LansaRel.Core
 		{
 			try
 			{
-				peer.lansarelService.Document_Delete(ID, (LansaRelService.eDelete) flag, ignoreOpenException);
+				peer.lansarelService.Document_Delete(ID, (eDelete) flag, ignoreOpenException);
 			}
 			catch(Exception exp)
 			{
@@ -2322,7 +2322,7 @@ namespace LansaRel.Core
 			Array arr;
 			try
 			{
-				arr = peer.lansarelService.Document_EnumVersions(id, (LansaRelService.eVersions) versions);
+				arr = peer.lansarelService.Document_EnumVersions(id, (eVersions) versions);
 			}
 			catch(Exception exp)
 			{
@@ -2335,6 +2335,14 @@ namespace LansaRel.Core
 			return enu;
 		}
 
+
+		/// <summary>
+		/// The last version.
+		/// </summary>
+		public Version GetVersion()
+		{
+			return GetVersion(null);
+		}
 
 		public Version GetVersion(string version)
 		{

@@ -1,11 +1,7 @@
 using System;
 
-using LansaRel.SQLLib;
-using LansaRel.Util;
 using LansaRel.Events;
 using LansaRel.Rdf;
-using LansaRel.ConfigManager;
-using LansaRel.Lib;
 using LansaRel;
 using LansaRel.Multicast;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using System.Threading;
-using Environment = LansaRel.FileStorage.Setting.Environment;
+using Environment = LansaRel.Core.Environment;
 using LansaRel.FileStorage;
 using LansaRel.Rdf;
 using System.Runtime.InteropServices;
@@ -70,7 +70,7 @@ namespace LansaRel.Core
 
 							if (driver != null && driver.ToLower().IndexOf("ntfsdriver.dll") > 0)
 							{
-								FileDriver fileDriver = new FileDriver(Environment.Path.Drivers + "ntfsdriver.dll", filepath);
+								FileDriver fileDriver = new FileDriver(Environment.Path.Drivers + "NTFSDriver.dll", filepath);
 								Schema schema = this.peer.Schemas.Get(extension);
 								foreach (string propName in schema.EnumProps().GetArrayList())
 								{
@@ -174,7 +174,7 @@ namespace LansaRel.Core
 				docXml = this.peer.lansarelService.Documents_Add(
 					fileGuid,
 					businessRDF.Xml,
-					(LansaRel.Core.LansaRelService.eAddDocumentOption)addOption
+					(eAddDocumentOption)addOption
 					);
 			}
 			catch (Exception e)

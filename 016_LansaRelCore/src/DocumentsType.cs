@@ -84,7 +84,7 @@ namespace LansaRel.Core
 							//从服务器上读出来的driver是以/root开头的，这个路径在本地并不存在，系统程序会找不到driver。
 							//所以要进行兼容性的判断工作，如果这个driver文件不存在，则在LansaRel的driver目录下面找这个文件。
 							if(!System.IO.Path.IsPathRooted(driver) || !System.IO.File.Exists(driver))
-								driver = LansaRel.FileStorage.Setting.Environment.Path.Drivers + System.IO.Path.GetFileName(driver);
+								driver = Environment.Path.Drivers + System.IO.Path.GetFileName(driver);
 						}
 						catch { }
 
@@ -249,7 +249,7 @@ namespace LansaRel.Core
 
 			string driverFinal = driver;
 			string driverPath = System.IO.Path.GetDirectoryName(driver);
-			string drivers = LansaRel.FileStorage.Setting.Environment.Path.Drivers;
+			string drivers = Environment.Path.Drivers;
 
 			if (string.Compare(driverPath, drivers.TrimEnd('\\'), true) == 0)
 				driverFinal = System.IO.Path.GetFileName(driver);

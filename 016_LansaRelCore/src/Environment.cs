@@ -691,9 +691,9 @@ namespace LansaRel.Core
                         // bin\LansaRel.Core.dll, the root falls back to the parent of the folder
                         // holding this assembly. The file check is case-insensitive on Windows, so
                         // "bin" here matches "Bin\" used by the Bin property.
-                        if (!File.Exists(root + @"\bin\LansaRel.Core.dll"))
-                            root = System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(Assembly
-                                .GetExecutingAssembly().CodeBase.Replace(@"file:///", "")))
+                        if (!System.IO.File.Exists(root + @"\bin\LansaRel.Core.dll"))
+                            root = System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(new Uri(Assembly
+                                .GetExecutingAssembly().CodeBase).LocalPath))
                                 + @"\";
                     }
                     return root;

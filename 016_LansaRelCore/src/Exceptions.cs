@@ -21,6 +21,10 @@ namespace LansaRel.Core
             
             Log.MakeLog(this);
         }
+
+        internal LansaRelException(string msg) : this(msg, null)
+        {
+        }
     }
 
     /// <summary>문서 Closed가 거부당한 예외.</summary>

@@ -433,7 +433,7 @@ namespace LansaRel.Core
 		{
 			// Opening and closing at once makes a missing or unreadable file fail before the
 			// temporary directory is created.
-			FileStream fs = File.OpenRead(packagedFilePath);
+			FileStream fs = System.IO.File.OpenRead(packagedFilePath);
 			fs.Close();
 
 			TarPackage tarPackage = null;

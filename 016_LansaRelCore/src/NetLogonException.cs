@@ -14,5 +14,9 @@ namespace LansaRel.Core
 		internal NetLogonException(string msg,Exception innerException) : base(msg, innerException) 
 		{
 		}
+
+		internal NetLogonException(string msg) : this(msg, null)
+		{
+		}
 	}
 }

@@ -5,7 +5,7 @@ namespace LansaRel.Core
 	using System.Data.OleDb;
 	using System.Globalization;
 	using System.Xml;
-	using RC;
+	using static LansaRel.Core.RC;
 
 	/// <summary>
 	/// This class provides access to the schema definitions on a LansaRel

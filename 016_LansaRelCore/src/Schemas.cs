@@ -155,7 +155,7 @@ namespace LansaRel.Core
 					schema.Urn = string.Concat(new string[]
 					{
 						"http://",
-						Environment.MachineName,
+						System.Environment.MachineName,
 						"/",
 						schema.ID,
 						"#"
@@ -279,7 +279,7 @@ namespace LansaRel.Core
             try
             {
 
-                schema = this.peer.lansarelService.Schemas_Add((LansaRel.Core.LansaRelService.eSchemaType)type, label, description, urn, viewByOrdere, displayOrdere);
+                schema = this.peer.lansarelService.Schemas_Add((eSchemaType)type, label, description, urn, viewByOrdere, displayOrdere);
             }
             catch (Exception e)
             {

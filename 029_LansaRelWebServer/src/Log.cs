@@ -31,9 +31,9 @@ namespace LansaRel.WebServer
                     string lansarelRoot = regKey.GetValue("Path", "").ToString();
                     regKey.Close();
                     // Trailing backslashes are trimmed so that a stored path with or without one
-                    // gives a single separator before "bin".
-                    lansarelRoot = lansarelRoot.TrimEnd(new char[] { '\\' }) + "\\bin\\";
-                    fscore = Assembly.LoadFrom(lansarelRoot + @"lansarel.core.dll");
+                    // gives a single separator before "Bin".
+                    lansarelRoot = lansarelRoot.TrimEnd(new char[] { '\\' }) + "\\Bin\\";
+                    fscore = Assembly.LoadFrom(lansarelRoot + @"LansaRel.Core.dll");
                 }
                 return fscore;
             }

@@ -1,4 +1,4 @@
-namespace LansaRel.Core.WebReference1 {
+namespace LansaRel.Core {
     using System.Xml.Serialization;
     using System.Web.Services.Protocols;
     using System.Web.Services;
@@ -149,6 +149,48 @@ namespace LansaRel.Core.WebReference1 {
         
         /// <remarks/>
         AccessLevelActorChange,
+        
+        /// <remarks/>
+        AddBinary,
+        
+        /// <remarks/>
+        ExpertSend,
+        
+        /// <remarks/>
+        ExpertSendReadOnly,
+        
+        /// <remarks/>
+        SendOutCopy,
+        
+        /// <remarks/>
+        Set,
+        
+        /// <remarks/>
+        ChangeAudit = AuditChange,
+        
+        /// <remarks/>
+        ChangeSecurity = SecurityChange,
+        
+        /// <remarks/>
+        ChangeExpiryDate = ExpiryChange,
+        
+        /// <remarks/>
+        ChangeClassification = ClassificationChange,
+        
+        /// <remarks/>
+        ChangeAccessLevel = SetAccessLevel,
+        
+        /// <remarks/>
+        Document_Version_SetComment = SetVersionComment,
+        
+        /// <remarks/>
+        ManageRoles = SetPrivilege,
+        
+        /// <remarks/>
+        AccessLevelActorRemove = AccessLevelActorChange,
+        
+        /// <remarks/>
+        RemoveVersionPermanently = DeleteVersion,
     }
     
     /// <remarks/>
@@ -166,6 +208,9 @@ namespace LansaRel.Core.WebReference1 {
         
         /// <remarks/>
         Physical,
+        
+        /// <remarks/>
+        NULL = UnShred,
     }
     
     /// <remarks/>
@@ -206,6 +251,15 @@ namespace LansaRel.Core.WebReference1 {
         
         /// <remarks/>
         Unknown,
+        
+        /// <remarks/>
+        Agent,
+        
+        /// <remarks/>
+        At_User = User,
+        
+        /// <remarks/>
+        At_Group = Group,
     }
     
     /// <remarks/>
@@ -223,5 +277,8 @@ namespace LansaRel.Core.WebReference1 {
         
         /// <remarks/>
         Business,
+        
+        /// <remarks/>
+        None,
     }
 }

@@ -89,7 +89,17 @@ namespace LansaRel.Win32.ComCtl
 	{
 		ADDREF = 0x00000000,
 		RELEASE = 0x00000001,
-		CREATE = 0x00000002
+		CREATE = 0x00000002,
+		PSPCB_RELEASE = RELEASE,
+		PSPCB_CREATE = CREATE
+	}
+
+	/// <summary>
+	/// Property sheet notifications, in NMHDR.code.
+	/// </summary>
+	public class PSN
+	{
+		public const int PSN_APPLY = -200 - 2;
 	}
 
 	/// <summary>
@@ -212,7 +222,11 @@ namespace LansaRel.Win32.ComCtl
 		PREMATURE = 0x00000400,
 		HIDEHEADER = 0x00000800,
 		USEHEADERTITLE = 0x00001000,
-		USEHEADERSUBTITLE = 0x00002000
+		USEHEADERSUBTITLE = 0x00002000,
+		PSP_DLGINDIRECT = DLGINDIRECT,
+		PSP_USEHICON = USEHICON,
+		PSP_USETITLE = USETITLE,
+		PSP_USEREFPARENT = USEREFPARENT
 	}
 
 	/// <summary>

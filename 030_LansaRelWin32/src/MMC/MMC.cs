@@ -56,7 +56,12 @@ namespace LansaRel.Win32.MMC
 		/// <summary>
 		/// ID for new items in the result pane. Used only with IConsoleVerb::SetDefaultVerb.
 		/// </summary>
-		INSERTIONPOINTID_ROOT_MENU = 0x80000000
+		INSERTIONPOINTID_ROOT_MENU = 0x80000000,
+		/// <summary>
+		/// CONTEXTMENUITEM.Flags values, those of the menu item flags.
+		/// </summary>
+		ENABLED = 0x00000000,
+		GRAYED = 0x00000001
 	}
 
 	/// <summary>

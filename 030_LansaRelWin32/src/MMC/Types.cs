@@ -37,6 +37,11 @@ namespace LansaRel.Win32.MMC
 		public uint nState;
 		public int lParam;
 		public int iIndent;
+
+		/// <summary>
+		/// The str value that makes the console ask for the text through GetDisplayInfo.
+		/// </summary>
+		public int COLBACK_CALLBACK { get { return RDI.LPSTR_TEXTCALLBACK; } }
 	}
 
 	/// <summary>

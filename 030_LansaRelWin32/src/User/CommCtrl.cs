@@ -341,7 +341,9 @@ namespace LansaRel.Win32.User {
         SORTCHILDRENCB = (FIRST + 21),
         GETITEMW = (FIRST + 62),
         SETITEMW = (FIRST + 63),
-        INSERTITEMW = (FIRST + 50)
+        INSERTITEMW = (FIRST + 50),
+        TVM_SETIMAGELIST = SETIMAGELIST,
+        TVM_SETITEM = SETITEMW
     }
 
     public enum TVSIL {

@@ -29,7 +29,8 @@ namespace LansaRel.Win32.Winbase
 	public enum DS : uint
 	{
 		SETFONT = 0x40,
-		FIXEDSYS = 0x0008
+		FIXEDSYS = 0x0008,
+		DS_SETFONT = SETFONT
 	}
 	
 	public struct MSG
