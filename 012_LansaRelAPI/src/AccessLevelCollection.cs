@@ -1,5 +1,7 @@
 namespace LansaRel.API
 {
+  using LansaRel.Record;
+
   /// <summary>
   /// Represents a collection of access levels.
   /// </summary>

@@ -16,6 +16,12 @@ namespace LansaRel.API {
 
     }
 
+    public class AlreadyDoneException : LansaRelException {
+
+        internal AlreadyDoneException(string msg, Exception innerException) : base(msg, innerException) { }
+
+    }
+
     #endregion
 
     #region Internal Exceptions
