@@ -30,4 +30,17 @@ namespace LansaRel.Win32
 	{
 		public const int COL_SUBITEMS = 0x0000;
 	}
+
+	/// <summary>
+	/// Message, show and execute constants, for callers that import them with using static.
+	/// </summary>
+	public static class Macros
+	{
+		public const uint WM_DRAWITEM = (uint)User.WM.WM_DRAWITEM;
+		public const uint WM_MEASUREITEM = (uint)User.WM.WM_MEASUREITEM;
+		public const uint WM_INITMENUPOPUP = (uint)User.WM.WM_INITMENUPOPUP;
+		public const int SW_SHOWNORMAL = 1;
+		public const Shell.SEE_MASK SEE_MASK_IDLIST = Shell.SEE_MASK.SEE_MASK_IDLIST;
+		public const Shell.SEE_MASK SEE_MASK_CLASSNAME = Shell.SEE_MASK.SEE_MASK_CLASSNAME;
+	}
 }

@@ -59,6 +59,9 @@ namespace LansaRel.Win32.Kernel
 		public static extern UInt16 GlobalAddAtom(string lpString);
 
 		[DllImport("kernel32")]
+		public static extern UInt16 GlobalAddAtom(IntPtr lpString);
+
+		[DllImport("kernel32")]
 		public static extern UInt16 GlobalDeleteAtom(UInt16 nAtom);
 
 		[DllImport("kernel32")]

@@ -17,8 +17,8 @@ namespace LansaRel.Win32.MMC
 		public uint nState;
 		public int cChildren;
 		public int lParam;
-		public uint relativeID;
-		public uint ID;
+		public int relativeID;
+		public int ID;
 	}
 
 	/// <summary>
@@ -57,7 +57,7 @@ namespace LansaRel.Win32.MMC
 		public int CommandID;
 		public uint InsertionPointID;
 		public int Flags;
-		public uint SpecialFlags;
+		public int SpecialFlags;
 
 		/// <summary>
 		/// An enabled item at the top of the menu.

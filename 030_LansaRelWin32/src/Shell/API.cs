@@ -89,7 +89,7 @@ namespace LansaRel.Win32.Shell
 		public static extern IntPtr StrFormatKBSize(long qdw, StringBuilder pszBuf, int cchBuf);
 
 		[DllImport("shlwapi", EntryPoint = "StrFormatByteSize64A", CharSet = CharSet.Ansi)]
-		public static extern IntPtr StrFormatByteSize64(long qdw, StringBuilder pszBuf, int cchBuf);
+		public static extern IntPtr StrFormatByteSize64(long qdw, StringBuilder pszBuf, uint cchBuf);
 
 		[DllImport("shlwapi", CharSet = CharSet.Auto)]
 		public static extern int StrFromTimeInterval(string pszOut, int cchMax, int dwTimeMS, int digits);
@@ -344,5 +344,37 @@ namespace LansaRel.Win32.Shell
 	{
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		uint Initialize(IntPtr pidl);
+	}
+
+	public enum SHGFI_FLAGS : uint
+	{
+		SHGFI_SMALLICON = SHGFI.SMALLICON,
+		SHGFI_USEFILEATTRIBUTES = SHGFI.USEFILEATTRIBUTES,
+		SHGFI_ICON = SHGFI.ICON
+	}
+
+	public class FILE_ATTRIBUTE_FLAGS
+	{
+		public const uint FILE_ATTRIBUTE_NORMAL = FILE_ATTRIBUTE.NORMAL;
+	}
+
+	public enum SBSP : uint
+	{
+		SBSP_SAMEBROWSER = FolderOption.SBSP_SAMEBROWSER
+	}
+
+	/// <summary>
+	/// IContextMenu.QueryContextMenu flags.
+	/// </summary>
+	[Flags]
+	public enum CMF : uint
+	{
+		CMF_DEFAULTONLY = 0x00000001
+	}
+
+	public class ResultCode
+	{
+		public const uint S_OK = (uint)HRESULT.S_OK;
+		public const uint E_FAIL = 0x80004005;
 	}
 }

@@ -7,7 +7,9 @@ public enum GIL : int
     /// </summary>
     NOTFILENAME =   0x0008,
     OPENICON    =   0x0001,
-    FORSHELL    =   0x0002
+    FORSHELL    =   0x0002,
+    SIMULATEDOC =   0x0001,
+    DONTCACHE   =   0x0010
 } ;
 
 }

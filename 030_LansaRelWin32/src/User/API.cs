@@ -126,6 +126,9 @@ namespace LansaRel.Win32.User
 		[DllImport("user32", CharSet = CharSet.Auto)]
 		public static extern int DrawText(IntPtr hdc, string lpString, int nCount, ref RECT lpRect, uint uFormat);
 
+		[DllImport("user32", CharSet = CharSet.Auto)]
+		public static extern int DrawText(IntPtr hdc, StringBuilder lpString, int nCount, ref RECT lpRect, uint uFormat);
+
 		[DllImport("user32")]
 		public static extern int FillRect(IntPtr hDC, ref RECT lprc, IntPtr hbr);
 		[DllImport("user32", CharSet = CharSet.Auto)]

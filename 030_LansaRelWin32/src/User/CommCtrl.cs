@@ -186,7 +186,12 @@ namespace LansaRel.Win32.User {
         HELP = 0x00004000,
         RIGHTJUSTIFY = 0x00004000,
         MOUSESELECT = 0x00008000,
-        FORPOPUP = 0x00010000
+        FORPOPUP = 0x00010000,
+        MF_GRAYED = GRAYED,
+        MF_CHECKED = CHECKED,
+        MF_SEPARATOR = SEPARATOR,
+        MF_OWNERDRAW = OWNERDRAW,
+        MF_DEFAULT = 0x00001000
     }
 
     /// <summary>
@@ -202,7 +207,10 @@ namespace LansaRel.Win32.User {
         DATA = 0x00000020,
         STRING = 0x00000040,
         BITMAP = 0x00000080,
-        FTYPE = 0x00000100
+        FTYPE = 0x00000100,
+        fMask_State = STATE,
+        fMask_ID = ID,
+        fMask_Type = TYPE
     }
 
     public enum MK {
@@ -359,6 +367,7 @@ namespace LansaRel.Win32.User {
         WINDOWEDGE = 0x00000100,
         CLIENTEDGE = 0x00000200,
         CONTROLPARENT = 0x00010000,
-        NOACTIVATE = 0x08000000
+        NOACTIVATE = 0x08000000,
+        WS_EX_CONTROLPARENT = CONTROLPARENT
     }
 }

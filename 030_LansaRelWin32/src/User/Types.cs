@@ -14,8 +14,8 @@ namespace LansaRel.Win32.User
 		public uint fMask;
 		public uint fType;
 		public uint fState;
-		public uint wID;
-		public IntPtr hSubMenu;
+		public int wID;
+		public int hSubMenu;
 		public IntPtr hbmpChecked;
 		public IntPtr hbmpUnchecked;
 		public IntPtr dwItemData;
@@ -38,6 +38,20 @@ namespace LansaRel.Win32.User
 		public IntPtr hwndItem;
 		public IntPtr hDC;
 		public RECT rcItem;
+		public IntPtr itemData;
+	}
+
+	/// <summary>
+	/// The size an owner-drawn menu item asks for (WM_MEASUREITEM).
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public class MEASUREITEMSTRUCT
+	{
+		public uint CtlType;
+		public uint CtlID;
+		public uint itemID;
+		public uint itemWidth;
+		public uint itemHeight;
 		public IntPtr itemData;
 	}
 
@@ -152,5 +166,129 @@ namespace LansaRel.Win32.User
 	public class WindowLongs
 	{
 		public const int DWL_MSGRESULT = 0;
+	}
+
+	/// <summary>
+	/// Menu item masks, types and states under the names callers use (MIIM_, MFT_, MFS_).
+	/// </summary>
+	public enum MF_Mask : uint
+	{
+		MIIM_STATE = MIIM.STATE,
+		MIIM_ID = MIIM.ID,
+		MIIM_SUBMENU = MIIM.SUBMENU,
+		MIIM_TYPE = MIIM.TYPE
+	}
+
+	public enum MenuItemInfoIndex : uint
+	{
+		MIIM_STATE = MIIM.STATE,
+		MIIM_ID = MIIM.ID,
+		MIIM_TYPE = MIIM.TYPE
+	}
+
+	public enum MenuItemInfoMask : uint
+	{
+		MIIM_SUBMENU = MIIM.SUBMENU
+	}
+
+	public class MFT_Type
+	{
+		public const uint MFT_STRING = (uint)MenuType.MFT_STRING;
+		public const uint MFT_SEPARATOR = (uint)MenuType.MFT_SEPARATOR;
+	}
+
+	/// <summary>
+	/// Menu item states.
+	/// </summary>
+	public class MFS
+	{
+		public const uint ENABLED = 0x00000000;
+		public const uint DISABLED = 0x00000003;
+		public const uint CHECKED = 0x00000008;
+		public const uint DEFAULT = 0x00001000;
+	}
+
+	public enum MenuState : uint
+	{
+		MFS_DISABLED = MFS.DISABLED,
+		MFS_CHECKED = MFS.CHECKED,
+		MFS_DEFAULT = MFS.DEFAULT
+	}
+
+	/// <summary>
+	/// Window styles and long indexes under the names callers use.
+	/// </summary>
+	[Flags]
+	public enum WindowStyles
+	{
+		WS_CLIPSIBLINGS = 0x04000000,
+		WS_CHILD = 0x40000000
+	}
+
+	public enum GWL
+	{
+		GWL_EXSTYLE = API.GWL_EXSTYLE
+	}
+
+	public class WS
+	{
+		public const int GWL_STYLE = API.GWL_STYLE;
+		public const int PBS_MARQUEE = API.PBS_MARQUEE;
+	}
+
+	public enum ListViewItemStateFlags
+	{
+		LVIS_SELECTED = 0x0002
+	}
+
+	/// <summary>
+	/// Toolbar button states.
+	/// </summary>
+	[Flags]
+	public enum TBSTATE : byte
+	{
+		TBSTATE_PRESSED = 0x02,
+		TBSTATE_ENABLED = 0x04
+	}
+
+	/// <summary>
+	/// A toolbar button (TB_ADDBUTTONS); natural alignment puts the padding before dwData that the
+	/// native structure has on 32 and 64 bits.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct TBBUTTON
+	{
+		public int iBitmap;
+		public int idCommand;
+		public byte fsState;
+		public byte fsStyle;
+		public IntPtr dwData;
+		public IntPtr iString;
+
+		public TBBUTTON(int iBitmap, int idCommand, byte fsState, byte fsStyle, IntPtr iString)
+		{
+			this.iBitmap = iBitmap;
+			this.idCommand = idCommand;
+			this.fsState = fsState;
+			this.fsStyle = fsStyle;
+			this.dwData = IntPtr.Zero;
+			this.iString = iString;
+		}
+	}
+
+	/// <summary>
+	/// The bitmap of toolbar buttons (TB_ADDBITMAP); hInst -1 is HINST_COMMCTRL.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
+	public struct TBADDBITMAP
+	{
+		public IntPtr hInst;
+		public IntPtr nID;
+
+		public TBADDBITMAP(int hInst, IntPtr nID)
+		{
+			this.hInst = new IntPtr(hInst);
+			this.nID = nID;
+		}
 	}
 }
