@@ -4,6 +4,7 @@ using System.Xml;
 using System.Data;
 using System.Collections;
 using System.Security.Principal;
+using LansaRel.Multicast;
 
 namespace LansaRel.Core
 {
@@ -24,7 +25,7 @@ namespace LansaRel.Core
 		private int accessLevel;
 
 		/// <summary>SIDs of the groups of the logged-on user.</summary>
-		internal Enumerator userGroups = new Enumerator();
+		public Enumerator userGroups = new Enumerator();
 		/// <summary>The actor's own Allowed mask.</summary>
 		internal int pureAllowed;
 		/// <summary>The actor's own Denied mask.</summary>
@@ -65,6 +66,47 @@ namespace LansaRel.Core
 				return System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData)
 					+ "\\LansaRel\\Workspace\\" + peerName + "\\";
 			}
+		}
+
+		/// <summary>
+		/// What a peer actor ("ip[\\instance]") advertises on the network; null for other actors
+		/// and for a peer that does not answer.
+		/// </summary>
+		private UdpInfo PeerInfo
+		{
+			get { return type == eActorType.Peer ? ActorPeer.GetUdpInfo(EndPointPacket.InstanceName, globalID, false) : null; }
+		}
+
+		/// <summary>
+		/// The user logged on at a peer actor.
+		/// </summary>
+		public string CurrentUserName
+		{
+			get { UdpInfo info = PeerInfo; return info == null ? null : info._user; }
+		}
+
+		/// <summary>
+		/// The description of a peer actor's instance.
+		/// </summary>
+		public string Description
+		{
+			get { UdpInfo info = PeerInfo; return info == null ? "" : info._description; }
+		}
+
+		/// <summary>
+		/// The product version a peer actor runs.
+		/// </summary>
+		public string Version
+		{
+			get { UdpInfo info = PeerInfo; return info == null ? "" : info._version; }
+		}
+
+		/// <summary>
+		/// The web server kind of a peer actor.
+		/// </summary>
+		public eWebServerType WebServerType
+		{
+			get { UdpInfo info = PeerInfo; return info == null ? eWebServerType.Default : info._wsType; }
 		}
 
 		/// <summary>

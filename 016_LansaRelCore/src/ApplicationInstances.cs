@@ -277,7 +277,7 @@ namespace LansaRel.Core
 							}
 						}
 					}
-					((Hashtable)Processes[(int)type])[instanceName.ToUpper()] = Process.Start(Environment.Path.FsHost, commandLine);
+					((Hashtable)Processes[(int)type])[instanceName.ToUpper()] = Process.Start(Environment.Path.FsHost.Replace('\\', System.IO.Path.DirectorySeparatorChar), commandLine);
 				}
 			}
 			catch {}

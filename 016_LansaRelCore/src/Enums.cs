@@ -89,8 +89,6 @@ namespace LansaRel.Core
 		ChangePermissions	= 0x020,
 		TakeOwnership		= 0x040,
 		WriteMetadata		= 0x080,
-		ReadMetadata		= 0x100,
-		ExecuteDocument		= 0x200,
 		All					= 0x3FF,
 		Modify				= WirteData | AppendData | WriteMetadata,
 	}
@@ -114,7 +112,6 @@ namespace LansaRel.Core
 	{
 		ActiveOnly	= 0,
 		Inactive	= 1,
-		All			= 2,
 	}
 
 	public enum eSchemaPropSpecType
@@ -141,7 +138,6 @@ namespace LansaRel.Core
 	{
 		New,
 		AddMinor,
-		AddMajor,
 	}
 
 	public enum eGeneralPermission
@@ -169,12 +165,6 @@ namespace LansaRel.Core
 	public enum eTable
 	{
 		Activity,
-		ActivityLog,
-		Actor,
-		AccessLevel,
-		AccessLevelActor,
-		Document,
-		DocumentVersion,
 	}
 
 	/// <summary>

@@ -93,7 +93,7 @@ namespace LansaRel.Core
         /// <summary>운영체제 제품 ID.</summary>
         private static string windowsProductId;
         /// <summary>운영체제 제품 ID.</summary>
-        internal static string WindowsProductId
+        public static string WindowsProductId
         {
             get
             {

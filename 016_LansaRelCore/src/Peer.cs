@@ -249,6 +249,71 @@ namespace LansaRel.Core
 		#endregion
 
 		/// <summary>
+		/// Reports the move of one stored file: Count files in all, Current of them moved before
+		/// this one; setting Cancel stops the move.
+		/// </summary>
+		public delegate void ChangeStorageProgressEvent(long Count, long Current, string Name, ref bool Cancel);
+
+		/// <summary>
+		/// Moves the file storage of this local peer to path, kept under the account
+		/// username/password when one is given: every stored file is moved, then the instance
+		/// settings name the new folder and account. A cancelled move puts the moved files back and
+		/// keeps the settings.
+		/// </summary>
+		public void ChangeStorage(string path, string username, string password, ChangeStorageProgressEvent progress)
+		{
+			actor.CheckPrivilege(ePrivilege.ManagePeerConfiguration);
+			string oldPath = config.FileStoragePath;
+			path = path.TrimEnd('\\') + "\\";
+			System.IO.Directory.CreateDirectory(path);
+			ArrayList files = fileStorage.GetFileList();
+			ArrayList moved = new ArrayList();
+			bool cancel = false;
+			foreach (string file in files)
+			{
+				if (progress != null)
+					progress(files.Count, moved.Count, file, ref cancel);
+				if (cancel)
+					break;
+				System.IO.File.Move(oldPath + file, path + file);
+				moved.Add(file);
+			}
+			if (cancel)
+			{
+				foreach (string file in moved)
+					System.IO.File.Move(path + file, oldPath + file);
+				return;
+			}
+			config.SetDefinition("FileStoragePath", path);
+			config.FileStorageAccount = username == null || username.Length == 0 ? "" : username + "\n" + password;
+			fileStorage.FileStoragePath = config.FileStoragePath;
+		}
+
+		/// <summary>
+		/// Features added in later versions of the peer's web service.
+		/// </summary>
+		public enum eNewFeature
+		{
+			MultiClient,
+			Checkouts,
+			AceessLevelFlag,
+			AvailabelActors,
+			Listing,
+			Publish,
+			Count,
+			AdvancedRDQL,
+		}
+
+		/// <summary>
+		/// A local peer runs this version and has every feature; a remote peer is not known to
+		/// have any.
+		/// </summary>
+		public bool Supports(eNewFeature feature)
+		{
+			return !isRemote;
+		}
+
+		/// <summary>
 		/// Gives the result columns of numbers and dates their types, so that they sort by value.
 		/// </summary>
 		internal void rdf_OnAddingPredicate(object sender, string predicate, out Type type)
@@ -258,10 +323,9 @@ namespace LansaRel.Core
 			{
 				string ns = Util.GetNamespace(predicate);
 				string propID = Util.GetResourceName(predicate);
-				foreach (string schemaID in schemas.Enum().GetArrayList())
+				foreach (Schema schema in schemas.Enum().GetArrayList())
 				{
-					Schema schema = schemas.Get(schemaID);
-					if (schema != null && string.Compare(schema.Urn, ns, true) == 0)
+					if (string.Compare(schema.Urn, ns, true) == 0)
 					{
 						switch (schema.GetProp(propID).Type)
 						{

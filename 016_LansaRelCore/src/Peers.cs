@@ -39,12 +39,13 @@ namespace LansaRel.Core
                 {
                     IDictionary properties = new Hashtable();
                     properties["name"] = "LansaRelClients";
-                    BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
-                    serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
                     for (int i = Environment.ClientChannelPortRange[0]; ; i++)
                         try
                         {
                             properties["port"] = i;
+                            // A provider serves one channel, so each attempt gets its own.
+                            BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
+                            serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
                             ChannelServices.RegisterChannel(new TcpServerChannel(properties, serverProvider), false);
                             break;
                         }

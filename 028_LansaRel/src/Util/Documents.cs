@@ -4,6 +4,7 @@ using System.Collections;
 
 using LansaRel.Core;
 using LansaRel.Rdf;
+using File = System.IO.File;
 
 namespace LansaRel.Util{
 	public class Documents{
@@ -113,7 +114,7 @@ namespace LansaRel.Util{
 					}
 					if (srcDoc.ID<1) continue;
 
-					ArrayList versions=FilterVersion(srcDoc.EnumVersions(eVersions.File).GetArrayList(),Version);
+					ArrayList versions=FilterVersion(srcDoc.EnumVersions(eVersions.Noraml).GetArrayList(),Version);
 					if (versions.Count==0) continue;
 
 					RDF metadata=null;
@@ -146,7 +147,7 @@ namespace LansaRel.Util{
 				catch(Exception E){
 					if (newDoc!=null){
 						try{
-							newDoc.Delete(eDelete.wholeTree,true);
+							newDoc.Delete(eDelete.Physical,true);
 						}
 						catch{}
 					}
@@ -225,7 +226,7 @@ namespace LansaRel.Util{
 				catch(Exception E){
 					if (newDoc!=null){
 						try{
-							newDoc.Delete(eDelete.wholeTree,true);
+							newDoc.Delete(eDelete.Physical,true);
 						}
 						catch{}
 					}
@@ -249,7 +250,7 @@ namespace LansaRel.Util{
 					}
 					if (srcDoc.ID<1) continue;
 
-					ArrayList versions=FilterVersion(srcDoc.EnumVersions(eVersions.File).GetArrayList(),Version);
+					ArrayList versions=FilterVersion(srcDoc.EnumVersions(eVersions.Noraml).GetArrayList(),Version);
 					if (versions.Count==0) continue;
 
 					foreach (LansaRel.Core.Version version in versions){

@@ -10,6 +10,8 @@ using LansaRel.Rdf;
 using LansaRel.Win32;
 using LansaRel.Win32.AdvApi;
 using LansaRel.Win32.Net;
+using File = System.IO.File;
+using API = LansaRel.Win32.AdvApi.API;
 
 namespace LansaRel.Util
 {
@@ -482,7 +484,7 @@ namespace LansaRel.Util
 						Thread.Sleep(1000); // Wait a sec
 					}
 				}
-				Document d1 = peer.Documents.Add(filePath, this.metadataRdf, wipeMetadata ? eAddDocumentOption.StripMetadata : eAddDocumentOption.SaveAsIs);
+				Document d1 = peer.Documents.Add(filePath, this.metadataRdf, wipeMetadata ? eAddDocumentOption.WipeMetadata : eAddDocumentOption.None);
 				// Several watcher threads append to Files.lst, so each write is serialized on
 				// this. Each line has the form "name:documentId:sha1Base64".
 				lock (this)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 
 using LansaRel.Core;
+using File = System.IO.File;
 
 namespace LansaRel.Util
 {

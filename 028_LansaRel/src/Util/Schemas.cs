@@ -5,6 +5,7 @@ using System.IO;
 using System.Collections;
 
 using LansaRel.Core;
+using File = System.IO.File;
 
 namespace LansaRel.Util
 {

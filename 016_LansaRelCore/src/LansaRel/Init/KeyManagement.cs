@@ -217,22 +217,24 @@ namespace LansaRel.Init
 		}
 
 		/// <summary>
-		/// The key's version must be the major.minor of the given version; only server keys hold
-		/// one.
+		/// The key's version must be the major.minor of the given version: a server key holds it as
+		/// text ("2.2"), a stand-alone key as the number major * 100 + minor (202).
 		/// </summary>
 		public bool IsVersionCompatible(string version)
 		{
-			ServerPK spk = productKey as ServerPK;
-			if (IsEvaluation || spk == null || spk.sVersion == null || version == null)
+			if (IsEvaluation || version == null)
 				return false;
 			string[] mine = version.Split('.');
-			string[] key = spk.sVersion.Split('.');
-			for (int i = 0; i < 2; i++)
-			{
-				if (i >= mine.Length || i >= key.Length || mine[i] != key[i])
-					return false;
-			}
-			return true;
+			if (mine.Length < 2)
+				return false;
+			StandalonePK standalone = productKey as StandalonePK;
+			if (standalone != null)
+				return standalone.iVersion == Convert.ToInt32(mine[0]) * 100 + Convert.ToInt32(mine[1]);
+			ServerPK server = productKey as ServerPK;
+			if (server == null || server.sVersion == null)
+				return false;
+			string[] key = server.sVersion.Split('.');
+			return key.Length >= 2 && key[0] == mine[0] && key[1] == mine[1];
 		}
 	}
 }

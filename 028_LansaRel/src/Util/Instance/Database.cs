@@ -13,6 +13,7 @@ using System.DirectoryServices;
 
 using LansaRel.Core;
 using Microsoft.Win32;
+using Version = System.Version;
 
 #endregion
 
@@ -92,7 +93,7 @@ namespace LansaRel.Util.Instance
 						}
 						else if (cnn is OracleConnection)
 						{
-							((OracleCommand)cmd).Parameters.AddWithValue(param.ParameterName, param.Value);
+							((OracleCommand)cmd).Parameters.Add(param.ParameterName, param.Value);
 						}
 						else
 						{
@@ -426,19 +427,19 @@ namespace LansaRel.Util.Instance
 		private static void UpdateSchema(string connectionString, string schemaID)
 		{
 			ExecuteProcedure(connectionString, "Update_Schema", 
-				new OleDbParameter[]
+				new SqlParameter[]
 					{
-						new OleDbParameter("schemaid_", schemaID),
-						new OleDbParameter("body_", InstanceManager.GetContentString("Schemas." + schemaID + ".rdf"))
+						new SqlParameter("schemaid_", schemaID),
+						new SqlParameter("body_", InstanceManager.GetContentString("Schemas." + schemaID + ".rdf"))
 					});
 		}
 		private static void InsertSchema(string connectionString, string schemaID)
 		{
 			ExecuteProcedure(connectionString, "Insert_Schema", 
-				new OleDbParameter[]
+				new SqlParameter[]
 					{
-						new OleDbParameter("schemaid_", schemaID),
-						new OleDbParameter("body_", InstanceManager.GetContentString("Schemas." + schemaID + ".rdf"))
+						new SqlParameter("schemaid_", schemaID),
+						new SqlParameter("body_", InstanceManager.GetContentString("Schemas." + schemaID + ".rdf"))
 					});
 		}
 
@@ -722,7 +723,7 @@ namespace LansaRel.Util.Instance
 				}
 				else
 				{
-					OracleConnection.ClearAllPools();
+					new Action(() => OracleConnection.ClearAllPools())();
 
 					// Oracle - Drop all sequences and tables
 					ExecuteProcedure(connectionString, "DROP_ALL_SEQ_AND_TABLE", null);
