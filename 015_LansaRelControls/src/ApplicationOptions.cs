@@ -24,12 +24,4 @@ namespace LansaRel.Controls {
 		UPDOWNKEYDROPSLIST  = 32, 
 		RTLREADING          = 64
 	} 
-
-	public enum AllowClose
-	{
-		Ask,
-		AskIfNotFinish,
-		AlwaysAllow,
-		UserPrompt
-	}
 }

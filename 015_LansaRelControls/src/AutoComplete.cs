@@ -27,7 +27,7 @@ namespace LansaRel.Controls
 		{
 			options = 0x23;
 			enumString = new EnumString(values);
-			Type tfd = System.Type.GetTypeFromCLSID(new Guid("{00BB2763-6A77-11D0-A535-00C04FD7D062}"));
+			Type tfd = typeof(ShellAutoComplete); // CLSID_AutoComplete {00BB2763-6A77-11D0-A535-00C04FD7D062}: no COM here, see stubs/AutoComplete
 
 			iautoComplete2 = (LansaRel.Win32.Shell.IAutoComplete2)
 						Activator.CreateInstance(tfd);
@@ -40,7 +40,7 @@ namespace LansaRel.Controls
 		{
 			options = 0x23;
 			enumString = new EnumString(regKeyPath);
-			Type tfd = System.Type.GetTypeFromCLSID(new Guid("{00BB2763-6A77-11D0-A535-00C04FD7D062}"));
+			Type tfd = typeof(ShellAutoComplete); // CLSID_AutoComplete, as above
 
 			iautoComplete2 = (LansaRel.Win32.Shell.IAutoComplete2)
 				Activator.CreateInstance(tfd);

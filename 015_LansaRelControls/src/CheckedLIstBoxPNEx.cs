@@ -32,7 +32,6 @@ namespace LansaRel.Controls
 			}
 		}
 
-		public delegate void ItemCheckPNExHandler(ItemCheckExEventArgs e);
 		private event ItemCheckPNExHandler itemCheck;
 		public event ItemCheckPNExHandler ItemCheck
 		{

@@ -331,7 +331,7 @@ namespace LansaRel.Controls
             // The string fields of both scopes stay null, so StructureToPtr allocates nothing that
             // would need freeing with the buffer.
             Marshal.StructureToPtr(dsopsii0, buffer, false);
-            Marshal.StructureToPtr(dsopsii1, new IntPtr(buffer.ToInt32() + Marshal.SizeOf(dsopsii0)), false);
+            Marshal.StructureToPtr(dsopsii1, new IntPtr(buffer.ToInt64() + Marshal.SizeOf(dsopsii0)), false);
 
             DSOP_INIT_INFO dsopii = new DSOP_INIT_INFO();
 
@@ -364,7 +364,8 @@ namespace LansaRel.Controls
             {
                 Win32.Shell.IDataObject pdo = (Win32.Shell.IDataObject)Marshal.GetObjectForIUnknown(ptrData);
                 ProcessSelectedObjects(pdo);
-                Marshal.ReleaseComObject(pdo);
+                if (Marshal.IsComObject(pdo)) // the object picker stand-in hands over a managed data object
+                    Marshal.ReleaseComObject(pdo);
             }
 			return DialogResult.OK;
         }
@@ -434,7 +435,7 @@ namespace LansaRel.Controls
                     {
                         // The array starts after the two 32-bit counts in DS_SELECTION_LIST, so
                         // the offset is 8 + i * sizeof(DS_SELECTION).
-                        IntPtr pSel = new IntPtr(ptr.ToInt32() + 8 + i * Marshal.SizeOf(typeof(DS_SELECTION)));
+                        IntPtr pSel = new IntPtr(ptr.ToInt64() + 8 + i * Marshal.SizeOf(typeof(DS_SELECTION)));
                         DS_SELECTION ds_selection = (DS_SELECTION)Marshal.PtrToStructure(pSel, typeof(DS_SELECTION));
                         // With WANT_SID_PATH the path carries the SID as hex after '='. A
                         // selection whose path has no '=' falls back to the well-known name table.

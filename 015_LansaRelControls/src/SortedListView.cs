@@ -227,9 +227,9 @@ namespace LansaRel.Controls
 				// The version is looked up once and cached; zero means it has not been read yet.
 				if (comCtl32Version == 0)
 				{
-					ComCtl.DllVersionInfo dllInfo = new ComCtl.DllVersionInfo();
+					Win32.ComCtl.DllVersionInfo dllInfo = new Win32.ComCtl.DllVersionInfo();
 					dllInfo.cbSize = Marshal.SizeOf(dllInfo);
-					ComCtl.API.DllGetVersion(ref dllInfo);
+					Win32.ComCtl.API.DllGetVersion(ref dllInfo);
 					comCtl32Version = dllInfo.dwMajorVersion;
 				}
 

@@ -8,11 +8,13 @@ namespace LansaRel.Controls {
 	public delegate void SortChangedHandler();
 
 	/// <summary>
-	/// Format types for sorting. String is 0 and so is the default.
+	/// Format types for sorting. String is 0 and so is the default. Custom sorts on the sort
+	/// values of ListViewSubItemEx cells.
 	/// </summary>
 	public enum SortedListViewFormatType {
 		String,
 		Numeric,
-		Date
+		Date,
+		Custom
 	}
 }

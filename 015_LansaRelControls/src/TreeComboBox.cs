@@ -2,7 +2,7 @@ namespace LansaRel.Controls {
 	using System;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using LansaRel.Win32;
+	using Win32 = LansaRel.Win32;
 
 	/// <summary>
 	/// Owner-drawn drop-down list. Drawing casts every entry to TreeComboBox.Item, so any other

@@ -209,7 +209,7 @@ namespace LansaRel.Record.Viewer
 			{
 				i.IsDisposalInherited = Convert.ToBoolean(value);
 				if (i.Disposal == null)
-					i.Disposal.Set(1, DisposalData.eOffsetType.Days, DisposalData.eBaseDate.Record);
+					i.Disposal.Set(1, DisposalData.eOffsetType.Day, DisposalData.eBaseDate.Creation);
 			}
 			if (name == "AutoDisposal")
 			{
@@ -219,7 +219,7 @@ namespace LansaRel.Record.Viewer
 			if ((object)treeView1.SelectedNode == (object)treeView1.Nodes["-1"])
 			{
 				// For a specific base date the stored date is shown directly, without calculation.
-				if (data.BaseDate == DisposalData.eBaseDate.Specific)
+				if (data.BaseDate == DisposalData.eBaseDate.Specified)
 				{
 					dtRef = data.Date;
 				}
@@ -251,7 +251,7 @@ namespace LansaRel.Record.Viewer
 				return;
 
 			// OffsetType is reset first, so the inherited-info branch ends up showing Days.
-			disposalView.OffsetType = DisposalData.eOffsetType.Days;
+			disposalView.OffsetType = DisposalData.eOffsetType.Day;
 
 			// A top-level node is either the record node or the info root, and the info root shows
 			// only the placeholder.
@@ -273,7 +273,7 @@ namespace LansaRel.Record.Viewer
 				disposalView.DisposalManager = data.DisposalManager;
 				// SpecifiedDate is set only for a specific base date. Otherwise it keeps the value
 				// from the last node shown.
-				if (data.BaseDate == DisposalData.eBaseDate.Specific)
+				if (data.BaseDate == DisposalData.eBaseDate.Specified)
 				{
 					disposalView.SpecifiedDate = data.Date;
 				}
@@ -291,7 +291,7 @@ namespace LansaRel.Record.Viewer
 					disposalView.OffsetType = i.Disposal.OffsetType;
 					disposalView.BaseDate = i.Disposal.BaseDate;
 					disposalView.DisposalManager = i.Disposal.DisposalManager;
-					if (i.Disposal.BaseDate == DisposalData.eBaseDate.Specific)
+					if (i.Disposal.BaseDate == DisposalData.eBaseDate.Specified)
 					{
 						disposalView.SpecifiedDate = i.Disposal.Date;
 					}

@@ -272,11 +272,11 @@ namespace LansaRel.Record.Viewer {
 			// The duplicate check runs first, so a taken name is reported even if it also holds
 			// invalid characters.
 			if(Parent.lansaRelRecord.Facts[name] != null) {
-				throw new Exception(RC.Messages.DuplicateFact);
+				throw new Exception(LansaRel.Record.RC.Messages.DuplicateFact);
 			}
 			// '/' is on the list, so a typed name cannot place a fact in another folder.
 			if(name.IndexOfAny(invalidFileChars.ToCharArray()) != -1) {
-				throw new Exception(RC.Messages.InvalidCharInFactName + "\n\\/:*?\"<>|");
+				throw new Exception(LansaRel.Record.RC.Messages.InvalidCharInFactName + "\n\\/:*?\"<>|");
 			}
 		}
 

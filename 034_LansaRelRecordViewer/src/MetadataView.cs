@@ -380,8 +380,8 @@ namespace LansaRel.Record.Viewer
 		void AddMetadataToList(Statement stm)
 		{
 			PropertyListView.Item			li			= null;
-			PropertyListView.DataType		type		= PropertyListView.DataType.String;
-			PropertyListView.ControlType	controlType = PropertyListView.ControlType.LineEdit;
+			PropertyListView.DataType		type		= PropertyListView.DataType.Text;
+			PropertyListView.ControlType	controlType = PropertyListView.ControlType.Edit;
 			ArrayList						valueL		= new ArrayList();
 
 			type = (PropertyListView.DataType)stm.Type;
@@ -390,22 +390,22 @@ namespace LansaRel.Record.Viewer
 
 			switch(type)
 			{
-				case PropertyListView.DataType.Datetime:
-					controlType = PropertyListView.ControlType.Calendar;
+				case PropertyListView.DataType.DateTime:
+					controlType = PropertyListView.ControlType.DateTime;
 					if(stm.Value != null && stm.Value.Length > 0)
 						value = DateTime.Parse(stm.Value).ToFileTime().ToString();
 					li = new PropertyListView.Item(stm.PropertyId, value, type, controlType, false, false);
 					break;
 
 	
-				case PropertyListView.DataType.String:
-					controlType = PropertyListView.ControlType.LineEdit;
+				case PropertyListView.DataType.Text:
+					controlType = PropertyListView.ControlType.Edit;
 					value = stm.Value;
 					li = new PropertyListView.Item(stm.PropertyId, value, type, controlType, false, false);
 					break;
 				
-				case PropertyListView.DataType.Boolean:
-					controlType = PropertyListView.ControlType.List;
+				case PropertyListView.DataType.TrueFalse:
+					controlType = PropertyListView.ControlType.DropDownList;
 					// These are the strings bool.ToString gives. YesNo uses localized strings
 					// instead.
 					valueL.Add("True");
@@ -414,24 +414,24 @@ namespace LansaRel.Record.Viewer
 					li = new PropertyListView.Item(stm.PropertyId, value, valueL, type, false, false);
 					break;
 
-				case PropertyListView.DataType.Trinary:
+				case PropertyListView.DataType.Memo:
 					value = stm.Value;
-					controlType = PropertyListView.ControlType.LineEdit;
+					controlType = PropertyListView.ControlType.Edit;
 					li = new PropertyListView.Item(stm.PropertyId, value, type, controlType, false, false);
 					break;
 				
 				case PropertyListView.DataType.YesNo:
-					controlType = PropertyListView.ControlType.List;
-					valueL.Add(RC.YesNo.Yes);
-					valueL.Add(RC.YesNo.No);
+					controlType = PropertyListView.ControlType.DropDownList;
+					valueL.Add(viewWindow.YesText);
+					valueL.Add(viewWindow.NoText);
 					value = stm.Value;
 					li = new PropertyListView.Item(stm.PropertyId, value, valueL, type, false, false);
 					break;
 
-				case PropertyListView.DataType.Integer:
+				case PropertyListView.DataType.Number:
                     
 					int intValue = 0;
-					controlType = PropertyListView.ControlType.IntEditNoBounce;
+					controlType = PropertyListView.ControlType.Edit;
 					
                     // An empty value shows as 0. Text that is not a number makes Convert.ToInt32
                     // throw.
@@ -439,7 +439,7 @@ namespace LansaRel.Record.Viewer
 					    intValue = Convert.ToInt32(stm.Value);
 
                     
-					li = new PropertyListView.Item(stm.PropertyId, intValue, type, controlType, false, false);
+					li = new PropertyListView.Item(stm.PropertyId, intValue.ToString(), type, controlType, false, false);
 					break;
 			}
 			viewWindow.AddItem(li);	

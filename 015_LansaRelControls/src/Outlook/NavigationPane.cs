@@ -226,7 +226,9 @@ namespace LansaRel.Controls.Outlook
 
 			public int DisplayedItemsCount
 			{
-				get{return DisplayedItems.Count;}
+				// Laid out first: Mono fills DisplayedItems only in a layout pass, which comes after
+				// ItemAdded.
+				get{PerformLayout(); return DisplayedItems.Count;}
 			}
 
 			void StackStrip_ItemsChanged(object sender, ToolStripItemEventArgs e)
@@ -847,6 +849,8 @@ namespace LansaRel.Controls.Outlook
 			// stackToolStrip
 			// 
 			this.stackToolStrip.Dock = DockStyle.Bottom;
+			// Set again after Dock: Mono's Dock setter turns the strip back to a horizontal layout.
+			this.stackToolStrip.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
 			this.stackToolStrip.Height = 200;
 			this.stackToolStrip.ImageScalingSize = new Size(24, 24);
 			this.stackToolStrip.ItemClicked += new ToolStripItemClickedEventHandler(toolStrip_ItemClicked);

@@ -1,7 +1,7 @@
 namespace LansaRel.Controls.Utility {
 	using System;
 	using System.Drawing;
-	using LansaRel.Win32;
+	using Win32 = LansaRel.Win32;
 
 	public class SystemResource {
 		public SystemResource() {}

@@ -8,23 +8,23 @@ using System.Drawing;
 using System.Management;
 #endregion
 
-namespace LansaRel.DocumentRecovery.Wizard
+namespace LansaRel.Controls
 {	
 	/// <summary>Summary description for Wizard Base Form.</summary>
 	[DefaultEvent("LoadSteps")]
-	internal class BaseWizard : System.Windows.Forms.Form
+	public partial class BaseWizard : System.Windows.Forms.Form
 	{
 		#region Data
 		private BaseStep				currentStep;
 		private WizardStepDictionary	steps;
-		private System.Windows.Forms.Panel wizardTop;
+		protected System.Windows.Forms.Panel wizardTop;
 		private System.Windows.Forms.Label title;
 		public System.Windows.Forms.Button cancel;
-		private System.Windows.Forms.Button back;
+		protected System.Windows.Forms.Button back;
 		public System.Windows.Forms.Button next;
-		private System.Windows.Forms.Panel panelStep;
-		private LineFrame topLine;
-		private LineFrame bottomLine;
+		protected System.Windows.Forms.Panel panelStep;
+		private EtchedLine topLine;
+		private EtchedLine bottomLine;
 		private System.ComponentModel.Container components;
 		private bool shutdown; // set when the session is ending
 		private System.Collections.Specialized.StringCollection InstallStates =
@@ -49,9 +49,19 @@ namespace LansaRel.DocumentRecovery.Wizard
 			UNC_Network_Drive
 		}
 
+		/// <summary>
+		/// How the shown step was reached; Back only through MoveBack, every other move is Forward.
+		/// </summary>
+		public enum StepDirection
+		{
+			Forward,
+			Back
+		}
+		private StepDirection direction = StepDirection.Forward;
+
 		private string firstStep = "";
 		protected string firstButtonText = "Finish";
-		private LansaRel.DocumentRecovery.Wizard.AllowClose allowClose = LansaRel.DocumentRecovery.Wizard.AllowClose.AlwaysAllow;
+		private LansaRel.Controls.AllowClose allowClose = LansaRel.Controls.AllowClose.AlwaysAllow;
 
 		#endregion
 
@@ -91,8 +101,8 @@ namespace LansaRel.DocumentRecovery.Wizard
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(BaseWizard));
 			this.wizardTop = new System.Windows.Forms.Panel();
 			this.title = new System.Windows.Forms.Label();
-			this.topLine = new LineFrame();
-			this.bottomLine = new LineFrame();
+			this.topLine = new EtchedLine();
+			this.bottomLine = new EtchedLine();
 			this.cancel = new System.Windows.Forms.Button();
 			this.back = new System.Windows.Forms.Button();
 			this.next = new System.Windows.Forms.Button();
@@ -251,6 +261,16 @@ namespace LansaRel.DocumentRecovery.Wizard
 		}
 
 		[Category("Wizard"), 
+		DefaultValue(true), 
+		Browsable(true), 
+		Description("Gets/Sets whether the cancel button will be enabled")]
+		public bool CancelEnabled
+		{
+			get { return this.cancel.Enabled; }
+			set	{ this.cancel.Enabled = value; }
+		}
+
+		[Category("Wizard"), 
 		DefaultValue(""), 
 		Browsable(true), 
 		Description("Gets/Sets the name of the first step of the wizard")]
@@ -262,10 +282,10 @@ namespace LansaRel.DocumentRecovery.Wizard
 		}
 
 		[Category("Wizard"), 
-		DefaultValue(LansaRel.DocumentRecovery.Wizard.AllowClose.AlwaysAllow), 
+		DefaultValue(LansaRel.Controls.AllowClose.AlwaysAllow), 
 		Browsable(true), 
 		Description("Gets/Sets the kind of closing allowed")]
-		public LansaRel.DocumentRecovery.Wizard.AllowClose AllowClose
+		public LansaRel.Controls.AllowClose AllowClose
 		{
 			get { return allowClose; }
 			set { this.allowClose = value; }
@@ -287,6 +307,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 
 		public void MoveBack()
 		{
+			this.direction = StepDirection.Back;
 			if (this.currentStep != null)
 				this.SetCurrentStep( this.currentStep.PreviousStep );
 		}
@@ -415,7 +436,8 @@ namespace LansaRel.DocumentRecovery.Wizard
 
 			this.OnPreviousStepChanged (null, EventArgs.Empty);
 			this.OnNextStepChanged	(null, EventArgs.Empty);	
-			this.currentStep.FireShowEvent();
+			this.currentStep.FireShowEvent(new ShowStepEventArgs(this.direction));
+			this.direction = StepDirection.Forward;
 		}
 
 		#region Event Handlers
@@ -487,7 +509,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			// The Cancel button's DialogResult has already set the form's DialogResult before this
 			// handler runs. Resetting it to None keeps a modal wizard open, and the CancelClicked
 			// handlers decide what happens next.
-			if (allowClose == LansaRel.DocumentRecovery.Wizard.AllowClose.AskCancelThread)
+			if (allowClose == LansaRel.Controls.AllowClose.AskCancelThread)
 			{
 				this.DialogResult = DialogResult.None;
 				OnCancelClicked(EventArgs.Empty);
@@ -518,7 +540,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 
 			// This runs after the finish handlers, so a later close never prompts, whatever
 			// AllowClose was.
-			this.allowClose = LansaRel.DocumentRecovery.Wizard.AllowClose.AlwaysAllow;
+			this.allowClose = LansaRel.Controls.AllowClose.AlwaysAllow;
 		}
 
 		private static object loadSteps = new object();
@@ -578,20 +600,26 @@ namespace LansaRel.DocumentRecovery.Wizard
 		}
 		protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
 		{
+			// The current step hears of the close before any prompt and of the outcome after it.
+			if (this.currentStep != null)
+				this.currentStep.FireBeforeClosingStep(e);
 			// AskCancelThread has no case here, so closing in that mode never prompts.
 			switch (this.AllowClose)
 			{
-				case LansaRel.DocumentRecovery.Wizard.AllowClose.AlwaysAllow:
+				case LansaRel.Controls.AllowClose.AlwaysAllow:
 					break;
-				case LansaRel.DocumentRecovery.Wizard.AllowClose.AskIfNotFinish:
+				case LansaRel.Controls.AllowClose.AskIfNotFinish:
 					// The prompt is skipped once the current step's NextStep is "FINISHED".
 					if (!this.IsFinish)
 						e.Cancel = !AskToClose();
 					break;
-				case LansaRel.DocumentRecovery.Wizard.AllowClose.Ask:
+				case LansaRel.Controls.AllowClose.Ask:
 					e.Cancel = !AskToClose();
 					break;
 			}
+			base.OnClosing(e);
+			if (this.currentStep != null)
+				this.currentStep.FireAfterClosingStep(e);
 		}
 
 		/// <summary>

@@ -1,17 +1,16 @@
 using System;
 using System.Drawing;
-using LansaRel.Core;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Security.Permissions;
 
-namespace LansaRel.DocumentRecovery.Wizard
+namespace LansaRel.Controls
 {
 	/// <summary>
 	/// Summary description for BaseStep.
 	/// </summary>
 	[DefaultEvent("ShowStep")]
-	internal class BaseStep : System.Windows.Forms.UserControl
+	public class BaseStep : System.Windows.Forms.UserControl
 	{
 		/// <summary>
 		/// Keys into the control's Events list, so each event costs storage only once a handler is
@@ -23,6 +22,8 @@ namespace LansaRel.DocumentRecovery.Wizard
 		static private object showStep				= new object();
 		static private object resetStep				= new object();
 		static private object validateStep			= new object();
+		static private object beforeClosingStep		= new object();
+		static private object afterClosingStep		= new object();
 
 		/// <summary>
 		/// Sentinel NextStep value; IsFinished compares against it, so no real step may use this
@@ -105,6 +106,16 @@ namespace LansaRel.DocumentRecovery.Wizard
 				title = value;
 				OnStepTitleChanged(EventArgs.Empty);
 			}
+		}
+		[
+		Category("Wizard Step"),
+		Browsable(true),
+		Description("Gets/Sets the text of the description label at the top of the step")
+		]
+		public string StepDescription
+		{
+			get { return Description.Text; }
+			set { Description.Text = value; }
 		}
 		[
 		Category("Wizard Step"),
@@ -263,15 +274,15 @@ namespace LansaRel.DocumentRecovery.Wizard
 		Browsable(true),
 		Description("Fired every time the step is shown in the wizard")
 		]
-		public event EventHandler ShowStep
+		public event ShowStepEventHandler ShowStep
 		{
 			add {Events.AddHandler(showStep, value);}
 			remove {Events.RemoveHandler(showStep, value);}
 		}
 
-		protected virtual void OnShowStep(EventArgs e)
+		protected virtual void OnShowStep(ShowStepEventArgs e)
 		{
-			EventHandler eh = (EventHandler)Events[showStep];
+			ShowStepEventHandler eh = (ShowStepEventHandler)Events[showStep];
 			if ( eh != null ) eh(this, e);
 		}
 
@@ -311,6 +322,28 @@ namespace LansaRel.DocumentRecovery.Wizard
 		{
 			CancelEventHandler eh = (CancelEventHandler)Events[validateStep];
 			if ( eh != null ) eh(this, e);
+		}
+
+		[
+		Category("Wizard Step"),
+		Browsable(true),
+		Description("Fired when the wizard is about to close, before any close prompt")
+		]
+		public event CancelEventHandler BeforeClosingStep
+		{
+			add {Events.AddHandler(beforeClosingStep, value);}
+			remove {Events.RemoveHandler(beforeClosingStep, value);}
+		}
+
+		[
+		Category("Wizard Step"),
+		Browsable(true),
+		Description("Fired after the close prompts; Cancel tells whether the wizard stays open")
+		]
+		public event CancelEventHandler AfterClosingStep
+		{
+			add {Events.AddHandler(afterClosingStep, value);}
+			remove {Events.RemoveHandler(afterClosingStep, value);}
 		}
 		#endregion
 
@@ -376,9 +409,21 @@ namespace LansaRel.DocumentRecovery.Wizard
 		#endregion
 
 		#region Internal helper methods
-		internal void FireShowEvent()
+		internal void FireShowEvent(ShowStepEventArgs e)
 		{
-			OnShowStep(EventArgs.Empty);
+			OnShowStep(e);
+		}
+
+		internal void FireBeforeClosingStep(CancelEventArgs e)
+		{
+			CancelEventHandler eh = (CancelEventHandler)Events[beforeClosingStep];
+			if ( eh != null ) eh(this, e);
+		}
+
+		internal void FireAfterClosingStep(CancelEventArgs e)
+		{
+			CancelEventHandler eh = (CancelEventHandler)Events[afterClosingStep];
+			if ( eh != null ) eh(this, e);
 		}
 
 		internal void FireResetStepEvent()

@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using LansaRel.Controls;
+using LansaRel.Controls.Outlook;
+using LansaRel.Record;
+using LansaRel.Record.Viewer;
+using Microsoft.Win32;
+using Xunit;
+
+namespace LansaRel.Tests
+{
+    public class ControlsTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "controls-" + Guid.NewGuid().ToString("N"));
+
+        public ControlsTests()
+        {
+            Directory.CreateDirectory(dir);
+            // The viewer finds its icons under the install root named in the registry (build/).
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\TORTEZA\LansaRel\InstallRoot"))
+                if (key.GetValue("Path") == null)
+                    key.SetValue("Path", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/")));
+        }
+
+        public void Dispose() { Directory.Delete(dir, true); }
+
+        static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T ?? Find<T>(c);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void RecordEditedInViewerSavesAndReloads()
+        {
+            string path = Path.Combine(dir, "r.fsrc"), doc = Path.Combine(dir, "a.txt");
+            File.WriteAllText(doc, "hello");
+            var record = new LansaRelRecord();
+            record.Files.Add(doc, "a.txt", true, "first");
+            record.Metadata.Add("UserDefined", "Title", "Draft", Statement.eType.Text);
+            record.Save(path);
+            record.Close();
+
+            using (var form = new Form())
+            {
+                var view = new LansaRelRecordView(path);
+                form.Controls.Add(view);
+                form.Show();
+                Find<NavigationPane>(view).SelectedIndex = 3; // Classification
+                Find<MetadataView>(view).StatementCollection["UserDefined", "Title"].Value = "Final";
+                Assert.True(view.IsChanged);
+                view.Save();
+                view.Close(false);
+            }
+
+            var reloaded = new LansaRelRecord();
+            reloaded.Load(path);
+            Assert.Equal("Final", reloaded.Metadata["UserDefined", "Title"].Value);
+            Assert.Single(reloaded.Files);
+            reloaded.Close();
+        }
+
+        class ClickableList : SortedListView
+        {
+            public void ClickColumn(int column) { OnColumnClick(new ColumnClickEventArgs(column)); }
+        }
+
+        [Fact]
+        public void SortedListSortsByClickedColumn()
+        {
+            using (var form = new Form())
+            {
+                var list = new ClickableList { View = View.Details };
+                list.Columns.Add("Name");
+                list.Columns.Add("Size");
+                list.SetColumnsFormat(new[] { SortedListViewFormatType.String, SortedListViewFormatType.Numeric });
+                foreach (var row in new[] { new[] { "b", "20" }, new[] { "a", "100" }, new[] { "c", "3" } })
+                    list.Items.Add(new ListViewItem(row));
+                form.Controls.Add(list);
+                form.Show();
+
+                list.ClickColumn(1);
+                Assert.Equal(new[] { "c", "b", "a" }, Names(list));
+                list.ClickColumn(1); // the same column again sorts the other way
+                Assert.Equal(new[] { "a", "b", "c" }, Names(list));
+                list.ClickColumn(0);
+                Assert.Equal(new[] { "a", "b", "c" }, Names(list));
+            }
+        }
+
+        static string[] Names(ListView list)
+        {
+            var names = new string[list.Items.Count];
+            for (int i = 0; i < names.Length; i++) names[i] = list.Items[i].Text;
+            return names;
+        }
+
+        class TestWizard : BaseWizard
+        {
+            public TestWizard()
+            {
+                FirstStepName = "One";
+                LoadSteps += delegate
+                {
+                    AddStep("One", new BaseStep { StepTitle = "one", NextStep = "Two" });
+                    AddStep("Two", new BaseStep { StepTitle = "two", PreviousStep = "One", NextStep = BaseStep.FinishStep });
+                };
+            }
+        }
+
+        [Fact]
+        public void WizardMovesNextAndBackBetweenSteps()
+        {
+            using (var wizard = new TestWizard())
+            {
+                wizard.Show();
+                Assert.Equal("one", wizard.Title);
+                Assert.False(wizard.BackEnabled);
+
+                BaseWizard.StepDirection shown = BaseWizard.StepDirection.Back;
+                wizard.GetStep("Two").ShowStep += (s, e) => shown = e.Direction;
+                wizard.next.PerformClick();
+                Assert.Equal("two", wizard.Title);
+                Assert.Equal(BaseWizard.StepDirection.Forward, shown);
+                Assert.True(wizard.BackEnabled);
+
+                wizard.GetStep("One").ShowStep += (s, e) => shown = e.Direction;
+                wizard.MoveBack();
+                Assert.Equal("one", wizard.Title);
+                Assert.Equal(BaseWizard.StepDirection.Back, shown);
+                wizard.AllowClose = AllowClose.AlwaysAllow;
+            }
+        }
+    }
+}
