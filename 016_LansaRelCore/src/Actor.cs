@@ -27,9 +27,13 @@ namespace LansaRel.Core
 		/// <summary>SIDs of the groups of the logged-on user.</summary>
 		public Enumerator userGroups = new Enumerator();
 		/// <summary>The actor's own Allowed mask.</summary>
-		internal int pureAllowed;
+		public int pureAllowed;
 		/// <summary>The actor's own Denied mask.</summary>
-		internal int pureDenied;
+		public int pureDenied;
+		/// <summary>Allowed masks of the actor and its groups together.</summary>
+		public int allowed;
+		/// <summary>Denied masks of the actor and its groups together.</summary>
+		public int denied;
 
 		public string ID { get { return id; } }
 		public string GlobalID { get { return globalID; } }
@@ -43,6 +47,15 @@ namespace LansaRel.Core
 		public string FullName
 		{
 			get { return domain == null || domain.Length == 0 ? name : domain + "\\" + name; }
+		}
+
+		/// <summary>
+		/// The user principal name ("domain\\name" form outside the own domain); empty for local
+		/// and builtin accounts.
+		/// </summary>
+		public string UPN
+		{
+			get { return ActorLAN.GetUPN(domain, globalID); }
 		}
 
 		/// <summary>
@@ -226,7 +239,7 @@ namespace LansaRel.Core
 
 			DataRow[] rows;
 			cmd.ExecQuery("SELECT ACRID, Allowed, Denied FROM Actor WHERE ACRID IN (" + ids + ")", out rows);
-			int allowed = 0, denied = 0;
+			allowed = denied = 0;
 			pureAllowed = pureDenied = 0;
 			foreach (DataRow row in rows)
 			{

@@ -249,6 +249,46 @@ namespace LansaRel.Core
 		#endregion
 
 		/// <summary>
+		/// True while the instance's file storage service answers on its port.
+		/// </summary>
+		public bool Status
+		{
+			get
+			{
+				try
+				{
+					using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+					{
+						client.Connect("localhost", config.FileStoragePort);
+						return true;
+					}
+				}
+				catch (System.Net.Sockets.SocketException)
+				{
+					return false;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Starts the instance's services (fshost processes).
+		/// </summary>
+		public void Start()
+		{
+			actor.CheckPrivilege(ePrivilege.ManagePeerConfiguration);
+			new ApplicationInstances().Start(name);
+		}
+
+		/// <summary>
+		/// Stops the instance's services that this process started.
+		/// </summary>
+		public void Stop()
+		{
+			actor.CheckPrivilege(ePrivilege.ManagePeerConfiguration);
+			new ApplicationInstances().Stop(name);
+		}
+
+		/// <summary>
 		/// Reports the move of one stored file: Count files in all, Current of them moved before
 		/// this one; setting Cancel stops the move.
 		/// </summary>

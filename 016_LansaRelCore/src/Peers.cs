@@ -198,6 +198,14 @@ namespace LansaRel.Core
             }
         }
 
+        /// <summary>
+        /// The instance opened as the current user.
+        /// </summary>
+        public static Peer Get(string instanceName)
+        {
+            return Get(instanceName, eActorType.User, null, null);
+        }
+
         public static Peer Get(string url, string space, string username, string password)
         {
             try

@@ -642,8 +642,8 @@ namespace LansaRel.Core
 			}
 
 			/// <summary>
-			/// " FROM ... WHERE ..." over the subjects (alias d) with one join of RDF_Statement per
-			/// variable (v0, v1, ...); IsNull variables are outer joins.
+			/// " FROM ... WHERE ..." over the subjects (alias d) with one outer join of RDF_Statement
+			/// per variable (v0, v1, ...).
 			/// </summary>
 			internal string FromSql(RdfDB db, DBCommand dbCommand, ArrayList args)
 			{
@@ -660,7 +660,9 @@ namespace LansaRel.Core
 				{
 					string predicate = Predicate((string)Vars[i]);
 					int predicateID = db.FindPredicateID(dbCommand, Util.GetNamespace(predicate), Util.GetResourceName(predicate));
-					sql.Append(NullVars.Contains(Vars[i]) ? " LEFT OUTER JOIN" : " INNER JOIN");
+					// A subject lacking the property still counts: its variable is NULL, which
+					// IsNull tests and every other condition fails.
+					sql.Append(" LEFT OUTER JOIN");
 					sql.AppendFormat(" RDF_Statement v{0} ON v{0}.Subject = d.Subject AND v{0}.PredicateID = {1}", i, Param(args, predicateID));
 				}
 

@@ -7,7 +7,6 @@ using LansaRel.Rdf;
 using LansaRel.Events;
 using LansaRel.Core;
 using LansaRel.Util;
-using RC = LansaRel.Explorer.Properties.Resources;
 
 namespace LansaRel.Explorer
 {

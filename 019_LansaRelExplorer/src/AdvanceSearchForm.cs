@@ -17,9 +17,9 @@ namespace LansaRel.Explorer
     public class AdvanceSearchForm : System.Windows.Forms.Form
     {
         private MainMenu mainMenuASrch;
-        private MenuItem menuItemOpen;
-        private MenuItem menuItemSave;
-        private MenuItem menuItemExit;
+        private System.Windows.Forms.MenuItem menuItemOpen;
+        private System.Windows.Forms.MenuItem menuItemSave;
+        private System.Windows.Forms.MenuItem menuItemExit;
         private Label labelLocatedIn;
         private TreeComboBox comboBoxLocation;
         private TabPage tabPageGeneral;
@@ -72,7 +72,7 @@ namespace LansaRel.Explorer
         private Button buttonCancel;
         private CheckBox checkBoxAttributes;
         private TextBox textBoxAttribute;
-        private ContextMenu contextMenuAttribute;
+        private System.Windows.Forms.ContextMenu contextMenuAttribute;
         private GroupBox groupBox2;
         private GroupBox groupBox1;
         private GroupBox groupBox3;
@@ -83,10 +83,10 @@ namespace LansaRel.Explorer
         private TextBox textBoxValueTo;
         private DateTimePicker dtPickerValueTo;
         private DateTimePicker dtPickerValueFrom;
-        private MenuItem menuItemFile;
-        private MenuItem menuItemHelp;
-        private MenuItem menuItemHelpTopics;
-        private MenuItem menuItem2;
+        private System.Windows.Forms.MenuItem menuItemFile;
+        private System.Windows.Forms.MenuItem menuItemHelp;
+        private System.Windows.Forms.MenuItem menuItemHelpTopics;
+        private System.Windows.Forms.MenuItem menuItem2;
         private GroupBox groupBox4;
 
         private EPeer ePeer { get { return EPeers.GetPeer(searchData.PeerIdx); } }
@@ -298,7 +298,7 @@ namespace LansaRel.Explorer
             this.menuItemExit.Click += new EventHandler(this.menuItemExit_Click);
 
             this.menuItemHelp.Index = 1;
-            this.menuItemHelp.MenuItems.AddRange(new MenuItem[] {
+            this.menuItemHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
                 this.menuItemHelpTopics});
             this.menuItemHelp.Text = "&Help";
 
@@ -975,9 +975,9 @@ namespace LansaRel.Explorer
             if (comboBoxStatus.Items.Count == 0)
             {
                 comboBoxStatus.Items.Add(RC.SearchDialog.AllStatus);
-                comboBoxStatus.Items.Add(eEnums.Get(eDocumentStatus.WorkingDraft));
-                comboBoxStatus.Items.Add(eEnums.Get(eDocumentStatus.Released));
-                comboBoxStatus.Items.Add(eEnums.Get(eDocumentStatus.Archived));
+                comboBoxStatus.Items.Add(eEnums.Get(eDocumentStatus.CheckedIn));
+                comboBoxStatus.Items.Add(eEnums.Get(eDocumentStatus.CheckedOut));
+                comboBoxStatus.Items.Add(eEnums.Get(eDocumentStatus.Finalized));
             }
             // DocStatus -1 means any status and maps to index 0. The items must stay in this order
             // for the +1 and -1 mapping in UpdateSearchData to hold.
@@ -994,7 +994,7 @@ namespace LansaRel.Explorer
             int[] order = new int[nbSchema];
             foreach (ESchema schema1 in ePeer.Schemas)
             {
-                if (schema1.Type == eSchemaType.MetaSchema || schema1.ID == "File")
+                if (schema1.Type == eSchemaType.Internal || schema1.ID == "File")
                     continue;
                 sorted[s] = schema1;
                 // Sort key: an explicit DisplayOrder is used as is, an unset well-known schema
@@ -1003,7 +1003,7 @@ namespace LansaRel.Explorer
                 // new s. For example, a custom schema with no order first, a schema with order 5
                 // second and an unset well-known one third give 101, 5 and 200, and sort as
                 // second, first, third.
-                if (schema1.DisplayOrder == -1 && schema1.Type == eSchemaType.WellKnown)
+                if (schema1.DisplayOrder == -1 && schema1.Type == eSchemaType.System)
                     order[s++] = 200;
                 else
                     order[s++] = (schema1.DisplayOrder == -1 ? (100 + s) : schema1.DisplayOrder);
@@ -1185,7 +1185,7 @@ namespace LansaRel.Explorer
                 object oToValue = textBoxValueTo.Text;
                 // Date conditions store DateTime values from the pickers in place of the text
                 // boxes.
-                if (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type == eSchemaPropSpecType.Date)
+                if (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type == eSchemaPropSpecType.DateTime)
                 {
                     oValue = dtPickerValueFrom.Value;
                     oToValue = dtPickerValueTo.Value;
@@ -1224,7 +1224,7 @@ namespace LansaRel.Explorer
             textBoxAttribute.Text = crit.AttributeStringLabel;
             comboBoxAttCondition.SelectedIndex = crit.Condition.Index;
             comboBoxAttCondition.Enabled = buttonAddToList.Enabled = true;
-            if (crit.PropType == eSchemaPropSpecType.Date)
+            if (crit.PropType == eSchemaPropSpecType.DateTime)
             {
                 if (crit.Condition.HasValue)
                     dtPickerValueFrom.Value = (DateTime)crit.Value;
@@ -1575,9 +1575,9 @@ namespace LansaRel.Explorer
             comboBoxAttCondition.Select();
             // Text types use the text boxes and dates use the pickers. The unused "from" control
             // and the other kind's "to" control are hidden.
-            Control CtrlToActivate = (currentType == eSchemaPropSpecType.Date) ? dtPickerValueFrom : textBoxValue;
-            Control CtrlToDeactivate = (currentType == eSchemaPropSpecType.Date) ? textBoxValue : dtPickerValueFrom;
-            Control CtrlToToDeactivate = (currentType == eSchemaPropSpecType.Date) ? textBoxValueTo : dtPickerValueTo;
+            Control CtrlToActivate = (currentType == eSchemaPropSpecType.DateTime) ? dtPickerValueFrom : textBoxValue;
+            Control CtrlToDeactivate = (currentType == eSchemaPropSpecType.DateTime) ? textBoxValue : dtPickerValueFrom;
+            Control CtrlToToDeactivate = (currentType == eSchemaPropSpecType.DateTime) ? textBoxValueTo : dtPickerValueTo;
             CtrlToActivate.Visible = true;
             CtrlToDeactivate.Visible = CtrlToToDeactivate.Visible = false;
             textBoxValue.Text = textBoxValueTo.Text = "";
@@ -1587,9 +1587,9 @@ namespace LansaRel.Explorer
         private bool ValidateValues()
         {
             bool result = true;
-            Control CtrlToActivate = (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type == eSchemaPropSpecType.Date)
+            Control CtrlToActivate = (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type == eSchemaPropSpecType.DateTime)
                             ? dtPickerValueFrom : textBoxValue;
-            Control CtrlToActivateTo = (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type == eSchemaPropSpecType.Date)
+            Control CtrlToActivateTo = (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type == eSchemaPropSpecType.DateTime)
                                          ? dtPickerValueTo : textBoxValueTo;
             // A required value left empty fails. Date pickers always have text, so for dates only
             // the numeric check below can matter, and it does not apply to them.
@@ -1598,7 +1598,7 @@ namespace LansaRel.Explorer
             {
                 result = false;
             }
-            else if (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type == eSchemaPropSpecType.Numeric)
+            else if (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type == eSchemaPropSpecType.Number)
             {
                 // Numbers are parsed with the current culture. Any parse failure makes the values
                 // invalid.
@@ -1687,9 +1687,9 @@ namespace LansaRel.Explorer
         {
             CriteriaCondition crit = ((CriteriaCondition)comboBoxAttCondition.SelectedItem);
 
-            Control CtrlToActivate = (crit.Type == eSchemaPropSpecType.Date)
+            Control CtrlToActivate = (crit.Type == eSchemaPropSpecType.DateTime)
                             ? dtPickerValueFrom : textBoxValue;
-            Control CtrlToActivateTo = (crit.Type == eSchemaPropSpecType.Date)
+            Control CtrlToActivateTo = (crit.Type == eSchemaPropSpecType.DateTime)
                 ? dtPickerValueTo : textBoxValueTo;
 
             // Conditions without a value disable the first field. The second field and the "and"
@@ -1747,7 +1747,7 @@ namespace LansaRel.Explorer
             // Numeric conditions accept only digits and control keys such as backspace. Pasted
             // text is checked again in textBoxValue_TextChanged.
             if (((CriteriaCondition)comboBoxAttCondition.SelectedItem).Type ==
-                eSchemaPropSpecType.Numeric)
+                eSchemaPropSpecType.Number)
                 if (!Char.IsDigit(e.KeyChar) && !Char.IsControl(e.KeyChar)) e.Handled = true;
 
         }
@@ -1763,7 +1763,7 @@ namespace LansaRel.Explorer
 
                 // Only digits count as numeric here, so a sign or a decimal separator keeps Add
                 // disabled.
-                if (result && curCond.Type == eSchemaPropSpecType.Numeric)
+                if (result && curCond.Type == eSchemaPropSpecType.Number)
                 {
                     for (int x = 0; x < textBoxValue.Text.Length; x++)
                     {
@@ -1775,7 +1775,7 @@ namespace LansaRel.Explorer
                 if (result && curCond.HasToValue)
                 {
                     result = result && textBoxValueTo.Text != "";
-                    if (result && curCond.Type == eSchemaPropSpecType.Numeric)
+                    if (result && curCond.Type == eSchemaPropSpecType.Number)
                     {
                         for (int x = 0; x < textBoxValueTo.Text.Length; x++)
                         {
@@ -1797,7 +1797,7 @@ namespace LansaRel.Explorer
         /// Menu item that carries the attribute it selects. OnAttMenuClick reads it from the
         /// sender.
         /// </summary>
-        internal class AttributeMenuItem : MenuItem
+        internal class AttributeMenuItem : System.Windows.Forms.MenuItem
         {
             private AttributeItem attItem;
 

@@ -11,7 +11,6 @@ using LansaRel.Win32;
 
 namespace LansaRel.Explorer
 {
-	public delegate void ChangeApplied();
 
 	public class AdvanceSecurityForm : System.Windows.Forms.Form
 	{
@@ -684,7 +683,7 @@ namespace LansaRel.Explorer
 			{
 				Actor actor = ePeer.Peer.Actors.GetInfo(((DirectoryObjectPicker.ObjectInfo) dlg.SelectedObjects[0]).SID);
 
-				EditPermissionEntryForm enpForm = new EditPermissionEntryForm(ePeer, actor.ID, actor.DisplayName, 0, 0, false, this.hasChangePermmision);
+				EditPermissionEntryForm enpForm = new EditPermissionEntryForm(ePeer, actor.ID, actor.FullName, 0, 0, false, this.hasChangePermmision);
 				enpForm.Text = RC.PermissionEntryDialog.Title + this.docsName;
 
 				if(enpForm.ShowDialog() == DialogResult.OK && enpForm.Changed)
@@ -847,7 +846,7 @@ namespace LansaRel.Explorer
 			try
 			{
 				this.currentOwner = this.ePeer.Peer.Actors.GetInfo(this.document.Owner);
-				this.textBoxCurrentOwner.Text = this.currentOwner.DisplayName;
+				this.textBoxCurrentOwner.Text = this.currentOwner.FullName;
 				foreach(Document doc in this.documents)
 				{
 					// When the documents have different owners, placeholder text is shown instead
@@ -885,7 +884,7 @@ namespace LansaRel.Explorer
 					foreach(string actorID in ownersCount.Keys)
 					{
 						Actor actor = this.ePeer.Peer.Actors.GetInfo(actorID);
-						ListViewItem item = new ListViewItem(actor.DisplayName, actor.Type == eActorType.Group ? 1 : 0);
+						ListViewItem item = new ListViewItem(actor.FullName, actor.Type == eActorType.Group ? 1 : 0);
 						item.Tag = actor;
 						this.listViewOwners.Items.Add(item);
 					}
@@ -982,8 +981,8 @@ namespace LansaRel.Explorer
 
 								Actor actor = this.ePeer.Peer.Actors.GetInfo(actorID);
 								this.ePeer.Peer.DocumentSpace.GetPermission(actorID, ref allow, ref disAllow);
-								this.AddPermissionEntry(true, actor.ID, actor.DisplayName, true, allow);
-								this.AddPermissionEntry(false, actor.ID, actor.DisplayName, true, disAllow);
+								this.AddPermissionEntry(true, actor.ID, actor.FullName, true, allow);
+								this.AddPermissionEntry(false, actor.ID, actor.FullName, true, disAllow);
 							}
 						}
 					}
@@ -1004,7 +1003,7 @@ namespace LansaRel.Explorer
 					foreach(Document doc in this.documents)
 						doc.SetOwner(newOwner.ID);
 					
-					this.textBoxCurrentOwner.Text = newOwner.DisplayName;
+					this.textBoxCurrentOwner.Text = newOwner.FullName;
 				}
 			}
 			catch(Exception ex)

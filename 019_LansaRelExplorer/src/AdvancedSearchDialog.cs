@@ -3,6 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Data;
 using System.IO;
+using File = System.IO.File;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -12,6 +13,7 @@ using System.Xml;
 using LansaRel.Core;
 using LansaRel.Controls;
 using LansaRel.Win32;
+using Shell = LansaRel.Win32.Shell;
 using LansaRel.Explorer;
 
 namespace LansaRel.Explorer
@@ -96,7 +98,7 @@ namespace LansaRel.Explorer
 				{
 					// Text-like properties use condition index 0 for Like, 1 for Equal, 2 for
 					// NotLike and 3 for IsNull. Any unknown index is treated as Equal.
-					if (cItem.PropType == eSchemaPropSpecType.Boolean || cItem.PropType == eSchemaPropSpecType.VString)
+					if (cItem.PropType == eSchemaPropSpecType.Memo || cItem.PropType == eSchemaPropSpecType.Text)
 					{
 						switch(cItem.Condition.Index)
 						{
@@ -116,7 +118,7 @@ namespace LansaRel.Explorer
 
 					// Index 0 matches the true value and any other index matches the false one.
 					// YesNo properties store "Yes"/"No", and Bool properties store "True"/"False".
-					if (cItem.PropType == eSchemaPropSpecType.YesNo || cItem.PropType == eSchemaPropSpecType.Bool)
+					if (cItem.PropType == eSchemaPropSpecType.YesNo || cItem.PropType == eSchemaPropSpecType.TrueFalse)
 					{
 						if (cItem.Condition.Index == 0)
 							rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, (cItem.PropType == eSchemaPropSpecType.YesNo ? "Yes" : "True"), RDQLCond.Equal);
@@ -126,7 +128,7 @@ namespace LansaRel.Explorer
 						continue;
 					}
 
-					if (cItem.PropType == eSchemaPropSpecType.Int)
+					if (cItem.PropType == eSchemaPropSpecType.Number)
 					{
 						switch(cItem.Condition.Index)
 						{
@@ -170,7 +172,7 @@ namespace LansaRel.Explorer
 
 					// File-time values are compared as FILETIME numbers, using local time
 					// converted through ToFileTime.
-					if (cItem.PropType == eSchemaPropSpecType.FileTime)
+					if (cItem.PropType == eSchemaPropSpecType.DateTime)
 					{
 						switch(cItem.Condition.Index)
 						{
@@ -582,10 +584,10 @@ namespace LansaRel.Explorer
 					fromStr = toStr = "";
 
 					if (ci.Condition.HasValue)
-						fromStr = ci.PropType == eSchemaPropSpecType.FileTime ? ((DateTime)ci.Value).ToFileTime().ToString() : ci.Value.ToString();
+						fromStr = ci.PropType == eSchemaPropSpecType.DateTime ? ((DateTime)ci.Value).ToFileTime().ToString() : ci.Value.ToString();
 
 					if (ci.Condition.HasToValue)
-						toStr = (ci.PropType == eSchemaPropSpecType.FileTime ? ((DateTime)ci.ToValue).ToFileTime().ToString() : ci.ToValue.ToString());
+						toStr = (ci.PropType == eSchemaPropSpecType.DateTime ? ((DateTime)ci.ToValue).ToFileTime().ToString() : ci.ToValue.ToString());
 
 					propertyCriteriaDT.Rows.Add(new object[]{ci.SchemaID, ci.PropID, ci.Condition.Index.ToString(), fromStr, toStr});
 				}
@@ -714,13 +716,13 @@ namespace LansaRel.Explorer
 									if (c.HasValue)
 									{
 										from = dr["Value"].ToString();
-										fromObj = (prop.Type == eSchemaPropSpecType.FileTime) ? (object)DateTime.FromFileTime(Convert.ToInt64(from)) : (object)from;
+										fromObj = (prop.Type == eSchemaPropSpecType.DateTime) ? (object)DateTime.FromFileTime(Convert.ToInt64(from)) : (object)from;
 									}
 
 									if (c.HasToValue)
 									{
 										to = dr["ValueTo"].ToString();
-										toObj = (prop.Type == eSchemaPropSpecType.FileTime) ?  (object)DateTime.FromFileTime(Convert.ToInt64(to)) : (object)to;
+										toObj = (prop.Type == eSchemaPropSpecType.DateTime) ?  (object)DateTime.FromFileTime(Convert.ToInt64(to)) : (object)to;
 									}
 
 									if (propIdx != -1) this.CriteriaItems.Add(new CriteriaItem(this.PeerIdx, eSchema.Index, propIdx, fromObj, toObj, c));
@@ -804,17 +806,17 @@ namespace LansaRel.Explorer
 				bool	ret = true;
 				switch(this.Type)
 				{
-					case eSchemaPropSpecType.VString:
-					case eSchemaPropSpecType.Boolean:
+					case eSchemaPropSpecType.Text:
+					case eSchemaPropSpecType.Memo:
 						if (this.Index == 3) ret = false;
 						break;
 
 					case eSchemaPropSpecType.YesNo:
-					case eSchemaPropSpecType.Bool:
+					case eSchemaPropSpecType.TrueFalse:
 						ret = false;
 						break;
 
-					case eSchemaPropSpecType.FileTime:
+					case eSchemaPropSpecType.DateTime:
 						if (this.Index != 11 && this.Index != 12 && this.Index != 13 && this.Index != 14) ret = false;
 						break;
 				}
@@ -833,11 +835,11 @@ namespace LansaRel.Explorer
 				bool	ret = false;
 				switch(this.Type)
 				{
-					case eSchemaPropSpecType.Int:
+					case eSchemaPropSpecType.Number:
 						if (this.Index == 6) ret = true;
 						break;
 					
-					case eSchemaPropSpecType.FileTime:
+					case eSchemaPropSpecType.DateTime:
 						if (this.Index == 14) ret = true;
 						break;
 				}

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using LansaRel.Core;
 using LansaRel.Win32.Kernel;
-using RC=LansaRel.Resource.Client;
 using Microsoft.Win32;
 
 namespace LansaRel.Explorer
@@ -53,7 +52,7 @@ namespace LansaRel.Explorer
 				changed = value;
 				// Tells the hosting property sheet that there are pending changes; clearing the
 				// flag sends nothing.
-				if( changed ) Win32.Shell.Utility.ApplyChanged(this.Handle);
+				if( changed ) Utility.ApplyChanged(this.Handle);
 			}
 		}
 

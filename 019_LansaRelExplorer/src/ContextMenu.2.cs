@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using Diagnostics = System.Diagnostics;
 
 using LansaRel.Core;
-using LansaRel.Twain;
 using LansaRel.Explorer;
 using LansaRel.Util;
 using LansaRel.Win32;
@@ -118,7 +117,7 @@ namespace LansaRel.Explorer
 				default:
 					// A zero pidl here with a parent present means the click was on empty space in
 					// the view, so the background menu is used.
-					if(pidl.ToInt32() == 0 && sfParent != null)
+					if(pidl.ToInt64() == 0 && sfParent != null)
 						return GetMenuItemOfBackground();
 					
 					// From here on flag is the main root flag rather than the immediate root flag,
@@ -322,13 +321,13 @@ namespace LansaRel.Explorer
 						if(FolderFlag.IsAddAbleRoot(flag))
 							switch(pidlData.DocStatus)
 							{
-								case Activity.SCF:
+								case Status.SCF:
 									itemList.Add(MenuItems.Finalize);
 									break;
-								case Activity.SCC:
+								case Status.SCC:
 									itemList.Add(MenuItems.UndoCheckout);
 									break;
-								case Activity.SCT:
+								case Status.SCT:
 									itemList.Add(MenuItems.CancelFinalize);
 									break;
 								default:
@@ -467,7 +466,7 @@ namespace LansaRel.Explorer
 							itemList.Add(new MenuItem(MenuItemID.Remove, RC.ContextMenu.RemoveFromTemplates));
 						else if(flag == FolderFlag.FAVROOT)
 							itemList.Add(new MenuItem(MenuItemID.Remove, RC.ContextMenu.RemoveFromFavorites));
-						else if(forSubView && pidlData.DocStatus == Activity.SHS)
+						else if(forSubView && pidlData.DocStatus == Status.SHS)
 							itemList.Add(new MenuItem(MenuItemID.Remove, RC.ContextMenu.RemoveFromHistory));
 						else
 							itemList.Add(MenuItems.Shred);
@@ -786,9 +785,9 @@ namespace LansaRel.Explorer
 							else if(sfParent.RootFlag == FolderFlag.FAVROOT)
 								DoFavorites();
 							else if((Win32.User.API.GetKeyState((int)Keys.ShiftKey)&0x8000) != 0 || (sfParent.MainRootFlag == FolderFlag.HISROOT && !sfParent.IsDropTarget))
-								DoDelete(eDelete.Recovery);
+								DoDelete(eDelete.Shred);
 							else
-								DoDelete(eDelete.Normal);
+								DoDelete(eDelete.Logical);
 						}
 						break;
 						
@@ -797,7 +796,7 @@ namespace LansaRel.Explorer
 						break;
 						
 					case MenuItemID.Shred:
-						DoDelete(eDelete.None);
+						DoDelete(eDelete.Shred);
 						break;
 						
 					case MenuItemID.Properties:
@@ -822,11 +821,11 @@ namespace LansaRel.Explorer
 						break;
 						
 					case MenuItemID.Wipe:
-						DoDelete(eDelete.Recovery);
+						DoDelete(eDelete.Shred);
 						break;
 						
 					case MenuItemID.Remove2:
-						DoDelete(eDelete.None);
+						DoDelete(eDelete.Shred);
 						break;
 						
 					case MenuItemID.AddNewSpace:
@@ -847,19 +846,19 @@ namespace LansaRel.Explorer
 						break;
 
 					case MenuItemID.RemoveAllVersion:
-						DoRemoveVersion(eCollaps.Collapsed.ToString());
+						DoRemoveVersion(eCollaps.Minors.ToString());
 						break;
 					
 					case MenuItemID.RemoveAllVersionExpand:
-						DoRemoveVersion(eCollaps.Expanded.ToString());
+						DoRemoveVersion(eCollaps.Previous.ToString());
 						break;
 						
 					case MenuItemID.RestoreVersion:
-						DoRestoreVersion(eCollaps.Collapsed.ToString());
+						DoRestoreVersion(eCollaps.Minors.ToString());
 						break;
 					
 					case MenuItemID.RestoreVersionExpand:
-						DoRestoreVersion(eCollaps.Expanded.ToString());
+						DoRestoreVersion(eCollaps.Previous.ToString());
 						break;
 
 					case MenuItemID.OpenCurrentVersion:
@@ -884,11 +883,11 @@ namespace LansaRel.Explorer
 						break;
 
 					case MenuItemID.CancelReceive:
-						DoCollaborationDeActive(eAction.CancelReceive);
+						DoCollaborationDeActive(eAction.Reject);
 						break;
 
 					case MenuItemID.CancelSendTo:
-						DoCollaborationDeActive(eAction.CancelSend);
+						DoCollaborationDeActive(eAction.Cancel);
 						break;
 
 					case MenuItemID.Restart:

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Environment = System.Environment;
+using File = System.IO.File;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Collections;
@@ -9,8 +11,10 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
 using LansaRel.Core;
+using LansaRel.Controls;
 using LansaRel.Win32;
 using LansaRel.Win32.Shell;
+using API = LansaRel.Win32.Shell.API;
 using LansaRel.Win32.User;
 using static LansaRel.Win32.Macros;
 using LansaRel.Util;
@@ -326,7 +330,7 @@ namespace LansaRel.Explorer {
 					string lPeer = ((data.PeerIdx != 0)?data.Name:"");
 					// Setting the document space as default clears the local peer name, so the
 					// empty name stands for the built-in space.
-					if (iCmd == CMIC.SETDEFDOCSPACE)
+					if (iCmd == (int)CidlSpecial.SetDefDocSpace)
 					{
 						dPeer = RC.MainLayout.DocumentSpace;
 						lPeer = "";
@@ -582,14 +586,14 @@ namespace LansaRel.Explorer {
 					name = RC.ContextMenu.New.Replace("&","") +' '+ schemaLabel + prop.Label;
 					switch(prop.Type)
 					{
-						case eSchemaPropSpecType.Numeric:	name = "1";break;
+						case eSchemaPropSpecType.Number:	name = "1";break;
 						case eSchemaPropSpecType.Text:		break;
 						case eSchemaPropSpecType.YesNo:		name = "Yes";break;
-						case eSchemaPropSpecType.BoolTrueFalse:name = "True";break;
+						case eSchemaPropSpecType.TrueFalse:name = "True";break;
 					}
 					// Auto properties that are not numeric start from the current year and count
 					// up from it.
-					if (prop.IsAuto && prop.Type != eSchemaPropSpecType.Numeric) {lastNum = DateTime.Now.Year;name = Convert.ToString(lastNum);}
+					if (prop.IsAuto && prop.Type != eSchemaPropSpecType.Number) {lastNum = DateTime.Now.Year;name = Convert.ToString(lastNum);}
 					string baseName = name;
 
 					bool exist = false;
@@ -602,11 +606,11 @@ namespace LansaRel.Explorer {
 						{
 							if (string.Compare(f.Name,name,true) == 0)
 							{
-								if (prop.IsAuto || prop.Type == eSchemaPropSpecType.Numeric) 
+								if (prop.IsAuto || prop.Type == eSchemaPropSpecType.Number) 
 									name = Convert.ToString(++lastNum);
 								else
 								{
-									if (prop.Type == eSchemaPropSpecType.BoolTrueFalse || prop.Type == eSchemaPropSpecType.YesNo)
+									if (prop.Type == eSchemaPropSpecType.TrueFalse || prop.Type == eSchemaPropSpecType.YesNo)
 									{
 										// A Yes/No or True/False property offers just two folders;
 										// when both exist, creation fails.

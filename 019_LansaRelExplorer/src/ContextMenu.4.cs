@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using File = System.IO.File;
 using System.Drawing.Imaging;
 using System.Collections;
 using System.Diagnostics;
@@ -96,7 +97,7 @@ namespace LansaRel.Explorer
 					Core.Peer fPeer = null;
 					// External documents go through the SubView branch whatever the parent root
 					// is.
-					forSubView = ( pidlData.DocStatus == (int)eDocumentStatus.External );
+					forSubView = ( pidlData.DocStatus == Status.Received );
 					// Activity-based roots other than the deleted-activity root do not resolve a
 					// peer here; the default branch needs fPeer, so it stays null on those roots.
 					if ( !FolderFlag.IsActivityIDBased(sfParent.RootFlag2) || forSubView || sfParent.RootFlag2 == FolderFlag.DeletedActivityTop){
@@ -145,7 +146,7 @@ namespace LansaRel.Explorer
 								// チェックアウト情報を調べる
 								Core.Activity checkOutAct = null;
 								if ( doc.Status == eDocumentStatus.CheckedOut ){
-									checkOutAct = fPeer.Activities.Get( eAction.DocCheckout, doc.ID, doc.LastVersion );
+									checkOutAct = fPeer.Activities.Get( eAction.CheckOut, doc.ID, doc.LastVersion );
 								}
 								DialogResult dr = DialogResult.None;
 
@@ -253,7 +254,7 @@ namespace LansaRel.Explorer
 			try {
 				//未返却の場合
 				if (doc == null) {
-					openAct.Activate( false, eAction.DocOpen, Core.Peers.LocalPeer.Actor);
+					openAct.Activate( false, eAction.Open, Core.Peers.LocalPeer.Actor);
 					//ファイルを削除する					
 					try {
 						FileInfo fi = new FileInfo( OpenDocInfo.GetLocalPath( openAct ) );
@@ -276,7 +277,7 @@ namespace LansaRel.Explorer
 			// instead of the open activity.
 			if (openAct.DocID < 0) {
 				srcPeer = Core.Peers.LocalPeer.Activities.Get(
-					eAction.DocReturn,
+					eAction.Return,
 					openAct.DocID).SourcePeerName;
 			}
 			
@@ -560,11 +561,11 @@ namespace LansaRel.Explorer
 			string msg = string.Format( RC.Messages.RemoveVersionConfirm , Core.Version.Trim(version) );
 			// The special version strings select bulk removals, which replace the single-version
 			// confirmation text.
-			if ( version == eCollaps.RemoveAllMinor.ToString() )
+			if ( version == eCollaps.Minors.ToString() )
 			{
 				msg = RC.Messages.RemoveAllMinorConfirm;
 			}
-			else if ( version == eCollaps.RemoveAllPrevious.ToString() )
+			else if ( version == eCollaps.Previous.ToString() )
 			{
 				msg = RC.Messages.RemoveAllPreviousConfirm;
 			}
@@ -792,7 +793,7 @@ namespace LansaRel.Explorer
 			switch (flag)
 			{
 				// 送信する
-				case eDelete.Send :
+				case eDelete.Logical :
 					confirmMsg = RC.Messages.SendToShredderConfirm;
 					progressTitle =  RC.ContextMenu.Shred;
 					exceptionTitle =  RC.Exceptions.Shred;
@@ -804,7 +805,7 @@ namespace LansaRel.Explorer
 				case eDelete.Shred :
 					// Editions without the remove feature turn a shred into a remove.
 					if ( !Edition.Support( eFeature.Remove ) ){
-						flag = eDelete.Remove;
+						flag = eDelete.Logical;
 					}
 					confirmMsg = RC.Messages.ShredConfirm;
 					progressTitle =  RC.ContextMenu.Remove;
@@ -812,7 +813,7 @@ namespace LansaRel.Explorer
 					break;
 			
 				// 取消し
-				case eDelete.Restore :
+				case eDelete.UnShred :
 					progressTitle =  RC.ContextMenu.Restore;
 					exceptionTitle =  RC.Exceptions.Restore;
 					sendFrom =  RC.MainLayout.DocumentSpace;
@@ -831,7 +832,7 @@ namespace LansaRel.Explorer
 			
 			// Restore runs without confirmation; send asks with a question icon, shred with a
 			// warning.
-			if ( flag == eDelete.Restore || ConfirmMessage( confirmMsg, flag == eDelete.Send ? System.Windows.Forms.MessageBoxIcon.Question : System.Windows.Forms.MessageBoxIcon.Warning ) ){
+			if ( flag == eDelete.UnShred || ConfirmMessage( confirmMsg, flag == eDelete.Logical ? System.Windows.Forms.MessageBoxIcon.Question : System.Windows.Forms.MessageBoxIcon.Warning ) ){
 				ProgressDialog p = new ProgressDialog( progressTitle, 3, fromFlag, sendTo );
 				try
 				{

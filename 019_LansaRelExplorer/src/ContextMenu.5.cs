@@ -8,7 +8,7 @@ using LansaRel.Win32;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32.ComCtl;
 using LansaRel.Core;
-using LansaRel.Core.Schema;
+using static LansaRel.Core.Schema;
 using LansaRel.Events;
 
 namespace LansaRel.Explorer
@@ -64,7 +64,7 @@ namespace LansaRel.Explorer
 							// An alias folder is searched on its parent's view-by property,
 							// filtered to the alias's real name, in place of the deleted-flag
 							// query.
-							if ( fi.Flag == (int)FolderInfo.eFlag.Alias )
+							if ( fi.Flag == FolderFlag.VirtualFolder )
 							{
 								rootq	=	new RDQL( fInfo.PeerIdx );
 								rootq.AddStatement( fi.Parent.ViewBySchemaIdx, fi.Parent.ViewByPropIdx, fi.RealName, RDQLCond.Equal );
@@ -76,7 +76,7 @@ namespace LansaRel.Explorer
 							// A root folder always puts one 0 entry ahead of its search results.
 							// It lines up with the wipeOrder name added below, so each 0 in docs
 							// uses up the next name in order.
-							if ( fi.Flag == (int)FolderInfo.eFlag.Root )
+							if ( fi.Flag == FolderFlag.RealFolder )
 							{
 								//	add [no value] folder as first wipe folder
 								docs.Add( 0 );
@@ -87,7 +87,7 @@ namespace LansaRel.Explorer
 							// The name is queued only when a 0 entry will stand for this folder.
 							// If a search also returns 0 for a root folder, two 0 entries share
 							// one queued name.
-							if ( s.Subjects.Contains(0) || fi.Flag == (int)FolderInfo.eFlag.Root )
+							if ( s.Subjects.Contains(0) || fi.Flag == FolderFlag.RealFolder )
 							{
 								wipeOrder.Add( pid.Name );
 							}
@@ -301,7 +301,7 @@ namespace LansaRel.Explorer
 				// marking can be dropped.
 				ShellFolder.NOTIFY_VIEWS(IntPtr.Zero, SHCNE.EXTENDED_EVENT, IntPtr.Zero, IntPtr.Zero );
 
-				IDataObject			dataObject	=	new DataObject();
+				System.Windows.Forms.IDataObject			dataObject	=	new DataObject();
 				LansaRelDataFormat dformat	=	new LansaRelDataFormat( sfParent.pidlFQ, pidls, LansaRelDataFormat.eType.CutPaste );
 
 				dataObject.SetData( LansaRelDataFormat.DocumentDropFormat.Name, true, dformat.DocumentDrop  );
@@ -568,7 +568,7 @@ namespace LansaRel.Explorer
 							// Elsewhere the property must be null.
 							if ( val.PropValue == "" )
 							{
-								if ( pid.FolderFlag == (int) FolderInfo.eFlag.Root )
+								if ( pid.FolderFlag == FolderFlag.RealFolder )
 								{
 									string					schemaValue	=	pid.Name;
 
@@ -599,7 +599,7 @@ namespace LansaRel.Explorer
 
 						// A container folder with no path filter from checks is narrowed to its
 						// own path prefix here.
-						if ( pid.FolderFlag == (int) FolderInfo.eFlag.Container && !hasClassification )
+						if ( pid.FolderFlag == FolderFlag.RealFolder && !hasClassification )
 						{
 							rootq.AddStatement( sourceEPeer.EDMSSchemaIdx, sourceEPeer.EDMSPathPropIdx, pid.Name.TrimEnd('\r')+'\\', RDQLCond.Like );
 						}
@@ -816,9 +816,9 @@ namespace LansaRel.Explorer
 				{
 					ShellFolder.DeleteDocumentFolder(sourceFInfo, null);
 
-					if ( destFInfo.Flag == (int) FolderInfo.eFlag.Alias )
+					if ( destFInfo.Flag == FolderFlag.VirtualFolder )
 					{
-						while ( destFInfo.Flag == (int) FolderInfo.eFlag.Alias ) destFInfo	=	destFInfo.Parent;
+						while ( destFInfo.Flag == FolderFlag.VirtualFolder ) destFInfo	=	destFInfo.Parent;
 						ShellFolder.AddDocumentFolder(destFInfo, sDoc);
 					}
 				}

@@ -3,23 +3,19 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using File = System.IO.File;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
 using LansaRel.Core;
-using LansaRel.Core.Schema;
+using static LansaRel.Core.Schema;
 using LansaRel.Rdf;
 using LansaRel.Events;
 using LansaRel.Win32;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32.User;
-using LansaRel.Win32.Msi;
-using LansaRel.Win32.GDI;
-using LansaRel.Twain;
-using LansaRel.Twain.CapabilityType;
-using LansaRel.Text;
 using LansaRel.Util;
 using LansaRel.Controls;
 using LansaRel.Explorer.SpaceWizard;
@@ -78,7 +74,7 @@ namespace LansaRel.Explorer
 							}
 							else
 							{
-								bool IsAppendable = ((ESchema)ePeer.Schemas[fInfo.ViewBySchemaIdx]).Type == eSchemaType.Appendable;
+								bool IsAppendable = ((ESchema)ePeer.Schemas[fInfo.ViewBySchemaIdx]).Type == eSchemaType.Business;
 
 								if(IsAppendable && !isToEDI && !isToEmail)
 									autoASP = true;
@@ -186,13 +182,13 @@ namespace LansaRel.Explorer
 									if(basePath != "" || rPath != "")
 										rdf.SetStatement(0, "http://www.lansarel.com/schemas/EDMS#Path", basePath + rPath);
 
-									if(this.fInfo.RootFlag == FoldersInfo.FolderFlags.Templates)
+									if(this.fInfo.RootFlag == FolderFlag.Templates)
 										rdf.SetStatement(0, "http://www.lansarel.com/schemas/EDMS#Template", "1");
 
 									// A No result from AddDocument skips this file without
 									// counting it, deleting the source, or clearing the per-file
 									// Path and Template statements.
-									if(DialogResult.No == EPeers.AddDocument(prgs, peer, fPath, rdf, eAddDocumentOption.Default, out document))
+									if(DialogResult.No == EPeers.AddDocument(prgs, peer, fPath, rdf, eAddDocumentOption.None, out document))
 										continue;
 
 									if(!prgs.IsActive) break;
@@ -202,7 +198,7 @@ namespace LansaRel.Explorer
 									if(basePath != "" || rPath != "")
 										rdf.RemoveStatement(0, "http://www.lansarel.com/schemas/EDMS#Path");
 
-									if(this.fInfo.RootFlag == FoldersInfo.FolderFlags.Templates)
+									if(this.fInfo.RootFlag == FolderFlag.Templates)
 										rdf.RemoveStatement(0, "http://www.lansarel.com/schemas/EDMS#Template");
 
 									uRet++;
@@ -395,7 +391,7 @@ namespace LansaRel.Explorer
 			else if(!Edition.Support(eFeature.CreateNewLocalSpace))
 				w.StartStep = eStartStep.LocalSpace;
 
-			if(this.fInfo.Flag == FoldersInfo.FolderFlags.RemotePeersRoot)
+			if(this.fInfo.Flag == FolderFlag.RemoteSpaces)
 				w.StartStep = eStartStep.RemoteSpace;
 			
 			if(param != null && param.Length != 0)
@@ -411,12 +407,12 @@ namespace LansaRel.Explorer
 			{
 				FolderInfo parentFolder = FoldersInfo.Root;
 
-				if(w.SpaceIsRemote && !Options.Get(eOption.RemotePeersUnderRoot) && parentFolder.Flag != FoldersInfo.FolderFlags.RemotePeersRoot)
-					parentFolder = FoldersInfo.GetSpecialFolder(FoldersInfo.FolderFlags.RemotePeersRoot, null);
+				if(w.SpaceIsRemote && !Options.Get(eOption.RemotePeersUnderRoot) && parentFolder.Flag != FolderFlag.RemoteSpaces)
+					parentFolder = FoldersInfo.GetSpecialFolder(FolderFlag.RemoteSpaces, null);
 
 				FolderInfo newFolder = new FolderInfo(parentFolder, w.SpaceName,
-					w.SpaceIsRemote ? FoldersInfo.FolderFlags.RemotePeerRoot :
-					FoldersInfo.FolderFlags.PeerStaticFolder, FoldersInfo.NoViewByItem);
+					w.SpaceIsRemote ? FolderFlag.RemoteSpace :
+					FolderFlag.LocalSpace, FoldersInfo.NoViewByItem);
 
 				// The new folder has no peer index yet.
 				newFolder.PeerIdx = -1;
@@ -454,14 +450,14 @@ namespace LansaRel.Explorer
 					// once the peer is gone.
 					bool wasDefault = string.Compare(EPeers.DefaultPeerName, pd.Name, true) == 0;
 
-					if(pd.FolderFlag == FoldersInfo.FolderFlags.RemotePeerRoot)
+					if(pd.FolderFlag == FolderFlag.RemoteSpace)
 					{
 						if(LansaRel.Explorer.EPeers.RemovePeer(pd.Name))
 						{
 							if(wasDefault)
 								DoSetAsDefault();
 
-							FolderInfo fi = FoldersInfo.GetSpecialFolder(FoldersInfo.FolderFlags.RemotePeerRoot, pd.Name);
+							FolderInfo fi = FoldersInfo.GetSpecialFolder(FolderFlag.RemoteSpace, pd.Name);
 							fi.Parent.Childs.Remove(fi);
 
 							this.sfParent.NotifyViews(SHCNE.RMDIR, pidls[i], IntPtr.Zero);
@@ -528,7 +524,7 @@ namespace LansaRel.Explorer
 
 				switch(fInfo.Flag)
 				{
-					case FoldersInfo.FolderFlags.ReceivedDocs:
+					case FolderFlag.Intray:
 						// A received document is copied under a temp folder only when renamed;
 						// otherwise its local path is returned as is and nothing is copied.
 						if(name != null && name != "" && string.Compare(name, Path.GetFileName(act.DocName), true) != 0)
@@ -540,7 +536,7 @@ namespace LansaRel.Explorer
 						else
 							path = OpenDocInfo.GetLocalPath(act);
 						break;
-					case FoldersInfo.FolderFlags.DynamicFolder:
+					case FolderFlag.Workspace:
 						Document doc;
 						// A negative temporary id refers to a local copy fetched by that id;
 						// otherwise the document is fetched from the activity id.
@@ -622,7 +618,7 @@ namespace LansaRel.Explorer
 					// pair folders are named in the tree.
 					filesFolderName = Path.GetFileNameWithoutExtension(fileName) + "_files\r";
 					foreach(FolderInfo fi in fInfo.Childs)
-						if(fi.Flag == FoldersInfo.FolderFlags.PairFolder && 
+						if(fi.Flag == FolderFlag.RealFolder && 
 							String.Compare(fi.Name, filesFolderName, true) == 0)
 							return fi;
 				}
@@ -697,7 +693,7 @@ namespace LansaRel.Explorer
 
 		void DoFavorites()
 		{
-			bool isRemove = sfParent.RootFlag2 == FoldersInfo.FolderFlags.FavoritesRoot;
+			bool isRemove = sfParent.RootFlag2 == FolderFlag.Favorites;
 
 			if(isRemove && !ConfirmMessage(RC.Messages.RemoveFromFavoritesConfirm))
 				return;
@@ -706,7 +702,7 @@ namespace LansaRel.Explorer
 
 			ProgressDialog prgs = new ProgressDialog(count, 3, parentFolderInfo.Name,
 				isRemove ? fInfo.Name : RC.MainLayout.Favorites, parentFolderInfo.Flag,
-				isRemove ? sfParent.RootFlag : FoldersInfo.FolderFlags.FavoritesRoot);
+				isRemove ? sfParent.RootFlag : FolderFlag.Favorites);
 
 			for(int i=0;i < count && prgs.IsActive;i++)
 			{
@@ -733,7 +729,7 @@ namespace LansaRel.Explorer
 
 							Activity act = new Activity(Peers.LocalPeer);
 
-							act.Action = eAction.CreateShortCut;
+							act.Action = eAction.AddToFavorites;
 							act.IsActive = true;
 							act.DocID = pd.DocId;
 							act.DocName = pd.Name;
@@ -752,7 +748,7 @@ namespace LansaRel.Explorer
 							pd.DocId = Peers.LocalPeer.Activities.AddFavorite(act);
 						}
 
-						ShellFolder.UPDATE_VIEWS(new int[]{FoldersInfo.FolderFlags.FavoritesRoot},
+						ShellFolder.UPDATE_VIEWS(new int[]{FolderFlag.Favorites},
 							isRemove ? SHCNE.DELETE : SHCNE.CREATE, pd, null);
 
 						uRet++;
@@ -773,7 +769,7 @@ namespace LansaRel.Explorer
 		void DoTemplates(bool ensureRemove)
 		{
 			// Inside the Templates folder the action always removes.
-			ensureRemove = ensureRemove || sfParent.RootFlag2 == FoldersInfo.FolderFlags.Templates;
+			ensureRemove = ensureRemove || sfParent.RootFlag2 == FolderFlag.Templates;
 
 			if(ensureRemove && !ConfirmMessage(RC.Messages.RemoveFromTemplatesConfirm))
 				return;
@@ -782,7 +778,7 @@ namespace LansaRel.Explorer
 
 			ProgressDialog prgs = new ProgressDialog(count, 3, parentFolderInfo.Name,
 				ensureRemove ? fInfo.Name : RC.MainLayout.Templates, parentFolderInfo.Flag,
-				ensureRemove ? sfParent.RootFlag : FoldersInfo.FolderFlags.Templates);
+				ensureRemove ? sfParent.RootFlag : FolderFlag.Templates);
 
 			for(int i=0;i < count && prgs.IsActive;i++)
 			{
@@ -813,7 +809,7 @@ namespace LansaRel.Explorer
 							PIDLManager.Delete(ShellFolder.AddDocumentFolder(FoldersInfo.GetFolderInfo(
 								RC.MainLayout.Templates), doc));
 
-						ShellFolder.UPDATE_VIEWS(new int[]{FoldersInfo.FolderFlags.Templates},
+						ShellFolder.UPDATE_VIEWS(new int[]{FolderFlag.Templates},
 							ensureRemove ? SHCNE.DELETE : SHCNE.CREATE, pd, doc);
 
 						if(ensureRemove)

@@ -13,11 +13,10 @@ using LansaRel.Win32.Shell;
 using LansaRel.Win32.User;
 
 using LansaRel.Core;
-using LansaRel.Core.Schema;
+using static LansaRel.Core.Schema;
 using LansaRel.Controls;
-using LansaRel.EventsPlugin;
-using LansaRel.AcquirePlugin;
 using LansaRel;
+using CmdID = LansaRel.Explorer.MenuItemID;
 
 namespace LansaRel.Explorer
 {
@@ -432,7 +431,7 @@ namespace LansaRel.Explorer
 
 			Enumerator enumVersions = null;
 
-			enumVersions = doc.EnumVersions(eVersions.Default);
+			enumVersions = doc.EnumVersions(eVersions.Noraml);
 
 			// The versions submenus are built only when the document has more than one version;
 			// otherwise an empty list is returned.
@@ -982,7 +981,7 @@ namespace LansaRel.Explorer
 				menuItems.Add(new MenuItem(RC.ContextMenu.MigPropertyValue, subMenu));
 			}
 
-			if (targetPeer.HasPrivilage(ePrivilege.Migrate) && types.Count > 0) 
+			if (targetPeer.HasPrivilage(ePrivilege.ManageSchema) && types.Count > 0) 
 			{
 				object subMenu = CreateSubMenu(0, RC.ContextMenu.MigPropertyName, false, false);
 				BuildMenu(subMenu, types);

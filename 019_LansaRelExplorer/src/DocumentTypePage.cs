@@ -9,6 +9,7 @@ namespace LansaRel.Explorer
 	using System.Runtime.InteropServices;
 
 	using LansaRel.Win32;
+	using Shell = LansaRel.Win32.Shell;
 	using LansaRel.Core;
 	using LansaRel.Controls;
 
@@ -62,7 +63,7 @@ namespace LansaRel.Explorer
 					}
 					else
 					{
-						LansaRel.Win32.Utility.ApplyChanged(this.Handle);
+						Utility.ApplyChanged(this.Handle);
 					}
 				}
 			}

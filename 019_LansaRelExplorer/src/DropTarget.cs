@@ -7,7 +7,6 @@ using LansaRel.Win32.Kernel;
 using LansaRel.Win32.Ole;
 using LansaRel.Win32.User;
 using LansaRel.Win32.Winbase;
-using LansaRel.Win32.Other;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Text;
@@ -279,7 +278,7 @@ namespace LansaRel.Explorer
 				uint attr=Const.SFGAO_DROPTARGET;
 				// A zero pidl, or any exception below, leaves IsDropTarget false, so every drop
 				// onto this target is refused.
-				if(sfParent.pidlFQ.ToInt32()==0){
+				if(sfParent.pidlFQ.ToInt64()==0){
 					attr=0;
 				}
 				else
@@ -406,7 +405,7 @@ namespace LansaRel.Explorer
 				CMINVOKECOMMANDINFO commandInfo=new CMINVOKECOMMANDINFO();
 				commandInfo.cbSize=(uint)Marshal.SizeOf(commandInfo);
 				commandInfo.hWnd=IntPtr.Zero;
-				commandInfo.verb=(uint)PopupMenu.DEFAULT_DROP;
+				commandInfo.verb=(int)PopupMenu.DEFAULT_DROP;
 
 				// Recomputed with the key state at release, so the final effect follows Ctrl or
 				// Shift at the moment of drop.
@@ -515,28 +514,28 @@ namespace LansaRel.Explorer
 							break;
 
 						case (int)CtrlType.ListView: //ListView
-							commandInfo.verb=(uint)PopupMenu.LV_FOLDER_DROP;
+							commandInfo.verb=(int)PopupMenu.LV_FOLDER_DROP;
 							break;
 						
 						case (int)CtrlType.Favorites: //FavoriteFolder
-							commandInfo.verb=(uint)PopupMenu.DOCUMENT_DROP;
+							commandInfo.verb=(int)PopupMenu.DOCUMENT_DROP;
 							break;
 
 						case (int)CtrlType.CommonOrPersonalDocuments: //CommonOrPersonalDocument
-							commandInfo.verb=(uint)PopupMenu.FOLDER_DROP;
+							commandInfo.verb=(int)PopupMenu.FOLDER_DROP;
 							break;
 						
 						case (int)CtrlType.TreeView:
 							switch(sfParent.RootFlag2)
 							{
 								case (int)FolderFlag.Trash:
-									commandInfo.verb=(uint)PopupMenu.FOLDER_DROP;
+									commandInfo.verb=(int)PopupMenu.FOLDER_DROP;
 									break;
 								case (int)FolderFlag.Query:
-									commandInfo.verb=(uint)PopupMenu.DOCUMENT_DROP;
+									commandInfo.verb=(int)PopupMenu.DOCUMENT_DROP;
 									break;
 								default:
-									commandInfo.verb=(uint)PopupMenu.EXPLORE;
+									commandInfo.verb=(int)PopupMenu.EXPLORE;
 									break;
 							}
 							break;
@@ -552,14 +551,14 @@ namespace LansaRel.Explorer
 									// search result; the other controls keep the initial
 									// DEFAULT_DROP.
 									if(sfParent.Flag!=(int)CtrlType.SearchResult)break;
-									commandInfo.verb=(uint)PopupMenu.SEARCH_DOCUMENT_DROP;
+									commandInfo.verb=(int)PopupMenu.SEARCH_DOCUMENT_DROP;
 									break;
 								case (int)FolderFlag.Email: 	
 									if(sfParent.Flag!=(int)CtrlType.SearchResult)break;
-									commandInfo.verb=(uint)PopupMenu.SEARCH_EMAIL_DROP;
+									commandInfo.verb=(int)PopupMenu.SEARCH_EMAIL_DROP;
 									break;
 								default:	
-									commandInfo.verb=(uint)PopupMenu.DEFAULT_DROP;
+									commandInfo.verb=(int)PopupMenu.DEFAULT_DROP;
 									break;
 							}
 							break;
@@ -577,13 +576,13 @@ namespace LansaRel.Explorer
 					// elsewhere.
 					Win32.User.API.SetForegroundWindow(Global.DropOwnerHWnd);
 					int cmd=Win32.User.API.TrackPopupMenu(menuHandle,
-																								Win32.Win32.TPM_LEFTALIGN|Win32.Win32.TPM_LEFTBUTTON|
-																								Win32.Win32.TPM_RIGHTBUTTON|
-																								Win32.Win32.TPM_RETURNCMD,
+																								(uint)(Win32.User.TPM.LEFTALIGN|Win32.User.TPM.LEFTBUTTON|
+																								Win32.User.TPM.RIGHTBUTTON|
+																								Win32.User.TPM.RETURNCMD),
 																								pt.x,
 																								pt.y,
 																								0,Global.DropOwnerHWnd,
-																								(IntPtr)Win32.Win32.NULL);
+																								IntPtr.Zero);
 					// With TPM_RETURNCMD, 0 means the menu was cancelled, so the verb is cleared.
 					if(cmd==0)
 					{
@@ -597,7 +596,7 @@ namespace LansaRel.Explorer
 					}
 					Win32.User.API.DestroyMenu(menuHandle);
 				}
-				contextMenu.dropContextCmd=(IsDrop?DropContextCmd.MoveDefault:DropContextCmd.CopyDefault);
+				contextMenu.dropContextCmd=(IsDrop?DropContextCmd.Move:DropContextCmd.Copy);
 				commandInfo.parameters=param;
 				contextMenu.InvokeCommand(ref commandInfo);
 			}catch{}

@@ -12,6 +12,7 @@ namespace LansaRel.Explorer
 	using LansaRel.Core;
 	using LansaRel.Events;
 	using LansaRel.Win32;
+	using Shell = LansaRel.Win32.Shell;
 	using Hwnd = System.IntPtr;
 	using System.Diagnostics;
 
@@ -356,7 +357,7 @@ namespace LansaRel.Explorer
 			// Activity indices stay valid.
 			this.Schemas[idx] = newESchema;
 
-			if(lESchema.Type == eSchemaType.DocType && 
+			if(lESchema.Type == eSchemaType.Business && 
 				lESchema.Label != ((ESchema)this.Schemas[idx]).Label) 
 			{
 				UpdateSchemaLabel(FoldersInfo.Root, EPeers.GetPeer(displayName), e.schemaId);
@@ -394,7 +395,7 @@ namespace LansaRel.Explorer
 
 			// A Link schema with no ViewByOrder can no longer serve as a grouping.
 			bool disableViewBy = (newESchema == null || !newESchema.Enable || 
-				(newESchema.Type == eSchemaType.Link && newESchema.ViewByOrder == -1));
+				(newESchema.Type == eSchemaType.None && newESchema.ViewByOrder == -1));
 
 			if(newESchema == null || !newESchema.Enable) 
 			{

@@ -340,7 +340,7 @@ namespace LansaRel.Explorer {
 						((DirectoryObjectPicker.ObjectInfo) picker.SelectedObjects[0]).SID);
 		
 				curActorID = actor.ID;
-				curActorFullName = textBoxUserName.Text = actor.DisplayName;
+				curActorFullName = textBoxUserName.Text = actor.FullName;
 				AddAllPermissions();
 				isActorChanged = changed = true;
 			}
@@ -352,7 +352,7 @@ namespace LansaRel.Explorer {
 				changed = true;
 				// Only the side whose box was ticked is read back. The other mask keeps its last
 				// value.
-				if (e.Check == CheckedListBoxPNEx.CheckItem.Positive)
+				if (e.Check == CheckedListBoxPNEx.CheckItem.Pos)
 					allow = checkedListBoxPrms.Pos;
 				else
 					disAllow = checkedListBoxPrms.Neg;

@@ -63,7 +63,7 @@ namespace LansaRel.Explorer
 		internal static nint CreateWorkspaceItemPidl( Activity activity, int flag)
 		{
 			int did = activity.ID;
-			int peerIdx = EPeers.AddPeer( activity.SourcePeerName, (eAction)activity.Action == eAction.File ? activity.ActorID : activity.ReciverACRID);
+			int peerIdx = EPeers.AddPeer( activity.SourcePeerName, (eAction)activity.Action == eAction.Open ? activity.ActorID : activity.ReciverACRID);
 			int status = -1;
 			int activityId = -1;
 			// For receiver documents or an inactive activity, the item carries the document id and
@@ -102,16 +102,16 @@ namespace LansaRel.Explorer
 				Activity activity = Peers.LocalPeer.Activities.Get( data.DocId);
 				// A subscription with a negative DocID points to a receive activity. The plain
 				// receive is tried first and the new-receive only when that lookup gives ID 0.
-				if( activity.Action == eAction.Subscribe && activity.DocID < 0)
+				if( activity.Action == eAction.Receive && activity.DocID < 0)
 				{
 					int activityId = activity.DocID;
 					activity = Peers.LocalPeer.Activities.Get( eAction.Receive, activityId);
 					if( activity.ID == 0)
 					{
-						activity = Peers.LocalPeer.Activities.Get( eAction.NewReceive, activityId);
+						activity = Peers.LocalPeer.Activities.Get( eAction.ReceiveReadOnly, activityId);
 					}
 
-					data.PeerIdx = EPeers.AddPeer( activity.SourcePeerName, (eAction)activity.Action == eAction.File ? activity.ActorID : activity.ReciverACRID);
+					data.PeerIdx = EPeers.AddPeer( activity.SourcePeerName, (eAction)activity.Action == eAction.Open ? activity.ActorID : activity.ReciverACRID);
 				}
 				data.DocId = activity.DocID;
 				return true;

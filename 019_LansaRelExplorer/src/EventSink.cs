@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 using LansaRel.Core;
-using LansaRel.Core.Peers;
+using static LansaRel.Core.Peers;
 using LansaRel.Events;
 using LansaRel.Win32.Shell;
 
@@ -328,7 +328,7 @@ namespace LansaRel.Explorer
                 Activity act = LocalPeer.Activities.Get(e.ActivityId);
                 if (!Global.IsDocumentReceivable(act.DocName))
                 {
-                    LocalPeer.Activities.CollaborationDeActive(act.CollaborationID, eAction.ForwardReceived, true);
+                    LocalPeer.Activities.CollaborationDeActive(act.CollaborationID, eAction.Send, true);
                     return;
                 }
 

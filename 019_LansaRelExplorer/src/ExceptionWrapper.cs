@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using LansaRel.Controls;
 using LansaRel.Core;
-using RC = LansaRel.Explorer.Properties.Resources;
 
 namespace LansaRel.Explorer
 {
@@ -20,10 +19,23 @@ namespace LansaRel.Explorer
 		}
 	}
 
+	/// <summary>
+	/// Exception messages that stand for a condition rather than an error.
+	/// </summary>
+	public class eMessage
+	{
+		public const string OperationCanceled = "OperationCanceled";
+	}
+
 	public class ExceptionWrapper
 	{
 		public ExceptionWrapper()
 		{
+		}
+
+		public static void Show( Exception exp)
+		{
+			Show( exp, null, null, null);
 		}
 
 		public static void Show( Exception exp, ProgressDialog prgs, string msg)

@@ -93,6 +93,12 @@ namespace LansaRel.Explorer
         ShowUnClassifiedPrefix,
         SortLogical,
         DisableFSRecord,
+        AutoAssociateWriteThumbnailRenew,
+        UseDefaultViewDocumentCount,
+        BlockSameEmailClient,
+        UseLocalProxy,
+        ForbidChangeDocumentsExpiryDate,
+        ForbidChangeDocumentsAccessLevel,
         End
     }
 
@@ -106,7 +112,13 @@ namespace LansaRel.Explorer
         Copy = 2,
         MoveCopy = 3,
         CopyMove = 4,
-        Other = 5
+        Other = 5,
+
+        /// <summary>
+        /// Pasting files given by path (014 Command.SaveDocuments): moved in, or copied in.
+        /// </summary>
+        MoveDocument = Move,
+        AddDocument = Copy
     }
 
     /// <summary>
@@ -123,7 +135,13 @@ namespace LansaRel.Explorer
         AllCount = 0x0010,
         ActHistory = 0x0020,
         NOGETUP = 0x0040,
-        AdvSort = 0x0080
+        AdvSort = 0x0080,
+        TrashSize = 0x0100,
+        IgnoreVFolders = 0x0200,
+        GetUnClassified = 0x0400,
+        Counting = Count,
+        SizeAndCount = Size | Count,
+        AllSubFoldersCountsFiles = AllCount
     }
 
     //
@@ -162,5 +180,34 @@ namespace LansaRel.Explorer
         OrderByAsc = 6,
         OrderByDesc = 7,
         None = 8			//  this is for describe where cond, doesn't do anything
+    }
+    /// <summary>
+    /// Which part of the browser's menu bar ShellView fills through ViewWindow.DoContextMenu
+    /// (the menu kind bits of QueryContextMenu's flags): File gets the item commands, Edit the
+    /// edit commands, View the view commands and Help the help commands.
+    /// </summary>
+    public enum FCS : uint
+    {
+        FCS_FILE = 0,
+        FCS_EDIT = 0x00020000,
+        FCS_HELP = 0x00040000,
+        FCS_TOOLS = 0x00080000
+    }
+
+    /// <summary>
+    /// WM_COMMAND codes the view-by bar sends to its view window: turning the bar off.
+    /// </summary>
+    internal enum VIEW
+    {
+        VIEW_TURNON = MenuItemID.ViewbyBar
+    }
+
+    /// <summary>
+    /// Notification code (high word of WM_COMMAND's wParam) of the view-by history list closing
+    /// its drop-down, CBN_CLOSEUP.
+    /// </summary>
+    internal enum WMREALCOMMAND
+    {
+        SendPath = 8
     }
 }

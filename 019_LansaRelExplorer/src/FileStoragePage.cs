@@ -157,7 +157,7 @@ namespace LansaRel.Explorer
 
 				//change the decision to privilege-based not role-based because of enterprise wile standard people can be
 				//delegated permission to be allowed to change
-				if(Edition.Support(eFeature.Administation) && ePeer.HasPrivilage(ePrivilege.SharedFileStorage))
+				if(Edition.Support(eFeature.Administation) && ePeer.HasPrivilage(ePrivilege.ManagePeerConfiguration))
 				{
 					WindowsPrincipal winPrincipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
 					if (winPrincipal.IsInRole(WindowsBuiltInRole.Administrator)) 

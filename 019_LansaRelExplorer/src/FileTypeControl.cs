@@ -7,6 +7,7 @@ namespace LansaRel.Explorer
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using LansaRel.Core;
+	using Shell = LansaRel.Win32.Shell;
 	using LansaRel.Win32.Shell;
 	using LansaRel.Win32.User;
 
@@ -54,10 +55,10 @@ namespace LansaRel.Explorer
 				throw new Exception();
 			// The four lists are edited as clones so that nothing reaches the global settings
 			// until OnApply assigns them back; Cancel leaves the globals untouched.
-			manualReturnExts = (ArrayList)LansaRel.Global.SpecialExts.ManualReturn.Clone();
-			disabledRunExts = (ArrayList)LansaRel.Global.SpecialExts.DisabledRun.Clone();
-			promptedRunExts = (ArrayList)LansaRel.Global.SpecialExts.PromptedRun.Clone();
-			templateExts = (ArrayList)LansaRel.Global.SpecialExts.Template.Clone();
+			manualReturnExts = (ArrayList)Global.SpecialExts.ManualReturn.Clone();
+			disabledRunExts = (ArrayList)Global.SpecialExts.DisabledRun.Clone();
+			promptedRunExts = (ArrayList)Global.SpecialExts.PromptedRun.Clone();
+			templateExts = (ArrayList)Global.SpecialExts.Template.Clone();
 
 			LansaRel.Win32.User.API.SetWindowLongA(Handle.ToInt32(), LansaRel.Win32.User.API.GWL_EXSTYLE, LansaRel.Win32.User.API.WS_EX_CONTROLPARENT);
 
@@ -65,7 +66,7 @@ namespace LansaRel.Explorer
 			listViewSpecialExts.Columns.Add(RC.FileTypeDialog.FileTypes, 200, HorizontalAlignment.Left);
 			
 			// set the small icon image list
-			LansaRel.Win32.User.API.SendMessage(listViewSpecialExts.Handle, (int)LansaRel.Win32.User.Message.LVM_SETIMAGELIST, (int)ListImage.LVSIL_SMALL, ((IntPtr)LansaRel.Global.himlSmall).ToInt32());
+			LansaRel.Win32.User.API.SendMessage(listViewSpecialExts.Handle, (int)LansaRel.Win32.User.API.LVM_SETIMAGELIST, (int)ListImage.LVSIL_SMALL, ((IntPtr)Global.himlSmall).ToInt32());
 
 			labelSpecialExts.Text = RC.FileTypeDialog.SpecialExts;
 			buttonNew.Text = RC.Labels.New;
@@ -437,10 +438,10 @@ namespace LansaRel.Explorer
 		{
 			if(Changed)
 			{
-				LansaRel.Global.SpecialExts.ManualReturn = manualReturnExts;
-				LansaRel.Global.SpecialExts.DisabledRun = disabledRunExts;
-				LansaRel.Global.SpecialExts.PromptedRun = promptedRunExts;
-				LansaRel.Global.SpecialExts.Template = templateExts;
+				Global.SpecialExts.ManualReturn = manualReturnExts;
+				Global.SpecialExts.DisabledRun = disabledRunExts;
+				Global.SpecialExts.PromptedRun = promptedRunExts;
+				Global.SpecialExts.Template = templateExts;
 			}
 			// Reset after applying so the next apply does nothing until another edit.
 			Changed = false;

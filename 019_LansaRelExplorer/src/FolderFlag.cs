@@ -27,6 +27,98 @@ namespace LansaRel.Explorer
 		public const int Publisher			= 0x12;
 
 		/// <summary>
+		/// Other names the callers use for the kinds above.
+		/// </summary>
+		public const int ROOT				= Root;
+		public const int Desktop			= Root;
+		public const int WorkSpace			= Workspace;
+		public const int WorkspaceTop		= Workspace;
+		public const int HISROOT			= Workspace;
+		public const int Space				= DocumentSpace;
+		public const int DocSpace			= DocumentSpace;
+		public const int DOCSPACE			= DocumentSpace;
+		public const int PEERSPACE			= DocumentSpace;
+		public const int DefaultPeerSpace	= DocumentSpace;
+		public const int PRIVATE_SPACE		= LocalSpace;
+		public const int Remote				= RemoteSpaces;
+		public const int Peer				= RemoteSpace;
+		public const int PEER				= RemoteSpace;
+		public const int NetworkPeer		= RemoteSpace;
+		public const int Template			= Templates;
+		public const int TEMPLATEROOT		= Templates;
+		public const int FSEARCH			= Search;
+		public const int Searched			= Search;
+		public const int Trash				= Shredder;
+		public const int Recycle			= Shredder;
+		public const int RecycleBox			= Shredder;
+		public const int DocumentShredder	= Shredder;
+		public const int InTray				= Intray;
+		public const int InBox				= Intray;
+		public const int INBOXROOT			= Intray;
+		public const int ReceivedTop		= Intray;
+		public const int WSRECEIVERDOCS		= Intray;
+		public const int RECEIVEDROOT		= IntrayFull;
+		public const int Outtray			= OutTray;
+		public const int OutBox				= OutTray;
+		public const int SENTROOT			= OutTray;
+		public const int WSSENDERDOCS		= OutTray;
+		public const int ChildFolder		= VirtualFolder;
+		public const int Virtual			= VirtualFolder;
+		public const int ViewBy				= VirtualFolder;
+		public const int View				= VirtualFolder;
+		public const int ViewFolder			= VirtualFolder;
+		public const int PRIVATE_SPACE_SEARCH_RESULTS = VirtualFolder;
+		public const int Folder				= RealFolder;
+		public const int Shared				= RealFolder;
+		public const int PRIVATE_SPACE_STATICS = RealFolder;
+		public const int GhostRealFolder	= GhostFolder;
+		public const int Favorite			= Favorites;
+		public const int FAVROOT			= Favorites;
+		public const int DefaultPeerFavorites = Favorites;
+		public const int PublishedFolders	= Published;
+		public const int PublisherFolder	= Publisher;
+
+		/// <summary>
+		/// Kinds that only the callers name; they follow the values above.
+		/// </summary>
+		public const int GhostAppSchemaWithEDMS = 0x13;
+		public const int DeletedActivityTop	= 0x14;
+		public const int SubView			= 0x15;
+		public const int MIGRATEROOT		= 0x16;
+		public const int META_SPACE			= 0x17;
+		public const int PUBLIC_SPACE_DRAFTS = 0x18;
+		public const int PUBLIC_SPACE_LINKS	= 0x19;
+		public const int PUBLIC_SPACE_PROFILES = 0x1A;
+		public const int DefaultPeerMetadata = 0x1B;
+		public const int GhostRoot			= 0x1C;
+		public const int AvailablePeer		= 0x1D;
+		public const int AuthPeers			= 0x1E;
+		public const int PeersInfo			= 0x1F;
+		public const int PrivilegesGroups	= 0x20;
+		public const int CommunityNetworkPlaces = 0x21;
+		public const int QuarantineItem		= 0x22;
+		public const int UserProfile		= 0x23;
+		public const int Constraint			= 0x24;
+		public const int Branch				= 0x25;
+		public const int All				= 0x26;
+		public const int Email				= 0x27;
+		public const int Document			= 0x28;
+		public const int Query				= 0x29;
+		public const int FSys				= 0x2A;
+		public const int DataBase			= 0x2B;
+		public const int PrintBox			= 0x2C;
+
+		/// <summary>
+		/// Values of FolderInfo.GhostFolderState.
+		/// </summary>
+		public struct GhostState
+		{
+			public const int DontDefined = -1;
+			public const int HideGhost = 0;
+			public const int DisplayGhost = 1;
+		}
+
+		/// <summary>
 		/// Intray, OutTray, Workspace and Favorites sit under the workspace. Favorites is the only
 		/// one of these that is not activity-ID based.
 		/// </summary>

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using LansaRel.Controls;
 using LansaRel.Core;
 using LansaRel.Win32;
+using Shell = LansaRel.Win32.Shell;
 
 namespace LansaRel.Explorer
 {
@@ -307,7 +308,7 @@ namespace LansaRel.Explorer
 					new LansaRel.Win32.Shell.SHFILEINFO();
 				LansaRel.Win32.Shell.API.SHGetFileInfo(
 					Global.FolderExt[parent.fInfo.Flag], 
-                    Shell.FILE_ATTRIBUTE_NORMAL,
+                    Shell.API.FILE_ATTRIBUTE_NORMAL,
 					ref shfi, Marshal.SizeOf(shfi.GetType()),
 					(uint)(LansaRel.Win32.Shell.SHGFI.TYPENAME |
 					LansaRel.Win32.Shell.SHGFI.USEFILEATTRIBUTES));
@@ -319,7 +320,7 @@ namespace LansaRel.Explorer
 					labelTypeDesc.Text = RC.PropertiesDialog.Description;
 					textBoxTypeDesc.Text = parent.ePeer.Peer.Config.Description;
 					if(!parent.ePeer.Peer.IsRemote && parent.ePeer.HasPrivilage(
-						ePrivilege.PeerChangeName))
+						ePrivilege.ManagePeerConfiguration))
 					{
 						// When the description becomes editable it gets a 3D border, and moving it
 						// up 4 pixels keeps its text aligned with the label.

@@ -3,7 +3,7 @@ namespace LansaRel.Explorer
 	using System;
 	using System.Collections;
 	using LansaRel.Core;
-	using LansaRel.Core.Schema;
+	using static LansaRel.Core.Schema;
 	using LansaRel.Util;
 
 	public class FolderInfo
@@ -27,6 +27,11 @@ namespace LansaRel.Explorer
 		public FolderViewSettings SubSettings;
 		private string fullyQualifiedPath;
 		public int GhostFolderState = -1;
+
+		/// <summary>
+		/// ViewBySchemaIdx of a folder that is not viewed by any property.
+		/// </summary>
+		public const int InvalidViewBy = -1;
 
 		/// <summary>
 		/// For a search-result folder under a doc-type or access-level grouping, returns the
@@ -209,7 +214,7 @@ namespace LansaRel.Explorer
 
 		private bool GetSavedViewBy()
 		{
-			if(LansaRel.Global.ShellSetting.RememberFolderViewSetting)
+			if(Global.ShellSetting.RememberFolderViewSetting)
 			{
 				string schemaProp = Settings.ViewBySchemaProp;
 				if(schemaProp != null && schemaProp != "")
@@ -231,7 +236,7 @@ namespace LansaRel.Explorer
 							// current grouping.
 							if(prSpec.ViewByOrder == -1)
 								return false;
-							else if(eSchema.Type == eSchemaType.PROPERTY_TAG_CONTAINER && eSchema.ViewByOrder == -1)
+							else if(eSchema.Type == eSchemaType.None && eSchema.ViewByOrder == -1)
 								return false;
 						}
 						ViewBySchemaIdx = schemaIdx;
@@ -254,7 +259,7 @@ namespace LansaRel.Explorer
 			OldViewByPropIdx = ViewByPropIdx;
 			ViewBySchemaIdx = viewBySchemaIdx;
 			ViewByPropIdx = viewByPropIdx;
-			if(LansaRel.Global.ShellSetting.RememberFolderViewSetting)
+			if(Global.ShellSetting.RememberFolderViewSetting)
 			{
 				string schemaProp = ":";
 				if(IsViewedBy)

@@ -13,7 +13,6 @@ namespace LansaRel.Explorer
 	using Microsoft.Win32;
 
 	using LansaRel.Core;
-	using RC = LansaRel.Core.Resource.ResourceCenter;
 	using LansaRel.Util;
 
 
@@ -595,7 +594,7 @@ namespace LansaRel.Explorer
 						// named by its SchemaID. GetFolderColumnsStr reads such a value back as
 						// the view-by schema's columns.
 						while(i<endIdx && (
-							col.SchemaIdx == ePeer.FILESchemaIdx || col.SchemaIdx == ePeer.EDMSSchemaIdx || ((ESchema)ePeer.Schemas[col.SchemaIdx]).Type == eSchemaType.Resource))
+							col.SchemaIdx == ePeer.FILESchemaIdx || col.SchemaIdx == ePeer.EDMSSchemaIdx || ((ESchema)ePeer.Schemas[col.SchemaIdx]).Type == eSchemaType.Internal))
 						{
 							if(str != "")
 								str += @"\";
@@ -695,7 +694,7 @@ namespace LansaRel.Explorer
 			
 			switch(pSpec.Type)
 			{
-				case(eSchemaPropSpecType.Date):
+				case(eSchemaPropSpecType.DateTime):
 					colType = ColumnType.Date;
 					break;
 				case(eSchemaPropSpecType.Number):
@@ -904,7 +903,7 @@ namespace LansaRel.Explorer
 
 				//Resource schema
 				foreach(ESchema schema in ePeer.Schemas)
-					if(schema.Type == eSchemaType.Resource)
+					if(schema.Type == eSchemaType.Internal)
 						allSources.Add(ePeer.GetESchema(schema.ID));
 
 				string appSchema = FoldersInfo.GetAppSchema(fInfo);

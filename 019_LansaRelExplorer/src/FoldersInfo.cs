@@ -7,7 +7,7 @@ using LansaRel.Rdf;
 using LansaRel.Util;
 using LansaRel.Events;
 using LansaRel.Core;
-using LansaRel.Core.Schema;
+using static LansaRel.Core.Schema;
 
 namespace LansaRel.Explorer
 {
@@ -545,11 +545,11 @@ namespace LansaRel.Explorer
 									break;
 
 								case FolderFlag.InTray: 
-									folder.DocsCount = Peers.LocalPeer.Activities.Search(eAction.InTrayCollection).Subjects.Count;
+									folder.DocsCount = Peers.LocalPeer.Activities.Search(eAction.Receive, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 
 								case FolderFlag.Outtray: 
-									folder.DocsCount = Peers.LocalPeer.Activities.Search(eAction.OutTrayCollection).Subjects.Count;
+									folder.DocsCount = Peers.LocalPeer.Activities.Search(eAction.Send, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 									
 								case FolderFlag.PublishedFolders:
@@ -634,13 +634,13 @@ namespace LansaRel.Explorer
 								switch (folder.Flag)
 								{
 									case FolderFlag.Workspace:
-										viewRdf = Peers.LocalPeer.Activities.Search(eAction.WorkspaceCollection   , actHist ? eActivityType.ActItems : eActivityType.ActHistory , sort); break;
+										viewRdf = Peers.LocalPeer.Activities.Search(eAction.Open   , actHist ? eActivityType.ActiveOnly : eActivityType.Inactive , sort); break;
 									case FolderFlag.InTray:
-										viewRdf = Peers.LocalPeer.Activities.Search(eAction.InTrayCollection      , actHist ? eActivityType.ActItems : eActivityType.ActHistory , sort); break;
+										viewRdf = Peers.LocalPeer.Activities.Search(eAction.Receive      , actHist ? eActivityType.ActiveOnly : eActivityType.Inactive , sort); break;
 									case FolderFlag.Outtray:
-										viewRdf = Peers.LocalPeer.Activities.Search(eAction.OutTrayCollection     , actHist ? eActivityType.ActItems : eActivityType.ActHistory , sort); break;
+										viewRdf = Peers.LocalPeer.Activities.Search(eAction.Send     , actHist ? eActivityType.ActiveOnly : eActivityType.Inactive , sort); break;
 									case FolderFlag.Favorites:
-										viewRdf = Peers.LocalPeer.Activities.Search(eAction.FavoritesCollection   , eActivityType.ActFavorites,sort); break;
+										viewRdf = Peers.LocalPeer.Activities.Search(eAction.AddToFavorites   , eActivityType.ActiveOnly,sort); break;
 									case FolderFlag.Root:
 									case FolderFlag.RemoteSpaces:
 										break;
@@ -721,7 +721,7 @@ namespace LansaRel.Explorer
 
 									foreach(ESchema schema in peer.Schemas)
 									{
-										if (schema.Type == eSchemaType.SystemSchema || (schema.Type == eSchemaType.AppSchema && schema.ID == appSchemaName))
+										if (schema.Type == eSchemaType.System || (schema.Type == eSchemaType.Application && schema.ID == appSchemaName))
 										{
 											for (int i=0; i<schema.Properties.Count; i++)
 											{
@@ -770,11 +770,11 @@ namespace LansaRel.Explorer
 									LansaRel.Rdf.RDF actDataTable;
 	
 									if (folder.Flag == FolderFlag.Workspace)
-										actDataTable = peer.Peer.Activities.Search(eAction.WorkspaceCollection);
+										actDataTable = peer.Peer.Activities.Search(eAction.Open, eActivityType.ActiveOnly);
 									else if (folder.Flag == FolderFlag.InTray)
-										actDataTable = peer.Peer.Activities.Search(eAction.InTrayCollection);
+										actDataTable = peer.Peer.Activities.Search(eAction.Receive, eActivityType.ActiveOnly);
 									else
-										actDataTable = peer.Peer.Activities.Search(eAction.OutTrayCollection);
+										actDataTable = peer.Peer.Activities.Search(eAction.Send, eActivityType.ActiveOnly);
 										
 									int docSizeIdx = actDataTable.GetPredicateIdx("http://www.lansarel.com/schemas/Activity#DocSize");
 									foreach(System.Data.DataRow dr in actDataTable.DataTable.Rows)
@@ -811,19 +811,19 @@ namespace LansaRel.Explorer
 								case FolderFlag.RemoteSpaces: break;
 								case FolderFlag.Search: break;
 								case FolderFlag.InTray:
-									folder.DocsCount = peer.Peer.Activities.Search(eAction.InTrayCollection).Subjects.Count;
+									folder.DocsCount = peer.Peer.Activities.Search(eAction.Receive, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 
 								case FolderFlag.Outtray:
-									folder.DocsCount = peer.Peer.Activities.Search(eAction.OutTrayCollection).Subjects.Count;
+									folder.DocsCount = peer.Peer.Activities.Search(eAction.Send, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 
 								case FolderFlag.Workspace:
-									folder.DocsCount = peer.Peer.Activities.Search(eAction.WorkspaceCollection).Subjects.Count;
+									folder.DocsCount = peer.Peer.Activities.Search(eAction.Open, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 
 								case FolderFlag.Favorites:
-									folder.DocsCount = peer.Peer.Activities.Search(eAction.FavoritesCollection).Subjects.Count;
+									folder.DocsCount = peer.Peer.Activities.Search(eAction.AddToFavorites, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 
 								default:
@@ -861,15 +861,15 @@ namespace LansaRel.Explorer
 								case FolderFlag.Search: break;
 
 								case FolderFlag.InTray:
-									folder.AllDocsCount = peer.Peer.Activities.Search(eAction.InTrayCollection).Subjects.Count;
+									folder.AllDocsCount = peer.Peer.Activities.Search(eAction.Receive, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 
 								case FolderFlag.Outtray:
-									folder.AllDocsCount = peer.Peer.Activities.Search(eAction.OutTrayCollection).Subjects.Count;
+									folder.AllDocsCount = peer.Peer.Activities.Search(eAction.Send, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 
 								case FolderFlag.Workspace:
-									folder.AllDocsCount = peer.Peer.Activities.Search(eAction.WorkspaceCollection).Subjects.Count;
+									folder.AllDocsCount = peer.Peer.Activities.Search(eAction.Open, eActivityType.ActiveOnly).Subjects.Count;
 									break;
 								case FolderFlag.Favorites:
 									folder.AllDocsCount = folder.DocsCount;

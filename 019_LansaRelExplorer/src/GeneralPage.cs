@@ -7,6 +7,8 @@ using Microsoft.Win32;
 using System.IO;
 using LansaRel.Util;
 using LansaRel.Win32;
+using User = LansaRel.Win32.User;
+using Shell = LansaRel.Win32.Shell;
 using System.Runtime.InteropServices;
 
 namespace LansaRel.Explorer
@@ -544,7 +546,7 @@ namespace LansaRel.Explorer
 
 				// The change handler is attached only when editing is allowed. Otherwise the
 				// control is read-only, so expiryChanged stays false and Apply skips the expiry.
-				if(!parent.Document0.Expired && parent.ePeer.HasPrivilage(Core.ePrivilege.Authorize) == true)
+				if(!parent.Document0.Expired && parent.ePeer.HasPrivilage(Core.ePrivilege.ChangeExpiryDate) == true)
 				{
 					expiryControl.OnExpiryDateChanged += new LansaRel.Controls.ExpiryControl.ExpiryDateChanged(expiryControl_OnExpiryChanged);
 				}

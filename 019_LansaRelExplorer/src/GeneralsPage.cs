@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using LansaRel.Controls;
 using LansaRel.Core;
 using LansaRel.Win32;
-using Utility;
+using Shell = LansaRel.Win32.Shell;
 
 namespace LansaRel.Explorer
 {
@@ -257,7 +257,7 @@ namespace LansaRel.Explorer
 					// The Trash flag is added only for the trash folder, so its size is counted as
 					// well.
 					fi = FoldersInfo.GetFolder(pidl, FolderInfoFlag.AllSubFoldersCountsFiles|
-						FolderInfoFlag.SizeAndCount|(data.FolderFlag == SpecialFolder.Trash? FolderInfoFlag.TrashSize : 0));
+						FolderInfoFlag.SizeAndCount|(data.FolderFlag == FolderFlag.Trash? FolderInfoFlag.TrashSize : 0));
 					PIDLManager.Delete(pidl);
 					size += fi.DocsSize;
 					// parent.counts takes every file under the folder, while docscount takes only
@@ -307,7 +307,7 @@ namespace LansaRel.Explorer
 			// The exact byte count is shown only for a positive size. For example, 1536 gives the
 			// shell's short form and then the formatted 1536.
 			textBoxSizes.Text = sb.ToString() + (size <= 0? "" : " " + Utility.String.ToSizeBytesFormat(size));
-			labelSizes.Visible = textBoxSizes.Visible = (parent.fInfo.Flag != SpecialFolder.System);
+			labelSizes.Visible = textBoxSizes.Visible = (parent.fInfo.Flag != FolderFlag.Root);
 
 			// Types
 			if (allTheSame)
@@ -315,7 +315,7 @@ namespace LansaRel.Explorer
 				textBoxTypes.Text = RC.PropertiesDialog.AllOfType;
 				if (parent.data.IsFolder)
 				{
-					if (parent.data.FolderFlag == SpecialFolder.Searches)
+					if (parent.data.FolderFlag == FolderFlag.Search)
 						textBoxTypes.Text += RC.Labels.VirtualFolder;
 					else 
 						textBoxTypes.Text += RC.Labels.Folder;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using File = System.IO.File;
 using System.Collections;
 using System.Threading;
 using System.Drawing;
@@ -15,11 +16,9 @@ using Microsoft.Win32;
 
 using LansaRel.Core;
 using LansaRel.Util;
-using LansaRel.Data;
 using LansaRel.Events;
 using LansaRel.Controls;
 using LansaRel.Controls.Utility;
-using LansaRel.Controls.Style;
 using LansaRel.Win32;
 using LansaRel.Win32.Gdi;
 using LansaRel.Win32.User;
@@ -27,7 +26,6 @@ using LansaRel.Win32.ComCtl;
 using LansaRel.Win32.Winbase;
 using LansaRel.Win32.Shell;
 
-using mdlShellService;
 
 namespace LansaRel.Explorer
 {
@@ -1566,7 +1564,7 @@ namespace LansaRel.Explorer
 							SHFILEINFO sfi = new SHFILEINFO();
 							Win32.Shell.API.SHGetFileInfo(Ext,0,ref sfi,Marshal.SizeOf(sfi),(uint)(Flags.SHGFI_SYSICONINDEX | Flags.SHGFI_SMALLICON | Flags.SHGFI_USEFILEATTRIBUTES));
 						
-							int iLoState = ILD_TRANSPARENT;
+							int iLoState = (int)Win32.ComCtl.API.ILD_TRANSPARENT;
 							Win32.ComCtl.API.ImageList_Draw(himlSmall,sfi.iIcon,dis.hDC,x,y,iLoState);
 						}
 						else
@@ -1664,7 +1662,7 @@ namespace LansaRel.Explorer
 				{
 					switch(data.DocStatus)
 					{
-						case (int)eDocumentStatus.None:
+						case (int)eDocumentStatus.CheckedIn:
 							if(data.DocVersionCount > 1)
 							{
 								iconIndex = OverlayStateIndex.MV;
@@ -1679,7 +1677,7 @@ namespace LansaRel.Explorer
 							}
 							break;
 
-						case (int)eDocumentStatus.Remoted:
+						case (int)eDocumentStatus.Finalized:
 							iconIndex = OverlayStateIndex.FN;
 							if(data.DocVersionCount > 1)
 							{
@@ -1687,11 +1685,11 @@ namespace LansaRel.Explorer
 							}
 							break;
 
-						case (int)eDocumentStatus.PublishApproval:
+						case Status.PublishApproval:
 							iconIndex = OverlayStateIndex.PA;
 							break;
 
-						case (int)eDocumentStatus.PublishLocked:
+						case Status.PublishLocked:
 							iconIndex = 2;
 							break;
 					}

@@ -6,10 +6,8 @@ using System.Windows.Forms;
 using LansaRel.Core;
 using LansaRel.Util;
 using LansaRel.Win32.Shell;
-using LansaRel.Core.Forms;
 using LansaRel.Win32;
-using LansaRel.Core.Peers;
-using LansaRel.Explorer.Properties;
+using static LansaRel.Core.Peers;
 
 using Microsoft.Win32;
 
@@ -20,7 +18,7 @@ namespace LansaRel.Explorer
         /// <summary>
         /// Values index a fixed 32-slot array; 30 is unused and any new option must stay below 32.
         /// </summary>
-        public enum eOption
+        public enum eOptionGlobal
         {
                 NewDocumentInheritMyAccessLevel = 0,// 새 문서에 나의 접근권한 사용(MSP계정만,DefaultLevel은 무시됨) 1-사용, 0-사용안함
                 OpenWhenFetch = 1,		// 열기(Fetch실행시 바로 연다) 1-사용, 0-사용안함
@@ -60,14 +58,23 @@ namespace LansaRel.Explorer
         /// </summary>
         public class Options
         {
+                /// <summary>
+                /// What a common dialog answers to IFSCommDlgBrowser.IncludeMenuItem.
+                /// </summary>
+                public class eCommDlgMenu
+                {
+                        public const uint hide = 0;
+                        public const uint show = 1;
+                }
+
                 static int[] options = null;
                 public static int get(eOption option)
                 {
                         if (options == null)
                         {
                                 // Options default to 1 (on) unless overridden below.
-                                options = new int[32];
-                                for (int i = 0; i < 32; i++)
+                                options = new int[(int)eOption.End];
+                                for (int i = 0; i < (int)eOption.End; i++)
                                         options[i] = 1;
 
                                 options[(int)eOption.NewDocumentInheritMyAccessLevel] = 0;
@@ -79,7 +86,7 @@ namespace LansaRel.Explorer
                                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\TORTEZA\LansaRel\Options");
                                 if (key != null)
                                 {
-                                        for (int i = 0; i < 32; i++)
+                                        for (int i = 0; i < (int)eOption.End; i++)
                                         {
                                                 // A value stored with a non-int registry type fails
                                                 // the cast and keeps the default.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Microsoft.Win32;
+using LansaRel.Win32.User;
 
 namespace LansaRel.Explorer
 {
@@ -291,6 +292,75 @@ namespace LansaRel.Explorer
 		public const int AutoArrange = 4385;
 
 		/// <summary>
+		/// Names the commands and menus use for the IDs above. Commands of their own take the
+		/// free IDs 55 and 66 to 79, below the view-by range that starts at 80.
+		/// </summary>
+		public const int Add = AddDocuments;
+		public const int AdminTools = Administration;
+		public const int Favorites = SendToFavorites;
+		public const int Templates = SendToTemplates;
+		public const int RemoveFromWorkspace = RemoveFormWorkspace;
+		public const int ToggleHistory = History;
+		public const int ToggleViewby = ViewBy;
+		public const int ToggleViewbyBar = ViewbyBar;
+		public const int RemoveAllVersion = CollapseMinors;
+		public const int RemoveAllVersionExpand = CollapsePrevious;
+		public const int RestoreVersion = RestoreMinors;
+		public const int RestoreVersionExpand = RestorePrevious;
+		public const int CollapseMinorVer = CollapseMinors;
+		public const int CollapsePrevMajorVer = CollapsePrevious;
+		public const int NewFolder = NewRealFolder;
+		public const int NewViewByFolder = NewVirtualFolder;
+		public const int OpenLastVersion = OpenLastVersions;
+		public const int OpenVersions = FirstOpenVersion;
+		public const int OpenVersionStart = FirstOpenVersion;
+		public const int OpenVersionEnd = LastOpenVersion;
+		public const int RemoveVersions = FirstRemoveVersion;
+		public const int RemoveVersionStart = FirstRemoveVersion;
+		public const int RemoveVersionEnd = LastRemoveVersion;
+		public const int RestoreVersions = FirstRestoreVersion;
+		public const int RestoreVersionStart = FirstRestoreVersion;
+		public const int RestoreVersionEnd = LastRestoreVersion;
+		public const int TypeOffset = FirstNew;
+		public const int NewStart = FirstNew;
+		public const int NewEnd = LastNew;
+		public const int SendToActorStart = FirstSendTo;
+		public const int SendToActorEnd = LastSendTo;
+		public const int NoUserAvailable = NoUser;
+		public const int NoNetworkPeerAvailable = NoNetworkPeer;
+		public const int NoMailRecipientAvailable = NoMailRecipient;
+		public const int NoMSNUserAvailable = NoMSNUser;
+		public const int OpenWiths = FirstOpenWith;
+		public const int OpenWithStart = FirstOpenWith;
+		public const int OpenWithEnd = LastOpenWith;
+		public const int CustomSendApp = FirstSendToCustomApp;
+		public const int SendToCustomAppStart = FirstSendToCustomApp;
+		public const int SendToCustomAppEnd = LastSendToCustomApp;
+		public const int GroupByBase = FirstViewBy;
+		public const int ArrangeIcon = ArrangeByFirst;
+		public const int AutoArrangeIcons = AutoArrange;
+		/// <summary>
+		/// The drop menu's items carry the DropContextCmd values.
+		/// </summary>
+		public const int DropMove = (int)DropContextCmd.Move;
+		public const int DropCopy = (int)DropContextCmd.Copy;
+		public const int WipeGhosts = 55;
+		public const int Remove = 66;
+		public const int Remove2 = 67;
+		public const int ArrangeIconGroups = 68;
+		public const int ArrangeIconType = 69;
+		public const int CancelReceive = 70;
+		public const int OpenCurrentVersion = 71;
+		public const int OpenVersionCollapsed = 72;
+		public const int OpenVersionCompressed = 73;
+		public const int OpenVersionExpanded = 74;
+		public const int OpenVersionNamesOnly = 75;
+		public const int SaveAs2 = 76;
+		public const int Send = 77;
+		public const int SendToEvery = 78;
+		public const int ViewByMultipleVersion = 79;
+
+		/// <summary>
 		/// Maps a shell verb to its command ID. Verbs are matched case-sensitively, and any other
 		/// verb gives Cancel (0).
 		/// </summary>
@@ -483,8 +553,66 @@ namespace LansaRel.Explorer
 		}
 	}
 
+	/// <summary>
+	/// The commands Global.DrawMenuItem draws with an icon (by command ID), and the ID ranges
+	/// whose items take the icon of their extension, program or custom application.
+	/// </summary>
+	public enum MenuID
+	{
+		Documents = MenuItemID.SendToWorkspace,
+		ShareFolder = MenuItemID.SendToNetworkPeer,
+		MailMenu = MenuItemID.SendToMailRecipient,
+		MSNMenu = MenuItemID.SendToMSNUser,
+		GroupFolder = MenuItemID.SendToUser,
+		TemplatesFolder = MenuItemID.SendToTemplates,
+		NewFolder = MenuItemID.New,
+		ViewFolder = MenuItemID.NewVirtualFolder,
+		Folder = MenuItemID.NewRealFolder,
+		GhostFolder = MenuItemID.ShowGhostFolders,
+		ExtMenuBegin = MenuItemID.FirstNew,
+		ExtMenuEnd = MenuItemID.LastNew,
+		SendMenuBegin = MenuItemID.FirstOpenWith,
+		SendMenuEnd = MenuItemID.LastOpenWith,
+		CustomSendBegin = MenuItemID.FirstSendToCustomApp,
+		CustomSendEnd = MenuItemID.LastSendToCustomApp
+	}
+
+	/// <summary>
+	/// Commands given by the caller rather than chosen from the menu: the default (open) item,
+	/// open by version and find. They lie above every menu command ID.
+	/// </summary>
+	public enum CidlSpecial
+	{
+		Open = 0x7FF0,
+		OpenByVersion = 0x7FF1,
+		Find = 0x7FF2,
+		SetDefDocSpace = 0x7FF3
+	}
+
+	/// <summary>
+	/// Ways DoOpen opens the documents, by command: Explore checks the document out into the
+	/// workspace; ToOpen only records it as opened by the calling process (an application opening
+	/// it itself); Embed and Print open a copy for the caller to embed or print.
+	/// </summary>
+	public class Cv
+	{
+		public const int CI_EXPLORE = MenuItemID.Explore;
+		public const int CI_TOOPEN = 0x7FF4;
+		public const int CI_EMBED = 0x7FF5;
+		public const int CI_PRINT = 0x7FF6;
+	}
+
 	public class MenuItems
 	{
+		/// <summary>
+		/// Item states (MENUITEMINFO.fState) and the type of the send-to parent entries.
+		/// </summary>
+		public const uint MFS_GRAYED = 0x00000003;
+		public const uint MFS_DISABLED = 0x00000003;
+		public const uint MFS_CHECKED = 0x00000008;
+		public const uint MFS_DEFAULT = 0x00001000;
+		public const uint InsertMask = 0x00000100;
+
 		/// <summary>
 		/// Shared entries keyed by MenuItemID as boxed int. A getter for a key that was never added
 		/// unboxes null and throws.

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using LansaRel.Core.RDF;
 using LansaRel.Win32;
 using LansaRel.Win32.User;
 
@@ -13,13 +12,23 @@ namespace LansaRel.Explorer
 	/// </summary>
 	public class HintPage: System.Windows.Forms.UserControl, IPropoertyPage
 	{
+		/// <summary>
+		/// State images of the tree's nodes.
+		/// </summary>
+		private enum eNODESTATETYPE
+		{
+			@unchecked = 1,
+			@checked = 2,
+			partchecked = 3
+		}
+
 		private System.Windows.Forms.TreeView treeViewHint;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ImageList stateImageList;
 		private System.Windows.Forms.Label labelShowHint;
 
 		private TreeNode osName = null;
-		private LansaRel.Core.EPeer ePeer;
+		private EPeer ePeer;
 		private PropertiesForm parent;
 		private bool Filled = false;
 		private bool changed = false;
@@ -46,7 +55,7 @@ namespace LansaRel.Explorer
 		public HintPage()
 		{
 			Initialize();
-			ePeer = LansaRel.Core.EPeers.GetPeer(0);
+			ePeer = EPeers.GetPeer(0);
 			FillData();
 		}
 
@@ -79,11 +88,11 @@ namespace LansaRel.Explorer
 				AddSchema(edmsSchema);
 
 				foreach(ESchema s in ePeer.Schemas)
-					if(s.Type == LansaRel.Core.eSchemaType.faceted)
+					if(s.Type == LansaRel.Core.eSchemaType.Business)
 						AddSchema(s);
 
 				foreach(ESchema s in ePeer.Schemas)
-					if(s.Type == LansaRel.Core.eSchemaType.standard)
+					if(s.Type == LansaRel.Core.eSchemaType.Application)
 						AddSchema(s);
 
 				if(treeViewHint.Nodes.Count > 0)

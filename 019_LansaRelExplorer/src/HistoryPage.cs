@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 
 using LansaRel;
 using LansaRel.Win32;
+using User = LansaRel.Win32.User;
 using LansaRel.Core;
 using LansaRel.Util;
 
@@ -211,12 +212,12 @@ namespace LansaRel.Explorer
         /// </summary>
         private void AddHistoryItem(Activity activity)
         {
-            if(activity.Action!=eAction.View)
+            if(activity.Action!=eAction.VersionFileAccess)
             {
                 ListViewItem lvi;
 
                 // FIRST ACTION
-                lvi = listViewHistory.Items.Add(new ListViewItem(new string[]{eEnums.Get(activity.Action),(activity.Action==eAction.Share || activity.Action == eAction.CertChallenge?activity.ReciverActorName:activity.ActorName)}));
+                lvi = listViewHistory.Items.Add(new ListViewItem(new string[]{eEnums.Get(activity.Action),(activity.Action==eAction.Send || activity.Action == eAction.ExpertSend?activity.ReciverActorName:activity.ActorName)}));
                 // Inserting at index 0 twice puts the version and then the date before action and
                 // user, giving the order date, version, action, user.
                 lvi.SubItems.Insert(0,new Controls.ListViewSubItemEx(Core.Version.Trim(activity.DocVersion),activity.DocVersion));
@@ -224,7 +225,7 @@ namespace LansaRel.Explorer
                 lvi.Font = new Font("Microsoft Sans Serif",8.25f);
 
                 // SECOND (DE)ACTION [AFTER SENDER IS CONNECTED]
-                if(activity.DeAction != Core.eAction.None)
+                if(activity.DeAction != Core.eAction.ENull)
                 {
                     // The receiver name here is the sender while deactivating, as the inline note
                     // says.

@@ -8,6 +8,8 @@ using System.Runtime.InteropServices;
 
 using LansaRel;
 using LansaRel.Win32;
+using User = LansaRel.Win32.User;
+using Shell = LansaRel.Win32.Shell;
 using LansaRel.Core;
 
 namespace LansaRel.Explorer

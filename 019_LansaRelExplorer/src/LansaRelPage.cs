@@ -9,7 +9,7 @@ using System.Security.Principal;
 
 using LansaRel.Core;
 using LansaRel.Util;
-using LansaRel.Core.Schema;
+using static LansaRel.Core.Schema;
 using LansaRel.Controls;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32.Net;
@@ -271,7 +271,7 @@ namespace LansaRel.Explorer
 									// Missing write permission, a deleted or expired first
 									// document, or insert-field mode forces read-only; otherwise
 									// the property spec decides.
-									bool readOnly = !parent.HasPermission(ePermission.Write) || parent.Document0.Deleted != eDelete.None || parent.Document0.Expired || parent.ActAsInsertFieldForm ? true : pSpec.IsReadonly;
+									bool readOnly = !parent.HasPermission(ePermission.Write) || parent.Document0.Deleted != eDelete.NULL || parent.Document0.Expired || parent.ActAsInsertFieldForm ? true : pSpec.IsReadonly;
 									if(folderExcludeSchemaIdx.Contains(lvi.Tag)||
 										(eschema.Type==eSchemaType.Application||eschema.ID=="Common") && 
 										FolderFlag.IsActivityIDBased(parent.fInfo.RootFlag)
@@ -280,7 +280,7 @@ namespace LansaRel.Explorer
 										readOnly = true;
 									}
 
-									propListView.SetItemData(lvi, pSpec.Type, readOnly, pSpec.IsMandatory);
+									propListView.SetItemData(lvi, (PropertyListView.DataType)pSpec.Type, readOnly, pSpec.IsMandatory);
 									if(eschema.ID == "EDMS")
 									{
 										// Only AccessLevel, and only where the edition supports
@@ -289,8 +289,8 @@ namespace LansaRel.Explorer
 										if( pSpec.ID != "AccessLevel" || !Edition.Support(eFeature.UserCategorizedAccessLevel))
 											continue;
 										
-										lvi.ControlType = PropertyListView.ControlType.ComboBox;
-										lvi.DataType = PropertyListView.DataType.String;
+										lvi.ControlType = PropertyListView.ControlType.DropDownList;
+										lvi.DataType = PropertyListView.DataType.Text;
 										lvi.Values = new ArrayList();
 										foreach( AccessLevel aLevel in parent.ePeer.Peer.AccessLevels.Enum() )
 											lvi.Values.Add(aLevel.Name);
@@ -313,7 +313,7 @@ namespace LansaRel.Explorer
 
 				if (propListView.Items.Count > 0)
 				{
-					propListView.AddLine(PropertyListView.RowType.End, "");
+					propListView.AddLine(PropertyListView.RowType.Line, "");
 				
 					//bind event handler when list is populated because ItemChanged will be triggered whenever was sorted 
 					//which leads to GetPredefinedConstraintValues to be called in each sorting action.

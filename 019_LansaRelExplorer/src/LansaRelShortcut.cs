@@ -2,12 +2,14 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.IO;
+using Environment = System.Environment;
+using File = System.IO.File;
 using System.Collections;
 using LansaRel.Win32;
 using LansaRel.Win32.User;
 using LansaRel.Win32.Shell;
 using LansaRel.Core;
-using LansaRel.Core.Peers;
+using static LansaRel.Core.Peers;
 using LansaRel.Util;
 
 namespace LansaRel.Explorer
@@ -117,10 +119,10 @@ namespace LansaRel.Explorer
 				{
 					name = Path.GetFileNameWithoutExtension(filePath);
 				}
-				return Win32.API.S_OK;
+				return ResultCode.S_OK;
 			}
 			catch{}
-			return Win32.API.E_FAIL;
+			return ResultCode.E_FAIL;
 		}
 
 		uint IPersistFile.Save(IntPtr FileName, bool Remember)
@@ -171,7 +173,7 @@ namespace LansaRel.Explorer
 			// for the terminator. For example, cchMaxPath 5 and name "report" give "repo" followed
 			// by 0 at byte offset 8.
 			if(pszFile == IntPtr.Zero || cchMaxPath <= 0)
-				return Win32.API.E_FAIL;
+				return ResultCode.E_FAIL;
 			char[] path = name.ToCharArray();
 			int length = Math.Min(path.Length, cchMaxPath - 1);
 			Marshal.Copy(path, 0, pszFile, length);
@@ -187,7 +189,7 @@ namespace LansaRel.Explorer
 			if(id != 0)
 				return Win32.Shell.API.SHILCreateFromPath(filePath, out ppidl, ref attr);
 			else
-				return Win32.API.E_FAIL;
+				return ResultCode.E_FAIL;
 		}
 
 		uint IShellLinkW.Resolve(IntPtr hwnd , int fFlags)
@@ -195,13 +197,13 @@ namespace LansaRel.Explorer
 			// Resolving always runs the open command, which can show UI, so no-UI requests are
 			// refused.
 			if((fFlags & SLR_NO_UI) != 0)
-				return Win32.API.E_FAIL; //don't handle these flags
+				return ResultCode.E_FAIL; //don't handle these flags
 			try
 			{
 				CMINVOKECOMMANDINFO ici = new CMINVOKECOMMANDINFO();
 				ici.cbSize = (uint)Marshal.SizeOf(ici);
 				ici.hWnd = hwnd;
-				ici.verb = (IntPtr)VERB_OPENLOCALPEER;
+				ici.verb = (int)VERB_OPENLOCALPEER;
 				filesPath = new ArrayList();
 				filesPath.Add(filePath);
 				// Opens this shortcut with the local-peer verb. The handler may return "path;..."
@@ -214,13 +216,13 @@ namespace LansaRel.Explorer
 						filePath = path;
 					else
 						filePath = OpenDocInfo.GetLocalPath( LocalPeer.Activities.Get(Convert.ToInt32(path)) );
-					return		 Win32.API.S_OK;
+					return		 ResultCode.S_OK;
 				}
 			}
 			catch{}
 			// If nothing was resolved, the shortcut's own directory becomes the path.
 			filePath = Path.GetDirectoryName(filePath);
-			return Win32.API.S_OK;
+			return ResultCode.S_OK;
 		}
 
 		uint IShellLinkW.SetIDList(IntPtr pidl)
@@ -315,7 +317,7 @@ namespace LansaRel.Explorer
 				MENUITEMINFO mii = new MENUITEMINFO();
 
 				mii.cbSize = 48;
-				mii.fMask = MIIM.ID | MIIM.TYPE | MIIM.STATE;
+				mii.fMask = (uint)(MIIM.ID | MIIM.TYPE | MIIM.STATE);
 				mii.wID = idCmdFirst + CMD_OPEN;
 				mii.fType = 0;
 				mii.dwTypeData = RC.ContextMenu.Open;
@@ -332,7 +334,7 @@ namespace LansaRel.Explorer
  
 		uint IContextMenu_0.GetCommandString(int idcmd, uint uflags, IntPtr reserved, IntPtr pszName, int cch)
 		{
-			uint rc = Win32.API.NOERROR;
+			uint rc = ResultCode.S_OK;
 			// The & accelerator marker is dropped from the help text.
 			string m = RC.ContextMenu.Open.Replace("&", "");
 				
@@ -385,7 +387,7 @@ namespace LansaRel.Explorer
 			// backslash is stored, with WorkSpaceFlag.
 			if(peer.StartsWith(Environment.MachineName + @"\"))
 			{
-				string[] insts = ApplicationInstances.Enum();
+				ArrayList insts = ApplicationInstances.Enum();
 				
 				foreach(string inst in insts)
 				{
@@ -446,9 +448,9 @@ namespace LansaRel.Explorer
 
 				CMINVOKECOMMANDINFO ici = new CMINVOKECOMMANDINFO();
 				ici.cbSize = (uint)Marshal.SizeOf(ici);
-				ici.verb = (IntPtr)VERB_DISCOVERCAST;
+				ici.verb = (int)VERB_DISCOVERCAST;
 				ici.parameters = peer + ';' + name;
-				if(menu.InvokeCommand(ref ici) != Win32.API.S_OK)
+				if(menu.InvokeCommand(ref ici) != ResultCode.S_OK)
 					return PreparePeer(peer, ref fqPath);
 			}
 			return false;
@@ -460,7 +462,7 @@ namespace LansaRel.Explorer
 			ici.cbSize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(ici);
 			// hwnd follows the two 4-byte fields cbSize and fMask, at byte offset 8.
 			ici.hWnd = (IntPtr)System.Runtime.InteropServices.Marshal.ReadInt32(lptici, 8);
-			ici.verb = (IntPtr)VERB_OPENCONTAINING;
+			ici.verb = (int)VERB_OPENCONTAINING;
 			return InvokeCommand(ref ici);
 		}
  
@@ -529,19 +531,19 @@ namespace LansaRel.Explorer
 
 					// The local-peer verb set by Resolve is kept. Every other verb becomes
 					// open-containing.
-					if(ici.verb != (IntPtr)VERB_OPENLOCALPEER)
-						ici.verb = (IntPtr)VERB_OPENCONTAINING;//don't put last line above since we need to check the flag.
+					if(ici.verb != (int)VERB_OPENLOCALPEER)
+						ici.verb = (int)VERB_OPENCONTAINING;//don't put last line above since we need to check the flag.
 
 					menu.InvokeCommand(ref ici);
 				}
 				catch(System.Exception e)
 				{
 					ExceptionWrapper.Show(e);
-					return Win32.API.E_FAIL;
+					return ResultCode.E_FAIL;
 				}
 			}
 			Cursor.Current = Cursors.Default;
-			return Win32.API.S_OK;
+			return ResultCode.S_OK;
 		}
 		#endregion
 

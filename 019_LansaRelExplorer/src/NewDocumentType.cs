@@ -75,7 +75,7 @@ namespace LansaRel.Explorer{
 		private void FillComboboxType(string ext){
 			// Without the Document privilege, the user cannot type a new type name, so no new
 			// schema can be created.
-			if(!ePeer.HasPrivilage(ePrivilege.Document)){
+			if(!ePeer.HasPrivilage(ePrivilege.ManageSchema)){
 				comboBoxDocType.DropDownStyle = ComboBoxStyle.DropDownList;
 			}
 			associatedSchemaID = associatedSchemaLabel = null;
@@ -96,7 +96,7 @@ namespace LansaRel.Explorer{
 				catch{}
 			}
 			foreach( ESchema eSchema in ePeer.Schemas){
-				if(eSchema.Type == eSchemaType.Document){
+				if(eSchema.Type == eSchemaType.Business){
 					docsType.Add(eSchema.ID);
 					comboBoxDocType.Items.Add(eSchema.Label);
 					if(associatedSchemaID != null && string.Compare(associatedSchemaID, eSchema.ID, true) == 0){
@@ -252,7 +252,7 @@ namespace LansaRel.Explorer{
 			}
 			else{
 				try{
-					Schema newitem = ePeer.Peer.Schemas.Add(eSchemaType.Document, comboBoxDocType.Text,
+					Schema newitem = ePeer.Peer.Schemas.Add(eSchemaType.Business, comboBoxDocType.Text,
 						extension+" File", null, -1, -1);
 					associatedSchemaID		= newitem.ID;
 					associatedSchemaLabel	= comboBoxDocType.Text;

@@ -43,8 +43,8 @@ namespace LansaRel.Explorer
 			{
 				if( notification == SHCNE.CREATE )
 				{
-                    ret &= !FolderFlag.IsAddAbleRoot( folderFlag ) || doc.Deleted == eDelete.None;
-                    ret &= folderFlag != 8 || doc.Deleted == eDelete.Deleted;
+                    ret &= !FolderFlag.IsAddAbleRoot( folderFlag ) || doc.Deleted == eDelete.NULL;
+                    ret &= folderFlag != 8 || doc.Deleted == eDelete.Logical;
                     ret &= folderFlag != 6 || doc.IsTemplate;
 					// A null folder info skips the access-level check.
 					string foldersAL = fInfo == null? null : FoldersInfo.GetAccessLevel( fInfo );
@@ -53,9 +53,9 @@ namespace LansaRel.Explorer
 				}
 				else if( notification == SHCNE.DELETE && fInfo != null )
 				{
-					ret &= !FolderFlag.IsPeerSpace( folderFlag ) || !( doc.Deleted == eDelete.None );
-					ret &= folderFlag != 8 || !( doc.Deleted == eDelete.Deleted );
-					ret &= !( folderFlag == 6 && doc.Deleted == eDelete.None && doc.IsTemplate == true );
+					ret &= !FolderFlag.IsPeerSpace( folderFlag ) || !( doc.Deleted == eDelete.NULL );
+					ret &= folderFlag != 8 || !( doc.Deleted == eDelete.Logical );
+					ret &= !( folderFlag == 6 && doc.Deleted == eDelete.NULL && doc.IsTemplate == true );
 					string foldersAL = FoldersInfo.GetAccessLevel( fInfo );
 					ret |= foldersAL != null && foldersAL != doc.AccessLevel.ToString();
 					ret |= ( doc.ExpiryDate < DateTime.Now );

@@ -1,7 +1,7 @@
 using System;
 using LansaRel.Core;
 using LansaRel.Rdf;
-using LansaRel.Core.Peers;
+using static LansaRel.Core.Peers;
 
 
 namespace LansaRel.Explorer
@@ -54,7 +54,7 @@ namespace LansaRel.Explorer
 		/// </summary>
 		public static int GetOpenActId( int docId, string peerName )
 		{
-			RDF dt = LocalPeer.Activities.Search( eAction.checkout, eActivityType.Document );
+			RDF dt = LocalPeer.Activities.Search( eAction.CheckOut, eActivityType.ActiveOnly );
 			foreach ( System.Data.DataRow row in dt.DataTable.Rows )
 			{
 				if ( docId == Convert.ToInt32( row[ "http://www.lansarel.com/schemas/Activity#DID" ] ) && peerName == ( string ) row[ "http://www.lansarel.com/schemas/Activity#SourcePeerName" ] )

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
 using LansaRel.Core;
-using LansaRel.Core.Peer;
+using static LansaRel.Core.Peer;
 using LansaRel.Win32.User;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32;

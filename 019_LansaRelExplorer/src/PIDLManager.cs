@@ -37,7 +37,7 @@ namespace LansaRel.Explorer
                     pidlSize += cb;
                     // Advancing by cb stops at the zero terminator, whose cb of 0 ends the loop
                     // without moving further.
-                    pTempPidl = (IntPtr) ((int)pTempPidl + cb);
+                    pTempPidl = (IntPtr) ((long)pTempPidl + cb);
                 } while (cb != 0);
 
                 // cb of the terminator adds nothing, so its 2 bytes are added here; the result
@@ -111,7 +111,7 @@ namespace LansaRel.Explorer
                 //pidl size >= 2;    
                 if (wholePidlSize - firstItemSize > 2)
                 {
-                    retPidl = (IntPtr) ((int)pidl + firstItemSize);
+                    retPidl = (IntPtr) ((long)pidl + firstItemSize);
                 }
             }
 
@@ -236,9 +236,9 @@ namespace LansaRel.Explorer
 
             if (pidl != IntPtr.Zero)
             {
-                // Pointer arithmetic goes through Int32 here and in the other methods, so
-                // addresses must fit in 32 bits.
-                int ptr = pidl.ToInt32();
+                // Pointer arithmetic goes through Int64 here and in the other methods, so
+                // it holds for 64-bit addresses.
+                long ptr = pidl.ToInt64();
 
                 short size = Marshal.ReadInt16(pidl);
 
@@ -315,7 +315,7 @@ namespace LansaRel.Explorer
             // 2-byte terminator. For a 5-char name cb = 3 + 30 + 10 = 43, and 45 bytes are
             // allocated.
             IntPtr retPidl = Marshal.AllocCoTaskMem(3 + DataPartLen + data.Name.Length * 2 + 2);
-            int pPidl = retPidl.ToInt32();
+            long pPidl = retPidl.ToInt64();
 
             Marshal.WriteInt16(retPidl, (short)(3 + DataPartLen + data.Name.Length * 2));
             Marshal.WriteByte(new IntPtr(pPidl + 2), FSPidlID);

@@ -5,16 +5,13 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using LansaRel.Core;
-using LansaRel.Core.Peers;
-using LansaRel.Core.Permissions;
+using static LansaRel.Core.Peers;
 using LansaRel.Explorer;
 using System.Runtime.Versioning;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32;
 using System.Xml.XPath;
 using LansaRel.Util;
-using LansaRel.Core.Forms;
-using LansaRel.Explorer.Properties;
 
 
 namespace LansaRel.Explorer

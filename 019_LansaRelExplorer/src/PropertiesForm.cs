@@ -6,12 +6,11 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Security.Principal;
 using LansaRel.Core;
+using LansaRel.Controls;
 using LansaRel.Win32;
 using LansaRel.Util;
 using LansaRel.Events;
 using LansaRel.Rdf;
-using LansaRel.Rdf.Storage;
-using EventList = LansaRel.Events.EventList;
 using LansaRel.Win32.Shell;
 
 namespace LansaRel.Explorer
@@ -93,7 +92,7 @@ namespace LansaRel.Explorer
                 PIDLDATA thisdata = PIDLManager.GetPIDLData(pidl);
                 if (thisdata.IsFolder) isfolder = true;
                 // Folder & LessonFolder
-                if (thisdata.FolderFlag != (int)eFolderFlag.Folder && thisdata.FolderFlag != (int)eFolderFlag.LessonFolder)
+                if (thisdata.FolderFlag != FolderFlag.RealFolder && thisdata.FolderFlag != FolderFlag.VirtualFolder)
                     AllAreFolder = false;
 
                 // Every selected item must belong to the peer of the first item, or the form
@@ -142,7 +141,7 @@ namespace LansaRel.Explorer
 
                     AddTabPage(tabPageHints, new HintPage(this));
                 }
-                else if (data.FolderFlag == (int)eFolderFlag.Intray)
+                else if (data.FolderFlag == FolderFlag.Intray)
                 {
                     AddTabPage(tabPageIntrayOptions, new IntrayOptionsPage(this));
                 }
@@ -178,7 +177,7 @@ namespace LansaRel.Explorer
                         {
                             AddTabPage(tabPageHistory, new HistoryPage(this));
                         }
-                        if (document.Deleted == eDelete.NotDeleted && document.Expired == false)
+                        if (document.Deleted == eDelete.NULL && document.Expired == false)
                         {
                             AddTabPage(tabPageVersions, new VersionsPage(this));
                         }
@@ -204,7 +203,7 @@ namespace LansaRel.Explorer
                         if (!Multiple && ePeer.Peer.Supports(LansaRel.Core.Peer.eNewFeature.Publish))
                             AddTabPage(tabPagePublish, new PublishPage(this));
 
-                        if (HasPermission(ePermission.ChangeContent))
+                        if (HasPermission(ePermission.Write))
                             AddTabPage(tabPageLansaRel, new LansaRelPage(this));
                     }
                 }
@@ -816,7 +815,7 @@ namespace LansaRel.Explorer
                             FoldersInfo.GetFolderInfo(pidlSelected, rdql);
                             // The concatenated pidl is deleted after use.
                             PIDLManager.Delete(pidlSelected);
-                            RDF rdf = ePeer.Peer.Documents.Search(rdql.Query);
+                            RDF rdf = ePeer.Peer.Documents.Search(rdql.Query, "");
                             bases.AddRange(rdf.Subjects);
                         }
                         // This overwrites the counts field that Apply also uses.

@@ -11,10 +11,10 @@ using LansaRel.Controls;
 using LansaRel.Controls.SuperList;
 using LansaRel.Controls.SuperList.Sections;
 using LansaRel.Controls.SuperList.WinFormsUtility.Drawing;
+using ListControl = LansaRel.Controls.SuperList.ListControl;
 using LansaRel.Core;
 using LansaRel.Win32;
 using LansaRel.Win32.Shell;
-using LansaRel.Explorer.ExplorerForms;
 using LansaRel.Explorer;
 using LansaRel.Events;
 

@@ -12,12 +12,13 @@ using System.Windows.Forms;
 using LansaRel.Util;
 using LansaRel.Core;
 using LansaRel.Win32;
+using Shell = LansaRel.Win32.Shell;
 using LansaRel.Rdf;
 using LansaRel.Events;
 using LansaRel.Controls;
 using LansaRel.Controls.SuperList;
 using LansaRel.Controls.SuperList.Sections;
-using F = LansaRel.Controls.SuperList.Filters;
+using ListControl = LansaRel.Controls.SuperList.ListControl;
 
 #endregion
 
@@ -36,7 +37,7 @@ namespace LansaRel.Explorer
       this.fInfo     = fInfo;
       // Only a folder flagged as published supplies a publisher name; any other folder gets an
       // empty string for both the search and the settings key.
-      this.publisher = fInfo.Flag == RdfHelper.LansaRelType.PublishPublished ? fInfo.Name : "";
+      this.publisher = fInfo.Flag == FolderFlag.Published ? fInfo.Name : "";
 
       InitializeComponent();
       SectionFactory = new MySectionFactory();
@@ -232,7 +233,7 @@ namespace LansaRel.Explorer
 
       if(FocusedRow != null)
       {
-        ContextMenu ctxMenu = new ContextMenu();
+        System.Windows.Forms.ContextMenu ctxMenu = new System.Windows.Forms.ContextMenu();
         bool isFile = true;
         // Group rows get Expand/Collapse as the default item. Only publish-list groups also get
         // the publish actions.
@@ -240,17 +241,17 @@ namespace LansaRel.Explorer
         {
           string state = ListSection.GetGroupState(FocusedRow) == ListSection.GroupState.Collapsed ?
             RC.ContextMenu.Expand : RC.ContextMenu.Collapse;
-          MenuItem m = ctxMenu.MenuItems.Add(state, new EventHandler(menuItemClick0));
+          System.Windows.Forms.MenuItem m = ctxMenu.MenuItems.Add(state, new EventHandler(menuItemClick0));
           m.DefaultItem = true;
           if(FocusedRow.ColumnGroup.Name == "publishlist")
-            ctxMenu.MenuItems.Add(new MenuItem("-"));
+            ctxMenu.MenuItems.Add(new System.Windows.Forms.MenuItem("-"));
           else
             isFile = false;
         }
         if(isFile)
         {
-          ctxMenu.MenuItems.Add(new MenuItem(RC.PropertiesDialog.Republish,  new EventHandler(menuItemClick)));
-          ctxMenu.MenuItems.Add(new MenuItem(RC.PropertiesDialog.StopPublish, new EventHandler(menuItemClick)));
+          ctxMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(RC.PropertiesDialog.Republish,  new EventHandler(menuItemClick)));
+          ctxMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(RC.PropertiesDialog.StopPublish, new EventHandler(menuItemClick)));
         }
         // An empty point means keyboard invocation, so the menu is placed from the row rectangle
         // at 10 pixels per grouping level. For a group at level 2 this gives rect.X + 27. A right
@@ -290,7 +291,7 @@ namespace LansaRel.Explorer
 
       bool isGroup = FocusedRow.ColumnGroup != null;
       // Both publish items share this handler, so the action is chosen by the menu text.
-      bool isStop  = ((MenuItem)sender).Text == RC.PropertiesDialog.StopPublish;
+      bool isStop  = ((System.Windows.Forms.MenuItem)sender).Text == RC.PropertiesDialog.StopPublish;
       if(MessageBox2.Show(isStop ? RC.Messages.StopPublishConfirm2 : RC.Messages.RepublishConfirm2,
         RC.MainLayout.LansaRel, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
         return;
@@ -367,12 +368,12 @@ namespace LansaRel.Explorer
       // USEFILEATTRIBUTES picks the icon from the name's extension alone, so no file has to exist
       // on disk.
       Shell.API.SHGetFileInfo(((PubDoc)o).Name,
-         Shell.FILE_ATTRIBUTE_NORMAL,
+         Shell.API.FILE_ATTRIBUTE_NORMAL,
          ref shinfo,
          Marshal.SizeOf(shinfo),
-         Shell.SHGFI_USEFILEATTRIBUTES |
-         Shell.SHGFI_ICON             |
-         Shell.SHGFI_SMALLICON);
+         Shell.API.SHGFI_USEFILEATTRIBUTES |
+         Shell.API.SHGFI_ICON             |
+         Shell.API.SHGFI_SMALLICON);
       return shinfo.hIcon;
       
       #endregion

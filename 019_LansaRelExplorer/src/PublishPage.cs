@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using LansaRel.Core;
-using RC = LansaRel.Explorer.Res.Resource;
 
 namespace LansaRel.Explorer
 {

@@ -1324,6 +1324,30 @@ namespace LansaRel.Explorer
 				{
 					try	{return messages["FileAddedToFS"].InnerText;}	catch	{return "'{0}' has been added to LansaRel successfully.";}}
 			}
+			public static String FileAddToFSConfirm	
+			{
+				get
+				{
+					try	{return messages["FileAddToFSConfirm"].InnerText;}	catch	{return "Are you sure you want to add this file to LansaRel?";}}
+			}
+			public static String ReleaseKey	
+			{
+				get
+				{
+					try	{return messages["ReleaseKey"].InnerText;}	catch	{return "The key has been released successfully.";}}
+			}
+			public static String NoKeyReleased	
+			{
+				get
+				{
+					try	{return messages["NoKeyReleased"].InnerText;}	catch	{return "No key has been released.";}}
+			}
+			public static String NoBusySeat	
+			{
+				get
+				{
+					try	{return messages["NoBusySeat"].InnerText;}	catch	{return "There are no busy seats.";}}
+			}
 			public static String FilesAddedToFS	
 			{
 				get

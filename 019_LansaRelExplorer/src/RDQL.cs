@@ -241,11 +241,10 @@ namespace LansaRel.Explorer {
 
 				string val = "N'" + value.Replace("'", "''") + "'";
 				// Only conditions outside the IN to NotLike range take the numeric L'' literal for
-				// Decimal and Integer properties; pattern and list values stay N''.
+				// Number properties; pattern and list values stay N''.
 				if ((int)flag < (int)RDQLCond.IN || (int)flag > (int)RDQLCond.NotLike)
 					switch(((LansaRel.Core.Schema.PropSpec)((ESchema)peer.Schemas[schemaIdx]).Properties[propIdx]).Type) {
-						case LansaRel.Core.eSchemaPropSpecType.Decimal:
-						case LansaRel.Core.eSchemaPropSpecType.Integer:
+						case LansaRel.Core.eSchemaPropSpecType.Number:
 							val = "L'" + value.Replace("'", "''") + "'";
 							break;
 						}

@@ -9,11 +9,10 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using LansaRel.Core;
+using LansaRel.Controls;
 using LansaRel.Util;
 using LansaRel.Rdf;
 using LansaRel.Events;
-using Gui        = LansaRel.Util.Gui;
-using CEvents    = LansaRel.Win32.Events;
 using Win32      = LansaRel.Win32;
 using WShell     = LansaRel.Win32.Shell;
 using User       = LansaRel.Win32.User;
@@ -28,6 +27,17 @@ namespace LansaRel.Explorer
 		private const int FolderTemplates       = 6;
 		private const int FolderShredder        = 8;
 		private const int FolderDocType         = 13;
+
+		/// <summary>
+		/// SearchData.DateTypeCondition: a date range, the last DurMonth months or the last DurDay
+		/// days.
+		/// </summary>
+		public enum SearchMode
+		{
+			Between = 0,
+			LastMonth = 1,
+			LastDay = 2
+		}
 
 		private System.Windows.Forms.LinkLabel linkLabelAdvance;
 		private System.Windows.Forms.TextBox textBoxName;

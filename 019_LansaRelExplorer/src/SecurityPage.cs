@@ -563,10 +563,10 @@ namespace LansaRel.Explorer
 		private void AddAllGeneralPermissions()
 		{
 			checkedListBox.AddItem(LansaRel.Core.eEnums.Get(eGeneralPermission.Full), 	(int)eGeneralPermission.Full);
-			checkedListBox.AddItem(LansaRel.Core.eEnums.Get(eGeneralPermission.Normal),	(int)eGeneralPermission.Normal);
-			checkedListBox.AddItem(LansaRel.Core.eEnums.Get(eGeneralPermission.ReadWrite), (int)eGeneralPermission.ReadWrite);
+			checkedListBox.AddItem(LansaRel.Core.eEnums.Get(eGeneralPermission.Modify),	(int)eGeneralPermission.Modify);
+			checkedListBox.AddItem(LansaRel.Core.eEnums.Get(eGeneralPermission.Write), (int)eGeneralPermission.Write);
 			checkedListBox.AddItem(LansaRel.Core.eEnums.Get(eGeneralPermission.Read), 	(int)eGeneralPermission.Read);
-			checkedListBox.AddItem(LansaRel.Core.eEnums.Get(eGeneralPermission.Purge), 	(int)eGeneralPermission.Purge);
+			checkedListBox.AddItem(LansaRel.Core.eEnums.Get(eGeneralPermission.All), 	(int)eGeneralPermission.All);
 			checkedListBox.AddItem(RC.PropertiesDialog.SpecialPermissions, 		0);
 		}
 
@@ -809,7 +809,7 @@ namespace LansaRel.Explorer
 				Actor act = peer.Actors.GetInfo(actorID);
 				id = act.ID;
 				name = act.Name;
-				fullName = act.DisplayName;
+				fullName = act.FullName;
 				switch(act.Type)
 				{
 					case eActorType.User:

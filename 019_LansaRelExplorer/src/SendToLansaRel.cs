@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Reflection;
 using System.IO;
+using File = System.IO.File;
 using System.Resources;
 using LansaRel.Core;
 using LansaRel.Rdf;

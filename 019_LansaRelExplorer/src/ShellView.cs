@@ -6,13 +6,9 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 
 using LansaRel.Controls.Utility;
-using LansaRel.Core.File;
-using LansaRel.Core.Folder;
-using LansaRel.Core.Schema;
-using LansaRel.Event;
+using static LansaRel.Core.Schema;
 using LansaRel.Explorer.Win32Wrapper;
 using LansaRel.Win32;
-using LansaRel.Win32.GDI;
 using LansaRel.Win32.Kernel;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32.User;

@@ -7,6 +7,7 @@ namespace LansaRel.Explorer
 	using System.Windows.Forms;
 
 	using LansaRel.Win32;
+	using User = LansaRel.Win32.User;
 	using LansaRel.Core;
 	using LansaRel.Util;
 	using LansaRel.Events;
@@ -183,7 +184,7 @@ namespace LansaRel.Explorer
 			chComment.Text = RC.PropertiesDialog.VersionsComment;
 			// One format per column; the Date column sorts by the tick value stored in its
 			// subitem.
-			this.listViewVersions.SetColumnsFormat(new SortedListViewFormatType[]{SortedListViewFormatType.Text, SortedListViewFormatType.Long, SortedListViewFormatType.Text, SortedListViewFormatType.Text});
+			this.listViewVersions.SetColumnsFormat(new SortedListViewFormatType[]{SortedListViewFormatType.String, SortedListViewFormatType.Numeric, SortedListViewFormatType.String, SortedListViewFormatType.String});
 
 			this.comboBoxType.Items.Add(RC.PropertiesDialog.ALLVersions);
 			this.comboBoxType.Items.Add(RC.PropertiesDialog.MajorVersions);
@@ -328,7 +329,7 @@ namespace LansaRel.Explorer
 			int ItemIndex = 0;
 			// The action is chosen by the button Name or the menu item Text. Any sender that is
 			// neither the Open button nor the Open menu text is treated as Remove.
-			string SenderName = (sender is Button) ? (sender as Button).Name : (sender as MenuItem).Text;
+			string SenderName = (sender is Button) ? (sender as Button).Name : (sender as System.Windows.Forms.MenuItem).Text;
 			bool Open = (SenderName == "buttonOpen" || SenderName == RC.ContextMenu.Open); 
 
 			// Closes any open comment editor before items are opened or removed.
@@ -418,8 +419,8 @@ namespace LansaRel.Explorer
 
 		private void UpdateVersionButtonsState()
 		{			
-			buttonRemove.Enabled = parent.Document0.Status != eDocumentStatus.Locked 
-				&& parent.ePeer.HasPrivilage(ePrivilege.Version) && listViewVersions.SelectedItems.Count > 0;
+			buttonRemove.Enabled = parent.Document0.Status != eDocumentStatus.CheckedOut 
+				&& parent.ePeer.HasPrivilage(ePrivilege.PermanentlyDeleteVersions) && listViewVersions.SelectedItems.Count > 0;
 			buttonOpen.Enabled = listViewVersions.SelectedItems.Count > 0;  
 
 			// Remove is disabled when the selection count equals the total number of versions, so

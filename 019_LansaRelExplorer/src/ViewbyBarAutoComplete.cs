@@ -8,10 +8,8 @@ using LansaRel.Win32.User;
 using LansaRel.Rdf;
 using LansaRel.Util;
 using LansaRel.Controls;
-using LansaRel.Twain.Enum;
-using LansaRel.Twain;
 using LansaRel.Core;
-using LansaRel.Core.Schema;
+using static LansaRel.Core.Schema;
 using Windows = System.Windows;
 
 namespace LansaRel.Explorer
@@ -226,12 +224,12 @@ namespace LansaRel.Explorer
 			}
             protected override void WndProc(ref Message m)
             {
-                if (m.Msg == WM.LBUTTONDOWN ||
-                    m.Msg == WM.RBUTTONDOWN)
+                if (m.Msg == (int)WM.LBUTTONDOWN ||
+                    m.Msg == (int)WM.RBUTTONDOWN)
                 {
                     Win32.User.API.SendMessage(this.Parent.Handle, m.Msg, m.WParam.ToInt32(), m.LParam.ToInt32());
                 }
-                if (m.Msg != WM.RBUTTONDOWN)
+                if (m.Msg != (int)WM.RBUTTONDOWN)
                 {
                     base.WndProc(ref m);
                 }
@@ -924,7 +922,7 @@ namespace LansaRel.Explorer
             if ( item.SchemaIdx != -1 )
             {
                 ESchema schema = ((ESchema)ePeer.Schemas[item.SchemaIdx]);
-                if ( schema.Type == eSchemaType.Document && GetItemIndex(pathItems, ePeer.FILESchemaIdx, ePeer.FILEExtensionIdx) == -1 )
+                if ( schema.Type == eSchemaType.Business && GetItemIndex(pathItems, ePeer.FILESchemaIdx, ePeer.FILEExtensionIdx) == -1 )
                 {
                     Item itDocType = new Item();
                     itDocType.Text = ((PropSpec)((ESchema)ePeer.Schemas[ePeer.FILESchemaIdx]).Properties[ePeer.FILEExtensionIdx]).Label;
@@ -1675,7 +1673,7 @@ namespace LansaRel.Explorer
                     {
                         for (int i = 0; i < peer.Schemas.Count; i++)
                         {
-                            if (((ESchema)peer.Schemas[i]).Type == eSchemaType.Document
+                            if (((ESchema)peer.Schemas[i]).Type == eSchemaType.Business
                                 && docTypeUris.Contains(((ESchema)peer.Schemas[i]).ID))
                             {
                                 schemaIndices.Add(i);
@@ -1909,7 +1907,7 @@ namespace LansaRel.Explorer
                             pasteSchema = ePeer.GetESchemaByLabel(pathparts[1]);
                         if(schemaIdx != -1 && propIdx != -1)
                         {
-                            if(pasteSchema != null || schema.Type != eSchemaType.Document)
+                            if(pasteSchema != null || schema.Type != eSchemaType.Business)
                             {
                                 if(((PropSpec)((ESchema)ePeer.Schemas[schemaIdx]).Properties[propIdx]).ViewByOrder != -1) break;
                                 validSchemaIdx = schemaIdx;

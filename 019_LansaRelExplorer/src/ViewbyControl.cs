@@ -9,10 +9,9 @@ using System.Runtime.InteropServices;
 
 using LansaRel;
 using LansaRel.Core;
-using LansaRel.Core.Schema;
+using static LansaRel.Core.Schema;
 using LansaRel.Rdf;
 
-using LansaRel.Win32.Reg;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32.User;
 using LansaRel.Win32.Winbase;
@@ -31,7 +30,7 @@ namespace LansaRel.Explorer
 
 		private ViewbyBarAutoComplete autoComplete;
 
-		private ContextMenu contextMenu;
+		private System.Windows.Forms.ContextMenu contextMenu;
 
 		private ShellFolder sfFolder;
 		private FolderInfo folderInfo;
@@ -144,7 +143,7 @@ namespace LansaRel.Explorer
 			FolderInfo parent = this.folderInfo;
 			// Predefined and static folders are skipped upward, so the first offered grouping is
 			// that of the nearest other ancestor.
-			while (parent.Flag == FolderInfoFlag.Predefine || parent.Flag == FolderInfoFlag.Static)
+			while (parent.Flag == FolderFlag.GhostFolder || parent.Flag == FolderFlag.RealFolder)
 				parent = parent.Parent;
 
 			viewBys.Insert(0, new ViewByItem(parent.ViewBySchemaIdx, parent.ViewByPropIdx));
@@ -205,18 +204,18 @@ namespace LansaRel.Explorer
 
 						if (!Options.Get(eOption.ShowFullPathInViewByBar) || ss[2] == "")
 						{
-							name += eSchema.Properties[eSchema.GetPropIdx(ss[1])].Label + ViewbyBarAutoComplete.propertySeparators[0];
+							name += ((PropSpec)eSchema.Properties[eSchema.GetPropIdx(ss[1])]).Label + ViewbyBarAutoComplete.propertySeparators[0];
 						}
 						else
 						{
 							if (ss[0] == "File" && ss[1] == "Extension")
 							{
-								name += eSchema.Properties[eSchema.GetPropIdx(ss[1])].Label + ViewbyBarAutoComplete.valueSeparators[0]
+								name += ((PropSpec)eSchema.Properties[eSchema.GetPropIdx(ss[1])]).Label + ViewbyBarAutoComplete.valueSeparators[0]
 									+ ePeer.GetESchema(ss[2]).Label + ViewbyBarAutoComplete.propertySeparators[0];
 							}
 							else
 							{
-								name += eSchema.Properties[eSchema.GetPropIdx(ss[1])].Label + ViewbyBarAutoComplete.valueSeparators[0]
+								name += ((PropSpec)eSchema.Properties[eSchema.GetPropIdx(ss[1])]).Label + ViewbyBarAutoComplete.valueSeparators[0]
 									+ ss[2] + ViewbyBarAutoComplete.propertySeparators[0];
 							}
 						}
@@ -682,7 +681,7 @@ namespace LansaRel.Explorer
             if (m.Msg == (int)LansaRel.Win32.User.WM.WM_COMMAND)
 			{
                 // Only the high word of wParam carries the command code.
-                if ((short)((m.WParam.ToInt32() >> 16)) == (int)LansaRel.Win32.User.WMREALCOMMAND.SendPath)
+                if ((short)((m.WParam.ToInt32() >> 16)) == (int)WMREALCOMMAND.SendPath)
 				{
 					// Autocomplete is off while the text saved at drop-down is restored, so the
 					// restore does not trigger matching.
@@ -763,12 +762,12 @@ namespace LansaRel.Explorer
 			
 			if (point.X > this.textBoxViewby.Left && point.X < this.textBoxViewby.Right && point.Y > this.textBoxViewby.Top && point.Y < this.textBoxViewby.Bottom)
 			{
-				this.contextMenu.MenuItems.Add(new MenuItem(RC.ContextMenu.Cut, new EventHandler(menuItemCut_Click), Shortcut.CtrlX));
-				this.contextMenu.MenuItems.Add(new MenuItem(RC.ContextMenu.Copy, new EventHandler(menuItemCopy_Click), Shortcut.CtrlC));
-				this.contextMenu.MenuItems.Add(new MenuItem(RC.ContextMenu.Paste, new EventHandler(menuItemPaste_Click), Shortcut.CtrlV));
+				this.contextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(RC.ContextMenu.Cut, new EventHandler(menuItemCut_Click), Shortcut.CtrlX));
+				this.contextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(RC.ContextMenu.Copy, new EventHandler(menuItemCopy_Click), Shortcut.CtrlC));
+				this.contextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(RC.ContextMenu.Paste, new EventHandler(menuItemPaste_Click), Shortcut.CtrlV));
 				//separator
-				this.contextMenu.MenuItems.Add(new MenuItem("-"));
-				this.contextMenu.MenuItems.Add(new MenuItem(RC.ContextMenu.SelectAll, new EventHandler(menuItemSelectAll_Click), Shortcut.CtrlA));
+				this.contextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem("-"));
+				this.contextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(RC.ContextMenu.SelectAll, new EventHandler(menuItemSelectAll_Click), Shortcut.CtrlA));
 
 				// Indexes 0, 1 and 2 are Cut, Copy and Paste, in the order added above.
 				this.contextMenu.MenuItems[0].Enabled = this.contextMenu.MenuItems[1].Enabled = (this.textBoxViewby.SelectionLength > 0);
@@ -779,7 +778,7 @@ namespace LansaRel.Explorer
 				this.contextMenu.MenuItems.Add(RC.ContextMenu.ShowValueInRetrievalBar, new EventHandler(menuItemShowValue_Click));
 				this.contextMenu.MenuItems[0].Checked = this.toolBarButtonShowValues.Pushed;
 				//separator
-				this.contextMenu.MenuItems.Add(new MenuItem("-"));
+				this.contextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem("-"));
 				this.contextMenu.MenuItems.Add(RC.ContextMenu.CloseToolbar, new EventHandler(menuItemClose_Click));
 			}
 		}

@@ -7,7 +7,6 @@ using LansaRel.Controls.SuperList;
 using LansaRel.Core;
 using LansaRel.Win32;
 using LansaRel.Win32.Shell;
-using LansaRel.Explorer.ExplorerForms;
 using LansaRel.Explorer;
 using LansaRel.Events;
 using LansaRel.Util;

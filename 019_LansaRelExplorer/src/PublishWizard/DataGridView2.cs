@@ -4,6 +4,7 @@ namespace LansaRel.Explorer.PublishWizard {
 	using System.Drawing;
 	using System.Drawing.Design;
 	using LansaRel.Win32;
+	using User = LansaRel.Win32.User;
 
 	/// <summary>
 	/// Grid that begins editing text and combo cells on a single click and toggles check boxes

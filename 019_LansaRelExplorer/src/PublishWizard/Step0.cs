@@ -7,7 +7,6 @@ namespace LansaRel.Explorer.PublishWizard {
 	using LansaRel.Controls;
 	using LansaRel.Controls.Utility;
 	using LansaRel.Win32.User;
-	using LansaRel.Win32.Structs;
 	using System.Drawing;
 	using System.Reflection;
 

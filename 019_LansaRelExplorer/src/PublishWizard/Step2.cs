@@ -9,9 +9,11 @@ using System.Runtime.InteropServices;
 
 using LansaRel.Core;
 using LansaRel.Win32;
+using User = LansaRel.Win32.User;
 using LansaRel.Win32.User;
 
 using LansaRel.Win32.Shell;
+using API = LansaRel.Win32.Shell.API;
 using LansaRel.Controls;
 
 namespace LansaRel.Explorer.PublishWizard {
@@ -274,7 +276,7 @@ namespace LansaRel.Explorer.PublishWizard {
                 // SHGFI_USEFILEATTRIBUTES makes the shell answer from the extension alone, so the
                 // file need not exist on disk. The icon and type name come from the registered
                 // extension.
-                API.SHGetFileInfo (Path.GetExtension (document.Name), (uint) Attribute.FILE_ATTRIBUTE_NORMAL
+                API.SHGetFileInfo (Path.GetExtension (document.Name), (uint) FILE_ATTRIBUTE.NORMAL
                     , ref shfi, Marshal.SizeOf (shfi.GetType ())
                     , (uint) Flags.SHGFI_SYSICONINDEX | (uint) Flags.SHGFI_USEFILEATTRIBUTES | (uint) Flags.SHGFI_TYPENAME | (uint) Flags.SHGFI_SMALLICON);
 
@@ -295,11 +297,11 @@ namespace LansaRel.Explorer.PublishWizard {
                 // the default colour.
                 switch (document.Status) {
 
-                    case PublishStatus.New:
+                    case (int)eDocumentStatus.CheckedIn:
                         item.ForeColor = Color.Red;
                         break;
 
-                    case PublishStatus.Modified:
+                    case (int)eDocumentStatus.CheckedOut:
                         item.ForeColor = Color.FromArgb (0, 0, 254);
                         break;
                 }
@@ -389,7 +391,7 @@ namespace LansaRel.Explorer.PublishWizard {
             // Opens the first selected row's document at its last version.
             Document document = Wizard.Peer.Documents.Get (((PublishDocument)listViewDocuments.SelectedItems [0].Tag).DID);
 
-            ContextMenu.DoOpenVersion (new PIDLDATA (document.Name, document.ID, -1, -1, -1, -1), document.GetVersion (document.LastVersion), null, 0x0400);
+            LansaRel.Explorer.ContextMenu.DoOpenVersion (new PIDLDATA (document.Name, document.ID, -1, -1, -1, -1), document.GetVersion (document.LastVersion), null, 0x0400);
         }
 
         private void listViewDocuments_ItemActivate (object sender, EventArgs e) {

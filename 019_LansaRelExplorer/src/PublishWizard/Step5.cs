@@ -310,12 +310,12 @@ namespace LansaRel.Explorer.PublishWizard {
 				item.Tag = doc;
 
 				switch(doc.Status) {
-				case (int)eDocumentStatus.Active:
+				case (int)eDocumentStatus.Finalized:
 					break;
-				case (int)eDocumentStatus.New:
+				case (int)eDocumentStatus.CheckedIn:
 					item.ForeColor = Color.Red;
 					break;
-				case (int)eDocumentStatus.Modified:
+				case (int)eDocumentStatus.CheckedOut:
 					item.ForeColor = Color.FromArgb(0, 0, 254);
 					break;
 				}
@@ -328,7 +328,7 @@ namespace LansaRel.Explorer.PublishWizard {
 				foreach (PublishDocument doc in PublishList.Documents) {
 					foreach (ExternalUser user in PublishList.ExternalUsers) {
 						if (doc.ExternalUserAccesses[user.ID] == null)
-							doc.ExternalUserAccesses[user.ID] = new ExternalUserAccess(user.ID, (int)ExternalUserAccessType.View, null);
+							doc.ExternalUserAccesses[user.ID] = new ExternalUserAccess(user.ID, (int)PublishList.ePermission.View, null);
 					}
 
 					foreach (ExternalUserAccess access in doc.ExternalUserAccesses) {
@@ -352,8 +352,8 @@ namespace LansaRel.Explorer.PublishWizard {
 				// Non secure lists have one Everyone row; None becomes View so every document is
 				// at least viewable.
 				foreach (PublishDocument doc in PublishList.Documents) {
-					if (doc.ExternalUserAccesses.Everyone.Permission == (int)ExternalUserAccessType.None)
-						doc.ExternalUserAccesses.Everyone.Permission = (int)ExternalUserAccessType.View;
+					if (doc.ExternalUserAccesses.Everyone.Permission == 0)
+						doc.ExternalUserAccesses.Everyone.Permission = (int)PublishList.ePermission.View;
 
 					if (doc.ExternalUserAccesses.Everyone.Comment == GetDefaultComment(doc.ExternalUserAccesses.Everyone.Permission))
 						doc.ExternalUserAccesses.Everyone.Comment = null;
@@ -399,16 +399,16 @@ namespace LansaRel.Explorer.PublishWizard {
 				if (PublishList.IsSecure) {
 					foreach (DataGridViewRow row in gviewUserAccesses.Rows) {
 						ExternalUserAccess access = doc.ExternalUserAccesses[(int)row.Tag];
-						row.Cells[2].Value = (access.Permission & (int)ExternalUserAccessType.View) == (int)ExternalUserAccessType.View;
-						row.Cells[3].Value = (access.Permission & (int)ExternalUserAccessType.Review) == (int)ExternalUserAccessType.Review;
-						row.Cells[4].Value = (access.Permission & (int)ExternalUserAccessType.Finalize) == (int)ExternalUserAccessType.Finalize;
+						row.Cells[2].Value = (access.Permission & (int)PublishList.ePermission.View) == (int)PublishList.ePermission.View;
+						row.Cells[3].Value = (access.Permission & (int)PublishList.ePermission.Review) == (int)PublishList.ePermission.Review;
+						row.Cells[4].Value = (access.Permission & (int)PublishList.ePermission.Finalize) == (int)PublishList.ePermission.Finalize;
 						row.Cells[5].Value = access.Comment == null ? GetDefaultComment(access.Permission) : access.Comment;
 					}
 				} else {
 					DataGridViewRow row = gviewUserAccesses.Rows[0];
-					row.Cells[2].Value = (doc.ExternalUserAccesses.Everyone.Permission & (int)ExternalUserAccessType.View) == (int)ExternalUserAccessType.View;
-					row.Cells[3].Value = (doc.ExternalUserAccesses.Everyone.Permission & (int)ExternalUserAccessType.Review) == (int)ExternalUserAccessType.Review;
-					row.Cells[4].Value = (doc.ExternalUserAccesses.Everyone.Permission & (int)ExternalUserAccessType.Finalize) == (int)ExternalUserAccessType.Finalize;
+					row.Cells[2].Value = (doc.ExternalUserAccesses.Everyone.Permission & (int)PublishList.ePermission.View) == (int)PublishList.ePermission.View;
+					row.Cells[3].Value = (doc.ExternalUserAccesses.Everyone.Permission & (int)PublishList.ePermission.Review) == (int)PublishList.ePermission.Review;
+					row.Cells[4].Value = (doc.ExternalUserAccesses.Everyone.Permission & (int)PublishList.ePermission.Finalize) == (int)PublishList.ePermission.Finalize;
 					row.Cells[5].Value = doc.ExternalUserAccesses.Everyone.Comment == null ? GetDefaultComment(doc.ExternalUserAccesses.Everyone.Permission) : doc.ExternalUserAccesses.Everyone.Comment;
 				}
 
@@ -421,9 +421,9 @@ namespace LansaRel.Explorer.PublishWizard {
 		/// Review plus Finalize gives "please review and finalize"; no bits give "".
 		/// </summary>
 		private string GetDefaultComment(int permission) {
-			bool view = (permission & (int)ExternalUserAccessType.View) == (int)ExternalUserAccessType.View;
-			bool review = (permission & (int)ExternalUserAccessType.Review) == (int)ExternalUserAccessType.Review;
-			bool finalize = (permission & (int)ExternalUserAccessType.Finalize) == (int)ExternalUserAccessType.Finalize;
+			bool view = (permission & (int)PublishList.ePermission.View) == (int)PublishList.ePermission.View;
+			bool review = (permission & (int)PublishList.ePermission.Review) == (int)PublishList.ePermission.Review;
+			bool finalize = (permission & (int)PublishList.ePermission.Finalize) == (int)PublishList.ePermission.Finalize;
 
 			if (finalize)
 				return review ? "please review and finalize" : "please view and finalize";
@@ -457,9 +457,9 @@ namespace LansaRel.Explorer.PublishWizard {
 					bool review = row.Cells[3].Value.ToString() != "" && (bool)row.Cells[3].Value;
 					bool finalize = row.Cells[4].Value.ToString() != "" && (bool)row.Cells[4].Value;
 
-					int iview = view ? (int)ExternalUserAccessType.View : (int)ExternalUserAccessType.None;
-					int ireview = review ? (int)ExternalUserAccessType.Review : (int)ExternalUserAccessType.None;
-					int ifinalize = finalize ? (int)ExternalUserAccessType.Finalize : (int)ExternalUserAccessType.None;
+					int iview = view ? (int)PublishList.ePermission.View : 0;
+					int ireview = review ? (int)PublishList.ePermission.Review : 0;
+					int ifinalize = finalize ? (int)PublishList.ePermission.Finalize : 0;
 
 					// Unchecking View clears Review and Finalize; checking Review or Finalize
 					// turns View on. Permission therefore never holds Review or Finalize without

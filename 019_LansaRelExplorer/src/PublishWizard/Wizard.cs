@@ -163,7 +163,7 @@ namespace LansaRel.Explorer.PublishWizard
 					// The concatenated fully qualified pidl is needed only to fill the query and
 					// is deleted straight after, so it must not be used past the delete.
 					IntPtr pidlFQName = PIDLManager.Concatinate(pidlFQ, pidls[i]);
-					LansaRel.Core.FoldersInfo.GetFolderInfo(pidlFQName, rdql);
+					FoldersInfo.GetFolderInfo(pidlFQName, rdql);
 					PIDLManager.Delete(pidlFQName);
 
 					RDF rdf = Peer.Documents.Search(rdql.Query, "");

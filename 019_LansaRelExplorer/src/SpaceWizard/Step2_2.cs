@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using LansaRel.Controls;
 using LansaRel.Core;
 using LansaRel.Win32;
+using User = LansaRel.Win32.User;
+using Shell = LansaRel.Win32.Shell;
 using LansaRel.Util;
 using LansaRel.Rdf;
 using LansaRel.Events;
@@ -164,7 +166,7 @@ namespace LansaRel.Explorer.SpaceWizard
         {
             // The list is rebuilt only when moving forward, so going back from the next step keeps
             // the user's choice.
-            if (e.Direction == BaseWizard.StepDirection.forward)
+            if (e.Direction == BaseWizard.StepDirection.Forward)
             {
                 // List available spaces
                 listViewServers.Items.Clear();

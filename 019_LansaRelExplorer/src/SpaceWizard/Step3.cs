@@ -123,7 +123,7 @@ namespace LansaRel.Explorer.SpaceWizard
             labelDescription.Text = RC.SpaceWizard.Step3.Description;
             labelDB.Text = RC.SpaceWizard.Step3.DatabaseServer;
             
-            comboBoxDB.Items.Add(eEnums.Get(Core.eDatabaseType.SQL));
+            comboBoxDB.Items.Add(eEnums.Get(Core.eDatabaseType.MsSql));
             comboBoxDB.Items.Add(eEnums.Get(Core.eDatabaseType.Oracle));
             comboBoxDB.SelectedIndex = 0;
 
@@ -553,7 +553,7 @@ namespace LansaRel.Explorer.SpaceWizard
 
         private void Step3_ShowStep(object sender, LansaRel.Controls.ShowStepEventArgs e)
         {
-            if (e.Direction == BaseWizard.StepDirection.forward)
+            if (e.Direction == BaseWizard.StepDirection.Forward)
             {
                 // Both name boxes get the same default built from machine and space names, e.g.
                 // "FS_PC01_Docs", overwriting any edit made before going back.

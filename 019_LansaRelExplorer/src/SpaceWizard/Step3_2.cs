@@ -1,4 +1,5 @@
 using System;
+using Environment = System.Environment;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -192,7 +193,7 @@ namespace LansaRel.Explorer.SpaceWizard
             // explicit credentials are forced and the connect-as label takes the radio buttons'
             // place.
             if( ((Wizard)Wizard).SelectedPeer!=null && 
-                 ((Wizard)Wizard).SelectedPeer.WebServerType==eWebServerType.FPIX )
+                 ((Wizard)Wizard).SelectedPeer.WebServerType==eWebServerType.IIS )
             {
                 labelDescription.Text = RC.SpaceWizard.Step3_2.Title;
 

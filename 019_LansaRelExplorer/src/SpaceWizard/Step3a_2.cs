@@ -126,7 +126,7 @@ namespace LansaRel.Explorer.SpaceWizard
         /// </summary>
         private void Step3a_2_ShowStep(object sender, LansaRel.Controls.ShowStepEventArgs e)
         {
-            if( e.Direction==LansaRel.Controls.BaseWizard.StepDirection.Next )
+            if( e.Direction==LansaRel.Controls.BaseWizard.StepDirection.Forward )
             {
                 if( ((Wizard)Wizard).SelectedPeer==null )
                 {

@@ -1,4 +1,5 @@
 using System;
+using Environment = System.Environment;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
