@@ -74,6 +74,10 @@ CREATE FUNCTION Insert_Activity(iscollab int, INOUT acvid_ int, INOUT collaborat
 	reciveractorname_ varchar, sourcepeerip_ varchar, sourcepeername_ varchar, docid int, docidtemp int, INOUT docversion_ varchar,
 	docname_ varchar, docsize_ bigint, acttime_ bigint, isactive_ int, deaction int, deacttime_ bigint, comment_ text) LANGUAGE plpgsql AS $$
 BEGIN
+	-- An activity given no version is on the document's last version.
+	IF (docversion_ IS NULL OR docversion_ = '') AND docid > 0 THEN
+		docversion_ := rdf_value(docid, 'http://www.lansarel.com/schemas/EDMS#LastVersion');
+	END IF;
 	INSERT INTO Activity (CollaborationID, ActionID, ActorIP, PeerName, ACRID, ActorName, ReciverPeerIP, ReciverPeerName, ReciverACRID,
 		ReciverActorName, SourcePeerIP, SourcePeerName, DID, DIDTemp, DocVersion, DocName, DocSize, ActTime, IsActive, DeActionID, DeActTime, Comment)
 	VALUES (collaborationid_, action, actorip_, peername_, actorid_, actorname_, reciverpeerip_, reciverpeername_, reciveracrid_,
