@@ -746,6 +746,7 @@ namespace LansaRel.Explorer
 						break;
 				
 					case MenuItemID.Open:
+					case MenuItemID.OfficeOpen:
 					case (int)CidlSpecial.Open: //DefaultItem
 					case (int)CidlSpecial.OpenByVersion: //By Version.
 						ici.parameters = ConcateItems(DoOpen(null));//Manual Return

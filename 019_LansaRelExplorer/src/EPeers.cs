@@ -255,28 +255,33 @@ namespace LansaRel.Explorer
 			if (idx != -1 || !connect)
 				return idx;
 
-			if (IsLocalName(name) || string.Compare(name, System.Environment.MachineName, true) == 0 || LansaRel.Core.Peers.IsDefaultInstance(name))
+			if (IsLocalName(name))
 			{
 				InitLocalPeer();
 				return 0;
 			}
 
 			string server, username, password;
-			if (!ReadPeer(name, out server, out username, out password))
+			if (ReadPeer(name, out server, out username, out password))
 			{
-				// Another instance on this computer, named without the computer part.
-				foreach (string instance in ApplicationInstances.Enum())
-				{
-					if (string.Compare(instance, System.Environment.MachineName + "\\" + name, true) == 0)
-						return AddPeer(LansaRel.Core.Peers.Get(instance, eActorType.User, null, null), name, false);
-				}
-				return -1;
+				Peer peer = server.StartsWith("http", StringComparison.OrdinalIgnoreCase) ?
+					LansaRel.Core.Peers.Get(server, name, username, password) :
+					LansaRel.Core.Peers.Get(server, eActorType.User, username, password);
+				return AddPeer(peer, name, false);
 			}
 
-			Peer peer = server.StartsWith("http", StringComparison.OrdinalIgnoreCase) ?
-				LansaRel.Core.Peers.Get(server, name, username, password) :
-				LansaRel.Core.Peers.Get(server, eActorType.User, username, password);
-			return AddPeer(peer, name, false);
+			// An instance on this computer, named without the computer part.
+			if (string.Compare(name, System.Environment.MachineName, true) == 0 || LansaRel.Core.Peers.IsDefaultInstance(name))
+			{
+				InitLocalPeer();
+				return 0;
+			}
+			foreach (string instance in ApplicationInstances.Enum())
+			{
+				if (string.Compare(instance, System.Environment.MachineName + "\\" + name, true) == 0)
+					return AddPeer(LansaRel.Core.Peers.Get(instance, eActorType.User, null, null), name, false);
+			}
+			return -1;
 		}
 
 		/// <summary>
@@ -322,9 +327,22 @@ namespace LansaRel.Explorer
 			}
 		}
 
+		/// <summary>
+		/// Whether the local peer can be reached (it is connected if it was not yet).
+		/// </summary>
 		public static bool IsLocalPeerAlive
 		{
-			get { return Peers.Count > 0 && GetPeer(0).Peer != null; }
+			get
+			{
+				try
+				{
+					InitLocalPeer();
+				}
+				catch (Exception)
+				{
+				}
+				return Peers.Count > 0 && GetPeer(0).Peer != null;
+			}
 		}
 
 		/// <summary>

@@ -591,13 +591,14 @@ namespace LansaRel.Explorer
 
 	/// <summary>
 	/// Ways DoOpen opens the documents, by command: Explore checks the document out into the
-	/// workspace; ToOpen only records it as opened by the calling process (an application opening
-	/// it itself); Embed and Print open a copy for the caller to embed or print.
+	/// workspace; ToOpen (the Office/Acrobat open) only records it as opened by the calling
+	/// process, which opens the file itself; Embed and Print open a copy for the caller to embed
+	/// or print.
 	/// </summary>
 	public class Cv
 	{
 		public const int CI_EXPLORE = MenuItemID.Explore;
-		public const int CI_TOOPEN = 0x7FF4;
+		public const int CI_TOOPEN = MenuItemID.OfficeOpen;
 		public const int CI_EMBED = 0x7FF5;
 		public const int CI_PRINT = 0x7FF6;
 	}

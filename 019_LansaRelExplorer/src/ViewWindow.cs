@@ -629,11 +629,30 @@ namespace LansaRel.Explorer
 
 		#region Commands
 		/// <summary>
-		/// Builds the folder's (or the selected items') context menu. With a native menu handle the
-		/// items go into it (the browser's menu bar); otherwise a Windows Forms menu pops up at the
-		/// mouse.
+		/// Fills a menu of the browser's menu bar (hMenu) with the folder's (or the selected
+		/// items') commands of that kind (flags); a browser without native menus gives none.
 		/// </summary>
 		public void DoContextMenu(bool onItems, int index, IntPtr hMenu, uint flags)
+		{
+			if (hMenu == IntPtr.Zero)
+				return;
+			ContextMenu menu = CreateContextMenu(onItems, index);
+			menu.QueryContextMenu(hMenu, 0, 1, 0x7FFF, iFSCommDlgBrowser != null ? flags | 0x20000000 : flags);
+		}
+
+		/// <summary>
+		/// The context menu of the selected items (or of the folder) as a Windows Forms menu at
+		/// the mouse.
+		/// </summary>
+		private void ShowContextMenu(bool onItems, int index)
+		{
+			ContextMenu menu = CreateContextMenu(onItems, index);
+			System.Windows.Forms.ContextMenu popup = new System.Windows.Forms.ContextMenu();
+			menu.QueryContextMenu(popup, 0, 0, 0x7FFF, iFSCommDlgBrowser != null ? 0x30000000u : 0x10000000u);
+			popup.Show(FilelistView, FilelistView.PointToClient(Cursor.Position));
+		}
+
+		private ContextMenu CreateContextMenu(bool onItems, int index)
 		{
 			IntPtr[] pidls = onItems ? SelectedPidls() : null;
 			if (onItems && index >= 0 && pidls.Length == 0)
@@ -643,18 +662,7 @@ namespace LansaRel.Explorer
 
 			ContextMenu menu = new ContextMenu(sfFolder, pidls, pidls == null ? 0 : pidls.Length);
 			menu.ViewColumns = Settings == null ? null : Settings.Columns;
-			if (iFSCommDlgBrowser != null)
-				flags |= 0x20000000;
-
-			if (hMenu != IntPtr.Zero)
-			{
-				menu.QueryContextMenu(hMenu, 0, 1, 0x7FFF, flags);
-				return;
-			}
-
-			System.Windows.Forms.ContextMenu popup = new System.Windows.Forms.ContextMenu();
-			menu.QueryContextMenu(popup, 0, 0, 0x7FFF, flags | 0x10000000);
-			popup.Show(FilelistView, FilelistView.PointToClient(Cursor.Position));
+			return menu;
 		}
 
 		private void InvokeCommand(IntPtr[] pidls, int command)
@@ -733,7 +741,7 @@ namespace LansaRel.Explorer
 			ListViewItem item = FilelistView.GetItemAt(e.X, e.Y);
 			if (item != null && (IntPtr)item.Tag == IntPtr.Zero)
 				return;
-			DoContextMenu(item != null, item == null ? -1 : item.Index, IntPtr.Zero, 0);
+			ShowContextMenu(item != null, item == null ? -1 : item.Index);
 		}
 
 		private void OnAfterLabelEdit(object sender, LabelEditEventArgs e)

@@ -1,0 +1,382 @@
+// Stand-in for the Windows shell (explorer.exe) hosting 019's namespace extension
+// (LansaRel.Explorer): `explorer.exe /e,::{12345678-1A4B-43AC-92C8-571410996B40}[\path]` opens a
+// window that creates the extension's root ShellFolder for that CLSID and its IShellView the way
+// the shell does, and is the view's IShellBrowser: it gives the view its window, takes the
+// toolbar buttons and status texts the view sends, and browses to the folders the view asks for.
+// The folder tree on the left lists the folders of the namespace. Native shell menus are not
+// merged (the view's own context menus are Windows Forms menus).
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+using LansaRel.Explorer;
+using LansaRel.Win32.Shell;
+using LansaRel.Win32.User;
+using LansaRel.Win32.Winbase;
+
+namespace LansaRel.Stubs.Explorer
+{
+	public class Program
+	{
+		[STAThread]
+		public static void Main(string[] args)
+		{
+			Application.EnableVisualStyles();
+			Application.Run(new BrowserForm(string.Join(" ", args)));
+		}
+	}
+
+	/// <summary>
+	/// IShellBrowser in the Windows vtable order (IOleWindow's two methods first), the order in
+	/// which the Win32Wrapper stand-in calls the browser the view was given.
+	/// </summary>
+	[ComImport]
+	[Guid("000214E2-0000-0000-C000-000000000046")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+	public interface INativeShellBrowser
+	{
+		[PreserveSig] uint GetWindow(out IntPtr phwnd);
+		[PreserveSig] uint ContextSensitiveHelp(bool fEnterMode);
+		[PreserveSig] uint InsertMenusSB(IntPtr hmenuShared, out OLEMENUGROUPWIDTHS lpMenuWidths);
+		[PreserveSig] uint SetMenuSB(IntPtr hmenuShared, IntPtr holemenuReserved, IntPtr hwndActiveObject);
+		[PreserveSig] uint RemoveMenusSB(IntPtr hmenuShared);
+		[PreserveSig] uint SetStatusTextSB(IntPtr lpszStatusText);
+		[PreserveSig] uint EnableModelessSB(bool fEnable);
+		[PreserveSig] uint TranslateAcceleratorSB(IntPtr lpmsg, uint wID);
+		[PreserveSig] uint BrowseObject(IntPtr pidl, uint wFlags);
+		[PreserveSig] uint GetViewStateStream(uint grfMode, out IntPtr ppStrm);
+		[PreserveSig] uint GetControlWindow(uint id, out IntPtr lphwnd);
+		[PreserveSig] uint SendControlMsg(uint id, uint uMsg, IntPtr wParam, IntPtr lParam, out IntPtr pret);
+		[PreserveSig] uint QueryActiveShellView(out IntPtr ppshv);
+		[PreserveSig] uint OnViewWindowActive(IntPtr ppshv);
+		[PreserveSig] uint SetToolbarItems(IntPtr lpButtons, uint nButtons, uint uFlags);
+	}
+
+	public class BrowserForm : Form, IShellBrowser, IOleWindow, INativeShellBrowser
+	{
+		private const uint S_OK = 0, S_FALSE = 1, E_NOTIMPL = 0x80004001, E_FAIL = 0x80004005;
+		private const uint FCW_STATUS = 1, FCW_TOOLBAR = 2, FCW_TREE = 3;
+		private const uint SB_SETTEXT = 1035, SB_SETPARTS = 1028, SB_SETICON = 1039;
+		private const uint TB_ENABLEBUTTON = 1025, TB_PRESSBUTTON = 1027, TB_ADDSTRING = 1101;
+		private const uint SBSP_RELATIVE = 0x1000, SBSP_PARENT = 0x2000;
+		private const int WM_COMMAND = 0x0111;
+
+		private TreeView tree = new TreeView();
+		private Panel viewPanel = new Panel();
+		private ToolStrip toolbar = new ToolStrip();
+		private StatusStrip status = new StatusStrip();
+		private ToolStripStatusLabel[] statusParts = new ToolStripStatusLabel[4];
+		private ArrayList toolbarStrings = new ArrayList();
+
+		private ShellFolder folder;
+		private ShellView view;
+		private Control viewWindow;
+		private IntPtr browserPtr;
+
+		public BrowserForm(string commandLine)
+		{
+			Text = "LansaRel";
+			Size = new Size(900, 600);
+
+			tree.Dock = DockStyle.Left;
+			tree.Width = 220;
+			tree.HideSelection = false;
+			tree.BeforeExpand += OnBeforeExpand;
+			tree.AfterSelect += delegate(object sender, TreeViewEventArgs e)
+			{
+				if (e.Action != TreeViewAction.Unknown)
+					Browse(PIDLManager.Copy((IntPtr)e.Node.Tag));
+			};
+			viewPanel.Dock = DockStyle.Fill;
+			for (int i = 0; i < statusParts.Length; i++)
+			{
+				statusParts[i] = new ToolStripStatusLabel();
+				statusParts[i].Spring = i == 0;
+				status.Items.Add(statusParts[i]);
+			}
+			ToolStripButton up = new ToolStripButton("Up");
+			up.Click += delegate { BrowseObject(IntPtr.Zero, SBSP_PARENT); };
+			toolbar.Items.Add(up);
+
+			Controls.Add(viewPanel);
+			Controls.Add(new Splitter { Dock = DockStyle.Left });
+			Controls.Add(tree);
+			Controls.Add(toolbar);
+			Controls.Add(status);
+
+			browserPtr = Marshal.GetComInterfaceForObject(this, typeof(INativeShellBrowser));
+
+			TreeNode root = new TreeNode(RC.MainLayout.LansaRel);
+			root.Tag = PIDLManager.Copy(ShellFolder.RootPIDL);
+			root.Nodes.Add(new TreeNode());
+			tree.Nodes.Add(root);
+
+			IntPtr start = PIDLManager.Copy(ShellFolder.RootPIDL);
+			string path = PathOf(commandLine);
+			if (path.Length != 0)
+			{
+				IntPtr pidl = ShellFolder.GetPidlFromFolderInfo(FoldersInfo.GetFolderInfo(path));
+				if (pidl != IntPtr.Zero)
+				{
+					PIDLManager.Delete(start);
+					start = pidl;
+				}
+			}
+			Shown += delegate { Browse(start); root.Expand(); };
+		}
+
+		/// <summary>
+		/// The folder path after "::{CLSID}\" in "/e,::{CLSID}\path".
+		/// </summary>
+		private static string PathOf(string commandLine)
+		{
+			int at = commandLine.IndexOf(ShellFolder.guid, StringComparison.OrdinalIgnoreCase);
+			if (at == -1)
+				return "";
+			return commandLine.Substring(at + ShellFolder.guid.Length).TrimStart('\\').Trim();
+		}
+
+		private void OnBeforeExpand(object sender, TreeViewCancelEventArgs e)
+		{
+			if (e.Node.Nodes.Count != 1 || e.Node.Nodes[0].Tag != null)
+				return;
+			e.Node.Nodes.Clear();
+			IntPtr pidlFQ = (IntPtr)e.Node.Tag;
+			ShellFolder parent = new ShellFolder(pidlFQ, PIDLManager.GetLastItem(pidlFQ));
+			IEnumIDList items;
+			try
+			{
+				if (parent.EnumObjects(Handle, (uint)SHCONTF.FOLDERS, out items) != S_OK || items == null)
+					return;
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
+			IntPtr[] item = new IntPtr[1];
+			int fetched;
+			while (items.Next(1, item, out fetched) == S_OK && fetched == 1)
+			{
+				PIDLDATA data = PIDLManager.GetPIDLData(item[0]);
+				TreeNode node = new TreeNode(data.Name.TrimEnd('\r'));
+				node.Tag = PIDLManager.Concatinate(pidlFQ, item[0]);
+				if (FolderFlag.IsExpandAble(data.FolderFlag))
+					node.Nodes.Add(new TreeNode());
+				e.Node.Nodes.Add(node);
+			}
+		}
+
+		/// <summary>
+		/// Shows the folder of this fully qualified id list (the browser owns it from now on).
+		/// </summary>
+		private void Browse(IntPtr pidlFQ)
+		{
+			ShellFolder newFolder = new ShellFolder(pidlFQ, PIDLManager.GetLastItem(pidlFQ));
+			PIDLManager.Delete(pidlFQ);
+			IntPtr ppv;
+			Guid iid = typeof(IShellView).GUID;
+			if (newFolder.CreateViewObject(Handle, ref iid, out ppv) != S_OK)
+				return;
+			ShellView newView = newFolder.ShlView;
+
+			FOLDERSETTINGS fs = new FOLDERSETTINGS();
+			RECT rect = new RECT();
+			rect.right = viewPanel.ClientSize.Width;
+			rect.bottom = viewPanel.ClientSize.Height;
+			IntPtr hwnd;
+			Cursor = Cursors.WaitCursor;
+			try
+			{
+				((IShellView)newView).CreateViewWindow(view, ref fs, browserPtr, ref rect, out hwnd);
+			}
+			catch (Exception ex)
+			{
+				Cursor = Cursors.Default;
+				Console.Error.WriteLine(ex);
+				MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
+			Cursor = Cursors.Default;
+
+			if (view != null)
+				((IShellView)view).DestroyViewWindow();
+			folder = newFolder;
+			view = newView;
+			viewWindow = Control.FromHandle(hwnd);
+			if (viewWindow != null)
+			{
+				viewWindow.Parent = viewPanel;
+				viewWindow.Dock = DockStyle.Fill;
+				viewWindow.Show();
+			}
+			((IShellView)view).UIActivate(1);
+			Text = PIDLManager.GetFullPath(folder.pidlFQ) + " - " + RC.MainLayout.LansaRel;
+		}
+
+		#region IOleWindow
+		public uint GetWindow(out IntPtr phwnd)
+		{
+			phwnd = viewPanel.Handle;
+			return S_OK;
+		}
+
+		public uint ContextSensitiveHelp(bool fEnterMode)
+		{
+			return E_NOTIMPL;
+		}
+		#endregion
+
+		#region IShellBrowser
+		public uint InsertMenusSB(IntPtr hmenuShared, out OLEMENUGROUPWIDTHS lpMenuWidths)
+		{
+			lpMenuWidths = new OLEMENUGROUPWIDTHS();
+			lpMenuWidths.width = new int[6];
+			return S_OK;
+		}
+
+		public uint SetMenuSB(IntPtr hmenuShared, IntPtr holemenuReserved, IntPtr hwndActiveObject)
+		{
+			return S_OK;
+		}
+
+		public uint RemoveMenusSB(IntPtr hmenuShared)
+		{
+			return S_OK;
+		}
+
+		public uint SetStatusTextSB(IntPtr lpszStatusText)
+		{
+			statusParts[0].Text = Marshal.PtrToStringUni(lpszStatusText);
+			return S_OK;
+		}
+
+		public uint EnableModelessSB(bool fEnable)
+		{
+			return S_OK;
+		}
+
+		public uint TranslateAcceleratorSB(IntPtr lpmsg, uint wID)
+		{
+			return S_FALSE;
+		}
+
+		public uint BrowseObject(IntPtr pidl, uint wFlags)
+		{
+			IntPtr target;
+			if ((wFlags & SBSP_PARENT) != 0)
+			{
+				target = folder == null ? IntPtr.Zero : PIDLManager.GetParentID(folder.pidlFQ);
+				if (target == IntPtr.Zero)
+					return S_OK;
+			}
+			else if ((wFlags & SBSP_RELATIVE) != 0 && folder != null)
+				target = PIDLManager.Concatinate(folder.pidlFQ, pidl);
+			else
+				target = PIDLManager.Copy(pidl);
+			BeginInvoke(new MethodInvoker(delegate { Browse(target); }));
+			return S_OK;
+		}
+
+		public uint GetViewStateStream(uint grfMode, out IntPtr ppStrm)
+		{
+			ppStrm = IntPtr.Zero;
+			return E_NOTIMPL;
+		}
+
+		public uint GetControlWindow(uint id, out IntPtr lphwnd)
+		{
+			lphwnd = id == FCW_STATUS ? status.Handle : id == FCW_TOOLBAR ? toolbar.Handle : id == FCW_TREE ? tree.Handle : IntPtr.Zero;
+			return lphwnd == IntPtr.Zero ? E_FAIL : S_OK;
+		}
+
+		/// <summary>
+		/// The status bar takes texts (part in wParam, BSTR in lParam); the toolbar takes its
+		/// button labels (TB_ADDSTRING: a double-null-ended list) and button states.
+		/// </summary>
+		public uint SendControlMsg(uint id, uint uMsg, IntPtr wParam, IntPtr lParam, out IntPtr pret)
+		{
+			pret = IntPtr.Zero;
+			if (id == FCW_STATUS && uMsg == SB_SETTEXT)
+			{
+				int part = wParam.ToInt32() & 0xFF;
+				if (part < statusParts.Length)
+					statusParts[part].Text = lParam == IntPtr.Zero ? "" : Marshal.PtrToStringBSTR(lParam);
+			}
+			else if (id == FCW_TOOLBAR && uMsg == TB_ADDSTRING)
+			{
+				pret = (IntPtr)toolbarStrings.Count;
+				for (IntPtr p = lParam; ; )
+				{
+					string s = Marshal.PtrToStringUni(p);
+					if (string.IsNullOrEmpty(s))
+						break;
+					toolbarStrings.Add(s);
+					p = p + (s.Length + 1) * 2;
+				}
+			}
+			else if (id == FCW_TOOLBAR && (uMsg == TB_ENABLEBUTTON || uMsg == TB_PRESSBUTTON))
+			{
+				foreach (ToolStripItem item in toolbar.Items)
+				{
+					if (item.Tag is int && (int)item.Tag == wParam.ToInt32())
+					{
+						if (uMsg == TB_ENABLEBUTTON)
+							item.Enabled = lParam != IntPtr.Zero;
+						else if (item is ToolStripButton)
+							((ToolStripButton)item).Checked = lParam != IntPtr.Zero;
+					}
+				}
+			}
+			return S_OK;
+		}
+
+		public uint QueryActiveShellView(out IntPtr ppshv)
+		{
+			ppshv = view == null ? IntPtr.Zero : Marshal.GetComInterfaceForObject(view, typeof(IShellView));
+			return view == null ? E_FAIL : S_OK;
+		}
+
+		public uint OnViewWindowActive(IntPtr ppshv)
+		{
+			return S_OK;
+		}
+
+		/// <summary>
+		/// The view's toolbar buttons; a click sends the button's command to the view window.
+		/// </summary>
+		public uint SetToolbarItems(IntPtr lpButtons, uint nButtons, uint uFlags)
+		{
+			while (toolbar.Items.Count > 1)
+				toolbar.Items.RemoveAt(1);
+			int size = Marshal.SizeOf(typeof(TBBUTTON));
+			for (int i = 0; i < nButtons && lpButtons != IntPtr.Zero; i++)
+			{
+				TBBUTTON button = (TBBUTTON)Marshal.PtrToStructure(lpButtons + i * size, typeof(TBBUTTON));
+				if ((button.fsStyle & 1) != 0)
+				{
+					toolbar.Items.Add(new ToolStripSeparator());
+					continue;
+				}
+				int index = button.iString.ToInt32();
+				ToolStripButton item = new ToolStripButton(index >= 0 && index < toolbarStrings.Count ? (string)toolbarStrings[index] : button.idCommand.ToString());
+				item.Tag = button.idCommand;
+				item.Enabled = (button.fsState & 4) != 0;
+				item.Checked = (button.fsState & 2) != 0;
+				item.Click += delegate(object sender, EventArgs e)
+				{
+					if (viewWindow != null)
+					{
+						Message m = Message.Create(viewWindow.Handle, WM_COMMAND, (IntPtr)(int)((ToolStripItem)sender).Tag, IntPtr.Zero);
+						viewWindow.WindowTarget.OnMessage(ref m);
+					}
+				};
+				toolbar.Items.Add(item);
+			}
+			return S_OK;
+		}
+		#endregion
+	}
+}

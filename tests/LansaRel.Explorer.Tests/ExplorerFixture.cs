@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization.Formatters;
+using LansaRel.Core;
+using LansaRel.Core.Tests;
+using Xunit;
+
+namespace LansaRel.Explorer.Tests
+{
+	// The default instance of the install tree around the test output, as Core's tests set it up
+	// (database from 028's scripts on the SQL Server stand-in, Config\ files), on free ports and a
+	// database of its own so that it can run beside them; the file storage and notification
+	// services are hosted in this process, as fshost hosts them.
+	public class ExplorerFixture
+	{
+		public const string Database = "LansaRelExplorerTest";
+		// Free ports of the moment, so that the fixture can run beside other tests' services.
+		public static readonly int StoragePort = FreePort();
+		public static readonly int EventPort = FreePort();
+		public readonly Peer Peer;
+
+		public ExplorerFixture()
+		{
+			string root = LansaRel.Core.Environment.Path.Root.Replace('\\', '/');
+			if (!Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).StartsWith(Path.GetFullPath(root)))
+				throw new InvalidOperationException("The install root is " + root + ": MONO_REGISTRY_PATH (test.runsettings) must name the tests' own registry folder.");
+			string db = "Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + Database + ";";
+			string master = "Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=master;";
+			SqlConnection.ClearAllPools();
+			CoreFixture.Run(master, "If Exists (Select Name From master.dbo.sysdatabases Where Name = N'" + Database + "') Drop Database [" + Database + "]");
+			CoreFixture.Run(master, "Create Database [" + Database + "]");
+			CoreFixture.Run(db, CoreFixture.Script("Database.MsSql.Procedures.sql").Split(new[] { "\n/\n" }, StringSplitOptions.RemoveEmptyEntries));
+			CoreFixture.Run(db, CoreFixture.Script("Database.MsSql.Tables.sql"));
+			CoreFixture.Run(db, CoreFixture.Script("Database.InitialConsts.sql"));
+			CoreFixture.Run(db, string.Format(CoreFixture.Script("Database.Initials.sql"), (int)ePrivilege.All, (int)ePrivilege.NormalUser, 127, (int)ePermission.All, 135));
+			foreach (string resource in typeof(CoreFixture).Assembly.GetManifestResourceNames())
+				if (resource.StartsWith("Schemas."))
+					using (var cnn = new SqlConnection(db))
+					{
+						cnn.Open();
+						var cmd = new SqlCommand("Insert_Schema", cnn) { CommandType = CommandType.StoredProcedure };
+						cmd.Parameters.AddWithValue("@schemaid_", resource.Substring(8, resource.Length - 12));
+						cmd.Parameters.AddWithValue("@body_", CoreFixture.Script(resource));
+						cmd.ExecuteNonQuery();
+					}
+
+			string storage = root + "Storage/";
+			string config = root + "Config/";
+			Directory.CreateDirectory(config);
+			if (Directory.Exists(storage))
+				Directory.Delete(storage, true);
+			Directory.CreateDirectory(storage);
+			System.IO.File.WriteAllText(config + "Instance.config", "<configuration><ConnectionString></ConnectionString><Description>Explorer tests</Description>"
+				+ "<FileStoragePath>" + storage + "</FileStoragePath><FileStorageCatalogPath>" + storage + "</FileStorageCatalogPath>"
+				+ "<FileStorageAccount></FileStorageAccount><AuditEnabled>true</AuditEnabled></configuration>");
+			System.IO.File.WriteAllText(config + "FileStorageServer.config", "<configuration><channel port=\"" + StoragePort + "\" /></configuration>");
+			System.IO.File.WriteAllText(config + "NotificationServer.config", "<configuration><channel port=\"" + EventPort + "\" /></configuration>");
+			string drivers = root + "Drivers/";
+			Directory.CreateDirectory(drivers);
+			foreach (string driver in new[] { "NTFSDriver.dll", "OSDriver.dll" })
+				System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, driver), drivers + driver, true);
+
+			Host(StoragePort, "FileStorage", new LansaRel.FileStorage.FileStorage());
+			Host(EventPort, "LansaRelEvents", new LansaRel.Events.EventObject());
+
+			new Configuration(CoreFixture.InstanceName).ConnectionString = CoreFixture.Server + ";" + Database + ";sa;LansaRel";
+			Peer = Peers.Get(CoreFixture.InstanceName, eActorType.User, null, null);
+			EPeers.InitLocalPeer();
+		}
+
+		static int FreePort()
+		{
+			System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		static void Host(int port, string uri, MarshalByRefObject service)
+		{
+			Hashtable props = new Hashtable();
+			props["name"] = uri;
+			props["port"] = port;
+			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
+			provider.TypeFilterLevel = TypeFilterLevel.Full;
+			ChannelServices.RegisterChannel(new TcpChannel(props, new BinaryClientFormatterSinkProvider(), provider), false);
+			RemotingServices.Marshal(service, uri);
+		}
+	}
+
+	[CollectionDefinition("Explorer")]
+	public class ExplorerCollection : ICollectionFixture<ExplorerFixture> { }
+}
