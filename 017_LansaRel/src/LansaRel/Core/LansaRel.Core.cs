@@ -8,7 +8,8 @@ namespace LansaRel.Core
     {
 		LansaRel,
         IIS,
-        Default
+        Default,
+        LansaRelInternal = LansaRel
     }
 
     public enum eEdition

@@ -64,7 +64,9 @@ namespace LansaRel.Core
 				if (!File.Exists(tmpdir+"\\LansaRel.Core.dll"))
 					tmpdir = fsPath;
 			}
-			this.Path = tmpdir;
+			// With the system's separator at the end, the folder of Path + "\\X.dll" stays this folder
+			// also where '\\' is no separator (Mono), so the libraries' dependencies are found beside them.
+			this.Path = tmpdir + System.IO.Path.DirectorySeparatorChar;
 		}
 	
 		public void SetProductId(string key)
@@ -216,7 +218,7 @@ namespace LansaRel.Core
 					null,
 					InstanceManager,
 					new object[]{name,description,connectionString,fileStorageFolder,fileStorageUser,
-									fileStoragePassword,catalogFolder,webServerType}
+									fileStoragePassword,catalogFolder,(int)webServerType}
 				);
 			}
 			catch(Exception ex)
@@ -291,7 +293,7 @@ namespace LansaRel.Core
 					null,
 					InstanceManager,
 					new object[]{name,description,connectionString,fileStorageFolder,fileStorageUser,
-									fileStoragePassword,catalogFolder,webServerType}
+									fileStoragePassword,catalogFolder,(int)webServerType}
 					);
 			}
 			catch(Exception ex)

@@ -95,8 +95,9 @@ namespace FileSepherSetup.Wizard
 			this.startup = startup;
 			InitializeComponent();
 			InitiateText();
-			// Takes the drive part of the system folder, e.g. "C:\Windows\system32" gives "C:".
-			defaultpath = Environment.SystemDirectory.Substring(0, 2);
+			// Takes the drive part of the system folder, e.g. "C:\Windows\system32" gives "C:";
+			// with no system folder (not Windows) the path starts at the root.
+			defaultpath = Environment.SystemDirectory.Length < 2 ? "" : Environment.SystemDirectory.Substring(0, 2);
 			defaultpath = defaultpath + "\\Program Files\\" + RC.Globals.ProductName;
 			if(startup)
 			{

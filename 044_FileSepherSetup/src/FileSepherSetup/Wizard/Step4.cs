@@ -342,7 +342,7 @@ namespace FileSepherSetup.Wizard
 			}
 
 			//set the text box again when cancel from Setting Path Page
-            if (stepCheck.State != StepCheck.InstallationState.NotInstance)
+            if (stepCheck.State != StepCheck.InstallationState.Upgrate)
 			{
 				// PathChanged makes the defaults fill in only on the first showing, so returning
 				// to the page keeps what the user typed.
@@ -367,7 +367,7 @@ namespace FileSepherSetup.Wizard
 			}
 			else
 			{
-                //Instance not installed.
+                //Upgrade: the folders that UpgradeMode read are kept.
 				TextBoxStorage.Enabled = false;
                 TextBoxCatalog.Visible = false;
                
@@ -375,8 +375,8 @@ namespace FileSepherSetup.Wizard
                 label4.Visible = false;
 				btnBrowse.Enabled = false;
                 btnBrowseCatalog.Visible = false;
-                // With no instance installed, the fields are locked and the page validates and
-                // advances at once.
+                // On an upgrade the fields are locked and the page validates and advances at
+                // once.
                 OnNext();
 			}
 		}

@@ -475,7 +475,16 @@ namespace FileSepherSetup.Wizard
 			Reinstall,
 			OldInstance,
 			NewInstance,
-			NotInstance
+			NotInstance,
+			New = Upgrate
+		}
+
+		/// <summary>
+		/// ReadyForChange is the reinstall over the installed product, where its folders are kept.
+		/// </summary>
+		public static class CHECKSTATE
+		{
+			public const InstallationState ReadyForChange = InstallationState.Reinstall;
 		}
 
 
