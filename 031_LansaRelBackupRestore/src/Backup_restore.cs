@@ -701,7 +701,7 @@ namespace LansaRel.BackupRestore
 			// separator.
 			_sCatalogIndexPath = dt.Rows[0]["FileStorageCatalogPath"].ToString() + "catalog.wci\\";
 
-			if(dt.Rows[0]["FileStorageAccount"] != null)
+			if(dt.Rows[0]["FileStorageAccount"].ToString() != "")
 				_sFileStorageAccount = Decrypt(dt.Rows[0]["FileStorageAccount"].ToString());
 
 			// For a Name such as Server\Inst this gives LansaRel.Inst; a Name without a backslash

@@ -132,11 +132,11 @@ namespace LansaRel.BackupRestore
             {
                 // Handlers are attached before Do starts, so each phase's first event, which sets
                 // up the bars, is not missed.
-                Global.BR.OnDocStorageBackup += new LansaRel.BackupRestore.BackedUpObject(DocumentStorage_OnFolderBackedUp);
-                Global.BR.OnCatalogIndexBackup += new LansaRel.BackupRestore.BackedUpObject(CatalogIndex_OnFolderBackedUp);
-                Global.BR.OnDatabaseBackup += new LansaRel.BackupRestore.BackedUpObject(Database_OnDatabaseBackedUp);
-                Global.BR.OnConfigBackup += new LansaRel.BackupRestore.BackedUpObject(LansaRelConfiguration_OnConfigurationBackedUp);
-                Global.BR.OnRestore += new LansaRel.BackupRestore.BackedUpObject(LansaRelRestore_OnLansaRelRestore);
+                Global.BR.OnDocStorageBackup += new LansaRel.BackupRestore.BackupRestore.BackedUpObject(DocumentStorage_OnFolderBackedUp);
+                Global.BR.OnCatalogIndexBackup += new LansaRel.BackupRestore.BackupRestore.BackedUpObject(CatalogIndex_OnFolderBackedUp);
+                Global.BR.OnDatabaseBackup += new LansaRel.BackupRestore.BackupRestore.BackedUpObject(Database_OnDatabaseBackedUp);
+                Global.BR.OnConfigBackup += new LansaRel.BackupRestore.BackupRestore.BackedUpObject(LansaRelConfiguration_OnConfigurationBackedUp);
+                Global.BR.OnRestore += new LansaRel.BackupRestore.BackupRestore.BackedUpObject(LansaRelRestore_OnLansaRelRestore);
 
                 MethodInvoker doAction = new MethodInvoker(this.Do);
                 // Do runs on a thread pool thread, and Done is called there when Do returns.

@@ -3,6 +3,7 @@ using LansaRel.Core;
 using System.Windows.Forms;
 using LansaRel.DocumentRecovery.Wizard;
 using System.IO;
+using File = System.IO.File;
 
 using System.Security.Principal;
 
@@ -66,11 +67,11 @@ namespace LansaRel.DocumentRecovery
 							// Matching is exact and case-sensitive, so only this spelling selects
 							// the current version; any other value leaves eVersion unchanged.
 							case "Noraml":
-								GlobalDefinition.eVersion = eVersions.CURRENT;
+								GlobalDefinition.eVersion = eVersions.Noraml;
 								break;
 							
 							case "Removed":
-								GlobalDefinition.eVersion = eVersions.REMOVED;
+								GlobalDefinition.eVersion = eVersions.Removed;
 								break;
 
 							default:

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using LansaRel.Explorer;
 using System.Threading;
+using LansaRel.Controls;
 
 namespace LansaRel.DocumentRecovery.Wizard
 {

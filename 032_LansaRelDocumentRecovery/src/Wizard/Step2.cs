@@ -8,6 +8,8 @@ namespace LansaRel.DocumentRecovery.Wizard
 
   using LansaRel.Core;
   using LansaRel.Explorer;
+  using RC = LansaRel.DocumentRecovery.RC;
+  using LansaRel.Controls;
 	/// <summary>
 	/// First wizard page. The user picks which sources to recover from. AskFrom carries the choice
 	/// to Step3 and Step5, which read it back through Wizard.GetStep.
@@ -23,7 +25,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 		private System.ComponentModel.IContainer components;
 		private bool advancedOptions = false;
 
-		private LineFrame lineFrame1;
+		private EtchedLine lineFrame1;
 		private System.Windows.Forms.CheckBox chkBoxSchemas;
 		private System.Windows.Forms.Label labelSpace;
 		private System.Windows.Forms.ComboBox comboBoxSpace;
@@ -142,7 +144,7 @@ namespace LansaRel.DocumentRecovery.Wizard
       this.chkBoxDocumentSpace = new System.Windows.Forms.CheckBox();
       this.chkBoxInTray = new System.Windows.Forms.CheckBox();
       this.chkBoxMyWorkSpace = new System.Windows.Forms.CheckBox();
-      this.lineFrame1 = new LineFrame();
+      this.lineFrame1 = new EtchedLine();
       this.chkBoxSchemas = new System.Windows.Forms.CheckBox();
       this.labelSpace = new System.Windows.Forms.Label();
       this.comboBoxSpace = new System.Windows.Forms.ComboBox();
@@ -287,7 +289,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			advancedOptions = advancedOptions || (dlg.ShowDialog() == DialogResult.OK);
 		}
 
-		protected override void OnShowStep( EventArgs e )
+		protected override void OnShowStep( ShowStepEventArgs e )
 		{
 			// Recomputed on every show, since no CheckedChanged fires when the user returns to
 			// this page.

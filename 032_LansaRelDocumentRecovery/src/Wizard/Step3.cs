@@ -135,7 +135,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			this.Name = "Step3";
 			this.NextStep = "Step4";
 			this.PreviousStep = "Step2";
-			this.ShowStep += new System.EventHandler(this.Step3_ShowStep);
+			this.ShowStep += new ShowStepEventHandler(this.Step3_ShowStep);
 			this.Controls.SetChildIndex(this.Description, 0);
 			this.Controls.SetChildIndex(this.lblDestination, 0);
 			this.Controls.SetChildIndex(this.txtBoxDestination, 0);

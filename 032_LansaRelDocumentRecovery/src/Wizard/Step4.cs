@@ -3,6 +3,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
+	using LansaRel.Controls;
 
 	/// <summary>
 	/// Chooses how recovered files are grouped. File type is checked by default. Routing in Step3

@@ -4,6 +4,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
+	using LansaRel.Controls;
 
 	internal class Step5 : BaseStep
 	{
@@ -82,7 +83,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			this.Name = "Step5";
 			this.NextStep = "Step6";
 			this.PreviousStep = "Step4";
-			this.ShowStep += new System.EventHandler(this.Step5_ShowStep);
+			this.ShowStep += new ShowStepEventHandler(this.Step5_ShowStep);
 			this.Controls.SetChildIndex(this.Description, 0);
 			this.Controls.SetChildIndex(this.lblSummary, 0);
 			this.Controls.SetChildIndex(this.lstBoxSummary, 0);

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.IO;
+using File = System.IO.File;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -10,13 +11,14 @@ using System.Threading;
 using FCore = LansaRel.Core;
 using FExplorer = LansaRel.Explorer;
 using LansaRel.Explorer;
-using LansaRel.Core.Peers;
+using static LansaRel.Core.Peers;
 using LansaRel.Core;
 using LansaRel.Rdf;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32;
 
 using System.Diagnostics;
+using LansaRel.Controls;
 
 
 namespace LansaRel.DocumentRecovery.Wizard
@@ -113,7 +115,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			this.Controls.Add(this.progressBar);
 			this.Name = "Step6";
 			this.NextStep = "Step7";
-			this.ShowStep += new System.EventHandler(this.Step6_ShowStep);
+			this.ShowStep += new ShowStepEventHandler(this.Step6_ShowStep);
 			this.Controls.SetChildIndex(this.Description, 0);
 			this.Controls.SetChildIndex(this.progressBar, 0);
 			this.Controls.SetChildIndex(this.lblProgressBar, 0);
@@ -360,12 +362,12 @@ namespace LansaRel.DocumentRecovery.Wizard
 					count += GlobalDefinition.docIDs.Count <= 1 ? 2 : GlobalDefinition.docIDs.Count;
 				if(myWorkspaceAsked)
 				{
-					activities = ePeer.Peer.Activities.Search(FCore.eAction.create, FCore.eActivityType.personal);
+					activities = ePeer.Peer.Activities.Search(FCore.eAction.Open, FCore.eActivityType.ActiveOnly);
 					count += activities.Subjects.Count;
 				}
 				if(inBOXAsked)
 				{
-					trayFiles = ePeer.Peer.Activities.Search(FCore.eAction.insert, FCore.eActivityType.personal);
+					trayFiles = ePeer.Peer.Activities.Search(FCore.eAction.Receive, FCore.eActivityType.ActiveOnly);
 					count += trayFiles.Subjects.Count;
 				}
 				if(schemasAsked)
@@ -608,7 +610,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 							// skipped and do not advance the bar.
 							switch(schema.Type)
 							{
-								case FCore.eSchemaType.property : case FCore.eSchemaType.relation :
+								case FCore.eSchemaType.Application : case FCore.eSchemaType.Business :
 									try
 									{
 										SetProgressBarLabel (RC.Step6.Copying + schema.Label);
@@ -754,7 +756,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			}
 			else
 			{
-				parentPath = (doc.Deleted == FCore.eDelete.msdelete) ? RC.Step2.Shredder.Replace("&", "") : RC.Step2.DocumentSpace.Replace("&", "");
+				parentPath = (doc.Deleted == FCore.eDelete.Shred) ? RC.Step2.Shredder.Replace("&", "") : RC.Step2.DocumentSpace.Replace("&", "");
 			}
 
 			// NormalizePathFast removes invalid characters but keeps separators, and reports any
@@ -1006,26 +1008,26 @@ namespace LansaRel.DocumentRecovery.Wizard
 			{
 				RDQL rdql = new RDQL(0);
 				
-				rdql.AddStatement(ePeer.FILESchemaIdx, ePeer.FILENamePropIdx, RDQLStm.MULTIVALUE);		//ANDing file name Exists
+				rdql.AddStatement(ePeer.FILESchemaIdx, ePeer.FILENamePropIdx, RDQLStm.Select);		//ANDing file name Exists
 				// Peer entries named "~~~" are excluded. The statements are combined with AND.
-				rdql.AddStatement(ePeer.FILESchemaIdx, ePeer.FILENamePropIdx, "~~~", RDQLCond.Not_Exists);	//ANDing file name not Exists
+				rdql.AddStatement(ePeer.FILESchemaIdx, ePeer.FILENamePropIdx, "~~~", RDQLCond.NotEqual);	//ANDing file name not Exists
 				
 				string deleted = "";
 				if(documentSpaceAsked)
-					deleted = "'" + ((int)eDelete.documentspace).ToString() + "'";
+					deleted = "'" + ((int)eDelete.UnShred).ToString() + "'";
 				if(shredderAsked)
 				{
 					if(deleted != "")
 						deleted += ", ";
-					deleted += "'" + ((int)eDelete.msdelete).ToString() + "'";
+					deleted += "'" + ((int)eDelete.Shred).ToString() + "'";
 				}
 				if(deleted != "")
-					rdql.AddStatement(ePeer.EDMSSchemaIdx, ePeer.EDMSDeletedPropIdx, deleted, RDQLCond.Exists);	//ANDing Deleted Existance, Document Space, Shredded File
+					rdql.AddStatement(ePeer.EDMSSchemaIdx, ePeer.EDMSDeletedPropIdx, deleted, RDQLCond.IN);	//ANDing Deleted Existance, Document Space, Shredded File
 
 				if(advancedOptions)
 				{
 					if(advancedData.name != "")
-						rdql.AddStatement(ePeer.FILESchemaIdx, ePeer.FILENamePropIdx, advancedData.name, RDQLCond.Contains);
+						rdql.AddStatement(ePeer.FILESchemaIdx, ePeer.FILENamePropIdx, advancedData.name, RDQLCond.Like);
 					if(advancedData.chkDate)
 					{
 						DateTime dt = DateTime.Now;
@@ -1049,20 +1051,20 @@ namespace LansaRel.DocumentRecovery.Wizard
 							// If the from date is after the to date, the conditions are swapped,
 							// so the range works in either order.
 							bool sortOrder = (dtFrom.ToFileTime() <= dtTo.ToFileTime());
-							rdql.AddStatement(ePeer.FILESchemaIdx, propId, dtFrom.ToFileTime().ToString(), sortOrder ? RDQLCond.GreatEqualThan : RDQLCond.LessEqualThan);
-							rdql.AddStatement(ePeer.FILESchemaIdx, propId, dtTo.ToFileTime().ToString(), sortOrder ? RDQLCond.LessEqualThan : RDQLCond.GreatEqualThan);
+							rdql.AddStatement(ePeer.FILESchemaIdx, propId, dtFrom.ToFileTime().ToString(), sortOrder ? RDQLCond.GTE : RDQLCond.LTE);
+							rdql.AddStatement(ePeer.FILESchemaIdx, propId, dtTo.ToFileTime().ToString(), sortOrder ? RDQLCond.LTE : RDQLCond.GTE);
 						}
 						else if(advancedData.rdioDurMonth)
 						{
 							// For example, 2 months means from midnight two months ago up to the
 							// end of today. Dates are compared as file time strings.
-							rdql.AddStatement(ePeer.FILESchemaIdx, propId, today.AddMonths(-1*advancedData.numUpDownMonth).ToFileTime().ToString(), RDQLCond.GreatEqualThan);
-							rdql.AddStatement(ePeer.FILESchemaIdx, propId, dayEnd.ToFileTime().ToString(), RDQLCond.LessEqualThan);
+							rdql.AddStatement(ePeer.FILESchemaIdx, propId, today.AddMonths(-1*advancedData.numUpDownMonth).ToFileTime().ToString(), RDQLCond.GTE);
+							rdql.AddStatement(ePeer.FILESchemaIdx, propId, dayEnd.ToFileTime().ToString(), RDQLCond.LTE);
 						}
 						else if(advancedData.rdioDurDay)
 						{
-							rdql.AddStatement(ePeer.FILESchemaIdx, propId, today.AddDays(-1*advancedData.numUpDownDay).ToFileTime().ToString(), RDQLCond.GreatEqualThan);
-							rdql.AddStatement(ePeer.FILESchemaIdx, propId, dayEnd.ToFileTime().ToString(), RDQLCond.LessEqualThan);
+							rdql.AddStatement(ePeer.FILESchemaIdx, propId, today.AddDays(-1*advancedData.numUpDownDay).ToFileTime().ToString(), RDQLCond.GTE);
+							rdql.AddStatement(ePeer.FILESchemaIdx, propId, dayEnd.ToFileTime().ToString(), RDQLCond.LTE);
 						}
 					}
 				}

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Diagnostics;
+using LansaRel.Controls;
 
 namespace LansaRel.DocumentRecovery.Wizard
 {
@@ -145,7 +146,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			this.Controls.Add(this.lblRecoveredLocation);
 			this.Controls.Add(this.lblTotalDocumentsRecovered);
 			this.Name = "Step7";
-			this.ShowStep += new System.EventHandler(this.Step7_ShowStep);
+			this.ShowStep += new ShowStepEventHandler(this.Step7_ShowStep);
 			this.Controls.SetChildIndex(this.Description, 0);
 			this.Controls.SetChildIndex(this.lblTotalDocumentsRecovered, 0);
 			this.Controls.SetChildIndex(this.lblRecoveredLocation, 0);

@@ -1,0 +1,182 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using LansaRel.BackupRestore;
+using LansaRel.Controls;
+using Microsoft.Win32;
+using Xunit;
+
+namespace LansaRel.Recovery.Tests
+{
+	// fsbrwiz finds the install root and the Windows product ID (the key of the encrypted
+	// settings) in the registry: a registry of the test's own, shared with the fsbrwiz processes it
+	// starts. Each job backs up a made install tree (A) and restores it into a fresh one (B).
+	public class BackupRestoreTests
+	{
+		internal static readonly string tmp = System.Environment.GetEnvironmentVariable("RECOVERY_TESTS_TMP") ?? Path.Combine(Path.GetTempPath(), "recovery-" + Guid.NewGuid().ToString("N")) + "/";
+		const string pid = "55274-640-1234567-23456";
+
+		static BackupRestoreTests()
+		{
+			System.Environment.SetEnvironmentVariable("RECOVERY_TESTS_TMP", tmp);
+			System.Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", tmp + "registry");
+			using (var k = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion")) k.SetValue("ProductId", pid);
+		}
+
+		static string Encrypt(string s) =>
+			(string)typeof(Wizard).Assembly.GetType("LansaRel.Cryptography").GetMethod("Encrypt").Invoke(null, new object[] { s, pid });
+
+		// An install tree with the default instance: its settings, storage files and catalog.
+		static string Tree(string name, bool audit, params string[] storageFiles)
+		{
+			string root = tmp + name + "/";
+			Directory.CreateDirectory(root + "Config");
+			Directory.CreateDirectory(root + "Storage/catalog.wci");
+			File.WriteAllText(root + "Config/Instance.config", "<configuration><Name>" + System.Environment.MachineName + "</Name>"
+				+ "<ConnectionString>" + Encrypt("Provider=SQLOLEDB;Data Source=127.0.0.1,1433;Initial Catalog=LansaRel;User ID=sa;Password=LansaRel") + "</ConnectionString>"
+				+ "<FileStoragePath>" + root + "Storage/</FileStoragePath><FileStorageCatalogPath>" + root + "Storage/</FileStorageCatalogPath>"
+				+ "<FileStorageAccount></FileStorageAccount><AuditEnabled>" + audit + "</AuditEnabled></configuration>");
+			File.WriteAllText(root + "Config/FileStorageServer.config", "<configuration><channel port=\"21990\" /></configuration>");
+			File.WriteAllText(root + "Config/NotificationServer.config", "<configuration><channel port=\"21991\" /></configuration>");
+			foreach (string f in storageFiles)
+				File.WriteAllText(root + "Storage/" + f, "content of " + f);
+			return root;
+		}
+
+		internal static void InstallRoot(string root)
+		{
+			using (var k = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\TORTEZA\LansaRel\InstallRoot")) k.SetValue("Path", root);
+		}
+
+		// The program takes Windows paths (MONO_IOMAP): a leading '/' marks a switch.
+		static string Win(string path) => path.Replace('/', '\\');
+
+		static void Run(params string[] args) => Start(typeof(Wizard).Assembly.Location, args);
+
+		internal static int Start(string exe, params string[] args)
+		{
+			var psi = new ProcessStartInfo("/usr/bin/mono", "\"" + exe + "\" '" + string.Join("' '", args) + "'") { UseShellExecute = false };
+			psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+			using (Process p = Process.Start(psi))
+			{
+				if (!p.WaitForExit(120000))
+					p.Kill();
+				return p.HasExited ? p.ExitCode : -1;
+			}
+		}
+
+		// The child process of the wizard and recovery jobs.
+		static void Main(string[] args)
+		{
+			if (args[0] == "recover")
+				DocumentRecoveryTests.Recover(args[1]);
+			else
+				RunWizard(args[0] == "backup", args[1]);
+		}
+
+		static void AssertRestored(string a, string b)
+		{
+			Assert.Equal("content of 1_001.000_report_.txt", File.ReadAllText(b + "Storage/1_001.000_report_.txt"));
+			Assert.Equal("content of 1_001.001_report_.txt", File.ReadAllText(b + "Storage/1_001.001_report_.txt"));
+			Assert.Equal(File.ReadAllText(a + "Storage/catalog.wci/00010002.ci"), File.ReadAllText(b + "Storage/catalog.wci/00010002.ci"));
+			Assert.Contains("<AuditEnabled>True</AuditEnabled>", File.ReadAllText(b + "Config/Instance.config"));
+			Assert.False(File.Exists(b + "Instance.config"));
+		}
+
+		[Fact]
+		public void ConsoleBacksUpAndRestoresIntoAFreshTree()
+		{
+			string a = Tree("console-a", true, "1_001.000_report_.txt", "1_001.001_report_.txt");
+			File.WriteAllText(a + "Storage/catalog.wci/00010002.ci", "catalog");
+			string b = Tree("console-b", false);
+			Directory.CreateDirectory(tmp + "console-pkg");
+
+			InstallRoot(a);
+			Run("/backup", "/out", Win(tmp + "console-pkg/"), "/ignoredb");
+			string package = Assert.Single(Directory.GetFiles(tmp + "console-pkg"));
+			Assert.Equal("backup." + DateTime.Now.ToString("yyyy-MM-dd") + ".1", Path.GetFileName(package));
+
+			InstallRoot(b);
+			Run("/restore", "/in", Win(package), "/ignoredb");
+			AssertRestored(a, b);
+		}
+
+		[Fact]
+		public void ConsoleBackupStopsAtTheDatabaseStep()
+		{
+			// Without /ignoredb the database is backed up first (BACKUP DATABASE over OleDb, which
+			// Mono lacks): the step fails, it is logged and no package is written.
+			string a = Tree("db-a", true, "1_001.000_report_.txt");
+			Directory.CreateDirectory(tmp + "db-pkg");
+			InstallRoot(a);
+			Run("/backup", "/out", Win(tmp + "db-pkg/"));
+			Assert.Empty(Directory.GetFiles(tmp + "db-pkg", "backup.*"));
+			string log = File.ReadAllText(Assert.Single(Directory.GetFiles(a + "Log")));
+			Assert.Contains("OleDb", log);
+			Assert.DoesNotContain("copied successfully", log);
+		}
+
+		[Fact]
+		public void ConsoleRefusesAnIncompleteCommandLine()
+		{
+			string a = Tree("args-a", true, "1_001.000_report_.txt");
+			InstallRoot(a);
+			Run("/restore", "/out", Win(tmp + "args-pkg/"));
+			Assert.False(Directory.Exists(a + "Log"));
+		}
+
+		static void Next(Wizard wizard)
+		{
+			wizard.next.PerformClick();
+			Application.DoEvents();
+		}
+
+		// Source and destination pages: the server (this install) or a package file.
+		static void RunWizard(bool backup, string package)
+		{
+			using (var wizard = new Wizard())
+			{
+				wizard.Show();
+				Application.DoEvents();
+				Next(wizard);                                                   // Step1 -> Step2
+				BaseStep source = wizard.GetStep("Step2"), destination = wizard.GetStep("Step2.5");
+				if (backup)
+					((CheckBox)source.Controls.Find("checkBoxDbBkFile", true)[0]).Checked = true;
+				else
+				{
+					((ComboBox)source.Controls.Find("comboBoxDataSource", true)[0]).SelectedIndex = 1;
+					source.Controls.Find("textBoxPath", true)[0].Text = Win(package);
+				}
+				Next(wizard);                                                   // -> Step2.5
+				if (backup)
+					destination.Controls.Find("textBoxPath", true)[0].Text = Win(package);
+				else
+					((CheckBox)destination.Controls.Find("checkBoxDbBkFile", true)[0]).Checked = true;
+				Next(wizard);                                                   // -> Step3 (summary)
+				Next(wizard);                                                   // -> Step4 runs the job, then Step5
+				DateTime end = DateTime.Now.AddSeconds(60);
+				while (wizard.GetStep("Step5").Parent == null && DateTime.Now < end)
+					Application.DoEvents();
+				Assert.NotNull(wizard.GetStep("Step5").Parent);
+				wizard.DialogResult = DialogResult.OK;
+			}
+		}
+
+		[Fact]
+		public void WizardBacksUpAndRestoresIntoAFreshTree()
+		{
+			string a = Tree("wizard-a", true, "1_001.000_report_.txt", "1_001.001_report_.txt");
+			File.WriteAllText(a + "Storage/catalog.wci/00010002.ci", "catalog");
+			string b = Tree("wizard-b", false);
+			Directory.CreateDirectory(tmp + "wizard-pkg");
+			string package = tmp + "wizard-pkg/a.bak";
+
+			InstallRoot(a);
+			Assert.Equal(0, Start(typeof(BackupRestoreTests).Assembly.Location, "backup", package));
+			InstallRoot(b);
+			Assert.Equal(0, Start(typeof(BackupRestoreTests).Assembly.Location, "restore", package));
+			AssertRestored(a, b);
+		}
+	}
+}
