@@ -594,7 +594,7 @@ namespace LansaRel.Admin
 			int iconIndex = 0;
 
 			string name = actor.Name;
-			string displayName = actor.DisplayName;
+			string displayName = actor.FullName;
 
 			switch(actor.Type)
 			{

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using LansaRel.Win32;
 using LansaRel.Win32.Shell;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
 using LansaRel.Win32.MMC;
 using LansaRel.Util;
 using LansaRel.Controls;

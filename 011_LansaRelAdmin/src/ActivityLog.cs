@@ -9,9 +9,9 @@ using LansaRel.Core;
 using LansaRel.Controls;
 using LansaRel.Win32;
 using LansaRel.Win32.Shell;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
 using LansaRel.Win32.MMC;
 using LansaRel.Util;
-using PIDL = LansaRel.Win32.Shell.PIDL;
 
 namespace LansaRel.Admin
 {

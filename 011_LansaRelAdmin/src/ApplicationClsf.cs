@@ -10,12 +10,13 @@ using OLECHAR_PTR = System.IntPtr;
 
 using LansaRel.Core;
 using LansaRel.Util;
+using Schemas = LansaRel.Core.Schemas;
 using LansaRel.Events;
 using LansaRel.Win32;
 using LansaRel.Win32.MMC;
 using LansaRel.Win32.User;
 using LansaRel.Win32.Shell;
-using LansaRel.Win32.Shell.COM;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
 using Shell = LansaRel.Win32.Shell;
 
 namespace LansaRel.Admin
@@ -76,7 +77,7 @@ namespace LansaRel.Admin
 			{
 				schema = (Schema)enm.Current;
 				ext = String.Empty;
-				if(schema.Type == eSchemaType.eDocument)
+				if(schema.Type == eSchemaType.Application)
 				{
 
 					ArrayList arrList = GlobalDefinitions.peerInfo.Peer.DocumentsType.GetTypeExtensions(schema.ID);
@@ -129,7 +130,7 @@ namespace LansaRel.Admin
 			while(enm.MoveNext())
 			{
 				Schema			schema = (Schema)enm.Current;
-				if(schema.Type == eSchemaType.eDocument)
+				if(schema.Type == eSchemaType.Application)
 				{
 					int nImageIndex = 0;
 					string ext = String.Empty;
@@ -185,7 +186,7 @@ namespace LansaRel.Admin
 				rItem.Columns[0] = new OriginalType(MyTypes.StringType,sp.schema.Label);
 				rItem.Columns[1] = new OriginalType(MyTypes.StringType,sp.schema.Description);
 				rItem.Columns[2] = new OriginalType(MyTypes.StringType,sp.schema.Urn);
-				if(sp.schema.Type == eSchemaType.eDocument)
+				if(sp.schema.Type == eSchemaType.Application)
 				{
 					SHFILEINFO		fileInfo= new SHFILEINFO();
 					int nImageIndex = rItem.ImageIndex;
@@ -263,7 +264,7 @@ namespace LansaRel.Admin
 
 						// Checked per item; a missing privilege throws and aborts the rest of the
 						// batch, leaving earlier items already deleted.
-						GlobalDefinitions.peerInfo.Peer.Actor.CheckPrivilege(ePrivilege.eManageApplication);
+						GlobalDefinitions.peerInfo.Peer.Actor.CheckPrivilege(ePrivilege.ManageSchema);
 						string schemeId = (string)rItem.Tag;
 						ArrayList extArray = GlobalDefinitions.peerInfo.Peer.DocumentsType.GetTypeExtensions(schemeId);
 						// Extensions are removed before the schema, so none stay registered
@@ -313,7 +314,7 @@ namespace LansaRel.Admin
 		{
 			Admin.SchemaWizard.SchemaWizard sw = new LansaRel.Admin.SchemaWizard.SchemaWizard();
 			sw.Icon = new Icon(Core.Environment.Path.Icon+"Application.ico");
-			sw.SchemaType = eSchemaType.eDocument;
+			sw.SchemaType = eSchemaType.Application;
 			sw.ShowDialog();
 			
 			// The view is only updated when this node is selected; otherwise it is rebuilt on its
@@ -329,7 +330,7 @@ namespace LansaRel.Admin
 				Schema			schema = (Schema)enm.Current;
 				// Finds the first document schema not yet listed, taken to be the one the wizard
 				// just created.
-				if(schema.Type == eSchemaType.eDocument && !ResultViewContain(schema.ID))
+				if(schema.Type == eSchemaType.Application && !ResultViewContain(schema.ID))
 				{
 					string ext = String.Empty;
 
@@ -368,9 +369,9 @@ namespace LansaRel.Admin
 
 		private bool ResultViewContain(string schemaId)
 		{
-			foreach(int id in LansaRel.Util.Component.resultItems.Keys)
+			foreach(int id in Component.resultItems.Keys)
 			{
-				ResultItem ri =  (ResultItem)(LansaRel.Util.Component.resultItems[id]);
+				ResultItem ri =  (ResultItem)(Component.resultItems[id]);
 
 				string tmpSchemaId = ((string)ri.Tag);
 				if(tmpSchemaId == schemaId)

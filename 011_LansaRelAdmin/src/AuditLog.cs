@@ -8,6 +8,7 @@ using LansaRel.Core;
 using LansaRel.Win32;
 using LansaRel.Win32.MMC;
 using LansaRel.Win32.Shell;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
 using LansaRel.Controls;
 using LansaRel.Util;
 
@@ -162,15 +163,15 @@ namespace LansaRel.Admin
 
 		public override void Property(IDataObject ido)
 		{
-			// The view title is hidden while the modal properties dialog is open and is shown
-			// again afterwards.
-			resultData.ModifyViewStyle( MMC_RESULT_VIEW_STYLE.REMOVETITLE, MMC_RESULT_VIEW_STYLE.Nothing);
+			// While the modal properties dialog steps through the rows, the focused row is kept
+			// in view; the style is removed again afterwards.
+			resultData.ModifyViewStyle( Constants.MMC_RESULT_VIEW_STYLE.MMC_ENSUREFOCUSVISIBLE, 0);
 			ResultItem ri = ((DataObject)ido).m_ResultData;
 
 			AuditProp prop = new AuditProp(ri, console);
 			prop.ShowDialog();
 
-			resultData.ModifyViewStyle( MMC_RESULT_VIEW_STYLE.Nothing, MMC_RESULT_VIEW_STYLE.REMOVETITLE);
+			resultData.ModifyViewStyle( 0, Constants.MMC_RESULT_VIEW_STYLE.MMC_ENSUREFOCUSVISIBLE);
 
 			base.Property(ido);
 		}
@@ -255,7 +256,7 @@ namespace LansaRel.Admin
 																	RC.StatusBarText.FilterAudit, 
 																	(int)cmds.AuditLogFilteration);
 
-					menuItem.Flags = MF_FLAGS.ENABLED;
+					menuItem.Flags = CONTEXT_MENU_FLAG.CCM_FLAG_ENABLED;
 					piCallback.AddItem(ref menuItem);
 
 					menuItem = new CONTEXTMENUITEM(RC.Labels.Open, 
@@ -270,8 +271,8 @@ namespace LansaRel.Admin
 
 					// Clear is grayed for a loaded file or an empty list.
 					menuItem.Flags = GlobalDefinitions.peerInfo.GrayClearAudit || Component.resultItems.Count == 0 ? 
-																MF_FLAGS.GRAYED : 
-																MF_FLAGS.ENABLED ;
+																CONTEXT_MENU_FLAG.CCM_FLAG_GRAYED : 
+																CONTEXT_MENU_FLAG.CCM_FLAG_ENABLED ;
 
 					piCallback.AddItem(ref menuItem);
 

@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Forms;
 
-using AXControls = AxSHDocVw;
-using InformantControls = LansaRel.Controls.NetUI;
 
 using ATL =  LansaRel.Explorer;
 using Util = LansaRel.Util;

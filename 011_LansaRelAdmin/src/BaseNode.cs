@@ -229,7 +229,7 @@ namespace LansaRel.Admin
 
 			// The node is looked up by cookie for each check. Peers is not part of the else chain
 			// that follows, but it is exclusive of the other flags anyway.
-			if ( Snapin.FindNode(Cookie).Flag == NodeFlag.Peers )
+			if ( Snapin.FindNode(Cookie).Flag == NodeFlag.Root )
 				InsertLevel0();
 
 			if ( Snapin.FindNode(Cookie).Flag == NodeFlag.DocumentSpace )

@@ -8,6 +8,7 @@ using LansaRel.Events;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32.MMC;
 using IDataObject = LansaRel.Win32.Shell.IDataObject;
+using static LansaRel.Admin.Component;
 
 namespace LansaRel.Admin
 {
@@ -41,9 +42,9 @@ namespace LansaRel.Admin
 				Cursor storeCursor = Cursor.Current;
 				Cursor.Current = Cursors.WaitCursor;
 
-				headerCtrl2.InsertColumn(0, LansaRel.Admin.RC.Labels.Name, ListViewAlign.Left, 200);
-				headerCtrl2.InsertColumn(1, LansaRel.Admin.RC.Labels.Description, ListViewAlign.Left, 200);
-				headerCtrl2.InsertColumn(2, LansaRel.Admin.RC.Labels.URN, ListViewAlign.Left, 200);
+				headerCtrl2.InsertColumn(0, LansaRel.Admin.RC.Labels.Name, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 200);
+				headerCtrl2.InsertColumn(1, LansaRel.Admin.RC.Labels.Description, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 200);
+				headerCtrl2.InsertColumn(2, LansaRel.Admin.RC.Labels.URN, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 200);
 
 				resultItems.Clear();
 
@@ -90,7 +91,7 @@ namespace LansaRel.Admin
 				((OriginalType)item.Columns[2]).Value = dlg.schema.Urn;
 				// The icon is updated only for business schemas; other types keep their current
 				// image.
-				if( dlg.schema.Type == eSchemaType.BusinessSchema)
+				if( dlg.schema.Type == eSchemaType.Business)
 				{
 					item.ImageIndex = dlg.schema.Enable? 1:2 ;
 				}
@@ -210,9 +211,9 @@ namespace LansaRel.Admin
 			base.QueryVerb (item);
 			if( Edition.Support(eFeature.Schema) ) //schema
 			{
-				this.consVerb.SetVerbState( (uint)eVerb.Delete, (uint)eVerbSetting.ENABLED, 1); //delete verb
+				this.consVerb.SetVerbState( (uint)MMC_VERB.DELETE, (uint)MMC_BUTTON_STATE.ENABLED, 1); //delete verb
 			}
-			this.consVerb.SetVerbState( (uint)eVerb.Refresh, (uint)eVerbSetting.ENABLED, 1); //refresh
+			this.consVerb.SetVerbState( (uint)MMC_VERB.REFRESH, (uint)MMC_BUTTON_STATE.ENABLED, 1); //refresh
 		}
 
 		public override void AddMenuItems(IDataObject piDataObject, IContextMenuCallback piCallback, int pInsertionAllowed, bool multiSel)
@@ -251,7 +252,7 @@ namespace LansaRel.Admin
 					// add seperator
 					menuItem = new CONTEXTMENUITEM();
 					menuItem.InsertionPointID = (uint)CCM_INSERTIONPOINTID.PRIMARY_TOP;
-					menuItem.SpecialFlags =(uint)CCM_SPECIAL.SEPARATOR;
+					menuItem.SpecialFlags =(int)CCM_SPECIAL.SEPARATOR;
 					piCallback.AddItem(ref menuItem);
 
 					menuItem = new CONTEXTMENUITEM(RC.Labels.SetSchemaViewOrder, RC.StatusBarText.SetSchemaViewOrder, (int)eCommand.SchemaVieworder);
@@ -315,7 +316,7 @@ namespace LansaRel.Admin
 					return;
 				SchemaWizard.SchemaWizard dlg = new LansaRel.Admin.SchemaWizard.SchemaWizard();
 				dlg.Icon = new Icon(Core.Environment.Path.Icon + "Business.ico");
-				dlg.SchemaType = eSchemaType.BusinessSchema;
+				dlg.SchemaType = eSchemaType.Business;
 				dlg.ShowDialog();
 				// New rows are added only while this view is selected. The first business schema
 				// not yet listed is taken to be the one just created; only one row is inserted.
@@ -326,7 +327,7 @@ namespace LansaRel.Admin
 				while( schemaEnum.MoveNext() )
 				{
 					Schema schema = (Schema)schemaEnum.Current;
-					if(schema.Type == eSchemaType.BusinessSchema &&
+					if(schema.Type == eSchemaType.Business &&
 						!ResultViewContain(schema.ID) 
 						&& schema.ID !="Common" )
 					{
@@ -376,7 +377,7 @@ namespace LansaRel.Admin
 			while( schemaEnum.MoveNext() )
 			{
 				schema = (Schema)schemaEnum.Current;
-				if( schema.Type == eSchemaType.BusinessSchema && schema.ID != "Common" )
+				if( schema.Type == eSchemaType.Business && schema.ID != "Common" )
 				{
 					schemaArray.Add(schema);
 				}

@@ -13,6 +13,8 @@ using LansaRel.Util;
 using LansaRel.Win32;
 using LansaRel.Win32.MMC;
 using LansaRel.Win32.Shell;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
+using CMD = LansaRel.Win32.MMC.MMC_VERB;
 using LansaRel.Controls;
 
 namespace LansaRel.Admin
@@ -174,7 +176,7 @@ namespace LansaRel.Admin
 				return;
             
 			//First Read
-			LansaRel.Rdf.RDF rdf = GlobalDefinitions.peerInfo.Peer.Activities.Search(eAction.Read, eActivityType.CollabActivity, true, localTimeFrom, localTimeTo);
+			LansaRel.Rdf.RDF rdf = GlobalDefinitions.peerInfo.Peer.Activities.Search(eAction.Receive, eActivityType.ActiveOnly, true, localTimeFrom, localTimeTo);
             
 			foreach(int readSubject in rdf.Subjects)
 			{
@@ -187,7 +189,7 @@ namespace LansaRel.Admin
 			}
 
 			//Second Write
-			rdf = GlobalDefinitions.peerInfo.Peer.Activities.Search(eAction.Write, eActivityType.CollabActivity, true, localTimeFrom, localTimeTo);
+			rdf = GlobalDefinitions.peerInfo.Peer.Activities.Search(eAction.Send, eActivityType.ActiveOnly, true, localTimeFrom, localTimeTo);
 			foreach(int writeSubject in rdf.Subjects)
 			{
 				LansaRel.Core.Activity activity = GlobalDefinitions.peerInfo.Peer.Activities.Get(rdf,writeSubject);
@@ -212,14 +214,14 @@ namespace LansaRel.Admin
 		{
             // Only one item can be selected while the property dialog is open. The style is
             // restored afterwards.
-            resultData.ModifyViewStyle((uint)MM.SINGLESEL, 0);
+            resultData.ModifyViewStyle(0x0001 /* MMC_SINGLESEL */, 0);
 
 			ResultItem resultItem = ((DataObject)ido).m_ResultData;  
 
 			CollaborationProp dlg = new CollaborationProp(resultItem, console);
 			dlg.ShowDialog();
 
-            resultData.ModifyViewStyle(0, (uint)MM.SINGLESEL);
+            resultData.ModifyViewStyle(0, 0x0001 /* MMC_SINGLESEL */);
 			base.Property (ido);
 		}
 
@@ -271,7 +273,7 @@ namespace LansaRel.Admin
 			{
 				// CheckPrivilege throws when the right is missing. The catch turns that into
 				// hasPrivilege = false, which hides the scope menu items.
-				GlobalDefinitions.peerInfo.Peer.Actor.CheckPrivilege(ePrivilege.DeleteActivityPrivilege);
+				GlobalDefinitions.peerInfo.Peer.Actor.CheckPrivilege(ePrivilege.ManageAuditing);
 
 				if(false == selectedShow)
 					return;
@@ -383,8 +385,8 @@ namespace LansaRel.Admin
 
             if (res == DialogResult.No || res == DialogResult.Yes)
             {
-                GlobalDefinitions.peerInfo.Peer.Activities.Clear(eAction.Write, true, fromTime, toTime);
-                GlobalDefinitions.peerInfo.Peer.Activities.Clear(eAction.Read, true, fromTime, toTime);
+                GlobalDefinitions.peerInfo.Peer.Activities.Clear(eAction.Send, true, fromTime, toTime);
+                GlobalDefinitions.peerInfo.Peer.Activities.Clear(eAction.Receive, true, fromTime, toTime);
                 Component.resultItems.Clear();
                 resultData.DeleteAllRsltItems();
             }

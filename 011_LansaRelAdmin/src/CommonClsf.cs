@@ -6,9 +6,12 @@ using LansaRel.Core;
 using LansaRel.Events;
 using LansaRel.Rdf;
 using LansaRel.Util;
+using Schemas = LansaRel.Core.Schemas;
 using LansaRel.Win32;
 using LansaRel.Win32.MMC;
 using LansaRel.Win32.Shell;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
+using CMD = LansaRel.Win32.MMC.MMC_VERB;
 using LansaRel.Explorer;
 using LansaRel.Controls;
 

@@ -3,14 +3,13 @@ using System.Collections;
 using LansaRel;
 using LansaRel.Win32;
 using LansaRel.Win32.MMC;
+using MF = LansaRel.Win32.User.MF;
 using System.Resources;
 using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
 using LansaRel.Core;
 using System.Threading;
-using LansaRel.Controls.Grids;
-using LansaRel.Util.Calculations;
 using LansaRel.Admin.User_Interface;
 
 
@@ -60,9 +59,9 @@ namespace LansaRel.Admin
 
 		public override void Show()
 		{
-			headerCtrl2.InsertColumn(0, RC.Labels.Name, LVColumnFlags.LVCFMT_LEFT, 140);
-			headerCtrl2.InsertColumn(1, RC.Labels.ConfigurationDescription, LVColumnFlags.LVCFMT_LEFT, 300);
-			headerCtrl2.InsertColumn(2, RC.Labels.ConfigurationStatus, LVColumnFlags.LVCFMT_LEFT, 100);
+			headerCtrl2.InsertColumn(0, RC.Labels.Name, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 140);
+			headerCtrl2.InsertColumn(1, RC.Labels.ConfigurationDescription, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 300);
+			headerCtrl2.InsertColumn(2, RC.Labels.ConfigurationStatus, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 100);
 			Component.resultItems.Clear();
 
 			foreach (Configuration.ConfigurationInfo cfgInfo in ConfigurationsInfo)

@@ -182,7 +182,7 @@ namespace LansaRel.Admin
 				{
 					LansaRel.Core.Schema schema = (LansaRel.Core.Schema)schemaEnumerator.Current;
 					// Only schemas of this type are listed and renumbered.
-					if(schema.Type == eSchemaType.ICEBERG)
+					if(schema.Type == eSchemaType.Business)
 					{
 						int count = listPropsSchemas.Items.Count;
 						// Insertion by DisplayOrder. Entries of -1 are appended where they arrive
@@ -316,7 +316,7 @@ namespace LansaRel.Admin
 				CurrentSchema cs = (CurrentSchema)listPropsSchemas.Items[i];
 				// Only schemas whose position changed are queued, and Contains keeps a schema from
 				// being queued twice.
-				if(cs.Schema.Type == eSchemaType.ICEBERG && cs.Schema.DisplayOrder != i)
+				if(cs.Schema.Type == eSchemaType.Business && cs.Schema.DisplayOrder != i)
 				{
 					cs.Schema.DisplayOrder = i;
 					if(!ChangingSchemas.Contains( cs.Schema ) )

@@ -72,7 +72,7 @@ namespace LansaRel.Admin
 
 			foreach(Schema schema in peer.Schemas.Enum().GetArrayList())
 			{
-				if(schema.Type == eSchemaType.Domain || schema.Type == eSchemaType.Entry)
+				if(schema.Type == eSchemaType.Application || schema.Type == eSchemaType.Business)
 				{
 					// The common schema itself is not offered as a source schema.
 					if(schema.ID != "Common")

@@ -51,9 +51,9 @@ namespace LansaRel.Admin
             CmbType.SelectedIndex = (int) prop.Type;
             if( prop.IsAuto )
             {
-                if( prop.Type == eSchemaPropSpecType.Int && !CmbType.Items.Contains( RC.Labels.AutoNumber ) )
+                if( prop.Type == eSchemaPropSpecType.Number && !CmbType.Items.Contains( RC.Labels.AutoNumber ) )
                     CmbType.Items.Add( RC.Labels.AutoNumber );
-                if( prop.Type == eSchemaPropSpecType.Date && !CmbType.Items.Contains( RC.Labels.AutoYear ) )
+                if( prop.Type == eSchemaPropSpecType.DateTime && !CmbType.Items.Contains( RC.Labels.AutoYear ) )
                     CmbType.Items.Add( RC.Labels.AutoYear );
                 // For an existing field only the one matching auto entry is added, so it sits at
                 // index 6.
@@ -75,14 +75,14 @@ namespace LansaRel.Admin
                 CmbViewCol.SelectedIndex = 0;
 
             // some elements cannot be edited
-            if( schema.Type == eSchemaType.Template && !inNewMode )
+            if( schema.Type == eSchemaType.System && !inNewMode )
             {
                 this.CmbType.Enabled          = false;
                 this.txtReadonlyFlag.Enabled  = false;
             }
 
             // this is the common schema
-            if( schema.Type == eSchemaType.Normal )
+            if( schema.Type == eSchemaType.Internal )
             {
                 this.CmbType.Enabled            = false;
                 this.comboBoxMandatory.Enabled  = false;
@@ -172,12 +172,12 @@ namespace LansaRel.Admin
             // 
             this.CmbType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.CmbType.Items.AddRange(new object[] {
-                                                         eEnums.Get( eSchemaPropSpecType.Date ),
-                                                         eEnums.Get( eSchemaPropSpecType.Int ),
-                                                         eEnums.Get( eSchemaPropSpecType.String ),
-                                                         eEnums.Get( eSchemaPropSpecType.Bool ),
-                                                         eEnums.Get( eSchemaPropSpecType.Select ),
-                                                         eEnums.Get( eSchemaPropSpecType.MultiSelect )} );
+                                                         eEnums.Get( eSchemaPropSpecType.Text ),
+                                                         eEnums.Get( eSchemaPropSpecType.Number ),
+                                                         eEnums.Get( eSchemaPropSpecType.DateTime ),
+                                                         eEnums.Get( eSchemaPropSpecType.YesNo ),
+                                                         eEnums.Get( eSchemaPropSpecType.TrueFalse ),
+                                                         eEnums.Get( eSchemaPropSpecType.Memo )} );
             this.CmbType.Location = new System.Drawing.Point(96, 48);
             this.CmbType.Name = "CmbType";
             this.CmbType.Size = new System.Drawing.Size(176, 21);
@@ -367,7 +367,7 @@ namespace LansaRel.Admin
                 else
                 {
                     Enumerator en = schema.EnumProps();
-                    if( schema.ID != "Common" && schema.Type != eSchemaType.Normal && schema.Type != eSchemaType.Protected )
+                    if( schema.ID != "Common" && schema.Type != eSchemaType.Internal && schema.Type != eSchemaType.System )
                         while( en.MoveNext() )
                         {
                             Schema.PropSpec prointroc = schema.GetProp( en.Current.ToString() );

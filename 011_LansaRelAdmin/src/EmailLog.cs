@@ -2,6 +2,7 @@ namespace LansaRel.Admin
 {
 	using System;
 	using System.IO;
+	using File = System.IO.File;
 	using System.Collections;
 	using System.Runtime.InteropServices;
 	using System.Windows.Forms;
@@ -10,7 +11,6 @@ namespace LansaRel.Admin
 	using LansaRel.Win32;
 	using LansaRel.Win32.Shell;
 	using LansaRel.Controls;
-	using LansaRel.Core.Database.BackEnd;
 	using LansaRel.Core;
 	using IDataObject = LansaRel.Win32.Shell.IDataObject;
 
@@ -202,7 +202,7 @@ namespace LansaRel.Admin
 										break;
 
 									default:
-										columnValues[mappedHeader] = new OriginalType(MyTypes.String, lineCols[i].Trim(new char[]{'\t', ','}));
+										columnValues[mappedHeader] = new OriginalType(MyTypes.StringType, lineCols[i].Trim(new char[]{'\t', ','}));
 										break;
 								}
 							}

@@ -2,12 +2,15 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using File = System.IO.File;
 using System.Text;
 using System.Windows.Forms;
 using LansaRel.Core;
 using RC = LansaRel.Admin.RC;
 using LansaRel.Win32.Shell;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
 using LansaRel.Win32.MMC;
+using MBState = LansaRel.Win32.MMC.ConstsMMC;
 
 using explorer = LansaRel.Explorer;
 
@@ -350,7 +353,7 @@ namespace LansaRel.Admin
 					
 					try
 					{
-						doc.Delete(eDelete.Permanent);
+						doc.Delete(eDelete.Physical);
 					}
 					catch(DocumentAlreadyOpenException de)
 					{
@@ -360,7 +363,7 @@ namespace LansaRel.Admin
 						switch(pDlg.MessageBox(de.Message + "\r\n\r\n" + RC.Messages.AnywayDeleteConfirm, RC.MainLayout.LansaRel, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button3))
 						{
 							case DialogResult.Yes:
-								doc.Delete(eDelete.Permanent, true);
+								doc.Delete(eDelete.Physical, true);
 								break;
 							
 							case DialogResult.No:

@@ -183,7 +183,7 @@ namespace LansaRel.Admin
 		static GlobalDefinitions()
 		{
 			//Initialization
-			System.Collections.Generic.List<string> peers = ApplicationInstances.Enum();
+			ArrayList peers = ApplicationInstances.Enum();
 			foreach (string peerName in peers)
 				PeerNameArray.Add(peerName);
 		}

@@ -389,8 +389,8 @@ namespace LansaRel.Admin
 		private void btnAddToViewOrder_Click(object sender, System.EventArgs e)
 		{
 			CurrentSchemaProp prop =(CurrentSchemaProp)this.listUnviewedProps.SelectedItems[0];
-			// Fields of the Document type cannot be made viewable.
-			if (prop.SchemaProp.Type == eSchemaPropSpecType.Document)
+			// Date fields cannot be made viewable.
+			if (prop.SchemaProp.Type == eSchemaPropSpecType.DateTime)
 			{
 				MessageBox.Show(RC.Messages.ViewableTypeLimit,RC.MainLayout.LansaRel,MessageBoxButtons.OK,MessageBoxIcon.Stop);
 			}

@@ -4,6 +4,7 @@ using LansaRel.Controls;
 using LansaRel.Core;
 using LansaRel.Win32;
 using LansaRel.Win32.Shell;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
 using LansaRel.Win32.MMC;
 using LansaRel.Util;
    

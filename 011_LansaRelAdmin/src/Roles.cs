@@ -6,6 +6,7 @@ using LansaRel.Win32;
 
 using LansaRel.Win32.MMC;
 using LansaRel.Win32.Shell;
+using IDataObject = LansaRel.Win32.Shell.IDataObject;
 
 namespace LansaRel.Admin
 {

@@ -6,7 +6,6 @@ namespace LansaRel.Admin
 	using System.Collections;
 	using System.ComponentModel;
 	using LansaRel.Explorer;
-	using LansaRel.Explorer.Admin;
 	using LansaRel.Win32.MMC;
 	using LansaRel.Win32.Shell;
 	using LansaRel.Core;
@@ -15,11 +14,13 @@ namespace LansaRel.Admin
 	using Messages	= LansaRel.Admin.RC.Messages;
 	using StatusBarText	= LansaRel.Admin.RC.StatusBarText;
 	using System.IO;
+	using File = System.IO.File;
 	using Path = LansaRel.Core.Environment.Path;
 	using System.Windows.Forms;
 	using LansaRel.Win32.Shell;
 	using eDelete = LansaRel.Core.eDelete;
 	using IDataObject = LansaRel.Win32.Shell.IDataObject;
+	using MF = LansaRel.Win32.User.MF;
 	using LansaRel.Util;
 
 	internal class Shredder : ResultView
@@ -78,10 +79,10 @@ namespace LansaRel.Admin
 		#region Show()
 		public override void Show()
 		{
-			headerCtrl2.InsertColumn(0, Labels.Name, LVCFMT.LVCFMT_LEFT,200);
-			headerCtrl2.InsertColumn(1, Labels.Type, LVCFMT.LVCFMT_LEFT,200);
-			headerCtrl2.InsertColumn(2, Labels.Size, LVCFMT.LVCFMT_LEFT,80);
-			headerCtrl2.InsertColumn(3, Labels.Modified, LVCFMT.LVCFMT_LEFT,150);
+			headerCtrl2.InsertColumn(0, Labels.Name, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS,200);
+			headerCtrl2.InsertColumn(1, Labels.Type, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS,200);
+			headerCtrl2.InsertColumn(2, Labels.Size, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS,80);
+			headerCtrl2.InsertColumn(3, Labels.Modified, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS,150);
 			
 			Component.resultItems.Clear();
 			foreach (int key in this.ShDocs.Keys)
@@ -176,7 +177,7 @@ namespace LansaRel.Admin
 		{
 			RESULTDATAITEM rsltItem = new RESULTDATAITEM();
 			rsltItem.mask= RDI.RDI_STR | RDI.RDI_PARAM;
-			rsltItem.str = Estr.LPSTR_TEXTCALLBACK_ptr;
+			rsltItem.str = LansaRel.Win32.Shell.API.LPSTR_TEXTCALLBACK;
 			rsltItem.nCol=0;
 			rsltItem.lParam = 0;
 
@@ -303,7 +304,7 @@ namespace LansaRel.Admin
 			ProgressDialog dlgProgress = null;
 			try
 			{
-				if (delete == eDelete.Permanent)
+				if (delete == eDelete.Physical)
 				{
 					if (DialogResult.Yes == MessageBox.Show(RC.Messages.SaveBeforeDelete, RC.MainLayout.LansaRel,
 						MessageBoxButtons.YesNo, MessageBoxIcon.Question))
@@ -390,7 +391,7 @@ namespace LansaRel.Admin
 
 				// Restore and purge pass different arguments to the progress dialog. The counter
 				// is incremented twice per item, before and after the delete.
-				dlgProgress = new ProgressDialog((int) opMode == (int) OperationMode.Single ? 1 : Items.Count, 1, RC.MainLayout.Shredder, delete == eDelete.Restore ? LansaRel.Explorer.RC.MainLayout.DocumentSpace : "", 8, delete == eDelete.Restore ? 2 : -2);
+				dlgProgress = new ProgressDialog((int) opMode == (int) OperationMode.Single ? 1 : Items.Count, 1, RC.MainLayout.Shredder, delete == eDelete.UnShred ? LansaRel.Explorer.RC.MainLayout.DocumentSpace : "", 8, delete == eDelete.UnShred ? 2 : -2);
 				{
 					foreach (ResultItem rItem in Items)
 					{
@@ -475,7 +476,7 @@ namespace LansaRel.Admin
 			{
 				items.Add(((DataObject)ido).m_ResultData);
 			}
-			DeleteDoc(items.Count == 1 ? OperationMode.Single : OperationMode.Multi, items, eDelete.Permanent);
+			DeleteDoc(items.Count == 1 ? OperationMode.Single : OperationMode.Multi, items, eDelete.Physical);
 			// The base handler runs after DeleteDoc, even if the user declined the confirmation.
 			base.Delete(ido);
 		}
@@ -483,7 +484,7 @@ namespace LansaRel.Admin
 		{
 			ArrayList docs = new ArrayList();
 			docs.AddRange(Component.resultItems.Values);
-			DeleteDoc(OperationMode.All, docs, eDelete.Permanent);
+			DeleteDoc(OperationMode.All, docs, eDelete.Physical);
 		}
 		public void OnRestore(IDataObject ido)
 		{
@@ -502,7 +503,7 @@ namespace LansaRel.Admin
 			if (DialogResult.Yes == MessageBox.Show(confirmMessage, RC.MainLayout.LansaRel,
 				MessageBoxButtons.YesNo, MessageBoxIcon.Question))
 			{
-				DeleteDoc(items.Count == 1 ? OperationMode.Single : OperationMode.Multi, items, eDelete.Restore);
+				DeleteDoc(items.Count == 1 ? OperationMode.Single : OperationMode.Multi, items, eDelete.UnShred);
 			}
 		}
 		public void OnRestoreAll()
@@ -512,7 +513,7 @@ namespace LansaRel.Admin
 			if (DialogResult.Yes == MessageBox.Show(Messages.AreYouSureRestoreAll, RC.MainLayout.LansaRel,
 				MessageBoxButtons.YesNo, MessageBoxIcon.Question))
 			{
-				DeleteDoc(OperationMode.All, docs, eDelete.Restore);
+				DeleteDoc(OperationMode.All, docs, eDelete.UnShred);
 			}
 		}
 		public override void QueryVerb(ResultItem item)
@@ -550,11 +551,11 @@ namespace LansaRel.Admin
 					menuItem = new CONTEXTMENUITEM(Labels.RestoreAll, StatusBarText.RestoreAll, (int) CONTEXT_MENU.CM_RESTOREALL);
 					// "Restore all" and "Delete all" are grayed out when the list is empty. They
 					// are offered only when the view is selected and the user holds the privilege.
-					menuItem.Flags = (uint) (Component.resultItems.Count > 0 ? 0 : MF.MF_GRAYED);
+					menuItem.Flags = (int) (Component.resultItems.Count > 0 ? 0 : MF.MF_GRAYED);
 					piCallback.AddItem(ref menuItem);
 									
 					menuItem = new CONTEXTMENUITEM(Labels.DeleteAll, StatusBarText.DeleteAll, (int) CONTEXT_MENU.CM_DELETEALL);
-					menuItem.Flags = (uint) (Component.resultItems.Count > 0 ? 0 : MF.MF_GRAYED);
+					menuItem.Flags = (int) (Component.resultItems.Count > 0 ? 0 : MF.MF_GRAYED);
 					piCallback.AddItem(ref menuItem);
 				}
 			}

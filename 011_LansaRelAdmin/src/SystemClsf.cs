@@ -3,7 +3,6 @@ namespace LansaRel.Admin
 	using System;
 	using System.Drawing;
 	using LansaRel.Explorer;
-	using LansaRel.Explorer.Admin;
 	using LansaRel.Win32.MMC;
 	using MMC			= LansaRel.Win32.MMC;
 	using Labels	= LansaRel.Admin.RC.Labels;
@@ -11,6 +10,7 @@ namespace LansaRel.Admin
 	using LansaRel.Controls;
 	using LansaRel.Core;
 	using LansaRel.Util;
+	using Schemas = LansaRel.Core.Schemas;
 	using LansaRel.Win32.Shell;
 	using System.Windows.Forms;
 	using IDataObject = LansaRel.Win32.Shell.IDataObject;
@@ -41,9 +41,9 @@ namespace LansaRel.Admin
 			try
 			{
 				Cursor.Current = Cursors.WaitCursor;
-				headerCtrl2.InsertColumn(0, Labels.Name, LVCFMT.LVCFMT_LEFT,200);
-				headerCtrl2.InsertColumn(1, Labels.Description, LVCFMT.LVCFMT_LEFT,200);
-				headerCtrl2.InsertColumn(2, Labels.URN, LVCFMT.LVCFMT_LEFT,200);
+				headerCtrl2.InsertColumn(0, Labels.Name, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS,200);
+				headerCtrl2.InsertColumn(1, Labels.Description, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS,200);
+				headerCtrl2.InsertColumn(2, Labels.URN, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS,200);
 			
 				// The list is cleared before the peer check, so a disconnected peer leaves an
 				// empty view.
@@ -58,7 +58,7 @@ namespace LansaRel.Admin
 				{
 					Schema schema = (Schema)schemaEnum.Current;
 					// Only metadata schemas are listed. Schemas of other types are skipped.
-					if (schema.Type == eSchemaType.Meta)
+					if (schema.Type == eSchemaType.System)
 					{
 						InsertItem(schema);
 					}
@@ -126,7 +126,7 @@ namespace LansaRel.Admin
 		{
 			RESULTDATAITEM rsltItem = new RESULTDATAITEM();
 			rsltItem.mask= RDI.RDI_STR | RDI.RDI_PARAM;
-			rsltItem.str = LansaRel.Util.Estr.LPSTR_TEXTCALLBACK_ptr;
+			rsltItem.str = LansaRel.Win32.Shell.API.LPSTR_TEXTCALLBACK;
 			rsltItem.nCol=0;
 			rsltItem.lParam = 0;
 

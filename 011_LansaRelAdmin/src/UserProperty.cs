@@ -384,7 +384,7 @@ namespace LansaRel.Admin
 				lblName.Text = '&' + lblName.Text;	
 				lblAccessLevel.Visible = txtAccessLevel.Visible = false;
 				iconBox1.Icon = new Icon(LansaRel.Core.Environment.Path.Icon + "user.ico");
-				checkedListBox.Pos = (int)ePrivilege.Inherit;
+				checkedListBox.Pos = (int)ePrivilege.Unknown;
 			}
 			else
 			{

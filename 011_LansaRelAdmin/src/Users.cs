@@ -11,8 +11,6 @@ namespace LansaRel.Admin
 	using LansaRel.Win32.Shell;
 	using LansaRel.Core;
 	using LansaRel.Util;
-	using LansaRel.Util.WinSock;
-	using LansaRel.Util.Interprocess;
 	using LansaRel.Rdf;
 	using LansaRel.Explorer;
 	using LansaRel.Events;
@@ -134,7 +132,7 @@ namespace LansaRel.Admin
 				headerCtrl2.InsertColumn(1, RC.Labels.AccessLevel, 0, 80);		
 				headerCtrl2.InsertColumn(2, RC.Labels.Roles, 0, 400);		
 
-				base.Component.resultItems.Clear();
+				Component.resultItems.Clear();
 
 				foreach(string ID in Users.LoginsHashtable.Keys)
 				{
@@ -162,7 +160,7 @@ namespace LansaRel.Admin
 			{
 				// A role change can affect the roles column of other rows, so the whole view is
 				// rebuilt instead of one row.
-				if(dlg.actor.Type == eActorType.Role)
+				if(dlg.actor.Type == eActorType.Group)
 				{
 					this.Refresh();
 				}
@@ -232,13 +230,13 @@ namespace LansaRel.Admin
 						return;
 					}
 					resultData.DeleteItem((uint)item.rDataItem.lParam, 0);
-					base.Component.resultItems.Remove(item.rDataItem.lParam);
+					Component.resultItems.Remove(item.rDataItem.lParam);
 					GlobalDefinitions.peerInfo.rdataItems.Remove(item);
 					Users.LoginsHashtable.Remove(actor.ID);
 
 					// Removing a role changes other actors' roles, so a full refresh follows once
 					// the loop ends.
-					if(actor.Type == eActorType.Role)
+					if(actor.Type == eActorType.Group)
 						isRefresh = true;
 					
 					Cursor.Current = current; 		
@@ -274,8 +272,8 @@ namespace LansaRel.Admin
 		{
 			base.QueryVerb(item);
 
-			this.consVerb.SetVerbState(MMCConsoleVerb.MMC_VERB_PROPERTIES, (int)e.MMC_BUTTON_STATE.ENABLED, (int)e.MMC_BUTTON_STATE.ENABLED);
-			this.consVerb.SetVerbState(MMCConsoleVerb.MMC_VERB_RENAME, (int)e.MMC_BUTTON_STATE.ENABLED, (int)e.MMC_BUTTON_STATE.ENABLED);
+			this.consVerb.SetVerbState(MMCConsoleVerb.MMC_VERB_PROPERTIES, (int)MMC_BUTTON_STATE.ENABLED, (int)MMC_BUTTON_STATE.ENABLED);
+			this.consVerb.SetVerbState(MMCConsoleVerb.MMC_VERB_RENAME, (int)MMC_BUTTON_STATE.ENABLED, (int)MMC_BUTTON_STATE.ENABLED);
 		}
 		#endregion
 
@@ -283,7 +281,7 @@ namespace LansaRel.Admin
 		public override void AddMenuScopeItems(bool selectedShow, IContextMenuCallback piCallback, int pInsertionAllowed)
 		{
 			selectedShow = selectedShow && this.hasPrivilege;
-			if ((pInsertionAllowed & (int)e.CCM_INSERTIONALLOWED.TOP) > 0)
+			if ((pInsertionAllowed & (int)CCM_INSERTIONALLOWED.TOP) > 0)
 			{
 				if(selectedShow)
 				{
@@ -302,8 +300,8 @@ namespace LansaRel.Admin
 		{
 			RESULTDATAITEM resultDataItem = new RESULTDATAITEM();
 
-			resultDataItem.mask = (int)(e.RDI.STR | e.RDI.PARAM);
-			resultDataItem.str = (IntPtr)e.MMC_CALLBACK.STR_CALLBACK;
+			resultDataItem.mask = (int)(RDI.STR | RDI.PARAM);
+			resultDataItem.str = (IntPtr)MMCC.STR_CALLBACK;
 			resultDataItem.nCol = 0;
 
 			resultDataItem.lParam = 0;
@@ -317,7 +315,7 @@ namespace LansaRel.Admin
 				case eActorType.User:
 					image = (int)Images.IMAGE_USER;
 					break;
-				case eActorType.Role:
+				case eActorType.Group:
 					image = (int)Images.IMAGE_GROUP;
 					break;
 				case eActorType.Unknown:
@@ -327,14 +325,14 @@ namespace LansaRel.Admin
 
 			ResultItem item = new ResultItem(resultDataItem, image);
 			
-			item.Columns[0] = new OriginalType(MyTypes.StringType, actor.DisplayName);
+			item.Columns[0] = new OriginalType(MyTypes.StringType, actor.FullName);
 			// Access level 0 shows as an empty cell instead of a name lookup.
 			item.Columns[1] = new OriginalType(MyTypes.StringType, actor.AccessLevel == 0 ? "" : GlobalDefinitions.peerInfo.GetAccessLevel(actor.AccessLevel));
 			item.Columns[2] = eEnums.Get((ePrivilege)actor.Privilege);
 
 			item.Tag = actor;
 
-			base.Component.resultItems.Add(resultDataItem.itemID , item);
+			Component.resultItems.Add(resultDataItem.itemID , item);
 		}
 
 		private void OnNewUser(bool Selected)
@@ -353,7 +351,7 @@ namespace LansaRel.Admin
 				// Only adds a row when this view is shown; the cache is updated either way.
 				if(Selected)
 				{
-					if(newActor.Type == eActorType.Role)
+					if(newActor.Type == eActorType.Group)
 						Refresh();
 					else
 						InsertItem(newActor)	;

@@ -5,6 +5,7 @@ namespace LansaRel.Admin
 	using System.Windows.Forms;
 	using System.Diagnostics;
 	using System.IO;
+	using File = System.IO.File;
 	using System.Text;
 	using System.Data;
 
@@ -14,8 +15,6 @@ namespace LansaRel.Admin
 	using LansaRel.Win32.Shell;
 	using LansaRel.Core;
 	using LansaRel.Util;
-	using LansaRel.Util.WinSock;
-	using LansaRel.Util.Interprocess;
 	using LansaRel.Rdf;
 	using LansaRel.Admin.User_Interface;
 	using LansaRel.Explorer;
@@ -83,7 +82,7 @@ namespace LansaRel.Admin
 			headerCtrl2.InsertColumn(2, RC.Labels.Size, 0, 80);		
 			headerCtrl2.InsertColumn(3, RC.Labels.Modified, 0, 150);		
 
-			base.Component.resultItems.Clear();
+			Component.resultItems.Clear();
 
 			foreach(int docID in DelVerDocs.Keys)
 			{
@@ -167,8 +166,8 @@ namespace LansaRel.Admin
 		{
 			RESULTDATAITEM resultDataItem = new RESULTDATAITEM();
 
-			resultDataItem.mask = (int)(e.RDI.STR | e.RDI.PARAM);
-			resultDataItem.str = (IntPtr)e.MMC_CALLBACK.STR_CALLBACK;
+			resultDataItem.mask = (int)(RDI.STR | RDI.PARAM);
+			resultDataItem.str = (IntPtr)MMCC.STR_CALLBACK;
 			resultDataItem.nCol = 0;
 			
 			resultDataItem.lParam = 0;
@@ -188,7 +187,7 @@ namespace LansaRel.Admin
 
 			item.Tag = dvDoc.DocID;
 
-			base.Component.resultItems.Add(resultDataItem.itemID , item);
+			Component.resultItems.Add(resultDataItem.itemID , item);
 		}
 
 
@@ -280,7 +279,7 @@ namespace LansaRel.Admin
 			ProgressDialog statusForm = null;
 			try
 			{
-				if((action == eAction.Delete) && (DialogResult.Yes == MessageBox.Show(RC.Messages.SaveBeforeDelete, RC.MainLayout.LansaRel,MessageBoxButtons.YesNo, MessageBoxIcon.Question)))
+				if((action == eAction.DeleteVersion) && (DialogResult.Yes == MessageBox.Show(RC.Messages.SaveBeforeDelete, RC.MainLayout.LansaRel,MessageBoxButtons.YesNo, MessageBoxIcon.Question)))
 				{
 					string argument = "";
 
@@ -339,25 +338,25 @@ namespace LansaRel.Admin
 				switch(opMode)
 				{
 					case OperationMode.Single:
-						message = action == eAction.Delete ? RC.Messages.SingleItemVersionDeleteConfirm : RC.Messages.SingleItemVersionRestoreConfirm;                        
+						message = action == eAction.DeleteVersion ? RC.Messages.SingleItemVersionDeleteConfirm : RC.Messages.SingleItemVersionRestoreConfirm;                        
 						message = string.Format(message, ((ResultItem)Items[0]).Columns[0]);
 						break;
 					case OperationMode.Multi:
-						message = action == eAction.Delete ? RC.Messages.MultipleItemVersionDeleteConfirm : RC.Messages.MultipleItemVersionRestoreConfirm;                        
+						message = action == eAction.DeleteVersion ? RC.Messages.MultipleItemVersionDeleteConfirm : RC.Messages.MultipleItemVersionRestoreConfirm;                        
 						message = string.Format(message, Items.Count);
 						break;
 					case OperationMode.All:
-						message = action == eAction.Delete ? RC.Messages.AreYouSureDeleteVersionAll : RC.Messages.AreYouSureRestoreVersionAll;
+						message = action == eAction.DeleteVersion ? RC.Messages.AreYouSureDeleteVersionAll : RC.Messages.AreYouSureRestoreVersionAll;
 						break;
 				}
 				// The confirmation comes after the wizard, so the user can still cancel after
 				// backing up.
-				if(DialogResult.Yes != MessageBox.Show(message, RC.MainLayout.LansaRel, MessageBoxButtons.YesNo, action == eAction.Delete ? MessageBoxIcon.Warning : MessageBoxIcon.Question))
+				if(DialogResult.Yes != MessageBox.Show(message, RC.MainLayout.LansaRel, MessageBoxButtons.YesNo, action == eAction.DeleteVersion ? MessageBoxIcon.Warning : MessageBoxIcon.Question))
 					return;
 				
 
 				// Progress is stepped twice per item, once before and once after processing it.
-				statusForm = new ProgressDialog(Items.Count, 1, RC.MainLayout.Versions, action == eAction.Delete ? "" : LansaRel.Explorer.RC.MainLayout.DocumentSpace, 2, action == eAction.Delete ? -2 : +2);
+				statusForm = new ProgressDialog(Items.Count, 1, RC.MainLayout.Versions, action == eAction.DeleteVersion ? "" : LansaRel.Explorer.RC.MainLayout.DocumentSpace, 2, action == eAction.DeleteVersion ? -2 : +2);
 
 				foreach(ResultItem item in Items)
 				{
@@ -374,7 +373,7 @@ namespace LansaRel.Admin
 
 					foreach(Core.Version version in versions)
 					{
-						if(action == eAction.Delete)
+						if(action == eAction.DeleteVersion)
 							doc.Collaps(version.DocumentVersion, true);															
 						else
 							doc.Restore(version.DocumentVersion);
@@ -383,7 +382,7 @@ namespace LansaRel.Admin
 
 					statusForm.Inc();
 					resultData.DeleteItem((uint)item.rDataItem.lParam, 0);
-					base.Component.resultItems.Remove(item.rDataItem.lParam);
+					Component.resultItems.Remove(item.rDataItem.lParam);
 					GlobalDefinitions.peerInfo.rdataItems.Remove(item);
 					DelVerDocs.Remove(doc.ID);
 				}
@@ -415,7 +414,7 @@ namespace LansaRel.Admin
 			if(dlg.ShowDialog() == DialogResult.Yes)
 			{
 				resultData.DeleteItem((uint)item.rDataItem.lParam, 0);
-				base.Component.resultItems.Remove(item.rDataItem.lParam);
+				Component.resultItems.Remove(item.rDataItem.lParam);
 				GlobalDefinitions.peerInfo.rdataItems.Remove(item);
 				DelVerDocs.Remove((int)item.Tag);
 			}
@@ -434,7 +433,7 @@ namespace LansaRel.Admin
 			{
 				Items.Add(((DataObject)ido).m_ResultData); 
 			}
-			this.DoVersionsOperation(Items.Count > 1 ? OperationMode.Multi : OperationMode.Single, Items, eAction.Delete);
+			this.DoVersionsOperation(Items.Count > 1 ? OperationMode.Multi : OperationMode.Single, Items, eAction.DeleteVersion);
 
 			base.Delete(ido);
 		}
@@ -442,9 +441,9 @@ namespace LansaRel.Admin
 		public void OnDeleteAll()
 		{
 			ArrayList Items = new ArrayList();
-			Items.AddRange(this.Component.resultItems.Values);
+			Items.AddRange(Component.resultItems.Values);
 
-			this.DoVersionsOperation(OperationMode.All, Items, eAction.Delete);
+			this.DoVersionsOperation(OperationMode.All, Items, eAction.DeleteVersion);
 		}
 
 		public void OnRestore(IDataObject ido)
@@ -470,7 +469,7 @@ namespace LansaRel.Admin
 		public void OnRestoreAll()
 		{
 			ArrayList Items = new ArrayList();
-			Items.AddRange(this.Component.resultItems.Values);
+			Items.AddRange(Component.resultItems.Values);
 
 			this.DoVersionsOperation(OperationMode.All, Items, eAction.Restore);
 		}
@@ -481,13 +480,13 @@ namespace LansaRel.Admin
 		{
 			base.QueryVerb(item);
 
-			this.consVerb.SetVerbState(MMCConsoleVerb.MMC_VERB_PROPERTIES, (int)e.MMC_BUTTON_STATE.ENABLED, (int)e.MMC_BUTTON_STATE.ENABLED);
-			this.consVerb.SetVerbState(MMCConsoleVerb.MMC_VERB_RENAME, (int)e.MMC_BUTTON_STATE.ENABLED, (int)e.MMC_BUTTON_STATE.ENABLED);
+			this.consVerb.SetVerbState(MMCConsoleVerb.MMC_VERB_PROPERTIES, (int)MMC_BUTTON_STATE.ENABLED, (int)MMC_BUTTON_STATE.ENABLED);
+			this.consVerb.SetVerbState(MMCConsoleVerb.MMC_VERB_RENAME, (int)MMC_BUTTON_STATE.ENABLED, (int)MMC_BUTTON_STATE.ENABLED);
 		}
 
 		public override void AddMenuItems(IDataObject piDataObject, IContextMenuCallback piCallback, int pInsertionAllowed, bool multiSel)
 		{
-			if ((pInsertionAllowed & (int)e.CCM_INSERTIONALLOWED.TOP) > 0)
+			if ((pInsertionAllowed & (int)CCM_INSERTIONALLOWED.TOP) > 0)
 			{
 				CONTEXTMENUITEM   menuItem = new CONTEXTMENUITEM(RC.Labels.Restore, RC.StatusBarText.RestoreShr, (int)CommandID.Restore);			
 				piCallback.AddItem(ref menuItem);			
@@ -500,16 +499,16 @@ namespace LansaRel.Admin
 		{
 			selectedShow = selectedShow && this.hasPrivilege;
 
-			if ((pInsertionAllowed & (int)e.CCM_INSERTIONALLOWED.TOP) > 0)
+			if ((pInsertionAllowed & (int)CCM_INSERTIONALLOWED.TOP) > 0)
 			{
 				if(selectedShow)
 				{
 					CONTEXTMENUITEM   menuItem = new CONTEXTMENUITEM(RC.Labels.RestoreAll, RC.StatusBarText.RestoreAll, (int)CommandID.RestoreAll);			
-					menuItem.Flags = this.Component.resultItems.Count > 0 ? (int) e.MF.ENABLED : (int)e.MF.GRAYED;
+					menuItem.Flags = Component.resultItems.Count > 0 ? (int)Win32.User.MF.ENABLED : (int)Win32.User.MF.GRAYED;
 					piCallback.AddItem(ref menuItem);			
 
 					menuItem = new CONTEXTMENUITEM(RC.Labels.DeleteAll, RC.StatusBarText.DeleteAll, (int)CommandID.DeleteAll);		
-					menuItem.Flags = this.Component.resultItems.Count > 0 ? (int) e.MF.ENABLED : (int)e.MF.GRAYED;
+					menuItem.Flags = Component.resultItems.Count > 0 ? (int)Win32.User.MF.ENABLED : (int)Win32.User.MF.GRAYED;
 					piCallback.AddItem(ref menuItem);			
 
 				}

@@ -1,11 +1,12 @@
-/* Stand-in for the Windows DLLs (user32, gdi32, comctl32, uxtheme, shell32, shlwapi, kernel32,
-   ole32, advapi32, netapi32, mpr) that LansaRel.Win32 declares, for the functions that a job
-   reaches under Mono. LansaRel.Win32.dll.config maps those DLLs here. There are no native
-   windows, themes, shell image lists or Windows networks on this system: functions that would
-   hand one out return the documented "none" value (0 / NULL / failure). Functions with a plain
-   meaning do their work: text formatting, system colours, clipboard format ids, malloc memory,
-   named mutexes and events (POSIX semaphores), security descriptors, SID strings, the accounts
-   and groups of this machine, and the icons in a program file. */
+/* Stand-in for the Windows DLLs (user32, gdi32, comctl32, comdlg32, uxtheme, shell32, shlwapi,
+   kernel32, ole32, advapi32, netapi32, mpr, hhctrl.ocx) that LansaRel.Win32 declares, for the
+   functions that a job reaches under Mono. LansaRel.Win32.dll.config maps those DLLs here. There
+   are no native windows, themes, shell image lists or Windows networks on this system: functions
+   that would hand one out return the documented "none" value (0 / NULL / failure). Functions with
+   a plain meaning do their work: text formatting, system colours, clipboard format ids, malloc
+   memory, named mutexes and events (POSIX semaphores), security descriptors, SID strings, the
+   accounts and groups of this machine, the icons in a program file, menus, atoms, DDE lParams
+   and dropped-file lists. */
 #include <fcntl.h>
 #include <semaphore.h>
 #include <stdint.h>
@@ -49,6 +50,183 @@ short GetKeyState(int vk) { return 0; }
 /* Not a Remote Desktop session; no other metric is known here. */
 int GetSystemMetrics(int index) { return 0; }
 
+/* No native windows exist here (Mono's WinForms windows are not user32 windows): there is none
+   to find, enumerate, move, activate or post to, and no message box or message to dispatch. */
+void *FindWindow(const char *className, const char *windowName) { return NULL; }
+void *GetDesktopWindow(void) { return NULL; }
+int InvalidateRect(void *hwnd, void *rect, int erase) { return 0; }
+int GetWindowLongA(int hwnd, int index) { return 0; }
+int GetWindowRect(void *hwnd, RECT *rect) { return 0; }
+void *GetParent(void *hwnd) { return NULL; }
+void *SetParent(void *child, void *parent) { return NULL; }
+void *SetActiveWindow(void *hwnd) { return NULL; }
+int SetForegroundWindow(void *hwnd) { return 0; }
+int MoveWindow(void *hwnd, int x, int y, int width, int height, int repaint) { return 0; }
+int EnumWindows(void *callback, intptr_t lParam) { return 1; }
+int PostMessage(void *hwnd, int msg, intptr_t wParam, intptr_t lParam) { return 0; }
+/* A broadcast reaches no window and so ends at once; any other handle is no window. */
+int SendMessageTimeout(void *hwnd, unsigned int msg, int wParam, int lParam, int flags, int timeout, void *result)
+{
+    return hwnd == (void *)-1 || hwnd == (void *)0xFFFF;
+}
+int TranslateMessage(void *msg) { return 0; }
+intptr_t DispatchMessage(void *msg) { return 0; }
+int MessageBox(void *hwnd, const char *text, const char *caption, unsigned int type) { return 0; }
+int ExitWindowsEx(unsigned int flags, int reason) { return 0; }
+void *CopyIcon(void *icon) { return NULL; }
+int DrawIconEx(void *hdc, int x, int y, void *icon, int cx, int cy, int step, void *brush, int flags) { return 0; }
+int FillRect(void *hdc, RECT *rect, void *brush) { return 0; }
+
+/* DDE lParam: WM_DDE_ACK, ADVISE, DATA and POKE carry both values in a block (freed by the
+   receiver); the other messages pack two 16-bit values. */
+intptr_t PackDDElParam(int msg, uintptr_t lo, uintptr_t hi)
+{
+    if (msg == 0x3E4 || msg == 0x3E2 || msg == 0x3E5 || msg == 0x3E7) {
+        uintptr_t *pair = malloc(2 * sizeof *pair);
+        pair[0] = lo;
+        pair[1] = hi;
+        return (intptr_t)pair;
+    }
+    return (intptr_t)((lo & 0xFFFF) | (hi & 0xFFFF) << 16);
+}
+
+/* Menus are item lists kept here. Handles are small numbers (callers keep them in 32-bit
+   fields, e.g. MENUITEMINFO.hSubMenu). Nothing can show a menu, so TrackPopupMenu returns 0, as
+   when the user cancels it. MENUITEMINFO follows LansaRel.Win32.User.MENUITEMINFO. */
+typedef struct {
+    unsigned int cbSize, fMask, fType, fState;
+    int wID, hSubMenu;
+    void *hbmpChecked, *hbmpUnchecked, *dwItemData;
+    char *dwTypeData;
+    unsigned int cch;
+    void *hbmpItem;
+} MENUITEMINFO;
+enum { MIIM_STATE = 1, MIIM_ID = 2, MIIM_SUBMENU = 4, MIIM_CHECKMARKS = 8, MIIM_TYPE = 0x10, MIIM_DATA = 0x20,
+       MIIM_STRING = 0x40, MIIM_BITMAP = 0x80, MIIM_FTYPE = 0x100, MFT_NOTEXT = 0x4 | 0x100 | 0x800, MF_BYPOSITION = 0x400 };
+static struct { int used, count; MENUITEMINFO *items; } menus[1024];
+
+static int menu_slot(void *hMenu)
+{
+    intptr_t n = (intptr_t)hMenu - 0x1000;
+    return n >= 0 && n < 1024 && menus[n].used ? (int)n : -1;
+}
+
+void *CreateMenu(void)
+{
+    for (int n = 0; n < 1024; n++)
+        if (!menus[n].used) {
+            menus[n].used = 1;
+            menus[n].count = 0;
+            menus[n].items = NULL;
+            return (void *)(intptr_t)(0x1000 + n);
+        }
+    return NULL;
+}
+void *CreatePopupMenu(void) { return CreateMenu(); }
+
+/* The position of an item: by position, or the item with that command id; -1 if none. */
+static int menu_item(int m, unsigned int item, int byPosition)
+{
+    if (byPosition) return item < (unsigned)menus[m].count ? (int)item : -1;
+    for (int i = 0; i < menus[m].count; i++)
+        if ((unsigned)menus[m].items[i].wID == item) return i;
+    return -1;
+}
+
+int DestroyMenu(void *hMenu);
+static void menu_item_free(MENUITEMINFO *item)
+{
+    free(item->dwTypeData);
+    if (item->hSubMenu) DestroyMenu((void *)(intptr_t)item->hSubMenu);
+}
+
+int DestroyMenu(void *hMenu)
+{
+    int m = menu_slot(hMenu);
+    if (m < 0) return 0;
+    menus[m].used = 0;
+    for (int i = 0; i < menus[m].count; i++) menu_item_free(&menus[m].items[i]);
+    free(menus[m].items);
+    return 1;
+}
+
+int GetMenuItemCount(void *hMenu)
+{
+    int m = menu_slot(hMenu);
+    return m < 0 ? -1 : menus[m].count;
+}
+
+int InsertMenuItem(void *hMenu, int item, int byPosition, const MENUITEMINFO *info)
+{
+    int m = menu_slot(hMenu), at;
+    if (m < 0) return 0;
+    at = byPosition ? (item < 0 || item > menus[m].count ? menus[m].count : item) : menu_item(m, item, 0);
+    if (at < 0) at = menus[m].count;
+    menus[m].items = realloc(menus[m].items, (menus[m].count + 1) * sizeof *menus[m].items);
+    memmove(menus[m].items + at + 1, menus[m].items + at, (menus[m].count - at) * sizeof *menus[m].items);
+    menus[m].count++;
+    MENUITEMINFO *it = &menus[m].items[at];
+    memset(it, 0, sizeof *it);
+    unsigned int mask = info->fMask;
+    if (mask & (MIIM_FTYPE | MIIM_TYPE)) it->fType = info->fType;
+    if (mask & MIIM_STATE) it->fState = info->fState;
+    if (mask & MIIM_ID) it->wID = info->wID;
+    if (mask & MIIM_SUBMENU) it->hSubMenu = info->hSubMenu;
+    if (mask & MIIM_CHECKMARKS) { it->hbmpChecked = info->hbmpChecked; it->hbmpUnchecked = info->hbmpUnchecked; }
+    if (mask & MIIM_DATA) it->dwItemData = info->dwItemData;
+    if (mask & MIIM_BITMAP) it->hbmpItem = info->hbmpItem;
+    if ((mask & MIIM_STRING || (mask & MIIM_TYPE && !(info->fType & MFT_NOTEXT))) && info->dwTypeData)
+        it->dwTypeData = strdup(info->dwTypeData);
+    return 1;
+}
+
+/* Text: with no buffer cch receives the length; otherwise up to cch - 1 characters are copied. */
+int GetMenuItemInfo(void *hMenu, unsigned int item, int byPosition, MENUITEMINFO *info)
+{
+    int m = menu_slot(hMenu), i = m < 0 ? -1 : menu_item(m, item, byPosition);
+    if (i < 0) return 0;
+    const MENUITEMINFO *it = &menus[m].items[i];
+    unsigned int mask = info->fMask;
+    if (mask & (MIIM_FTYPE | MIIM_TYPE)) info->fType = it->fType;
+    if (mask & MIIM_STATE) info->fState = it->fState;
+    if (mask & MIIM_ID) info->wID = it->wID;
+    if (mask & MIIM_SUBMENU) info->hSubMenu = it->hSubMenu;
+    if (mask & MIIM_CHECKMARKS) { info->hbmpChecked = it->hbmpChecked; info->hbmpUnchecked = it->hbmpUnchecked; }
+    if (mask & MIIM_DATA) info->dwItemData = it->dwItemData;
+    if (mask & MIIM_BITMAP) info->hbmpItem = it->hbmpItem;
+    if (mask & (MIIM_STRING | MIIM_TYPE)) {
+        unsigned int len = it->dwTypeData ? strlen(it->dwTypeData) : 0;
+        if (info->dwTypeData && info->cch) {
+            len = len < info->cch - 1 ? len : info->cch - 1;
+            memcpy(info->dwTypeData, it->dwTypeData ? it->dwTypeData : "", len);
+            info->dwTypeData[len] = 0;
+        }
+        info->cch = len;
+    }
+    return 1;
+}
+
+/* -1 for an item that opens a submenu, or no such item. */
+unsigned int GetMenuItemID(void *hMenu, int pos)
+{
+    int m = menu_slot(hMenu);
+    if (m < 0 || pos < 0 || pos >= menus[m].count || menus[m].items[pos].hSubMenu) return (unsigned)-1;
+    return menus[m].items[pos].wID;
+}
+
+/* The item goes, and the submenu it opens is destroyed. */
+int DeleteMenu(void *hMenu, unsigned int position, unsigned int flags)
+{
+    int m = menu_slot(hMenu), i = m < 0 ? -1 : menu_item(m, position, flags & MF_BYPOSITION);
+    if (i < 0) return 0;
+    menu_item_free(&menus[m].items[i]);
+    memmove(menus[m].items + i, menus[m].items + i + 1, (menus[m].count - i - 1) * sizeof *menus[m].items);
+    menus[m].count--;
+    return 1;
+}
+
+int TrackPopupMenu(void *hMenu, unsigned int flags, int x, int y, int reserved, void *hwnd, void *rect) { return 0; }
+
 /* The default Windows system colours (COLORREF 0x00BBGGRR), by COLOR_* index. */
 static const unsigned int sys_colors[] = {
     0xC8D0D4, 0xA56E3A, 0x6A240A, 0x808080, 0xC8D0D4, 0xFFFFFF, 0x000000, 0x000000,
@@ -64,6 +242,11 @@ int GetSysColor(int index)
 /* gdi32 */
 void *SelectObject(void *hdc, void *obj) { return NULL; }
 int DeleteObject(void *obj) { return obj != NULL; }
+/* No device contexts exist to paint on (see GetDC): no brush, and the documented failures
+   (CLR_INVALID, no previous mode). */
+void *CreateSolidBrush(unsigned int color) { return NULL; }
+unsigned int SetTextColor(void *hdc, unsigned int color) { return 0xFFFFFFFF; }
+int SetBkMode(void *hdc, int mode) { return 0; }
 
 /* comctl32: Mono's own WinForms controls take the place of the common controls 6.0 (list view
    headers draw their own sort arrows); DLLVERSIONINFO is cbSize, major, minor, build, platform. */
@@ -75,6 +258,19 @@ int DllGetVersion(int *info)
     info[4] = 2;
     return 0;
 }
+/* There are no image lists (SHGetFileInfo hands out none) and no native property sheets. */
+void *ImageList_GetIcon(void *himl, int i, unsigned int flags) { return NULL; }
+int ImageList_Draw(void *himl, int i, void *hdc, int x, int y, int style) { return 0; }
+int ImageList_SetOverlayImage(void *himl, int image, int overlay) { return 0; }
+void *CreatePropertySheetPage(void *page) { return NULL; }
+
+/* comdlg32: no native common dialog can be created here (CDERR_DIALOGFAILURE). */
+static int commdlg_error;
+int GetOpenFileName(void *ofn) { commdlg_error = 0xFFFF; return 0; }
+int CommDlgExtendedError(void) { return commdlg_error; }
+
+/* hhctrl.ocx: there is no HTML Help viewer, so no help window opens. */
+void *HtmlHelp(void *hwnd, const char *file, int command, intptr_t data) { return NULL; }
 
 /* uxtheme: no visual styles; a NULL theme reads the system colours. */
 void *OpenThemeData(void *hwnd, const char *classes) { return NULL; }
@@ -82,14 +278,56 @@ int CloseThemeData(void *theme) { return 0; }
 int DrawThemeBackground(void *theme, void *hdc, int part, int state, RECT *rect, RECT *clip) { return (int)0x80004005; }
 int GetThemeSysColor(void *theme, int index) { return GetSysColor(index); }
 
-/* shell32: no file-type icons, type names or system image lists, and no shell views to notify. */
-void *SHGetFileInfo(const char *path, unsigned int attributes, void *info, int size, unsigned int flags) { return NULL; }
+/* A GDI+ (libgdiplus) function, GDI+ started once; a GDI+ bitmap is what an HICON is to Mono's
+   System.Drawing. NULL without libgdiplus. */
+static void *gdiplus(const char *name)
+{
+    static void *gdip;
+    if (!gdip && (gdip = dlopen("libgdiplus.so.0", RTLD_LAZY))) {
+        int (*startup)(unsigned long *, const void *, void *) = dlsym(gdip, "GdiplusStartup");
+        struct { unsigned int version; void *callback; int noThread, noCodecs; } input = { 1, NULL, 0, 0 };
+        unsigned long token;
+        if (startup) startup(&token, &input, NULL);
+    }
+    return gdip ? dlsym(gdip, name) : NULL;
+}
+
+/* shell32 SHGetFileInfo: no file types are registered with a shell here, so every file is of an
+   unknown type: its type name is "<EXT> File" ("File" without an extension, "File folder" for a
+   folder), its icon an empty (transparent) one of the asked size (16 with SHGFI_SMALLICON, else
+   32), as Windows gives an icon for every file; the display name is the last part of the path.
+   There is no system image list: SHGFI_SYSICONINDEX gives NULL. SHFILEINFO is hIcon, iIcon,
+   dwAttributes, szDisplayName[260], szTypeName[80] (the platform's strings). */
+typedef struct { void *hIcon; int iIcon; unsigned int dwAttributes; char szDisplayName[260], szTypeName[80]; } SHFILEINFO;
+void *SHGetFileInfo(const char *path, unsigned int attributes, SHFILEINFO *info, int size, unsigned int flags)
+{
+    const char *name = path, *ext;
+    for (const char *p = path; *p; p++) if (*p == '\\' || *p == '/') name = p + 1;
+    ext = strrchr(name, '.');
+    info->iIcon = 0;
+    if (flags & 0x100) {
+        int (*create)(int, int, int, int, void *, void **) = gdiplus("GdipCreateBitmapFromScan0");
+        int side = flags & 1 ? 16 : 32;
+        info->hIcon = NULL;
+        if (create && create(side, side, 0, 0x26200A, NULL, &info->hIcon) != 0) info->hIcon = NULL;
+    }
+    if (flags & 0x200) snprintf(info->szDisplayName, sizeof info->szDisplayName, "%s", name);
+    if (flags & 0x400) {
+        if (attributes & 0x10 && flags & 0x10) snprintf(info->szTypeName, sizeof info->szTypeName, "File folder");
+        else if (ext && ext[1]) {
+            int n = snprintf(info->szTypeName, sizeof info->szTypeName, "%s File", ext + 1);
+            for (int i = 0; i < n - 5 && i < (int)sizeof info->szTypeName; i++) info->szTypeName[i] = toupper((unsigned char)info->szTypeName[i]);
+        }
+        else snprintf(info->szTypeName, sizeof info->szTypeName, "File");
+    }
+    return flags & 0x4000 ? NULL : (void *)1;
+}
+/* No shell views to notify, and no shell settings. */
 void SHChangeNotify(int eventId, unsigned int flags, void *item1, void *item2) { }
 void SHGetSettings(unsigned int *state, unsigned int mask) { *state = 0; }
 
 /* ExtractIcon: the icon group number index of a PE file's resources, written out as an .ico and
-   loaded with GDI+ (libgdiplus), whose bitmap is what an HICON is to Mono's System.Drawing.
-   NULL when the file has no such icon. */
+   loaded with GDI+. NULL when the file has no such icon. */
 static unsigned char *pe_data;
 static long pe_size;
 
@@ -181,15 +419,10 @@ void *ExtractIcon(void *hInst, const char *file, int index)
             if (fd >= 0) {
                 int ok = write(fd, ico, at) == (ssize_t)at;
                 close(fd);
-                void *gdip = dlopen("libgdiplus.so.0", RTLD_LAZY);
-                int (*startup)(unsigned long *, const void *, void *) = gdip ? dlsym(gdip, "GdiplusStartup") : NULL;
-                int (*fromFile)(const unsigned short *, void **) = gdip ? dlsym(gdip, "GdipCreateBitmapFromFile") : NULL;
-                if (ok && startup && fromFile) {
-                    struct { unsigned int version; void *callback; int noThread, noCodecs; } input = { 1, NULL, 0, 0 };
-                    unsigned long token;
+                int (*fromFile)(const unsigned short *, void **) = gdiplus("GdipCreateBitmapFromFile");
+                if (ok && fromFile) {
                     unsigned short wpath[sizeof path];
                     for (size_t i = 0; i < sizeof path; i++) wpath[i] = (unsigned char)path[i];
-                    startup(&token, &input, NULL);
                     if (fromFile(wpath, &bitmap) != 0) bitmap = NULL;
                 }
                 unlink(path);
@@ -204,6 +437,28 @@ void *ExtractIcon(void *hInst, const char *file, int index)
 
 /* Nothing is started through the shell here: there are no shell verbs or file associations. */
 int ShellExecuteEx(void *info) { errno = 1155; return 0; }
+int ShellExecute(void *hwnd, const char *verb, const char *file, const char *params, const char *dir, int show) { return 31; }
+/* AssocQueryString: HRESULT_FROM_WIN32(ERROR_NO_ASSOCIATION). */
+unsigned int AssocQueryString(unsigned int flags, unsigned int str, const char *assoc, const char *extra, char *out, unsigned int *cch) { return 0x80070483; }
+/* No shell namespace gives out item id lists here. */
+unsigned int SHILCreateFromPath(const unsigned short *path, void **pidl, int *attributes) { *pidl = NULL; return 0x80004005; }
+/* No shell autocompletion is attached to an edit control (E_NOTIMPL). */
+int SHAutoComplete(void *hwnd, int flags) { return (int)0x80004001; }
+
+/* ExtractIconEx: icons number index to index + n - 1 of a file, as ExtractIcon gives them, a large
+   and a small handle each; returns how many were found. */
+unsigned int ExtractIconEx(const char *file, int index, void **large, void **small, unsigned int n)
+{
+    unsigned int found = 0;
+    for (unsigned int i = 0; i < n; i++) {
+        void *icon = ExtractIcon(NULL, file, index + i);
+        if (!icon) break;
+        if (large) large[i] = icon;
+        if (small) small[i] = large ? ExtractIcon(NULL, file, index + i) : icon;
+        found++;
+    }
+    return found;
+}
 
 /* mpr: there is no Windows network provider here, so no drive letters are mapped to shares
    (ERROR_NOT_CONNECTED) and no provider takes a share path (ERROR_NO_NET_OR_BAD_PATH). */
@@ -259,8 +514,37 @@ char *StrFormatKBSize(long long size, char *buf, int cch)
 
 /* kernel32 */
 void *LoadLibrary(const char *name) { return NULL; }
+/* The pseudo handle of the current process. */
+void *GetCurrentProcess(void) { return (void *)-1; }
+char *lstrcpy(char *to, const char *from) { return strcpy(to, from); }
+
+/* Global atoms: a string (compared without case) keeps its atom while it has been added more
+   times than deleted; atoms count up from 0xC000. */
+static struct { char *name; int refs; } atoms[0x3FFF];
+unsigned short GlobalAddAtom(const char *name)
+{
+    int free_slot = -1;
+    for (int i = 0; i < 0x3FFF; i++) {
+        if (atoms[i].refs && strcasecmp(atoms[i].name, name) == 0) { atoms[i].refs++; return 0xC000 + i; }
+        if (!atoms[i].refs && free_slot < 0) free_slot = i;
+    }
+    if (free_slot < 0) return 0;
+    free(atoms[free_slot].name);
+    atoms[free_slot].name = strdup(name);
+    atoms[free_slot].refs = 1;
+    return 0xC000 + free_slot;
+}
+/* 0 when done; the atom itself when it is no atom here. */
+unsigned short GlobalDeleteAtom(unsigned short atom)
+{
+    if (atom < 0xC000 || !atoms[atom - 0xC000].refs) return atom;
+    atoms[atom - 0xC000].refs--;
+    return 0;
+}
 
 /* Global and local memory is plain malloc memory, fixed in place. */
+void *GlobalAlloc(int flags, int bytes) { return flags & 0x40 ? calloc(1, bytes) : malloc(bytes); }
+void *GlobalFree(void *h) { free(h); return NULL; }
 void *GlobalLock(void *h) { return h; }
 int GlobalUnlock(void *h) { return 0; }
 void *LocalFree(void *p) { free(p); return NULL; }
@@ -273,6 +557,8 @@ void ReleaseStgMedium(STGMEDIUM *medium)
     medium->tymed = 0;
     medium->hGlobal = NULL;
 }
+/* There is no OLE clipboard to put data on or clear (CLIPBRD_E_CANT_OPEN). */
+int OleSetClipboard(void *dataObject) { return (int)0x800401D0; }
 
 /* Named mutexes and events as POSIX named semaphores, so separate processes share them; unnamed
    ones are process-local semaphores. A handle is the sem_t pointer, listed here for CloseHandle. */
@@ -352,6 +638,11 @@ int WaitForSingleObject(void *handle, int milliseconds)
 }
 
 int ReleaseMutex(void *handle) { return handle && sem_post(handle) == 0; }
+
+/* Processes here have no access tokens or privileges (ERROR_CALL_NOT_IMPLEMENTED). */
+int OpenProcessToken(void *process, int access, void **token) { errno = 120; return 0; }
+int LookupPrivilegeValue(const char *system, const char *name, long long *luid) { errno = 120; return 0; }
+int AdjustTokenPrivileges(void *token, int disableAll, void *state, int length, void *previous, void *returnLength) { errno = 120; return 0; }
 
 /* advapi32: an absolute security descriptor (revision, control, owner, group, SACL, DACL). */
 typedef struct { unsigned char Revision, Sbz1; unsigned short Control; void *Owner, *Group, *Sacl, *Dacl; } SECURITY_DESCRIPTOR;
@@ -608,4 +899,31 @@ unsigned int NetUserGetLocalGroups(void *server, const unsigned short *user, uns
     *buffer = block;
     *read = *total = count;
     return 0;
+}
+
+/* shell32 DragQueryFile: the files of a DROPFILES block (offset of the list, point, fNC, fWide),
+   each ending in a 0 and the list in two; wide names are given back as UTF-8. With index
+   0xFFFFFFFF the count, with no buffer the length of name index. */
+unsigned int DragQueryFile(const unsigned char *drop, unsigned int index, char *buf, unsigned int cch)
+{
+    if (!drop) return 0;
+    unsigned int offset = *(const unsigned int *)drop, wide = *(const int *)(drop + 16), n = 0;
+    const unsigned char *p = drop + offset;
+    char name[4096];
+    while (wide ? *(const unsigned short *)p : *p) {
+        size_t chars = wide ? 0 : strlen((const char *)p);
+        if (wide) while (((const unsigned short *)p)[chars]) chars++;
+        if (n++ == index) {
+            if (wide) utf16_to_utf8((const unsigned short *)p, name, sizeof name);
+            else snprintf(name, sizeof name, "%s", (const char *)p);
+            unsigned int len = strlen(name);
+            if (!buf) return len;
+            len = len < cch ? len : cch ? cch - 1 : 0;
+            memcpy(buf, name, len);
+            if (cch) buf[len] = 0;
+            return len;
+        }
+        p += (chars + 1) * (wide ? 2 : 1);
+    }
+    return index == 0xFFFFFFFF ? n : 0;
 }

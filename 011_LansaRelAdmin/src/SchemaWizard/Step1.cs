@@ -316,7 +316,7 @@ namespace LansaRel.Admin.SchemaWizard
 			SchemaWizard wiz = (SchemaWizard)Wizard;
 			// The extension fields are hidden only for non-document schemas, and nothing here
 			// shows them again. OnNext and Step2 depend on this visibility.
-			if(wiz.SchemaType != eSchemaType.DocumentType)
+			if(wiz.SchemaType != eSchemaType.Application)
 			{
 				lblExtention.Visible = false;
 				txtExtension.Visible = false;

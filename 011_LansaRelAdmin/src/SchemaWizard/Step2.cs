@@ -154,12 +154,12 @@ namespace LansaRel.Admin.SchemaWizard
 				this.Cursor = Cursors.WaitCursor;	
 				// Document types start at -1 and other types at 0. Property sheets are then moved
 				// past every existing sheet: existing ViewByOrder values 0 and 3 give 4.
-				int viewOrder = (type == eSchemaType.DocumentType) ? -1 : 0;
-				int displayOrder = (type == eSchemaType.DocumentType) ? -1 : 0;
+				int viewOrder = (type == eSchemaType.Application) ? -1 : 0;
+				int displayOrder = (type == eSchemaType.Application) ? -1 : 0;
 				string label = text_Label.Text.Trim();
 				// A blank URN is passed as null, not as an empty string.
 				string urn = (text_Urn.Text.Trim().Length == 0) ? null : text_Urn.Text.Trim();
-				if(type == eSchemaType.PropertySheet)
+				if(type == eSchemaType.Business)
 				{
 					if(GlobalDefinitions.peerInfo.Peer == null)
 					{
@@ -172,7 +172,7 @@ namespace LansaRel.Admin.SchemaWizard
 					while( enu.MoveNext() )
 					{
 						Schema	schema = (Schema)enu.Current;
-						if(schema.Type == eSchemaType.PropertySheet )
+						if(schema.Type == eSchemaType.Business )
 						{
 							if(schema.ViewByOrder >= viewOrder)
 								viewOrder = schema.ViewByOrder + 1;
@@ -184,7 +184,7 @@ namespace LansaRel.Admin.SchemaWizard
 
 				}
 				Schema schema1 = GlobalDefinitions.peerInfo.Peer.Schemas.Add(type, label, text_Description.Text, urn, viewOrder, displayOrder);
-				if(type == eSchemaType.DocumentType)
+				if(type == eSchemaType.Application)
 				{
 					// The extension was already checked for emptiness and duplicates in
 					// Step1.OnNext.

@@ -9,8 +9,6 @@ using LansaRel.Util;
 using System.Net;
 using LansaRel.Rdf;
 using LansaRel.Core;
-using LansaRel.Core.Query;
-using LansaRel.Core.Collections;
 using LansaRel.Events;
 using LansaRel.Win32;
 

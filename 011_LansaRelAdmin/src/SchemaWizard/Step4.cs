@@ -6,11 +6,11 @@ using System.Xml;
 using System.Xml.Xsl;
 using System.Xml.XPath;
 using System.IO;
+using File = System.IO.File;
 using LansaRel.Controls;
 using LansaRel.Util;
+using Schemas = LansaRel.Core.Schemas;
 using LansaRel.Core;
-using LansaRel.Core.Query;
-using LansaRel.Core.Collections;
 using LansaRel.Events;
 using LansaRel.Win32;
 using LansaRel.Rdf;
@@ -141,7 +141,7 @@ namespace LansaRel.Admin.SchemaWizard
 			{					
 				eSchema.Type = this.type;
 				schemas.Add(eSchema);
-				if (this.type == eSchemaType.Document)
+				if (this.type == eSchemaType.Application)
 				{
 					Step1 step1 = (Step1) base.Wizard.GetStep ("Step1");
 					string fileExt = step1.txtExtension.Text;
@@ -198,8 +198,8 @@ namespace LansaRel.Admin.SchemaWizard
 			XmlElement xEL=null;
 			// Document schemas get -1 for both orders. Folder schemas start at 0 and are raised
 			// below.
-			int viewByOrder = (int)((this.type == eSchemaType.Document) ? -1 : 0);
-			int displayOrder = (int)((this.type == eSchemaType.Document) ? -1 : 0);
+			int viewByOrder = (int)((this.type == eSchemaType.Application) ? -1 : 0);
+			int displayOrder = (int)((this.type == eSchemaType.Application) ? -1 : 0);
 			try
 			{				
 				xTransSchema.Transform(FullPath, tempFile, resolver);
@@ -224,13 +224,13 @@ namespace LansaRel.Admin.SchemaWizard
 			}
 			Cursor.Current = Cursors.Default;
 			// for folders, place the new schema after the highest view and display orders already in use
-			if (this.type == eSchemaType.Folder)
+			if (this.type == eSchemaType.Business)
 			{
 				Enumerator enumerator = GlobalDefinitions.peerInfo.Peer.Schemas.Enum();
 				while (enumerator.MoveNext())
 				{
 					LansaRel.Core.Schema schema = (LansaRel.Core.Schema)enumerator.Current;
-					if (schema.Type == eSchemaType.Folder)
+					if (schema.Type == eSchemaType.Business)
 					{
 						// Each order ends one past the highest folder value found. With existing
 						// folder orders 0 and 2, the new schema gets 3.

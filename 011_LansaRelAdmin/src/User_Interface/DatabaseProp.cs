@@ -127,8 +127,8 @@ namespace LansaRel.Admin.User_Interface
 
 			// labelDB
 			labelDB.Text = RC.DatabasePropertiesDialog.DatabaseServer;
-			comboBoxDB.Items.Add(eEnums.Get(eDatabaseType.MSSQL));
-			comboBoxDB.Items.Add(eEnums.Get(eDatabaseType.ORACLE));
+			comboBoxDB.Items.Add(eEnums.Get(eDatabaseType.MsSql));
+			comboBoxDB.Items.Add(eEnums.Get(eDatabaseType.Oracle));
 			comboBoxDB.SelectedIndex = 0;
 
 			// groupBoxSQL
@@ -160,7 +160,7 @@ namespace LansaRel.Admin.User_Interface
 				// Read as type;server;database;user for SQL Server and type;server;user for
 				// Oracle, so the user sits at slot 3 or 2, which is 3 minus the selected index.
 				string[] constring = this.connectionString.Split(';');
-				if ( constring[0] == eEnums.Get(eDatabaseType.ORACLE) )
+				if ( constring[0] == eEnums.Get(eDatabaseType.Oracle) )
 				{
 					// Must precede the property assignments below, which route by IsSQL.
 					comboBoxDB.SelectedIndex = 1;
@@ -467,7 +467,7 @@ namespace LansaRel.Admin.User_Interface
 				try
 				{
 					Cursor.Current = Cursors.WaitCursor;
-					Configuration conf = new Configuration( GlobalDefinitions.currentInstanceName );
+					LansaRel.Core.Configuration conf = new LansaRel.Core.Configuration( GlobalDefinitions.currentInstanceName );
 					conf.ConnectionString = connectionString;
 					Cursor.Current = Cursors.Default;
 					// Read back so ConnectionString holds the value as conf returns it.

@@ -8,7 +8,8 @@ using Microsoft.Win32;
 
 using LansaRel.Core;
 using LansaRel.Explorer;
-using LansaRel.Explorer.Utility;
+using WNet = LansaRel.Explorer.Utility.WNet;
+using ExceptionWrapper = LansaRel.Explorer.ExceptionWrapper;
 using LansaRel.Controls;
 using Shell = LansaRel.Win32.Shell;
 using Net = LansaRel.Win32.Net;
@@ -48,7 +49,7 @@ namespace LansaRel.Admin.User_Interface
 		private System.Windows.Forms.GroupBox groupBoxTarget;
 		private GroupBox groupBoxCatalog;
 
-		private Configuration config;
+		private LansaRel.Core.Configuration config;
 
 		public bool Changed
 		{
@@ -71,7 +72,7 @@ namespace LansaRel.Admin.User_Interface
 			//
 			InitializeComponent();
 
-			config = new Configuration(GlobalDefinitions.currentInstanceName);
+			config = new LansaRel.Core.Configuration(GlobalDefinitions.currentInstanceName);
 
 			this.Text = LansaRel.Admin.RC.FileStoragePropDialog.Title;
 			tabPageGeneral.Text = LansaRel.Admin.RC.FileStoragePropDialog.General;

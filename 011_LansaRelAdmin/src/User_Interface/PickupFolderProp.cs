@@ -25,7 +25,7 @@ namespace LansaRel.Admin.User_Interface
 			private Button buttonCancel;
 			private System.ComponentModel.Container components = null;
 			private Peer peer = null;
-			private Configuration config = null;
+			private Core.Configuration config = null;
 			private int oldSelection =	0;
 			private ArrayList pickupFoldersInfo = null;
 			private ArrayList removedPickupFolders = null;
@@ -629,7 +629,7 @@ namespace LansaRel.Admin.User_Interface
 				foreach (ListViewItem item in this.listViewClassification.Items)
 				{
 					itemData = (PropertyListView.Item)item.Tag;
-					if (itemData.RowType == PropertyListView.RowType.ItemData && itemData.Tag != null)
+					if (itemData.RowType == PropertyListView.RowType.Item && itemData.Tag != null)
 					{
 						itemValue = this.listViewClassification.GetItemValue (item);
 						if (itemValue != null && itemValue != "")
@@ -676,7 +676,7 @@ namespace LansaRel.Admin.User_Interface
 				foreach (ListViewItem item in this.listViewClassification.Items)
 				{
 					itemData = (PropertyListView.Item)item.Tag;
-					if (itemData.RowType == PropertyListView.RowType.ItemData && itemData.Tag != null)
+					if (itemData.RowType == PropertyListView.RowType.Item && itemData.Tag != null)
 					{
 						strItemTag = itemData.Tag.ToString().Split (':');
 						itemValue = rdf.GetObject(0, this.schemasUrn[strItemTag[0]] + strItemTag[1]);
@@ -701,7 +701,7 @@ namespace LansaRel.Admin.User_Interface
 						{
 							this.listViewClassification.SetItemValue (item.Index, "");
 						}
-						else if ( Options.Get(eOption.AccessLevelAllow) )
+						else if ( Options.Get(eOption.NewDocumentInheritMyAccessLevel) )
 						{
 							this.listViewClassification.SetItemValue (item.Index, RC.Labels.CurrentUserAccessLevel);
 						}
@@ -724,7 +724,7 @@ namespace LansaRel.Admin.User_Interface
 				while (eSchema.MoveNext())
 				{
 					Schema schema = (Schema) eSchema.Current;
-					if ( schema.Enable && (schema.ID == "EDMS" || schema.Type == eSchemaType.Filter) )
+					if ( schema.Enable && (schema.ID == "EDMS" || schema.Type == eSchemaType.Business) )
 					{
 						if ( !this.schemasUrn.Contains (schema.ID) )
 						{
@@ -802,14 +802,14 @@ namespace LansaRel.Admin.User_Interface
 								PropertyListView.Item item = new PropertyListView.Item(
 									srtPropNamePrefix + propSpec.Label, "");
 								item.Tag = schema.ID + ':' + propSpec.ID;
-								this.listViewClassification.SetItemData(item, propSpec.Type,
+								this.listViewClassification.SetItemData(item, (PropertyListView.DataType)propSpec.Type,
 									propSpec.IsReadonly || assignedCommons.Contains(item.Tag) , propSpec.IsMandatory);
 								if (schema.ID == "EDMS")
 								{
 									if (propSpec.ID == "AccessLevel" && Core.Edition.Support(eFeature.AccessLevels2))
 									{
-										item.ControlType = PropertyListView.ControlType.ComboBox;
-										item.DataType = PropertyListView.DataType.PlainText;
+										item.ControlType = PropertyListView.ControlType.DropDownList;
+										item.DataType = PropertyListView.DataType.Text;
 										item.Values = new ArrayList();
 										foreach (Core.AccessLevel accessLevel in peer.AccessLevels.Enum())
 										{
@@ -833,7 +833,7 @@ namespace LansaRel.Admin.User_Interface
 				}
 				if ( this.listViewClassification.Items.Count > 0 )
 				{
-					this.listViewClassification.AddLine (PropertyListView.RowType.Null, "");
+					this.listViewClassification.AddLine (PropertyListView.RowType.BlankLine, "");
 				}
 				Cursor.Current = Cursors.Default;
 			}

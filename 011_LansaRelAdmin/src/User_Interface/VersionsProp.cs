@@ -59,8 +59,8 @@ namespace LansaRel.Admin.User_Interface
 			buttonCancel.Text					= RC.Labels.Cancel;
 
 			// setto comparer i vari tipi di sorting
-      Controls.SortedListViewFormatType[] formats = { LansaRel.Controls.SortedListViewFormatType.AsString, LansaRel.Controls.SortedListViewFormatType.AsInt, 
-			                                            LansaRel.Controls.SortedListViewFormatType.AsString, LansaRel.Controls.SortedListViewFormatType.AsString };
+      Controls.SortedListViewFormatType[] formats = { LansaRel.Controls.SortedListViewFormatType.String, LansaRel.Controls.SortedListViewFormatType.Numeric, 
+			                                            LansaRel.Controls.SortedListViewFormatType.String, LansaRel.Controls.SortedListViewFormatType.String };
 
 			// One sort format per column, in Columns order. The bound of 4 matches the four
 			// headers.
@@ -264,7 +264,7 @@ namespace LansaRel.Admin.User_Interface
 			listViewVersions.BeginUpdate();
 
 			// Version
-			this.AllVersions = document.EnumVersions( eVersions.eVersionsSimple ).GetArrayList();
+			this.AllVersions = document.EnumVersions( eVersions.Noraml ).GetArrayList();
 
 			// Ottengo hwndHeader
 			IntPtr hwndHeader	= API.SendMessage( listViewVersions.Handle, Constants.LVM_GETHEADER, IntPtr.Zero, IntPtr.Zero );
