@@ -84,6 +84,8 @@ namespace LansaRel.Core
                 this.package = package;
 
                 Thread thr = new Thread(new ThreadStart(Send));
+                // Set before the thread starts: Mono refuses it on a running thread.
+                thr.SetApartmentState(ApartmentState.Unknown);
                 thr.Start();
             }
 
@@ -151,8 +153,6 @@ namespace LansaRel.Core
                         }
                     }
                 }
-                
-                System.Threading.Thread.CurrentThread.SetApartmentState(ApartmentState.Unknown);
                 
                 // A single space is passed as the display name in place of the generic label.
                 MapiSession.AddRecip(actor.Name == RC.Messages.MailRecipient ? " " : actor.Name,actor.GlobalID, false);

@@ -13,7 +13,7 @@ namespace LansaRel.Core
 	/// </summary>
 	internal class UdpInfo
 	{
-		private const string Key			= "LansaRel";
+		private const string Key			= ApplicationInstances.EndpointKey;
 		public	string	_ip;
 		public	bool	_status;
 		public	eWebServerType	_wsType;

@@ -18,7 +18,7 @@ namespace LansaRel.Core
     public class ApplicationInstances : MarshalByRefObject
 	{
 		public enum eServiceType { Storage = 0, FileStorage = 0, FileStorageServer = 0, Notification = 1, NotificationsServer = 1, Web = 2, WebServer = 2, WebService = 2, PickupFolder = 3, Import = 3, PickupUser = 3 }
-		private const string EndpointKey = "ENDPOINT_KEY_PLACEHOLDER";
+		internal const string EndpointKey = "ENDPOINT_KEY_PLACEHOLDER";
 		private ServicePublisher udpPublisher = new ServicePublisher(Environment.MulticastServiceId, Environment.MulticastIP, Environment.MulticastServerPort, Environment.MulticastPacketTTL, Environment.ApplicationInstancesPort);
 
 		/// <summary>
@@ -205,8 +205,9 @@ namespace LansaRel.Core
 			{
                 Configuration c = new Configuration(instanceName);
 				Hashtable h = new Hashtable();
-				// The integer keys are the published field identifiers. Numbers 4, 5 and 10 are
+				// The integer keys are the published field identifiers (0: the services run). Numbers 4, 5 and 10 are
 				// not used here, and key 12 is added for Enterprise only.
+				h.Add(0, Cryptography.Encrypt("1", EndpointKey));
 				h.Add(1, Cryptography.Encrypt(((int)c.WebServerType).ToString(), EndpointKey));
 				h.Add(2, Cryptography.Encrypt(c.WebServerPort.ToString(), EndpointKey));
 				h.Add(3,  Cryptography.Encrypt(c.WebServerProtocol, EndpointKey));

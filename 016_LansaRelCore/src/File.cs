@@ -73,7 +73,11 @@ namespace LansaRel.Core
 
 		public void Write(string path)
 		{
-			Storage.FileWrite(id, path);
+			if (peer.IsRemote)
+				using (FileStream stream = System.IO.File.OpenRead(path))
+					Write(stream);
+			else
+				Storage.FileWrite(id, path);
 		}
 
 		public void Write(Stream stream)
@@ -101,6 +105,12 @@ namespace LansaRel.Core
 
 		public bool CopyTo(string path)
 		{
+			if (peer.IsRemote)
+			{
+				using (Stream source = Open(), destination = System.IO.File.Create(path))
+					source.CopyTo(destination);
+				return true;
+			}
 			return Storage.FileCopy(id, path);
 		}
 

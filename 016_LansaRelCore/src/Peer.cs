@@ -167,6 +167,10 @@ namespace LansaRel.Core
 			this.config = new Configuration(this.name);
 			Initialize();
 			InitObjects();
+			// Files go to and from the peer's file storage service (uploads named guid_name).
+			this.fileStorage = (global::LansaRel.FileStorage.FileStorage)Activator.GetObject(typeof(global::LansaRel.FileStorage.FileStorage),
+				string.Format("tcp://{0}:{1}/FileStorage", this.ip, config.FileStoragePort));
+			this.fileStorage.ConnectionString = FileStorageToken;
 		}
 
 		private void InitObjects()

@@ -45,6 +45,7 @@ uint32_t MAPISendMail(void *session, void *hwnd, MapiMessage *message, uint32_t 
 
     for (uint32_t i = 0; i < message->fileCount; i++) {
         MapiFileDesc *f = &message->files[i];
+        for (char *c = f->path; *c; c++) if (*c == '\\') *c = '/';   /* Windows path from the caller */
         const char *name = f->name ? f->name : strrchr(f->path, '/') ? strrchr(f->path, '/') + 1 : f->path;
         snprintf(path, sizeof path, "%s/%s", dir, name);
         if (!copy_file(f->path, path)) return MAPI_E_ATTACHMENT_NOT_FOUND;

@@ -1,0 +1,117 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization.Formatters;
+using LansaRel.Core;
+using Xunit;
+
+namespace LansaRel.Remote.Tests
+{
+	// The served space: the default instance of the install tree around the test output (database
+	// on the SQL Server stand-in from 028's scripts, settings in Config\, file storage served as
+	// fshost type 0 serves it), answered by the LansaRelService stand-in on 127.0.0.1. Remote is
+	// that space opened the way the program opens a remote peer: Peers.Get(url, ...).
+	public class RemoteFixture : IDisposable
+	{
+		public const string Database = "LansaRelRemoteTest";
+		public static readonly string Server = "127.0.0.1," + (System.Environment.GetEnvironmentVariable("LANSAREL_SQL_PORT") ?? "1433");
+		public readonly string Url;
+		public readonly Peer Remote;
+
+		public RemoteFixture()
+		{
+			string root = LansaRel.Core.Environment.Path.Root.Replace('\\', '/');
+			if (!Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).StartsWith(Path.GetFullPath(root)))
+				throw new InvalidOperationException("The install root is " + root + ": MONO_REGISTRY_PATH (test.runsettings) must name the tests' own registry folder.");
+			CreateDatabase();
+			string storage = root + "Storage/", config = root + "Config/", drivers = root + "Drivers/";
+			int storagePort = FreePort();
+			if (Directory.Exists(storage))
+				Directory.Delete(storage, true);
+			Directory.CreateDirectory(storage);
+			Directory.CreateDirectory(config);
+			System.IO.File.WriteAllText(config + "Instance.config", "<configuration><ConnectionString></ConnectionString><Description>Remote tests</Description>"
+				+ "<FileStoragePath>" + storage + "</FileStoragePath><FileStorageCatalogPath>" + storage + "</FileStorageCatalogPath>"
+				+ "<FileStorageAccount></FileStorageAccount><AuditEnabled>true</AuditEnabled></configuration>");
+			System.IO.File.WriteAllText(config + "FileStorageServer.config", "<configuration><channel port=\"" + storagePort + "\" /></configuration>");
+			System.IO.File.WriteAllText(config + "NotificationServer.config", "<configuration><channel port=\"" + FreePort() + "\" /></configuration>");
+			Directory.CreateDirectory(drivers);
+			foreach (string driver in new[] { "NTFSDriver.dll", "OSDriver.dll" })
+				System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, driver), drivers + driver, true);
+
+			Hashtable props = new Hashtable();
+			props["name"] = "FileStorage";
+			props["port"] = storagePort;
+			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
+			provider.TypeFilterLevel = TypeFilterLevel.Full;
+			ChannelServices.RegisterChannel(new TcpChannel(props, null, provider), false);
+			RemotingServices.Marshal(new LansaRel.FileStorage.FileStorage(), "FileStorage");
+
+			new Configuration(System.Environment.MachineName).ConnectionString = Server + ";" + Database + ";sa;LansaRel";
+			int port = FreePort();
+			new LansaRelServiceStandIn.Service(port, "");
+			// The setting: the url of the other machine's web service, as the user enters it.
+			Url = "http://127.0.0.1:" + port + "/LansaRel";
+			Remote = Peers.Get(Url, null, null, null);
+		}
+
+		public void Dispose() { }
+
+		static void CreateDatabase()
+		{
+			string master = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=master;";
+			string db = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + Database + ";";
+			SqlConnection.ClearAllPools();
+			Run(master, "If Exists (Select Name From master.dbo.sysdatabases Where Name = N'" + Database + "') Drop Database [" + Database + "]");
+			Run(master, "Create Database [" + Database + "]");
+			Run(db, Script("Database.MsSql.Procedures.sql").Split(new[] { "\n/\n" }, StringSplitOptions.RemoveEmptyEntries));
+			Run(db, Script("Database.MsSql.Tables.sql"));
+			Run(db, Script("Database.InitialConsts.sql"));
+			Run(db, string.Format(Script("Database.Initials.sql"), (int)ePrivilege.All, (int)ePrivilege.NormalUser, 127, (int)ePermission.All, 135));
+			foreach (string resource in typeof(RemoteFixture).Assembly.GetManifestResourceNames())
+				if (resource.StartsWith("Schemas."))
+					using (var cnn = new SqlConnection(db))
+					{
+						cnn.Open();
+						var cmd = new SqlCommand("Insert_Schema", cnn) { CommandType = CommandType.StoredProcedure };
+						cmd.Parameters.AddWithValue("@schemaid_", resource.Substring(8, resource.Length - 12));
+						cmd.Parameters.AddWithValue("@body_", Script(resource));
+						cmd.ExecuteNonQuery();
+					}
+		}
+
+		static int FreePort()
+		{
+			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		static string Script(string name)
+		{
+			using (var s = typeof(RemoteFixture).Assembly.GetManifestResourceStream(name))
+				return new StreamReader(s).ReadToEnd();
+		}
+
+		static void Run(string cnnStr, params string[] sqls)
+		{
+			using (var cnn = new SqlConnection(cnnStr))
+			{
+				cnn.Open();
+				foreach (string sql in sqls)
+					if (sql.Trim().Length > 0)
+						new SqlCommand(sql.Trim(), cnn).ExecuteNonQuery();
+			}
+		}
+	}
+
+	[CollectionDefinition("Remote")]
+	public class RemoteCollection : ICollectionFixture<RemoteFixture> { }
+}
