@@ -12,6 +12,7 @@ using System.Security.Cryptography;
 using Microsoft.Win32.SafeHandles;
 using System.Runtime.ConstrainedExecution;
 using System.Net.Sockets;
+using Environment = System.Environment;
 
 namespace LansaRel
 {
@@ -43,14 +44,14 @@ namespace LansaRel
                             // takes the document's ID, name, size, version and source peer.
                             Document document = Packager.UnPackage(Peers.LocalPeer, args[1].ToString(), true, out string resultMessage);
                             Activity activity = new Activity(Peers.LocalPeer);
-                            activity.Action = eAction.Inserted;
+                            activity.Action = eAction.Add;
                             activity.PeerName = Environment.MachineName;
                             activity.ActorIP = Peers.LocalPeer.IP;
                             activity.ActorID = Peers.LocalPeer.Actor.ID;
                             activity.ActorName = Peers.LocalPeer.Actor.FullName;
                             activity.ActTime = DateTime.Now;
                             activity.Comment = resultMessage;
-                            activity.DeAction = eAction.none;
+                            activity.DeAction = eAction.ENull;
                             activity.DeActTime = DateTime.Now;
                             // The same document ID is stored as both the temporary and the final
                             // ID. ID 0 leaves the new record's identity to be assigned elsewhere.

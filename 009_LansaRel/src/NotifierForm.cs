@@ -324,6 +324,8 @@ namespace LansaRel
 			get
 			{
 				CreateParams cp = new CreateParams();
+				// Mono's X11 driver sets the window name from the caption and refuses a null one.
+				cp.Caption = "";
 
 				// turn off border and title bar
 				cp.X = 0;

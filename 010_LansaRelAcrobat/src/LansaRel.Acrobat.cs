@@ -306,11 +306,11 @@ namespace LansaRel.Acrobat
                     if (bActIDBased)
                     {
                         // A negative DocID on an activity-based entry is resolved through the
-                        // matching Modified activity. An ID of 0 means there is none, and null is
+                        // matching Receive activity. An ID of 0 means there is none, and null is
                         // returned.
                         if (act.DocID < 0)
                         {
-                            act = LansaRel.Core.Peers.LocalPeer.Activities.Get(eAction.Modified, act.DocID);
+                            act = LansaRel.Core.Peers.LocalPeer.Activities.Get(eAction.Receive, act.DocID);
                             if (act.ID == 0)
                                 return null;
                         }
@@ -607,7 +607,7 @@ namespace LansaRel.Acrobat
                     }
 
                     // A positive ID is a document that can be finalized directly. Otherwise the
-                    // matching Modified activity gives the real document, and a missing one means
+                    // matching Receive activity gives the real document, and a missing one means
                     // the document is read-only.
                     if (odi.Doc.ID > 0)
                     {
@@ -616,7 +616,7 @@ namespace LansaRel.Acrobat
                     else
                     {
                         Activity act = LansaRel.Core.Peers.LocalPeer.Activities.Get(
-                            eAction.Modified, odi.Doc.ID);
+                            eAction.Receive, odi.Doc.ID);
 
                         if (act.ID == 0)
                             throw new Exception(RC.Messages.DocumentIsReadOnly);
@@ -666,7 +666,7 @@ namespace LansaRel.Acrobat
             {
                 IntPtr hwnd = LansaRel.Win32.User.API.GetActiveWindow();
                 frd = new FinalizeReportDialog(new Win32Window(hwnd), false);
-                frd.Inc(FinalizeReportDialog.Status.FinalizeInProgress);
+                frd.Inc(FinalizeReportDialog.Status.Success);
 
                 try
                 {
@@ -677,7 +677,7 @@ namespace LansaRel.Acrobat
                         // finalized.
                         fdoc.Return(odi.OpenAct.ID, false);
                         fdoc.Finalize(fdd.ExpiryDate, fdd.DeleteMinors, fdd.Comment);
-                        frd.Inc(FinalizeReportDialog.Status.FinalizeInProgress);
+                        frd.Inc(FinalizeReportDialog.Status.Success);
                     }
                     else
                     {
@@ -692,7 +692,7 @@ namespace LansaRel.Acrobat
 
                                 fdoc = GetLansaRelOdi(path, true).Doc;
                                 fdoc.Finalize(fdd.ExpiryDate, fdd.DeleteMinors, fdd.Comment);
-                                frd.Inc(FinalizeReportDialog.Status.FinalizeInProgress);
+                                frd.Inc(FinalizeReportDialog.Status.Success);
                                 break;
                             }
                             catch (AlreadyDoneException e)
@@ -775,7 +775,7 @@ namespace LansaRel.Acrobat
 
                     foreach (OpenDocInfo odi in Global.OpenDocs)
                     {
-                        if (odi.Status == OpenDocInfo.OpenDocStatus.Checkout)
+                        if (odi.Status == OpenDocInfo.OpenDocStatus.CheckedOut)
                             ++endWait;
                     }
 

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Data;
 using System.Threading;
 
-using LansaRel.Win32.ComDlg32;
 using LansaRel.Win32.User;
 
 using LansaRel.Core;
@@ -70,7 +69,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 		get {		
 			foreach (ListViewItem item in listViewProperty.Items) {
 				PropertyListView.Item	itembject = item.Tag as PropertyListView.Item;
-				if (itembject.RowType == PropertyListView.RowType.Property && itembject.Mandatory) {
+				if (itembject.RowType == PropertyListView.RowType.Item && itembject.Mandatory) {
 					string	val = listViewProperty.GetItemValue(item);
 					if (val == null || val == "") return false;
 				}
@@ -92,7 +91,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 
 				foreach (ListViewItem item in listViewProperty.Items) {
 					PropertyListView.Item	itembject = item.Tag as PropertyListView.Item;
-					if (itembject.RowType == PropertyListView.RowType.Property && !itembject.ReadOnly && itembject.Tag != null) {
+					if (itembject.RowType == PropertyListView.RowType.Item && !itembject.ReadOnly && itembject.Tag != null) {
 						string	val = listViewProperty.GetItemValue(item);
 						if (val != null && val != "") {
 							try {
@@ -305,7 +304,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 			int[]	types = new int[curSchema];
 			for(int i=0; i<curSchema; i++) {
 				types[i] = allSchemas[i].ID == "EDMS" ? 200 :
-						(allSchemas[i].Type == LansaRel.Core.eSchemaType.DocClass ? 100 : allSchemas[i].DisplayOrder);
+						(allSchemas[i].Type == LansaRel.Core.eSchemaType.Business ? 100 : allSchemas[i].DisplayOrder);
 			}
 			// Schemas are ordered by sort key: the EDMS schema gets 200, document classes 100, and
 			// all others their DisplayOrder. For example, DisplayOrder values 5 and 50 place those
@@ -335,7 +334,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 				// save current values
 				foreach (ListViewItem item in listViewProperty.Items) {
 					PropertyListView.Item	listvItem = item.Tag as PropertyListView.Item;
-					if (listvItem.RowType == PropertyListView.RowType.Property && listvItem.Changed) {
+					if (listvItem.RowType == PropertyListView.RowType.Item && listvItem.Changed) {
 						if ((string)listvItem.Tag == "EDMS:AccessLevel") {
 							// The access level is cached as the index returned by GetAccessLevel,
 							// not as the displayed name.
@@ -380,7 +379,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 	private	void	SetValue(string schemaId, string propId, string value, bool readOnly, bool changed) {
 		foreach (ListViewItem item in listViewProperty.Items) {
 			PropertyListView.Item	itemObject = item.Tag as PropertyListView.Item;
-			if (itemObject.RowType == PropertyListView.RowType.Property && itemObject.Tag != null) {
+			if (itemObject.RowType == PropertyListView.RowType.Item && itemObject.Tag != null) {
 				string[]	split = itemObject.Tag.ToString().Split(':');
 				if (split[0] == schemaId && split[1] == propId) {
 					if (value != null) {
@@ -397,7 +396,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 	private	void	ResetValues() {
 		foreach (ListViewItem item in listViewProperty.Items) {
 			PropertyListView.Item	itemObject = item.Tag as PropertyListView.Item;
-			if (itemObject.RowType == PropertyListView.RowType.Property && !itemObject.Changed) {
+			if (itemObject.RowType == PropertyListView.RowType.Item && !itemObject.Changed) {
 				item.SubItems[1].Text = itemObject.Value = "";
 			}
 		}
@@ -435,9 +434,9 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 			foreach (LansaRel.Core.Schema curSchema in schemas) {
 				if (curSchema == null)
 					break;
-				bool	show = curSchema.Type == eSchemaType.Common || curSchema.Type == eSchemaType.DocClass;
+				bool	show = curSchema.Type == eSchemaType.Application || curSchema.Type == eSchemaType.Business;
 				if (document == null) {
-					show &= curSchema.Type == eSchemaType.Common || (primaryDocClassId != null && curSchema.Type == eSchemaType.DocClass && curSchema.ID == primaryDocClassId);
+					show &= curSchema.Type == eSchemaType.Application || (primaryDocClassId != null && curSchema.Type == eSchemaType.Business && curSchema.ID == primaryDocClassId);
 				} else {
 					show &= strAllDocClassesDefReal != null && strAllDocClassesDefReal.Contains(curSchema.ID);
 				}
@@ -451,7 +450,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 			foreach (LansaRel.Core.Schema curSchema in schemas) {
 				if (curSchema == null)
 					break;
-				if (curSchema.Type == eSchemaType.Common || curSchema.ID == "EDMS" || (primaryDocClassId != null && curSchema.Type == eSchemaType.DocClass && curSchema.ID == primaryDocClassId))
+				if (curSchema.Type == eSchemaType.Application || curSchema.ID == "EDMS" || (primaryDocClassId != null && curSchema.Type == eSchemaType.Business && curSchema.ID == primaryDocClassId))
 					strAllDocClassesDef.Add(curSchema);
 			}
 
@@ -498,7 +497,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 				ArrayList	items = listViewProperty.GetCategoryItems(curVisibleSchemasId[i].ToString());
 				foreach (ListViewItem item in items) {
 					PropertyListView.Item	listvItem = item.Tag as PropertyListView.Item;
-					if (listvItem.RowType == PropertyListView.RowType.Property && listvItem.Changed) {
+					if (listvItem.RowType == PropertyListView.RowType.Item && listvItem.Changed) {
 						CachedMetadata[listvItem.Tag] = listViewProperty.GetItemValue(item);
 					}
 				}
@@ -539,7 +538,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 				propItem.Tag = curSchema.ID + ":" + prop.ID;
 				// Properties are read-only in the open dialog, and also when their Common row is
 				// already driven by a read-only source property.
-				listViewProperty.SetItemData(propItem, prop.Type, prop.IsReadonly || addedItems.Contains(propItem.Tag) || InOpenDialog, prop.IsMandatory);
+				listViewProperty.SetItemData(propItem, (PropertyListView.DataType)prop.Type, prop.IsReadonly || addedItems.Contains(propItem.Tag) || InOpenDialog, prop.IsMandatory);
 
 				PropertyListView.Item	pLVItemObject = null;
 				ListViewItem	pLVItem = listViewProperty.GetItem(propItem.Tag);
@@ -643,8 +642,8 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 							if (prop.ID != "AccessLevel" || 
 								! Edition.Support(eFeature.SecurityEnhancement)) continue;
 
-							propItem.ControlType = PropertyListView.ControlType.ComboBox;
-							propItem.DataType = PropertyListView.DataType.String;
+							propItem.ControlType = PropertyListView.ControlType.DropDownList;
+							propItem.DataType = PropertyListView.DataType.Text;
 							propItem.Values = new ArrayList();
 							foreach (LansaRel.Core.AccessLevel lvl in ePeer.Peer.AccessLevels.Enum()) {
 								propItem.Values.Add(lvl.Name);
@@ -662,7 +661,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 								// With no stored level, new documents show either the current user
 								// label or level 0. Level 0 is marked changed so that it gets
 								// saved.
-								if (Options.Get(eOption.LocalRightsMaxSecAccLvl)) {
+								if (Options.Get(eOption.NewDocumentInheritMyAccessLevel)) {
 									propItem.Value = RC.Labels.CurrentUserAccessLevel;
 								} else {
 									propItem.Value = ePeer.GetAccessLevel(0);
@@ -715,7 +714,7 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 			listViewProperty.Items[0].EnsureVisible();
 		}
 		// The list gets a horizontal scroll message after it is refilled.
-		LansaRel.Win32.User.API.SendMessage(listViewProperty.Handle, (uint) LansaRel.Win32.User.MSG.WM_HSCROLL, IntPtr.Zero, IntPtr.Zero);
+		LansaRel.Win32.User.API.SendMessage(listViewProperty.Handle, (uint) LansaRel.Win32.User.WM.WM_HSCROLL, IntPtr.Zero, IntPtr.Zero);
 	}
 	
 	private void listViewProperty_OnPreDefinedValuesRequired(object sender) {

@@ -8,7 +8,6 @@ namespace LansaRel.ComDlg32
 	using LansaRel.Controls;
 	using LansaRel.Win32;
 	using LansaRel.Explorer;
-	using LansaRel.Explorer.OLE;
 
 	//////////// helper classes ////////////
 	internal class FileTypeItem

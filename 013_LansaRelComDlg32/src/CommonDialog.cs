@@ -13,7 +13,8 @@ using LansaRel.Win32.Shell;
 using LansaRel.Win32.User;
 using LansaRel.Win32.Winbase;
 using LansaRel.Rdf;
-using LansaRel.Core.Framework;
+using ContextMenu = System.Windows.Forms.ContextMenu;
+using MenuItem = System.Windows.Forms.MenuItem;
 using LansaRel.Controls;
  
 
@@ -857,7 +858,7 @@ namespace LansaRel.ComDlg32
 				isf.GetDisplayNameOf(rgelt[0], (uint)(SHGNO.SHGDN_INFOLDER | SHGNO.SHGDN_FOR_ADDRESSBAR) ,ref iname);
 				if( iname.uType == (uint) UNINAMEFLAG.STRRET_OLESTR)
 				{
-					name = Marshal.PtrToStringAuto(iname.oleStr);
+					name = Marshal.PtrToStringUni(iname.oleStr);
 					Marshal.FreeCoTaskMem(iname.oleStr);
 				}
 
@@ -963,7 +964,7 @@ namespace LansaRel.ComDlg32
 					isf.GetDisplayNameOf(rgelt[0], (uint)(SHGNO.SHGDN_INFOLDER | SHGNO.SHGDN_FOR_ADDRESSBAR) ,ref iname);
 					if( iname.uType == (uint) UNINAMEFLAG.STRRET_OLESTR )
 					{
-						name = Marshal.PtrToStringAuto(iname.oleStr);
+						name = Marshal.PtrToStringUni(iname.oleStr);
 						Marshal.FreeCoTaskMem(iname.oleStr);
 					}
 
@@ -1216,8 +1217,10 @@ namespace LansaRel.ComDlg32
 					}
 					else
 					{
-						imagelist.Images.Add(Image.FromFile(
-							LansaRel.Core.Environment.Path.Icon+imageFile[i]));
+						// Read through a stream: Mono's GDI+ opens a file name itself, without the
+						// backslash mapping of MONO_IOMAP.
+						imagelist.Images.Add(Image.FromStream(System.IO.File.OpenRead(
+							LansaRel.Core.Environment.Path.Icon+imageFile[i])));
 						imageListSmall.Images.Add(imagelist.Images[imagelist.Images.Count - 1]);
 					}
 
@@ -1963,7 +1966,7 @@ namespace LansaRel.ComDlg32
 								iShellFolder.GetDisplayNameOf(pidlRel,(uint)(SHGNO.SHGDN_INFOLDER | SHGNO.SHGDN_FOR_ADDRESSBAR),ref strret);
 								if(strret.uType == (uint) UNINAMEFLAG.STRRET_OLESTR)
 								{
-									string itemName = Marshal.PtrToStringAuto(strret.oleStr);
+									string itemName = Marshal.PtrToStringUni(strret.oleStr);
 									Marshal.FreeCoTaskMem(strret.oleStr);
 							
 									bool isFolder = PIDLManager.GetPIDLData(pidlRel).IsFolder;
@@ -2448,13 +2451,13 @@ namespace LansaRel.ComDlg32
 						for (int i = comboBoxLookIn.SelectedIndex + 1; i < comboBoxLookIn.Items.Count; i++)
 						{
 							TreeComboBox.Item item = (TreeComboBox.Item)comboBoxLookIn.Items[i];
-							TreeComboBoxItemTag tag = (TreeComboBoxItemTag) item.Tag;
+							TreeComboBoxItemTag tag___ = (TreeComboBoxItemTag) item.Tag;
 			
 							if ((item.Indent <= 1) || (item.Indent <= selectedItem_.Indent) ||
-								FolderFlag.IsUnderWorkSpace(PIDLManager.GetPIDLData(tag.PidlRel).FolderFlag) )
+								FolderFlag.IsUnderWorkSpace(PIDLManager.GetPIDLData(tag___.PidlRel).FolderFlag) )
 								break;
 
-							tag.Free();
+							tag___.Free();
 							comboBoxLookIn.RemoveItemAt(i--);
 						}
 					}

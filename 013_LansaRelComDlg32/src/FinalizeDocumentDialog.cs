@@ -103,7 +103,7 @@ namespace LansaRel.ComDlg32 {
 				pei = new PdfExportInfo( document.Peer, document.Name + ".pdf", null, null );
 			}
 			//
-			checkBoxRemoveMinors.Enabled = HasPrivilage( ePrivilege.DeleteFiles );
+			checkBoxRemoveMinors.Enabled = HasPrivilage( ePrivilege.CollapsVersions );
 			if( !HasPrivilage( ePrivilege.ChangeExpiryDate ) ) {
 				expiryControl.Enabled = false;
 			}
@@ -213,7 +213,7 @@ namespace LansaRel.ComDlg32 {
 			this.showClosePrompt = showClosePrompt;
 			this.showExport2Pdf = showExport2Pdf;
 			Initialize();
-			if( Options.Get( eOption.ConfirmDocumentFinalization ) ) {
+			if( Options.Get( eOption.FinalizeConfirm ) ) {
 				return base.ShowDialog();
 			}
 			return DialogResult.OK;
@@ -230,7 +230,7 @@ namespace LansaRel.ComDlg32 {
 			}
 			// Saved only on Finalize, so Cancel never turns the confirmation off.
 			if( checkBoxDontShow.Checked ) {
-				Options.Set( eOption.ConfirmDocumentFinalization, false );
+				Options.Set( eOption.FinalizeConfirm, false );
 			}
 		}
 

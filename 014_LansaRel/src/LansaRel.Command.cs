@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using System.Reflection;
 using LansaRel.Core;
+using File = System.IO.File;
 
 namespace LansaRel
 {

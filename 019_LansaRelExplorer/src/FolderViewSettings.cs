@@ -440,9 +440,9 @@ namespace LansaRel.Explorer
 		/// </summary>
 		private object GetPathSetting(Type type, string fldrPath)
 		{
-			RegistryKey allKey = Registry.CurrentUser.OpenSubKey(@"Software\TORTEZA\LansaRel\ViewSettings\" + shortFolderPath);
-				
 			string key = GetPathSubKey(fldrPath, false);
+
+			RegistryKey allKey = Registry.CurrentUser.OpenSubKey(@"Software\TORTEZA\LansaRel\ViewSettings\" + shortFolderPath);
 			object val = null;
 			object defVal = null;
 
@@ -475,9 +475,9 @@ namespace LansaRel.Explorer
 		{
 			try
 			{
-				RegistryKey allKey = Registry.CurrentUser.CreateSubKey(@"Software\TORTEZA\LansaRel\ViewSettings\" + shortFolderPath);
-					
 				string key = GetPathSubKey(fldrPath, true);
+
+				RegistryKey allKey = Registry.CurrentUser.CreateSubKey(@"Software\TORTEZA\LansaRel\ViewSettings\" + shortFolderPath);
 		
 				RegistryKey curKey = allKey.CreateSubKey(key);
 

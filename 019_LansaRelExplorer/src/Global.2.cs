@@ -828,22 +828,22 @@ namespace LansaRel.Explorer
 
 				toolbarImageList.ImageSize = new Size(iconSize, iconSize);
 
-				Image icon2 = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "History.ico");
+				Icon icon2 = new Icon(LansaRel.Core.Environment.Path.Icon + "History.ico");
 				toolbarImageList.Images.Add(icon2);
-				Image icon3 = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "Search.ico");
+				Icon icon3 = new Icon(LansaRel.Core.Environment.Path.Icon + "Search.ico");
 				toolbarImageList.Images.Add(icon3);
-				Image icon4 = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "RetrievalBar.ico");
+				Icon icon4 = new Icon(LansaRel.Core.Environment.Path.Icon + "RetrievalBar.ico");
 				toolbarImageList.Images.Add(icon4);
 
-				Image icon5 = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "NewFolder.ico");
+				Icon icon5 = new Icon(LansaRel.Core.Environment.Path.Icon + "NewFolder.ico");
 				toolbarImageList.Images.Add(icon5);
-				Image icon6 = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "Add.ico");
+				Icon icon6 = new Icon(LansaRel.Core.Environment.Path.Icon + "Add.ico");
 				toolbarImageList.Images.Add(icon6);
-				Image icon7 = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "GhostFolder.ico");
+				Icon icon7 = new Icon(LansaRel.Core.Environment.Path.Icon + "GhostFolder.ico");
 				toolbarImageList.Images.Add(icon7);
-				Image icon8 = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "Files.ico");
+				Icon icon8 = new Icon(LansaRel.Core.Environment.Path.Icon + "Files.ico");
 				toolbarImageList.Images.Add(icon8);
-				Image icon9 = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "ViewBy.ico");
+				Icon icon9 = new Icon(LansaRel.Core.Environment.Path.Icon + "ViewBy.ico");
 				toolbarImageList.Images.Add(icon9);
 
 				return toolbarImageList;

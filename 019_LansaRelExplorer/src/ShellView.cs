@@ -592,7 +592,7 @@ namespace LansaRel.Explorer
 			}
 
 			char[] buttons = new char[nStringLen];
-			IntPtr pButtons = Marshal.AllocCoTaskMem(nStringLen * Marshal.SystemDefaultCharSize);
+			IntPtr pButtons = Marshal.AllocCoTaskMem(nStringLen * sizeof(char));
 
 			int n = 0;
 			for (int i = 0; i < btns.Length; i++)

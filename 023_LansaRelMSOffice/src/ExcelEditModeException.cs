@@ -1,7 +1,6 @@
 namespace LansaRel.MSOffice 
 {
 	using System;
-	using OfficeRC = LansaRel.MSOffice.RC.Office;
 
 	/// <summary>
 	/// Reported when a command cannot run because Excel is editing a cell; the message always comes

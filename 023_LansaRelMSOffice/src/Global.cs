@@ -11,7 +11,6 @@ namespace LansaRel.MSOffice
 	using LansaRel.Win32;
 	using System.Runtime.InteropServices;
 	using Win32Shell = LansaRel.Win32.Shell;
-	using Measurement = LansaRel.Core.Environment.Measurement;
 	using Path = LansaRel.Core.Environment.Path;
 
 	public class Global 

@@ -8,7 +8,7 @@ namespace LansaRel.MSOffice
     using System.Collections;
 	using System.Reflection;
 
-	using LansaRel.Command;
+	using Office = Microsoft.Office.Core;
 	
 	
 	
@@ -413,6 +413,31 @@ namespace LansaRel.MSOffice
         }
 
 
+        /// <summary>
+        /// Pictures and objects go onto the active sheet; Excel has no text insert, so a plain
+        /// file is embedded as an object too.
+        /// </summary>
+        void IOfficeSupport.InsertFile(string filepath, InsertFileType filetype)
+        {
+            try
+            {
+                Excel._Worksheet sheet = (Excel._Worksheet)((Excel._Application)applicationObject).ActiveSheet;
+                if (filetype == InsertFileType.Picture)
+                    ((Excel.Pictures)sheet.Pictures(Type.Missing)).Insert(filepath, Type.Missing);
+                else
+                    ((Excel.OLEObjects)sheet.OLEObjects(Type.Missing)).Add(Type.Missing, filepath, false, false,
+                        Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+            }
+            catch(Exception ex)
+            {
+                if (ex.Message.StartsWith("Exception from HRESULT: 0x800A03EC"))
+                    MessageBox.Show(OfficeRC.Messages.InsertFailEditMode, LansaRel.Explorer.RC.MainLayout.LansaRel,
+                        MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                else
+                    MessageBox.Show(ex.Message, ((Excel._Application)applicationObject).Name, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
+        }
+
         bool InSave = false;
         void IOfficeSupport.SaveDocumentInLocation(string filepath)
         {
@@ -503,6 +528,29 @@ namespace LansaRel.MSOffice
         #endregion
 
         #region Events
+
+		/// <summary>
+		/// Under the Enforce policy the built-in Open, Save and Save As buttons are also routed to
+		/// the LansaRel menu (EnforceBtnsClick).
+		/// </summary>
+		void IOfficeSupport.InitializeEvents()
+		{
+			((Excel._Application)applicationObject).WorkbookOpen += new Excel.AppEvents_WorkbookOpenEventHandler(WorkbookOpen);
+			((Excel._Application)applicationObject).WorkbookBeforeSave += new Excel.AppEvents_WorkbookBeforeSaveEventHandler(WorkbookBeforeSave);
+			((Excel._Application)applicationObject).WindowActivate += new Excel.AppEvents_WindowActivateEventHandler(WindowActivate);
+			((Excel._Application)applicationObject).WindowDeactivate += new Excel.AppEvents_WindowDeactivateEventHandler(WindowDeactivate);
+
+			if (Global.Enforced)
+			{
+				Office._CommandBars bars = (Office._CommandBars)((Excel._Application)applicationObject).CommandBars;
+				openBtn = (Office.CommandBarButton)bars.FindControl(Type.Missing, OpenControlId, Type.Missing, Type.Missing);
+				saveBtn = (Office.CommandBarButton)bars.FindControl(Type.Missing, SaveControlId, Type.Missing, Type.Missing);
+				saveasBtn = (Office.CommandBarButton)bars.FindControl(Type.Missing, SaveAsControlId, Type.Missing, Type.Missing);
+				openBtn.Click += new Office._CommandBarButtonEvents_ClickEventHandler(EnforceBtnsClick);
+				saveBtn.Click += new Office._CommandBarButtonEvents_ClickEventHandler(EnforceBtnsClick);
+				saveasBtn.Click += new Office._CommandBarButtonEvents_ClickEventHandler(EnforceBtnsClick);
+			}
+		}
 
 		private void WindowActivate(Excel.Workbook wbook, Excel.Window win)
 		{

@@ -6,7 +6,7 @@ using System.IO;
 using Microsoft.Win32;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Office = Microsoft.Office.Core;
-using LansaRel.COMDlgInterop;
+using LansaRel.ComDlg32;
 
 using LansaRel;
 
@@ -644,6 +644,14 @@ namespace LansaRel.MSOffice
 		#endregion
 
 		#region "* Document Event Handlers"
+		void IOfficeSupport.InitializeEvents()
+		{
+			applicationObject.PresentationOpen += new PowerPoint.EApplication_PresentationOpenEventHandler(PresentationOpen);
+			applicationObject.PresentationBeforeSave += new PowerPoint.EApplication_PresentationBeforeSaveEventHandler(PresentationBeforeSave);
+			applicationObject.WindowActivate += new PowerPoint.EApplication_WindowActivateEventHandler(WindowActivate);
+			applicationObject.WindowDeactivate += new PowerPoint.EApplication_WindowDeactivateEventHandler(WindowDeactivate);
+		}
+
 		private void WindowActivate(PowerPoint.Presentation pres,PowerPoint.DocumentWindow win)
 		{
 			if(m!=null)

@@ -7,9 +7,10 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using PowerPoint=Microsoft.Office.Interop.PowerPoint;
 using LansaRel.Core;
-using LansaRel.Command;
+using LansaRel.ComDlg32;
 using LansaRel.Win32;
 using Microsoft.Win32;
+using File = System.IO.File;
 
 namespace LansaRel.MSOffice
 {
@@ -507,6 +508,14 @@ namespace LansaRel.MSOffice
 			{
 				return 1;
 			}
+		}
+
+		void IOfficeSupport.InitializeEvents()
+		{
+			applicationObject.PresentationOpen += new PowerPoint.EApplication_PresentationOpenEventHandler(PresentationOpen);
+			applicationObject.PresentationBeforeSave += new PowerPoint.EApplication_PresentationBeforeSaveEventHandler(PresentationBeforeSave);
+			applicationObject.WindowActivate += new PowerPoint.EApplication_WindowActivateEventHandler(WindowActivate);
+			applicationObject.WindowDeactivate += new PowerPoint.EApplication_WindowDeactivateEventHandler(WindowDeactivate);
 		}
 
 		private void WindowActivate(PowerPoint.Presentation pres, PowerPoint.DocumentWindow win)

@@ -532,6 +532,14 @@ namespace LansaRel.MSOffice
 		#endregion
 		
 		#region Event handling
+		void IOfficeSupport.InitializeEvents()
+		{
+			((global::MSProject._MSProject)this.applicationObject).WindowActivate += new global::MSProject._EProjectApp2_WindowActivateEventHandler(WindowActivate);
+			((global::MSProject._MSProject)this.applicationObject).WindowDeactivate += new global::MSProject._EProjectApp2_WindowDeactivateEventHandler(WindowDeactivate);
+			((global::MSProject._MSProject)this.applicationObject).ProjectOpen += new global::MSProject._EProjectApp2_ProjectOpenEventHandler(ProjectOpen);
+			((global::MSProject._MSProject)this.applicationObject).ProjectBeforeSave += new global::MSProject._EProjectApp2_ProjectBeforeSaveEventHandler(ProjectBeforeSave);
+		}
+
 		private void WindowActivate(global::MSProject.Window win)
 		{
 			if(OnRefreshMenuItems != null) OnRefreshMenuItems(WindowActivation.Active);

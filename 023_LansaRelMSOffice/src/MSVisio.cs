@@ -551,6 +551,13 @@ namespace LansaRel.MSOffice
 		{
 		}
 
+		void IOfficeSupport.InitializeEvents()
+		{
+			this.applicationObject.WindowActivated += new EApplication_WindowActivatedEventHandler(WindowActivated);
+			this.applicationObject.BeforeDocumentClose += new EApplication_BeforeDocumentCloseEventHandler(BeforeDocumentClose);
+			this.applicationObject.DocumentOpened += new EApplication_DocumentOpenedEventHandler(DocumentOpened);
+		}
+
 		private void WindowActivated(Window Window)	
 		{
 			if (this.OnRefreshMenuItems != null)

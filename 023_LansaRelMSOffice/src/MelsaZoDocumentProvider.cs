@@ -4,7 +4,6 @@ namespace LansaRel.MSOffice
 	using System.IO;
 	using LansaRel.Core;
 	using LansaRel.Explorer;
-	using OfficeRC = LansaRel.MSOffice.RC.Office;
 
 	/// <summary>
 	/// Resolves which stored document and peer an open file belongs to, first from the explorer's
@@ -71,7 +70,7 @@ namespace LansaRel.MSOffice
 					throw new Exception(OfficeRC.Messages.DocumentIsReadOnly);
 				}
 
-				openAct = Peers.LocalPeer.Activities.Get(eAction.Checkout, openActDocId);
+				openAct = Peers.LocalPeer.Activities.Get(eAction.CheckOut, openActDocId);
 			}
 
 			this.docId = openAct.DocID;

@@ -9,8 +9,7 @@ using System.Runtime.InteropServices;
 
 using LansaRel;
 using LansaRel.Explorer;
-using LansaRel.Office;
-using LansaRel.Office.MSOffice;
+using Office = LansaRel.MSOffice;
 
 namespace LansaRel.MSOffice
 {
@@ -393,7 +392,7 @@ namespace LansaRel.MSOffice
 						{
 							//doc,rtf,mht, dot
 							SaveTypesList.Add(new SaveTypeInfo(fileFormatId, oFileDialog.Filters.Item(i+1).Description + "|" + 
-								oFileDialog.Filters.Item(i+1).Extensions.Replace(",",";"),GetFormatId(oFileDialog.Filters.Item(i+1).Extensions.Replace(",",";"))));
+								oFileDialog.Filters.Item(i+1).Extensions.Replace(",",";")));
 						}
 
 					}
@@ -966,6 +965,19 @@ namespace LansaRel.MSOffice
 			{
 				applicationObject.NormalTemplate.Save();
 			}
+		}
+
+		/// <summary>
+		/// Word's application events reach the handlers below; DocumentBeforeSave comes through the
+		/// connection point advised in the constructor.
+		/// </summary>
+		void Office.IOfficeSupport.InitializeEvents()
+		{
+			applicationObject.DocumentOpen += new ApplicationEvents4_DocumentOpenEventHandler(DocumentOpen);
+			applicationObject.NewDocument += new ApplicationEvents4_NewDocumentEventHandler(NewDocument);
+			applicationObject.DocumentBeforeClose += new ApplicationEvents4_DocumentBeforeCloseEventHandler(DocumentBeforeClose);
+			applicationObject.WindowActivate += new ApplicationEvents4_WindowActivateEventHandler(WindowActivate);
+			applicationObject.WindowDeactivate += new ApplicationEvents4_WindowDeactivateEventHandler(WindowDeactivate);
 		}
 
 		private void WindowActivate(Document Doc, Window win)

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Reflection;
 using Extensibility;
 using System.Runtime.InteropServices.ComTypes;
-using Office;
+using Microsoft.Office.Core; using Office = Microsoft.Office.Core;
 using Word;
 
 namespace LansaRel.MSOffice
@@ -741,6 +741,14 @@ namespace LansaRel.MSOffice
 		#region Word Application events
 
 		private event RefreshMenuItemsHandler OnRefreshMenuItems;
+
+		void IOfficeSupport.InitializeEvents()
+		{
+			applicationObject.DocumentOpen += new ApplicationEvents4_DocumentOpenEventHandler(DocumentOpen);
+			applicationObject.DocumentBeforeClose += new ApplicationEvents4_DocumentBeforeCloseEventHandler(DocumentBeforeClose);
+			applicationObject.WindowActivate += new ApplicationEvents4_WindowActivateEventHandler(WindowActivate);
+			applicationObject.WindowDeactivate += new ApplicationEvents4_WindowDeactivateEventHandler(WindowDeactivate);
+		}
 
 		private void WindowActivate(Document Doc, Window win)
 		{

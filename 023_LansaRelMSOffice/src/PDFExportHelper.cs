@@ -8,6 +8,8 @@ namespace LansaRel.MSOffice
 	using LansaRel.Explorer;
 	using System.Threading;
 	using System.Windows.Forms;
+	using File = System.IO.File;
+	using Environment = System.Environment;
 
 
 	/// <summary>

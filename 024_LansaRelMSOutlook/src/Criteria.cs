@@ -164,7 +164,7 @@ namespace LansaRel.MSOutlook
 							}
 						}
 					}
-					if(Value == Environment.MachineName)
+					if(Value == System.Environment.MachineName)
 					{
 						s = RC.MainLayout.DocumentSpace;
 					}

@@ -8,6 +8,7 @@ namespace LansaRel.MSOutlook
 
 	using Microsoft.Win32;
 	using Microsoft.Office.Interop.Outlook;
+	using Outlook = Microsoft.Office.Interop.Outlook;
 	using Redemption;
 	using LansaRel;	
 	using LansaRel.Explorer;

@@ -7,6 +7,7 @@ using stdole;
 
 using LansaRel.Core;
 using LansaRel.API;
+using Log = LansaRel.Core.Log;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Collections;
@@ -99,7 +100,7 @@ namespace LansaRel.MSOutlook
 			activity.ActorName=requestor.Name;
 			activity.ActTime=DateTime.Now;
 			activity.Comment=result;
-			activity.DeAction= eAction.None;
+			activity.DeAction= eAction.ENull;
 			activity.DeActTime=DateTime.Now;
 			activity.DIDTemp= doc.ID;
 			activity.ID=0;

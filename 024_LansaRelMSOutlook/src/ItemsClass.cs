@@ -3,14 +3,15 @@ using System.Collections;
 using System.IO;
 using System.Threading;
 using Microsoft.Win32;
-using RC = LansaRel.MSOutlook.Properties;
+using Outlook = Microsoft.Office.Interop.Outlook;
+using RC = LansaRel.MSOutlook.RC;
 
 namespace LansaRel.MSOutlook {
   /// <summary>
   /// Watches one folder's Items collection and queues the entry IDs of new items for a background
   /// upload thread.
   /// </summary>
-  internal class ItemsClass {
+  internal partial class ItemsClass {
     // Itemes interface
     private object Items;
     // For Filter

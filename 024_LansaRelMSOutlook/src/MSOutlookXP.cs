@@ -3,6 +3,7 @@ using System.IO;
 using System.Drawing;
 using Microsoft.Win32;
 using Microsoft.Office.Core;
+using Office = Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
 using System.Windows.Forms;
 using System.Diagnostics;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using RC = LansaRel.MSOutlook.Properties;
+using RC = LansaRel.MSOutlook.RC;
 
 namespace LansaRel.MSOutlook {
 	/// <summary>

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using LansaRel.Core;
 using LansaRel.Controls;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace LansaRel.MSOutlook
 {
@@ -71,7 +72,7 @@ namespace LansaRel.MSOutlook
 			this.tabPageCLassification = new System.Windows.Forms.TabPage();
 			this.foldersTreeView = new System.Windows.Forms.TreeView();
 			this.imageList = new System.Windows.Forms.ImageList(this.components);
-			this.folderoption = new LansaRel.Controls.CriteriaControlEx();
+			this.folderoption = new CriteriaControlEx();
 			this.ClassificationBody = new System.Windows.Forms.Label();
 			this.pictureBox1 = new System.Windows.Forms.PictureBox();
 			this.tabControl.SuspendLayout();

@@ -6,9 +6,11 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.IO;
+using System.Windows.Forms;
 using LansaRel.Core;
 using LansaRel.Core.Tests;
 using LansaRel.Explorer;
+using LansaRel.Stubs.Explorer;
 using LansaRel.Win32.Shell;
 using Xunit;
 
@@ -36,6 +38,57 @@ namespace LansaRel.Explorer.Tests
 			return names;
 		}
 
+		// The host window's toolbar buttons after the view merged its own, by label.
+		static Dictionary<string, ToolStripItem> Toolbar(Form form)
+		{
+			Dictionary<string, ToolStripItem> buttons = new Dictionary<string, ToolStripItem>();
+			foreach (Control control in form.Controls)
+				if (control is ToolStrip && !(control is StatusStrip))
+					foreach (ToolStripItem item in ((ToolStrip)control).Items)
+						buttons[item.Text] = item;
+			return buttons;
+		}
+
+		[Fact]
+		public void TheWindowOpensWithTheViewAndItsToolbar()
+		{
+			using (BrowserForm form = new BrowserForm("/e,::" + ShellFolder.guid))
+			{
+				form.Show();
+				Dictionary<string, ToolStripItem> buttons = Toolbar(form);
+				Assert.True(buttons.ContainsKey(RC.ContextMenu.Views.Replace("&", "")));
+				// The root adds no documents.
+				Assert.False(buttons[RC.ContextMenu.AddDocuments.Replace("&", "")].Enabled);
+			}
+		}
+
+		[Fact]
+		public void BrowsingToTheDocumentSpaceLetsDocumentsBeAdded()
+		{
+			using (BrowserForm form = new BrowserForm("/e,::" + ShellFolder.guid + "\\" + RC.MainLayout.DocumentSpace))
+			{
+				form.Show();
+				Assert.StartsWith(RC.MainLayout.DocumentSpace, form.Text);
+				Assert.True(Toolbar(form)[RC.ContextMenu.AddDocuments.Replace("&", "")].Enabled);
+			}
+		}
+
+		[Fact]
+		public void TheDocumentSpaceShowsItsPropertyPages()
+		{
+			IntPtr pidl = ShellFolder.GetPidlFromFolderInfo(FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace));
+			List<string> pages = new List<string>();
+			using (PropertiesForm form = new PropertiesForm(new ShellFolder(), FoldersInfo.Root, new IntPtr[] { PIDLManager.GetLastItem(pidl) }))
+				foreach (TabPage page in ((TabControl)form.Controls.Find("tabControlProperties", true)[0]).TabPages)
+					pages.Add(page.Name);
+			PIDLManager.Delete(pidl);
+
+			Assert.Contains("tabPageFileStorage", pages);
+			Assert.Contains("tabPageHints", pages);
+			// With no licence the edition offers no security and audit pages.
+			Assert.DoesNotContain("tabPageSecurity", pages);
+		}
+
 		[Fact]
 		public void TheRootListsTheDocumentSpace()
 		{
@@ -56,6 +109,32 @@ namespace LansaRel.Explorer.Tests
 			IntPtr pidl = ShellFolder.GetPidlFromFolderInfo(spaceInfo);
 			ShellFolder space = new ShellFolder(pidl, PIDLManager.GetLastItem(pidl));
 			Assert.Contains(Path.GetFileName(file), Names(space, SHCONTF.FOLDERS | SHCONTF.NONFOLDERS));
+			PIDLManager.Delete(pidl);
+		}
+
+		[Fact]
+		public void ADocumentsContextMenuOffersFinalizeAndShred()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "menu" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
+			System.IO.File.WriteAllText(file, "menu");
+			core.Peer.Documents.Add(file);
+			FolderInfo spaceInfo = FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace);
+			spaceInfo.SetViewBy(-1, -1);
+			IntPtr pidl = ShellFolder.GetPidlFromFolderInfo(spaceInfo);
+			ShellFolder space = new ShellFolder(pidl, PIDLManager.GetLastItem(pidl));
+			IEnumIDList items;
+			space.EnumObjects(IntPtr.Zero, (uint)SHCONTF.NONFOLDERS, out items);
+			IntPtr[] item = new IntPtr[1];
+			int fetched;
+			while (items.Next(1, item, out fetched) == 0 && PIDLManager.GetPIDLData(item[0]).Name != Path.GetFileName(file)) { }
+
+			System.Windows.Forms.ContextMenu popup = new System.Windows.Forms.ContextMenu();
+			new ContextMenu(space, item, 1).QueryContextMenu(popup, 0, 0, 0x7FFF, 0x10000000u);
+			List<string> commands = new List<string>();
+			foreach (System.Windows.Forms.MenuItem command in popup.MenuItems)
+				commands.Add(command.Text);
+			Assert.Contains(RC.ContextMenu.Finalize, commands);
+			Assert.Contains(RC.ContextMenu.Shred, commands);
 			PIDLManager.Delete(pidl);
 		}
 

@@ -65,6 +65,10 @@ namespace LansaRel.Explorer.Tests
 			Directory.CreateDirectory(drivers);
 			foreach (string driver in new[] { "NTFSDriver.dll", "OSDriver.dll" })
 				System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, driver), drivers + driver, true);
+			// The toolbar's button icons (019's Ico folder of the install tree).
+			Directory.CreateDirectory(root + "Ico/");
+			foreach (string icon in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ico")))
+				System.IO.File.Copy(icon, root + "Ico/" + Path.GetFileName(icon), true);
 
 			Host(StoragePort, "FileStorage", new LansaRel.FileStorage.FileStorage());
 			Host(EventPort, "LansaRelEvents", new LansaRel.Events.EventObject());

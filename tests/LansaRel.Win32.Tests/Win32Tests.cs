@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using LansaRel.Win32.Kernel;
 using LansaRel.Win32.Security;
 using LansaRel.Win32.Shell;
+using LansaRel.Win32.User;
 using Xunit;
 
 namespace LansaRel.Win32.Tests
@@ -62,6 +63,39 @@ namespace LansaRel.Win32.Tests
 		{
 			Win32Exception e = Assert.Throws<Win32Exception>(() => new Sid("no-such-user-here"));
 			Assert.Equal(1332, e.NativeErrorCode);
+		}
+
+		// The file dialog's view button (013 CreateButtonPopupMenu) lets a shell context menu fill
+		// a popup menu and reads each item back: first the text length, then the text.
+		[Fact]
+		public void PopupMenuGivesBackTheItemsInserted()
+		{
+			IntPtr menu = User.API.CreatePopupMenu();
+			MENUITEMINFO mii = new MENUITEMINFO();
+			mii.cbSize = (uint)Marshal.SizeOf(mii);
+			mii.fMask = (uint)(MenuMask.MIIM_STATE | MenuMask.MIIM_ID | MenuMask.MIIM_STRING | MenuMask.MIIM_FTYPE);
+			mii.fState = (uint)MenuState.MFS_CHECKED;
+			mii.wID = 7;
+			mii.dwTypeData = "Détails";
+			Assert.True(User.API.InsertMenuItem(menu, -1, true, ref mii));
+			mii.fType = (uint)MenuType.MFT_SEPARATOR;
+			mii.dwTypeData = null;
+			Assert.True(User.API.InsertMenuItem(menu, 0, true, ref mii));
+			Assert.Equal(2, User.API.GetMenuItemCount(menu));
+
+			MENUITEMINFO read = new MENUITEMINFO();
+			read.cbSize = mii.cbSize;
+			read.fMask = mii.fMask;
+			Assert.True(User.API.GetMenuItemInfo(menu, 1, true, ref read));
+			read.dwTypeData = new string(' ', (int)++read.cch + 1);
+			Assert.True(User.API.GetMenuItemInfo(menu, 1, true, ref read));
+			Assert.Equal("Détails", read.dwTypeData);
+			Assert.Equal((uint)MenuType.MFT_STRING, read.fType);
+			Assert.Equal((uint)MenuState.MFS_CHECKED, read.fState);
+			Assert.Equal(7u, User.API.GetMenuItemID(menu, 1));
+			Assert.False(User.API.GetMenuItemInfo(menu, 2, true, ref read));
+			Assert.True(User.API.DestroyMenu(menu));
+			Assert.Equal(-1, User.API.GetMenuItemCount(menu));
 		}
 	}
 }
