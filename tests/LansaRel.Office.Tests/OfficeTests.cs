@@ -1,0 +1,228 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Serialization.Formatters;
+using System.Threading;
+using Extensibility;
+using LansaRel.Core;
+using LansaRel.Core.Tests;
+using LansaRel.Explorer;
+using LansaRel.MSOffice;
+using Microsoft.Office.Core;
+using Microsoft.Win32;
+using Xunit;
+using WordApp = Microsoft.Office.Interop.Word;
+
+namespace LansaRel.Office.Tests
+{
+	[CollectionDefinition("Core")]
+	public class CoreCollection : ICollectionFixture<CoreFixture> { }
+
+	/// <summary>
+	/// The host's part: the notification service the explorer subscribes to (as fshost hosts it),
+	/// a host application handed to the add-in as Office does, and clicks on the add-in's menu.
+	/// </summary>
+	static class Host
+	{
+		static bool started;
+
+		public static void Start()
+		{
+			if (!started)
+			{
+				started = true;
+				Hashtable props = new Hashtable();
+				props["name"] = "Events";
+				props["port"] = CoreFixture.EventPort;
+				BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
+				provider.TypeFilterLevel = TypeFilterLevel.Full;
+				ChannelServices.RegisterChannel(new TcpChannel(props, new BinaryClientFormatterSinkProvider(), provider), false);
+				RemotingServices.Marshal(new LansaRel.Events.EventObject(), "LansaRelEvents");
+			}
+			EPeers.InitLocalPeer();
+		}
+
+		public static WordApp.Application Word()
+		{
+			WordApp.Application app = new WordApp.Application();
+			Array custom = null;
+			new Connect().OnConnection(app, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
+			return app;
+		}
+
+		public static CommandBarButton Item(_CommandBars bars, string tag)
+		{
+			return (CommandBarButton)bars.FindControl(Type.Missing, Type.Missing, tag, Type.Missing);
+		}
+
+		public static void Click(_CommandBars bars, string tag)
+		{
+			Item(bars, tag).Execute();
+		}
+
+		/// <summary>Runs the host's message loop until the condition holds or 10 s have passed.</summary>
+		public static bool Until(Func<bool> done)
+		{
+			for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(50))
+				System.Windows.Forms.Application.DoEvents();
+			return done();
+		}
+
+		/// <summary>
+		/// The user's part in a dialog the add-in shows: once a form of type T is open, the action
+		/// runs on it (on the form's thread).
+		/// </summary>
+		public static void When<T>(Action<T> action) where T : System.Windows.Forms.Form
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+					if (form is T && form.Visible)
+					{
+						timer.Stop();
+						form.Invoke(action, form);
+						return;
+					}
+			};
+			timer.Start();
+		}
+
+		public static void Press(System.Windows.Forms.Form form, string name)
+		{
+			((System.Windows.Forms.Button)form.Controls.Find(name, true)[0]).PerformClick();
+		}
+
+		/// <summary>A stored document that an earlier session opened, first in the add-in's recent files.</summary>
+		public static Document Recent(CoreFixture core, string name, string text)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "office-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			System.IO.File.WriteAllText(Path.Combine(dir, name), text);
+			Document doc = core.Peer.Documents.Add(Path.Combine(dir, name));
+			RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\TORTEZA\LansaRel\Office\Recent");
+			foreach (string value in key.GetValueNames())
+				key.DeleteValue(value);
+			key.SetValue("0", doc.ID + "|" + EPeers.GetPeer(0).DisplayName + "|" + RC.MainLayout.DocumentSpace + "|" + name);
+			key.Close();
+			return doc;
+		}
+
+		public static string Text(Document doc)
+		{
+			string copy = Path.GetTempFileName();
+			System.IO.File.Delete(copy);
+			doc.GetVersion(null).File.CopyTo(copy);
+			return System.IO.File.ReadAllText(copy);
+		}
+	}
+
+	[Collection("Core")]
+	public class OfficeTests
+	{
+		readonly CoreFixture core;
+
+		public OfficeTests(CoreFixture core)
+		{
+			this.core = core;
+			Host.Start();
+		}
+
+		[Fact]
+		public void TheMenuListsTheRecentStoredFiles()
+		{
+			Host.Recent(core, "recent.txt", "recent");
+			WordApp.Application word = Host.Word();
+			CommandBarPopup menu = (CommandBarPopup)word.CommandBars.FindControl(Type.Missing, Type.Missing, "MenuFS", Type.Missing);
+			Assert.Equal("LansaRelMenu", menu.CommandBar.Name);
+			Assert.Equal(OfficeRC.ContextMenu.Open, ((CommandBarButton)menu.Controls[1]).Caption);
+			Assert.Equal("&1 recent.txt", Host.Item(word.CommandBars, "FSRecent0").Caption);
+			Assert.False(Host.Item(word.CommandBars, "FSRecent1").Visible);
+		}
+
+		[Fact]
+		public void ARecentFileOpensFromTheStore()
+		{
+			Document doc = Host.Recent(core, "opened.txt", "from the store");
+			WordApp.Application word = Host.Word();
+			Assert.False(Host.Item(word.CommandBars, "CloseFS").Enabled);
+
+			Host.Click(word.CommandBars, "FSRecent0");
+
+			Assert.Equal("from the store", word.ActiveDocument.Text);
+			Assert.Equal(doc.ID, LansaRel.MSOffice.Global.GetLansaRelOdi(word.ActiveDocument.FullName).Doc.ID);
+			Assert.True(Host.Item(word.CommandBars, "CloseFS").Enabled);
+		}
+
+		[Fact]
+		public void CloseReturnsTheChangedDocumentAsANewVersion()
+		{
+			Document doc = Host.Recent(core, "returned.txt", "one");
+			WordApp.Application word = Host.Word();
+			Host.Click(word.CommandBars, "FSRecent0");
+			word.ActiveDocument.Content.Text = "one and two";
+
+			Host.Click(word.CommandBars, "CloseFS");
+
+			Assert.Equal(0, word.Documents.Count);
+			Assert.Equal(2, doc.EnumVersions(eVersions.All).GetArrayList().Count);
+			Assert.Equal("one and two", Host.Text(core.Peer.Documents.Get(doc.ID)));
+		}
+
+		[Fact]
+		public void SaveAsOfAStoredVersionSavesItBack()
+		{
+			Document doc = Host.Recent(core, "intercepted.txt", "first");
+			WordApp.Application word = Host.Word();
+			Host.Click(word.CommandBars, "FSRecent0");
+			WordApp.Document opened = word.ActiveDocument;
+			opened.Content.Text = "second";
+
+			// The user's Save As: Word asks the add-in (DocumentBeforeSave), which cancels it and
+			// saves the document back into the store a moment later.
+			object name = Path.Combine(Path.GetTempPath(), "elsewhere.txt"), missing = Type.Missing;
+			opened.SaveAs(ref name, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+
+			Assert.Equal(doc.GetLocalPath(LansaRel.MSOffice.Global.GetLansaRelOdi(opened.FullName).OpenAct.ID), opened.FullName);
+			Assert.True(Host.Until(() => core.Peer.Documents.Get(doc.ID).VersionCount == 2));
+			Assert.Equal("second", Host.Text(core.Peer.Documents.Get(doc.ID)));
+		}
+
+		[Fact]
+		public void FieldsOfAStoredWordDocumentAreRefreshedFromItsMetadata()
+		{
+			Document doc = Host.Recent(core, "fields.txt", "Name: {lansarel:File:Name:0 }");
+			WordApp.Application word = Host.Word();
+			Host.Click(word.CommandBars, "FSRecent0");
+			WordApp.Document opened = word.ActiveDocument;
+
+			Assert.True(Host.Until(() => opened.Variables.Item("lansarel:File:Name:0").Value == "fields.txt"));
+		}
+
+		[Fact]
+		public void FinalizeReturnsAndFinalizesTheStoredDocument()
+		{
+			Document doc = Host.Recent(core, "final.txt", "draft");
+			WordApp.Application word = Host.Word();
+			Host.Click(word.CommandBars, "FSRecent0");
+			word.ActiveDocument.Content.Text = "final text";
+
+			Host.When<LansaRel.ComDlg32.FinalizeDocumentDialog>(dialog => Host.Press(dialog, "buttonFinalize"));
+			Host.Click(word.CommandBars, "FinalizeFS");
+
+			Assert.Equal(0, word.Documents.Count);
+			Assert.Equal(eDocumentStatus.Finalized, core.Peer.Documents.Get(doc.ID).Status);
+			Assert.Equal("final text", Host.Text(core.Peer.Documents.Get(doc.ID)));
+		}
+
+		[Fact]
+		public void AnUnknownHostIsRefused()
+		{
+			Array custom = null;
+			Assert.Throws<NotSupportedException>(() => new Connect().OnConnection(new object(), ext_ConnectMode.ext_cm_AfterStartup, null, ref custom));
+		}
+	}
+}
