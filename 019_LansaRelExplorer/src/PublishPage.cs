@@ -126,7 +126,7 @@ namespace LansaRel.Explorer
 		{
 			gviewUserAccesses.Rows.Clear();
 			if (SelectedPublishListIndex != -1) {
-				Image userImage = Image.FromFile(Core.Environment.Path.Icon + "User.ico");
+				Image userImage = new Icon(Core.Environment.Path.Icon + "User.ico").ToBitmap();
 				Image check = Image.FromStream(Assembly.GetExecutingAssembly().GetManifestResourceStream("LansaRel.Explorer.Res.Check.gif"));
 				Image uncheck = Image.FromStream(Assembly.GetExecutingAssembly().GetManifestResourceStream("LansaRel.Explorer.Res.UnCheck.gif"));
 

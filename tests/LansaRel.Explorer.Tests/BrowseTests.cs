@@ -6,6 +6,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using LansaRel.Core;
 using LansaRel.Core.Tests;
@@ -136,6 +137,25 @@ namespace LansaRel.Explorer.Tests
 			Assert.Contains(RC.ContextMenu.Finalize, commands);
 			Assert.Contains(RC.ContextMenu.Shred, commands);
 			PIDLManager.Delete(pidl);
+		}
+
+		[Fact]
+		public void ASearchByNameFindsTheDocument()
+		{
+			string name = "search" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt";
+			string file = Path.Combine(Path.GetTempPath(), name);
+			System.IO.File.WriteAllText(file, "search");
+			core.Peer.Documents.Add(file);
+			SearchData search = new SearchData();
+			search.Reset();
+			search.Name = name;
+			search.MainFolderFlag = FolderFlag.DocumentSpace;
+
+			LansaRel.Rdf.RDF rdf = null;
+			FoldersInfo.GetFolder(FoldersInfo.GetSpecialFolder(search.MainFolderFlag, null), search.RDQL, "", ref rdf);
+			Assert.NotNull(rdf);
+			int nameIndex = rdf.GetPredicateIdx("http://www.lansarel.com/schemas/File#Name");
+			Assert.Contains(rdf.DataTable.Rows.Cast<System.Data.DataRow>(), row => row[nameIndex].ToString() == name);
 		}
 
 		[Fact]

@@ -62,7 +62,7 @@ namespace LansaRel.Explorer.PublishWizard {
             // One icon at index 0, used for every recipient row.
             this.listViewUsers.SmallImageList = new ImageList ();
             this.listViewUsers.SmallImageList.ColorDepth = ColorDepth.Depth32Bit;
-            this.listViewUsers.SmallImageList.Images.Add (Image.FromFile (Core.Environment.Path.Icon + "User.ico"));
+            this.listViewUsers.SmallImageList.Images.Add (new Icon(Core.Environment.Path.Icon + "User.ico").ToBitmap());
         }
 
         /// <summary>

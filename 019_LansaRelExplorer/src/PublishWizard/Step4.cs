@@ -199,7 +199,7 @@ namespace LansaRel.Explorer.PublishWizard
 		/// recipients.
 		/// </summary>
 		private void Step4_ShowStep(object sender, ShowStepEventArgs e) {gviewPassword.Rows.Clear();
-			Image img = Image.FromFile(LansaRel.Core.Environment.Path.Icon + "User.ico");foreach (ExternalUser user in PublishList.ExternalUsers) {string passType, pass;passType = (user.Password == null || user.Password.Length == 0) ? 
+			Image img = new Icon(LansaRel.Core.Environment.Path.Icon + "User.ico").ToBitmap();foreach (ExternalUser user in PublishList.ExternalUsers) {string passType, pass;passType = (user.Password == null || user.Password.Length == 0) ? 
 				RC.PublishWizard.AutoGenereted :
 				(user.Password == "\r") ? 
 				RC.PublishWizard.LastGenereted :

@@ -345,7 +345,7 @@ namespace LansaRel.Explorer.PublishWizard {
 				foreach (ExternalUser user in PublishList.ExternalUsers) {
 					// The row Tag holds the user ID; the selection and edit handlers look the
 					// access up by it.
-					int idx = gviewUserAccesses.Rows.Add(Image.FromFile(LansaRel.Core.Environment.Path.Icon + "User.ico"), user.Email, true, false, false, "for your information");
+					int idx = gviewUserAccesses.Rows.Add(new Icon(LansaRel.Core.Environment.Path.Icon + "User.ico").ToBitmap(), user.Email, true, false, false, "for your information");
 					gviewUserAccesses.Rows[idx].Tag = user.ID;
 				}
 			} else {
@@ -359,7 +359,7 @@ namespace LansaRel.Explorer.PublishWizard {
 						doc.ExternalUserAccesses.Everyone.Comment = null;
 				}
 
-				gviewUserAccesses.Rows.Add(Image.FromFile(LansaRel.Core.Environment.Path.Icon + "User.ico"), RC.PublishWizard.Everyone, true, false, false, "for your information");
+				gviewUserAccesses.Rows.Add(new Icon(LansaRel.Core.Environment.Path.Icon + "User.ico").ToBitmap(), RC.PublishWizard.Everyone, true, false, false, "for your information");
 			}
 
 			// With a single row the View box is locked, so View can't be cleared for the only
