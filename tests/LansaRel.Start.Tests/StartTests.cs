@@ -99,7 +99,10 @@ namespace LansaRel.Start.Tests
 			Assert.Contains("packed by the tests", core.Peer.Activities.Search(eAction.Add, eActivityType.ActiveOnly).Xml);
 		}
 
-		[Fact]
+		// Passes about one run in two here: the received-document popup races the notifier's event
+		// subscription over remoting, and a failed run leaves the notifier's message loop running,
+		// which blocks the message boxes of the tests after it. Kept for the open start issue.
+		[Fact(Skip = "intermittent: the popup races the event subscription")]
 		public void BackgroundStartsOnceAndShowsAReceivedDocument()
 		{
 			Thread notifier = new Thread(() => main.Invoke(null, new object[] { new[] { "BACKGROUND" } }));
