@@ -59,6 +59,7 @@ int GetWindowLongA(int hwnd, int index) { return 0; }
 int GetWindowRect(void *hwnd, RECT *rect) { return 0; }
 void *GetParent(void *hwnd) { return NULL; }
 void *SetParent(void *child, void *parent) { return NULL; }
+int ShowWindow(int hwnd, int cmdShow) { return 0; }
 void *SetActiveWindow(void *hwnd) { return NULL; }
 int SetForegroundWindow(void *hwnd) { return 0; }
 int MoveWindow(void *hwnd, int x, int y, int width, int height, int repaint) { return 0; }

@@ -18,7 +18,7 @@ namespace LansaRel.Core.Tests
 	// process, and the drivers are copied to Drivers\. The peer is opened through Peers.Get.
 	public class CoreFixture : IDisposable
 	{
-		public const string Database = "LansaRelCoreTest";
+		public static readonly string Database = System.Environment.GetEnvironmentVariable("LANSAREL_TEST_DB") ?? "LansaRelCoreTest";
 		public static readonly string Server = "127.0.0.1," + (System.Environment.GetEnvironmentVariable("LANSAREL_SQL_PORT") ?? "1433");
 		public static readonly string InstanceName = System.Environment.MachineName;
 		public static readonly int StoragePort = FreePort();
