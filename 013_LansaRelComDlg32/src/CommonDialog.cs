@@ -762,7 +762,7 @@ namespace LansaRel.ComDlg32
 			{
 				// Runs on a timer thread. Invoke moves the work to the UI thread, and errors such
 				// as a closed form are ignored.
-				Invoke( new MethodInvoker(DisplayAnimate) );
+				backWindowControl.Invoke( new MethodInvoker(DisplayAnimate) );
 			}
 			catch{}
 		}
@@ -1075,15 +1075,16 @@ namespace LansaRel.ComDlg32
 				lvp = PIDLManager.GetFullPath(LastVisitedPidl);
 				// The file types must be loaded before the layout, since the selected type fills
 				// curFilterExts, which name completion and item filtering read.
-				Invoke( new MethodInvoker(InitializeComboBoxFileType) );
+				// Through a child control: under Mono a Form's InvokeRequired is false on every thread.
+				backWindowControl.Invoke( new MethodInvoker(InitializeComboBoxFileType) );
 				curPidlFQ = PIDLManager.Copy(LastVisitedPidl);
-				Invoke( new MethodInvoker(UpdateClassification));
+				backWindowControl.Invoke( new MethodInvoker(UpdateClassification));
 			}
 			catch{}
 
 			curPidlFQ = System.IntPtr.Zero;
 			DelegateInitializeLayoutItems d = new DelegateInitializeLayoutItems(InitializeLayoutItems);
-			Invoke( d, new object[]{lvp} );
+			backWindowControl.Invoke( d, new object[]{lvp} );
 		}
 
 		private delegate void DelegateInitializeLayoutItems(String lvp);
@@ -1684,9 +1685,9 @@ namespace LansaRel.ComDlg32
 			{
 				// Started on a worker thread, so it re-enters itself on the UI thread through
 				// Invoke and returns.
-				if (this.InvokeRequired)
+				if (backWindowControl.InvokeRequired)
 				{
-					Invoke(new BrowseObjectDelegate(BrowseObject2));
+					backWindowControl.Invoke(new BrowseObjectDelegate(BrowseObject2));
 					return;
 				}
 
@@ -2999,6 +3000,8 @@ namespace LansaRel.ComDlg32
 			{
 				mainWindowControl.Controls.Add(view);
 			}
+			// Mono gives a form a new window handle when it is parented or unparented.
+			hwndFileView = view.Handle;
 			if(!FullNavigation && !FullClassification)
 			{
 				mainWindowControl.Controls.Add(arrowButtonRight);

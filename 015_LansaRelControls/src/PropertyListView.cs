@@ -1163,6 +1163,8 @@ namespace LansaRel.Controls
 			Items.Insert(pos, lvItem);
 			// RowWidth and RowHeight read row 0, so they can only be measured after the insert
 			// above has added a row.
+			// Mono lays out no row between BeginUpdate and EndUpdate, so it is measured with one.
+			if (RowHeight == 0) { EndUpdate(); BeginUpdate(); }
 			ctrl.Size = new Size(RowWidth, RowHeight);
 			int top = GetItemRect(Items.Count - 1).Top;
 

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using LansaRel.ComDlg32;
 using LansaRel.Controls;
+using LansaRel.Core;
 using LansaRel.Core.Tests;
 using LansaRel.Explorer;
 using Microsoft.Win32;
@@ -14,6 +15,7 @@ using LansaRel.Start.Tests;
 using Xunit;
 using Timer = System.Windows.Forms.Timer;
 using File = System.IO.File;
+using RDF = LansaRel.Rdf.RDF;
 
 namespace LansaRel.ComDlg32.Tests
 {
@@ -26,9 +28,14 @@ namespace LansaRel.ComDlg32.Tests
 	[Collection("Core")]
 	public class DialogTests
 	{
+		readonly CoreFixture core;
+
 		public DialogTests(CoreFixture core)
 		{
+			this.core = core;
 			Helpers.StartEvents();
+			// The dialogs start at the root (no last visited folder) and at their own size.
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\TORTEZA\LansaRel\ComDlg32", false);
 			RegisterFolderIcons();
 			// The install tree's icons (Ico\) beside the fixture's Bin\.
 			Directory.CreateDirectory(core.Root + "Ico");
@@ -57,7 +64,7 @@ namespace LansaRel.ComDlg32.Tests
 		/// Shows the dialog on a thread of its own; after two seconds the action runs on the
 		/// dialog's thread and the dialog's result is returned.
 		/// </summary>
-		static DialogResult Show(Form dialog, Action<Form> action)
+		static DialogResult Show(Form dialog, Action<Form> action, Func<DialogResult> show = null)
 		{
 			DialogResult result = DialogResult.None;
 			Thread thread = new Thread(() =>
@@ -65,7 +72,7 @@ namespace LansaRel.ComDlg32.Tests
 				Timer timer = new Timer { Interval = 2000 };
 				timer.Tick += delegate { timer.Stop(); action(dialog); };
 				timer.Start();
-				result = dialog.ShowDialog();
+				result = show == null ? dialog.ShowDialog() : show();
 			});
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
@@ -76,6 +83,21 @@ namespace LansaRel.ComDlg32.Tests
 		static object Field(Form dialog, string name)
 		{
 			return typeof(LansaRel.ComDlg32.CommonDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+		}
+
+		/// <summary>The user picks the folder in the "Look in" tree.</summary>
+		static void LookIn(Form dialog, string folder)
+		{
+			TreeComboBox combo = (TreeComboBox)Field(dialog, "comboBoxLookIn");
+			combo.SelectedIndex = combo.Items.Cast<TreeComboBox.Item>().ToList().FindIndex(item => item.Text == folder);
+			typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(combo, new object[] { EventArgs.Empty });
+		}
+
+		/// <summary>The row of that name in the file list of the explorer's view in the dialog.</summary>
+		static ListViewItem Row(Form dialog, string name)
+		{
+			ListView files = ((ViewWindow)Control.FromHandle((IntPtr)Field(dialog, "hwndFileView"))).FilelistView;
+			return files.Items.Cast<ListViewItem>().First(item => item.Text == name);
 		}
 
 		[Fact]
@@ -92,6 +114,80 @@ namespace LansaRel.ComDlg32.Tests
 			Assert.Equal(DialogResult.Cancel, result);
 			Assert.Contains(LansaRel.Explorer.RC.MainLayout.LansaRel + "|", places);
 			Assert.Contains(LansaRel.Explorer.RC.MainLayout.Workspace + "|", places);
+		}
+
+		[Fact]
+		public void TheOpenDialogReturnsTheDocumentChosenInTheSpace()
+		{
+			Document doc = core.Peer.Documents.Add(Helpers.NewFile("pick"));
+			OpenDocumentDialog dialog = new OpenDocumentDialog();
+			DialogResult result = Show(dialog, d =>
+			{
+				ListViewItem folder = Row(d, LansaRel.Explorer.RC.MainLayout.DocumentSpace);
+				folder.Selected = true;
+				typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(folder.ListView, new object[] { EventArgs.Empty });
+				Row(d, doc.Name).Selected = true;
+				((Button)Field(d, "buttonOpen")).PerformClick();
+			});
+			Assert.Equal(DialogResult.OK, result);
+			Assert.Equal(doc.Name, dialog.DocumentName);
+			Assert.Equal(doc.ID, PIDLManager.GetPIDLData(dialog.SelItemPidls[0]).DocId);
+			Assert.Equal(LansaRel.Explorer.RC.MainLayout.DocumentSpace, PIDLManager.GetFullPath(dialog.FullPidl));
+		}
+
+		[Fact]
+		public void TheSaveDialogReturnsTheNameAndTheClassificationChosen()
+		{
+			string suffix = Guid.NewGuid().ToString("N").Substring(0, 6);
+			Schema schema = core.Peer.Schemas.Add(eSchemaType.Application, "Project" + suffix, "", "http://example.org/schemas/Project" + suffix + "#", -1, -1);
+			string client = schema.AddProp(new Schema.PropSpec { Label = "Client", Type = eSchemaPropSpecType.Text });
+			core.Peer.Schemas.Update(schema);
+			EPeers.InitLocalPeer();
+
+			SaveDocumentDialog dialog = new SaveDocumentDialog { DocumentName = "offer.txt" };
+			DialogResult result = Show(dialog, d =>
+			{
+				LookIn(d, LansaRel.Explorer.RC.MainLayout.DocumentSpace);
+				PropertyListView list = (PropertyListView)((Control)Field(d, "classificationControl")).Controls[0];
+				int row = list.GetItem(schema.ID + ":" + client).Index;
+				list.SetItemValue(row, "Acme");
+				list.SetItemChanged(row, true);
+				((Button)Field(d, "buttonOpen")).PerformClick();
+			});
+			Assert.Equal(DialogResult.OK, result);
+			Assert.Equal("offer.txt", dialog.DocumentName);
+			Assert.Equal(LansaRel.Explorer.RC.MainLayout.DocumentSpace, PIDLManager.GetFullPath(dialog.FullPidl));
+			Assert.Equal("Acme", ((RDF)dialog.Classification).GetObject(0, schema.Urn + client));
+		}
+
+		[Fact]
+		public void TheFinalizeDialogGivesTheCommentTheDocumentIsFinalizedWith()
+		{
+			Document doc = core.Peer.Documents.Add(Helpers.NewFile("final"));
+			FinalizeDocumentDialog dialog = new FinalizeDocumentDialog();
+			DialogResult result = Show(dialog, d =>
+			{
+				d.Controls.Find("textBoxComment", true)[0].Text = "approved";
+				((Button)d.Controls.Find("buttonFinalize", true)[0]).PerformClick();
+			}, () => dialog.ShowDialog(doc, false, true, true));
+			Assert.Equal(DialogResult.OK, result);
+			doc.Finalize(dialog.ExpiryDate, dialog.DeleteMinors, dialog.Comment);
+			Assert.Equal(eDocumentStatus.Finalized, core.Peer.Documents.Get(doc.ID).Status);
+			Assert.Equal("approved", core.Peer.Documents.Get(doc.ID).GetVersion(null).Comment);
+		}
+
+		[Fact]
+		public void TheReportDialogClosesOnceTheStepsAreDone()
+		{
+			FinalizeReportDialog report = new FinalizeReportDialog(null, false);
+			Assert.True(Helpers.WaitFor(() => report.Visible));
+			Button close = (Button)report.Controls.Find("CloseBtn", true)[0];
+			report.Inc(FinalizeReportDialog.Status.Success);
+			Assert.False(close.Enabled);
+			report.Inc(FinalizeReportDialog.Status.Success);
+			Assert.True(close.Enabled);
+			report.Invoke(new Action(close.PerformClick));
+			Assert.True(Helpers.WaitFor(() => !report.Visible));
 		}
 	}
 }
