@@ -1,15 +1,18 @@
 using System;
 using System.IO;
 using LansaRel.API;
-using LansaRel.Outlook.Tests;
+using LansaRel.Core.Tests;
 using Xunit;
 
 namespace LansaRel.API.Tests
 {
-	[Collection("Space")]
+	[CollectionDefinition("Core")]
+	public class CoreCollection : ICollectionFixture<CoreFixture> { }
+
+	[Collection("Core")]
 	public class ApiTests
 	{
-		public ApiTests(SpaceFixture fx) { }
+		public ApiTests(CoreFixture fx) { }
 
 		[Fact]
 		public void LocalPeerAddsGetsAndSearchesADocument()
