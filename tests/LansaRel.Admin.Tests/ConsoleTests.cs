@@ -298,5 +298,49 @@ namespace LansaRel.Admin.Tests
 			}
 			Assert.Equal(other.TrimEnd('/'), new LansaRel.Core.Configuration(AdminFixture.InstanceName).FileStoragePath.Replace('\\', '/').TrimEnd('/'));
 		}
+
+		[Fact]
+		public void AddsEditsAndRemovesAPickupFolder()
+		{
+			string folder = fx.Root + "Pickup-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+			Directory.CreateDirectory(folder);
+			ConsoleWindow console = OpenConfiguration();
+			int row = RowOf(console, console.Rows.First(r => r[0].Contains("Pickup"))[0]);
+			// Add: the folder is picked in the folder browser.
+			console.SelectRows(row);
+			PickupJob(console, prop => Dialogs.Click(prop, "buttonAddFolder"), d => d.Then("DialogForm", browser =>
+			{
+				FolderBrowserDialog owner = Dialogs.Field<FolderBrowserDialog>(browser, "owner");
+				owner.SelectedPath = folder;
+				Dialogs.Click(owner, "okButton");
+			}));
+			Assert.Contains(new LansaRel.Core.Configuration(AdminFixture.InstanceName).PickupFolders.Cast<System.Collections.DictionaryEntry>(), f => (string)f.Key == folder);
+			Assert.True(LansaRel.Util.PickupFolder.IsPickupFolder(folder));
+			// Edit: remove the source after pickup.
+			console.SelectRows(row);
+			PickupJob(console, prop => Dialogs.Field<CheckBox>(prop, "checkBoxRemoveSource").Checked = true, d => d);
+			Assert.True(new LansaRel.Util.PickupFolder(AdminFixture.InstanceName, folder).RemoveSource);
+			// Remove.
+			console.SelectRows(row);
+			PickupJob(console, prop => Dialogs.Click(prop, "buttonRemoveFolder"), d => d.ThenMessage(DialogResult.Yes));
+			Assert.DoesNotContain(new LansaRel.Core.Configuration(AdminFixture.InstanceName).PickupFolders.Cast<System.Collections.DictionaryEntry>(), f => (string)f.Key == folder);
+			Assert.False(LansaRel.Util.PickupFolder.IsPickupFolder(folder));
+			Directory.Delete(folder);
+		}
+
+		// Opens the pickup folder properties, does the change (the windows it opens get inner's
+		// answers), and closes with OK, not restarting the pickup service.
+		static void PickupJob(ConsoleWindow console, Action<Form> change, Func<Dialogs, Dialogs> inner)
+		{
+			using (Dialogs dialogs = inner(new Dialogs().Then("PickupFolderProp", prop =>
+			{
+				change(prop);
+				Dialogs.Click(prop, "buttonOK");
+			})).ThenMessage(DialogResult.No))		// restart the pickup service now?
+			{
+				console.RunMenu("P&roperties");
+				Assert.True(dialogs.Pending == 0, string.Join("; ", dialogs.Seen));
+			}
+		}
 	}
 }

@@ -43,7 +43,8 @@ namespace LansaRel.Setup.Tests
 			throw new MissingFieldException(o.GetType().Name, name);
 		}
 
-		// Message boxes shown while the timer runs: their texts; the answer (or OK) is pressed.
+		// Message boxes (and the custom actions' "assembly in use" box) shown while the timer runs:
+		// their texts; the answer (or OK) is pressed, or the box is closed.
 		public static readonly List<string> Boxes = new List<string>();
 
 		public static Timer AnswerBoxes(DialogResult answer = DialogResult.Yes)
@@ -51,11 +52,11 @@ namespace LansaRel.Setup.Tests
 			Timer timer = new Timer { Interval = 100 };
 			timer.Tick += delegate
 			{
-				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" || f.GetType().Name == "AssemblyInUse").ToArray())
 				{
 					Boxes.Add(string.Join("|", box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
 						.Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));
-					Button button = box.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == answer || b.DialogResult == DialogResult.OK);
+					Button button = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text == answer.ToString() || b.DialogResult == DialogResult.OK);
 					if (button != null)
 						button.PerformClick();
 					else

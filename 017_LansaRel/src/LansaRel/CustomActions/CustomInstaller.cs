@@ -731,7 +731,7 @@ namespace LansaRel.CustomActions
                         if (hWnd == IntPtr.Zero)
                             hWnd = FindWindow("#32770", Context.Parameters["ProductName"].ToString());
 
-                        DialogResult r = MessageBox.Show(new Win32Helper(hWnd), RC.Messages.RemoveDocuments, RC.LansaRel, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                        DialogResult r = MessageBox.Show(hWnd == IntPtr.Zero ? null : new Win32Helper(hWnd), RC.Messages.RemoveDocuments, RC.LansaRel, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         // Answering Yes keeps the documents. Only No removes the instances and
                         // their data.
                         RemoveData = (r == DialogResult.No);
