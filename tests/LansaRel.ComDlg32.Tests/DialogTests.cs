@@ -42,6 +42,8 @@ namespace LansaRel.ComDlg32.Tests
 			foreach (string icon in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Ico")))
 				File.Copy(icon, core.Root + "Ico/" + Path.GetFileName(icon), true);
 			EPeers.InitLocalPeer();
+			// The user views the Document Space by nothing: its documents are listed.
+			FoldersInfo.GetFolderInfo(LansaRel.Explorer.RC.MainLayout.DocumentSpace).SetViewBy(-1, -1);
 		}
 
 		/// <summary>
