@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,13 +10,18 @@ using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.Threading;
 using System.Windows.Forms;
+using LansaRel.Controls;
 using LansaRel.Core.Tests;
+using LansaRel.Explorer;
+using Microsoft.Win32;
+using File = System.IO.File;
 
 namespace LansaRel.Start.Tests
 {
 	static class Helpers
 	{
 		static bool eventsStarted;
+		public static LansaRel.Events.EventObject Events;
 
 		/// <summary>
 		/// The notification service the peer's EventServer connects to, as fshost hosts it (on
@@ -32,7 +38,42 @@ namespace LansaRel.Start.Tests
 			BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
 			provider.TypeFilterLevel = TypeFilterLevel.Full;
 			ChannelServices.RegisterChannel(new TcpChannel(props, new BinaryClientFormatterSinkProvider(), provider), false);
-			RemotingServices.Marshal(new LansaRel.Events.EventObject(), "LansaRelEvents");
+			RemotingServices.Marshal(Events = new LansaRel.Events.EventObject(), "LansaRelEvents");
+		}
+
+		/// <summary>
+		/// What setup puts in place for the common dialogs (013): the folder types' icons under HKCR
+		/// (.edms… -> class -> DefaultIcon, here a blank one, in the tests' own registry) and the
+		/// install tree's icons (Ico\); the dialogs start at the root and at their own size.
+		/// </summary>
+		public static void PrepareDialogs(string root)
+		{
+			string icon = Path.Combine(Path.GetTempPath(), "lansarel-folder.png");
+			using (Bitmap bmp = new Bitmap(32, 32))
+				bmp.Save(icon, System.Drawing.Imaging.ImageFormat.Png);
+			foreach (string ext in Global.FolderExt.Where(e => e != null))
+			{
+				Registry.ClassesRoot.CreateSubKey(ext).SetValue("", "LansaRel" + ext);
+				Registry.ClassesRoot.CreateSubKey("LansaRel" + ext + @"\DefaultIcon").SetValue("", icon);
+			}
+			Directory.CreateDirectory(root + "Ico");
+			foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Ico")))
+				File.Copy(file, root + "Ico/" + Path.GetFileName(file), true);
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\TORTEZA\LansaRel\ComDlg32", false);
+			EPeers.InitLocalPeer();
+		}
+
+		/// <summary>The user picks the folder in a common dialog's "Look in" tree.</summary>
+		public static void LookIn(Form dialog, string folder)
+		{
+			TreeComboBox combo = (TreeComboBox)DialogField(dialog, "comboBoxLookIn");
+			combo.SelectedIndex = combo.Items.Cast<TreeComboBox.Item>().ToList().FindIndex(item => item.Text == folder);
+			typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(combo, new object[] { EventArgs.Empty });
+		}
+
+		public static object DialogField(Form dialog, string name)
+		{
+			return typeof(LansaRel.ComDlg32.CommonDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
 		}
 
 		public static string NewFile(string prefix)
@@ -73,6 +114,15 @@ namespace LansaRel.Start.Tests
 		{
 			Delegate handlers = (Delegate)source.GetType().GetField(eventField, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(source);
 			return handlers != null && handlers.GetInvocationList().Any(d => handlerType.IsInstanceOfType(d.Target));
+		}
+
+		/// <summary>
+		/// How many handlers the event (by its private field) of the object has.
+		/// </summary>
+		public static int Subscribers(object source, string eventField)
+		{
+			Delegate handlers = (Delegate)source.GetType().GetField(eventField, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(source);
+			return handlers == null ? 0 : handlers.GetInvocationList().Length;
 		}
 
 		public static bool WaitFor(Func<bool> condition)

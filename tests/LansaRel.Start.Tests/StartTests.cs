@@ -35,17 +35,35 @@ namespace LansaRel.Start.Tests
 		/// <summary>
 		/// Runs Main with the arguments on a thread of its own (Main ends with Application.Exit,
 		/// which ends every later message loop of its thread); each message box it shows is
-		/// answered and its texts kept (null when Main has not ended within a minute).
+		/// answered and its texts kept (null when Main has not ended within a minute). A common
+		/// dialog it shows is handed to the action two seconds after it opens (it fills itself).
 		/// </summary>
 		static string Run(DialogResult answer, params string[] args)
 		{
+			return Run(answer, null, args);
+		}
+
+		static string Run(DialogResult answer, Action<Form> dialog, params string[] args)
+		{
+			return Run(answer, dialog, () => main.Invoke(null, new object[] { args }));
+		}
+
+		static string Run(DialogResult answer, Action<Form> dialog, Action job)
+		{
 			string boxes = "";
+			int shown = 0;
 			Thread thread = new Thread(() =>
 			{
 				Timer timer = new Timer { Interval = 100 };
-				timer.Tick += delegate { boxes += Helpers.AnswerBoxes(answer); };
+				timer.Tick += delegate
+				{
+					boxes += Helpers.AnswerBoxes(answer);
+					Form open = Application.OpenForms.OfType<LansaRel.ComDlg32.CommonDialog>().FirstOrDefault();
+					if (open != null && ++shown == 20)
+						dialog(open);
+				};
 				timer.Start();
-				main.Invoke(null, new object[] { args });
+				job();
 				timer.Stop();
 			});
 			thread.SetApartmentState(ApartmentState.STA);
@@ -60,6 +78,53 @@ namespace LansaRel.Start.Tests
 		public void AMissingSecondArgumentShowsTheErrorBox(string option)
 		{
 			Assert.Contains(new IndexOutOfRangeException().Message, Run(DialogResult.OK, option));
+		}
+
+		[Fact]
+		public void AddStoresTheFilesInTheSpaceChosenInTheSaveDialog()
+		{
+			Helpers.PrepareDialogs(core.Root);
+			string first = Helpers.NewFile("add"), second = Helpers.NewFile("add");
+
+			// With no licence installed, the command's expiry check shows its box, then stores.
+			Assert.Equal("The licence has expired.\n", Run(DialogResult.OK, d =>
+			{
+				Helpers.LookIn(d, LansaRel.Explorer.RC.MainLayout.DocumentSpace);
+				((Button)Helpers.DialogField(d, "buttonOpen")).PerformClick();
+			}, "ADD", first + "|" + second));
+			foreach (string file in new[] { first, second })
+				Assert.Single(core.Peer.Documents.Search("Select ?A1 From * Where (?X, <File:Name>, ?A1) And ?A1 Like N'" + Path.GetFileName(file)
+					+ "' Using File for <http://www.lansarel.com/schemas/File#>", null).Subjects);
+		}
+
+		[Fact]
+		public void CommandSavesThroughItsEventsAndChecksOutAndReturns()
+		{
+			Helpers.PrepareDialogs(core.Root);
+			string[] files = { Helpers.NewFile("save"), Helpers.NewFile("save") };
+			Command command = new Command { Count = 2 };
+			command.OnBeforeSave += (sender, index, name, filterIndex) => files[index];
+			List<int> ids = new List<int>();
+			command.OnAfterSave += (sender, e) => ids.AddRange(e.DocIds);
+			string saved = null;
+
+			Run(DialogResult.OK, d =>
+			{
+				Helpers.LookIn(d, LansaRel.Explorer.RC.MainLayout.DocumentSpace);
+				((Button)Helpers.DialogField(d, "buttonOpen")).PerformClick();
+			}, () => saved = command.Save());
+			Assert.Equal(string.Join(";", ids), saved);
+			Assert.Equal(Path.GetFileName(files[1]), core.Peer.Documents.Get(ids[1]).Name);
+
+			// Return takes the working copy from the workspace (<id>\0\<name>); unchanged, the
+			// checkout just ends.
+			Command.CheckOutDocument(ids[0]);
+			Assert.Equal(eDocumentStatus.CheckedOut, core.Peer.Documents.Get(ids[0]).Status);
+			string copy = core.Peer.Documents.Get(ids[0]).GetLocalPath(0);
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(files[0], copy);
+			Command.ReturnDocument(ids[0]);
+			Assert.Equal(eDocumentStatus.CheckedIn, core.Peer.Documents.Get(ids[0]).Status);
 		}
 
 		[Fact]
@@ -99,18 +164,36 @@ namespace LansaRel.Start.Tests
 			Assert.Contains("packed by the tests", core.Peer.Activities.Search(eAction.Add, eActivityType.ActiveOnly).Xml);
 		}
 
-		// Passes about one run in two here: the received-document popup races the notifier's event
-		// subscription over remoting, and a failed run leaves the notifier's message loop running,
-		// which blocks the message boxes of the tests after it. Kept for the open start issue.
-		[Fact(Skip = "intermittent: the popup races the event subscription")]
+		/// <summary>
+		/// LansaRel.exe BACKGROUND in an application domain of its own, as in its own process: with
+		/// no main form, Mono posts Application.Exit's quit to the domain's first WinForms thread,
+		/// which is the notifier's there (in the tests' domain it is another thread).
+		/// </summary>
+		public class Notifier : MarshalByRefObject
+		{
+			Thread thread;
+			public void Start()
+			{
+				thread = new Thread(() => main.Invoke(null, new object[] { new[] { "BACKGROUND" } }));
+				thread.SetApartmentState(ApartmentState.STA);
+				thread.Start();
+			}
+			public bool Shows(string form) { return Helpers.WaitFor(() => Helpers.OpenForm(form) != null); }
+			public bool Join(int milliseconds) { return thread.Join(milliseconds); }
+		}
+
+		[Fact]
 		public void BackgroundStartsOnceAndShowsAReceivedDocument()
 		{
-			Thread notifier = new Thread(() => main.Invoke(null, new object[] { new[] { "BACKGROUND" } }));
-			notifier.SetApartmentState(ApartmentState.STA);
+			AppDomain domain = AppDomain.CreateDomain("notifier", null, AppDomain.CurrentDomain.SetupInformation);
+			Notifier notifier = (Notifier)domain.CreateInstanceAndUnwrap(typeof(Notifier).Assembly.FullName, typeof(Notifier).FullName);
+			// Its peer's EventServer subscribes at the notification service (the tests' own peer
+			// may have subscribed already).
+			int subscribers = Helpers.Subscribers(Helpers.Events, "CollaborationReceivedHandler");
 			notifier.Start();
-			Peer peer = Peers.LocalPeer;
-			Assert.True(Helpers.WaitFor(() => Helpers.Subscribed(peer.EventServer, "CollaborationReceivedEvent", typeof(NotifierManagerForm))));
+			Assert.True(Helpers.WaitFor(() => Helpers.Subscribers(Helpers.Events, "CollaborationReceivedHandler") > subscribers));
 
+			Peer peer = Peers.LocalPeer;
 			Activity activity = new Activity(peer);
 			activity.Action = eAction.Receive;
 			activity.PeerName = activity.ReciverPeerName = activity.SourcePeerName = peer.Name;
@@ -119,12 +202,12 @@ namespace LansaRel.Start.Tests
 			activity.DocName = "received.txt";
 			activity.IsActive = true;
 			peer.Activities.CollaborationAdd(activity);
-			Assert.True(Helpers.WaitFor(() => Helpers.OpenForm("NotifierForm") != null));
+			Assert.True(notifier.Shows("NotifierForm"));
 
-			// A second start finds the notifier's mutex taken and exits (under Mono its
-			// Application.Exit also closes the first one's forms: one process here).
+			// A second start finds the notifier's mutex taken and exits without a box. (Mono's named
+			// mutexes are per process: a second LansaRel.exe process does not see it.)
 			Assert.Equal("", Run(DialogResult.OK, "background"));
-			Assert.True(notifier.IsAlive);
+			Assert.False(notifier.Join(0));
 
 			// The Alerts page stops the notifier through its named event.
 			IntPtr stop = Win32.Kernel.API.CreateEvent(IntPtr.Zero, false, true, "EVENTSTOPNOTIFIER");
