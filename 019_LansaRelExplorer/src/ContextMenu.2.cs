@@ -828,6 +828,17 @@ namespace LansaRel.Explorer
 					case MenuItemID.Remove2:
 						DoDelete(eDelete.Shred);
 						break;
+
+					// The shredder's commands: with no selection DoDelete takes the shredder
+					// folder itself; emptying it removes its documents as Remove there does.
+					case MenuItemID.Restore:
+					case MenuItemID.RestoreShredder:
+						DoDelete(eDelete.UnShred);
+						break;
+
+					case MenuItemID.EmptyShredder:
+						DoDelete(eDelete.Shred);
+						break;
 						
 					case MenuItemID.AddNewSpace:
 						DoAddNewSpace(ici.parameters);

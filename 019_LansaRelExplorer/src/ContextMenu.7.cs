@@ -70,8 +70,8 @@ namespace LansaRel.Explorer
 
 		/// <summary>
 		/// Fills a send-to submenu with the actors of its kind the first time it opens, as
-		/// Global.InitMenuPopUp does for native menus; the placeholder item stays when there are
-		/// none.
+		/// Global.InitMenuPopUp does for native menus (the placeholder item stays when there are
+		/// none), and the New submenu with what can be made here.
 		/// </summary>
 		private void OnPopup(object sender, EventArgs e)
 		{
@@ -93,6 +93,11 @@ namespace LansaRel.Explorer
 				case MenuItemID.SendToMSNUser:
 					actorMap = Global.MSNUserMap; actorType = eActorType.MSN; baseId = MenuItemID.FirstSendToMSNUser;
 					break;
+				case MenuItemID.New:
+					// The New submenu gets its folder and file kinds when it opens.
+					parent.MenuItems.Clear();
+					BuildMenu(parent, GetMenuItemOfNew());
+					return;
 				default:
 					return;
 			}
@@ -153,7 +158,12 @@ namespace LansaRel.Explorer
 				{
 					EPeer ep = EPeers.GetPeer(pd.PeerIdx);
 					Document doc = ep.Peer.Documents.Get(pd.DocId);
-					doc.CollaborationSendToActor(actorID.Length == 0 ? ep.Peer.Actor.ID : actorID, actorID, comment, readOnly);
+					// Mail recipients and messenger contacts are reached through their own kind of
+					// actor (mail, messenger); users and peers through collaboration.
+					if (iCmd >= MenuItemID.FirstSendToMailRecipient)
+						ep.Peer.Documents.SendToActor(actorID, new ArrayList { doc }, comment, !readOnly, false);
+					else
+						doc.CollaborationSendToActor(actorID.Length == 0 ? ep.Peer.Actor.ID : actorID, actorID, comment, readOnly);
 					prgs.Inc();
 					uRet++;
 				}

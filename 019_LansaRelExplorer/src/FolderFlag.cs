@@ -33,7 +33,7 @@ namespace LansaRel.Explorer
 		public const int Desktop			= Root;
 		public const int WorkSpace			= Workspace;
 		public const int WorkspaceTop		= Workspace;
-		public const int HISROOT			= Workspace;
+		public const int HISROOT			= Shredder;
 		public const int Space				= DocumentSpace;
 		public const int DocSpace			= DocumentSpace;
 		public const int DOCSPACE			= DocumentSpace;
@@ -54,7 +54,7 @@ namespace LansaRel.Explorer
 		public const int DocumentShredder	= Shredder;
 		public const int InTray				= Intray;
 		public const int InBox				= Intray;
-		public const int INBOXROOT			= Intray;
+		public const int INBOXROOT			= Workspace;
 		public const int ReceivedTop		= Intray;
 		public const int WSRECEIVERDOCS		= Intray;
 		public const int RECEIVEDROOT		= IntrayFull;

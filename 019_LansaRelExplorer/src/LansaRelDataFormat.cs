@@ -235,13 +235,13 @@ namespace LansaRel.Explorer
 				String[] array = shellIDList.Split( new char[] { '\n'});
 
 				this.pidls = new nint[array.Length - 1];
-				// Pidls are read back as 32-bit numbers, so the values only stay valid in this
+				// Pidls are read back as pointer-sized numbers, so the values only stay valid in this
 				// process while the retained copies are still alive.
-				this.pidlFQ = ( nint)( Convert.ToInt32( array[0]));
+				this.pidlFQ = ( nint)( Convert.ToInt64( array[0]));
 
 				for( int i = 1; i < array.Length; i++)
 				{
-					this.pidls[ i - 1] = ( nint)( Convert.ToInt32( array[ i]));
+					this.pidls[ i - 1] = ( nint)( Convert.ToInt64( array[ i]));
 				}
 			}
 		}

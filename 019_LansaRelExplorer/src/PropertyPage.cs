@@ -122,9 +122,9 @@ namespace LansaRel.Explorer
 				case Win32.User.WM.WM_NOTIFY:
 				try
 				{
-					// Reads the notification code at byte offset 8, the position after hwndFrom
-					// and idFrom when each is 4 bytes.
-					int notify = Marshal.ReadInt32(lParam, 8);
+					// Reads the notification code after NMHDR's hwndFrom and idFrom, each
+					// pointer-sized.
+					int notify = Marshal.ReadInt32(lParam, 2 * IntPtr.Size);
 					if (notify == Win32.ComCtl.PSN.PSN_APPLY && control != null)
 					{
 						// The control must expose a public OnApply returning bool. A missing
@@ -158,8 +158,8 @@ namespace LansaRel.Explorer
 						System.Type controlType = Assm.GetType("LansaRel.Explorer." + this.controlName);
 						control = Activator.CreateInstance(controlType);
 						hWnd = ((UserControl)control).Handle;
-						// Places the managed control's window inside the native page.
-						Win32.User.API.SetParent(hWnd, hwndDlg);				
+						// Places the control inside the page (a Windows Forms window of the host).
+						Control.FromHandle(hwndDlg).Controls.Add((UserControl)control);
 					}
 					catch
 					{	

@@ -312,6 +312,7 @@ namespace LansaRel.Explorer
 			{
 				try
 				{
+					fInfo.IsUpdate = false;
 					FoldersInfo.GetFolder(fInfo, FolderInfoFlag.Folders);
 				}
 				catch

@@ -479,6 +479,13 @@ namespace LansaRel.Explorer
 		private void OnSelectedIndexChanged(object sender, EventArgs e)
 		{
 			UpdateStatusBar();
+			// A common dialog hosting the view is told that the selection changed (CDBOSC_SELCHANGE).
+			if (iFSCommDlgBrowser != null)
+			{
+				IntPtr view = Marshal.GetComInterfaceForObject(svView, typeof(IShellView));
+				((ICommDlgBrowser)iFSCommDlgBrowser).OnStateChange(ref view, 2);
+				Marshal.Release(view);
+			}
 
 			PIDLDATA data = FilelistView.SelectedItems.Count == 1 && (IntPtr)FilelistView.SelectedItems[0].Tag != IntPtr.Zero ?
 				PIDLManager.GetPIDLData((IntPtr)FilelistView.SelectedItems[0].Tag) : null;
@@ -685,7 +692,12 @@ namespace LansaRel.Explorer
 			if (data.IsFolder)
 			{
 				if (iFSCommDlgBrowser != null)
-					((IShellBrowser)iFSCommDlgBrowser).BrowseObject(pidl, SBSP_SAMEBROWSER | SBSP_RELATIVE);
+				{
+					// A common dialog opens a folder as its default command, as it does a file.
+					IntPtr view = Marshal.GetComInterfaceForObject(svView, typeof(IShellView));
+					((ICommDlgBrowser)iFSCommDlgBrowser).OnDefaultCommand(ref view);
+					Marshal.Release(view);
+				}
 				else if (svView != null && svView.shellBrowser != IntPtr.Zero)
 					API.BrowseObject(svView.shellBrowser, pidl, SBSP_SAMEBROWSER | SBSP_RELATIVE);
 			}

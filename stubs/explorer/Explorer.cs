@@ -4,7 +4,10 @@
 // the shell does, and is the view's IShellBrowser: it gives the view its window, takes the
 // toolbar buttons and status texts the view sends, and browses to the folders the view asks for.
 // The folder tree on the left lists the folders of the namespace. Native shell menus are not
-// merged (the view's own context menus are Windows Forms menus).
+// merged (the view's own context menus are Windows Forms menus). The shell's own "properties"
+// verb on the namespace (ShellExecuteEx, which the Win32 stand-in hands to this process's shell
+// host) opens the property sheet of the namespace's registered sheet handler (PSHandler): its
+// pages are the sheet pages the handler creates, shown as tabs; OK and Apply send PSN_APPLY.
 using System;
 using System.Collections;
 using System.Drawing;
@@ -12,6 +15,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using LansaRel.Explorer;
+using LansaRel.Win32.ComCtl;
 using LansaRel.Win32.Shell;
 using LansaRel.Win32.User;
 using LansaRel.Win32.Winbase;
@@ -75,6 +79,11 @@ namespace LansaRel.Stubs.Explorer
 		private Control viewWindow;
 		private IntPtr browserPtr;
 
+		/// <summary>
+		/// The folder shown (the one whose view the window holds).
+		/// </summary>
+		public ShellFolder Folder { get { return folder; } }
+
 		public BrowserForm(string commandLine)
 		{
 			Text = "LansaRel";
@@ -107,6 +116,8 @@ namespace LansaRel.Stubs.Explorer
 			Controls.Add(status);
 
 			browserPtr = Marshal.GetComInterfaceForObject(this, typeof(INativeShellBrowser));
+			shellHost = new ShellHostProc(RunShellVerb);
+			SetShellHost(shellHost);
 
 			TreeNode root = new TreeNode(RC.MainLayout.LansaRel);
 			root.Tag = PIDLManager.Copy(ShellFolder.RootPIDL);
@@ -117,6 +128,8 @@ namespace LansaRel.Stubs.Explorer
 			string path = PathOf(commandLine);
 			if (path.Length != 0)
 			{
+				// The local space is connected as the root's first listing connects it.
+				EPeers.InitLocalPeer();
 				IntPtr pidl = ShellFolder.GetPidlFromFolderInfo(FoldersInfo.GetFolderInfo(path));
 				if (pidl != IntPtr.Zero)
 				{
@@ -215,6 +228,34 @@ namespace LansaRel.Stubs.Explorer
 			((IShellView)view).UIActivate(1);
 			Text = PIDLManager.GetFullPath(folder.pidlFQ) + " - " + RC.MainLayout.LansaRel;
 		}
+
+		#region Shell verbs
+		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+		private delegate int ShellHostProc(IntPtr info);
+
+		[DllImport("libwin32stub.so")]
+		private static extern void SetShellHost(ShellHostProc host);
+
+		private ShellHostProc shellHost;
+
+		/// <summary>
+		/// ShellExecuteEx of the shell's own verb "properties" on the namespace ("::{CLSID}"):
+		/// the sheet opens after the call returns, as the shell's does; other verbs are not the
+		/// shell host's (0).
+		/// </summary>
+		private int RunShellVerb(IntPtr info)
+		{
+			SHELLEXECUTEINFO sei = (SHELLEXECUTEINFO)Marshal.PtrToStructure(info, typeof(SHELLEXECUTEINFO));
+			if (string.Compare(sei.lpVerb, "properties", true) != 0 || string.Compare(sei.lpFile, "::" + ShellFolder.guid, true) != 0)
+				return 0;
+			BeginInvoke(new MethodInvoker(delegate
+			{
+				using (PropertySheet sheet = new PropertySheet(RC.MainLayout.LansaRel, new PSHandler()))
+					sheet.ShowDialog(this);
+			}));
+			return 1;
+		}
+		#endregion
 
 		#region IOleWindow
 		public uint GetWindow(out IntPtr phwnd)
@@ -378,5 +419,103 @@ namespace LansaRel.Stubs.Explorer
 			return S_OK;
 		}
 		#endregion
+	}
+
+	/// <summary>
+	/// The shell's property sheet: the sheet handler adds its pages through the add-page
+	/// callback (each page handle is the page's PROPSHEETPAGE), each page is a tab whose window
+	/// the page's dialog procedure fills on WM_INITDIALOG.
+	/// </summary>
+	public class PropertySheet : Form
+	{
+		private const int PSN_APPLY = -202;
+
+		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+		private delegate int AddPageProc(IntPtr hPage, IntPtr lParam);
+
+		private ArrayList pages = new ArrayList();
+		private TabControl tabs = new TabControl();
+
+		public PropertySheet(string title, IShellPropSheetExt handler)
+		{
+			Text = title;
+			Size = new Size(420, 520);
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+			StartPosition = FormStartPosition.CenterParent;
+
+			AddPageProc addPage = delegate(IntPtr hPage, IntPtr lParam)
+			{
+				pages.Add(hPage);
+				return 1;
+			};
+			((IShellExtInit)handler).Initialize(ShellFolder.RootPIDL, IntPtr.Zero, 0);
+			handler.AddPages(Marshal.GetFunctionPointerForDelegate(addPage), IntPtr.Zero);
+			GC.KeepAlive(addPage);
+
+			tabs.Dock = DockStyle.Fill;
+			foreach (IntPtr hPage in pages)
+			{
+				PROPSHEETPAGE psp = (PROPSHEETPAGE)Marshal.PtrToStructure(hPage, typeof(PROPSHEETPAGE));
+				TabPage tab = new TabPage(psp.pszTitle);
+				tab.Tag = hPage;
+				tabs.TabPages.Add(tab);
+				if (psp.pfnCallback != null)
+					psp.pfnCallback(IntPtr.Zero, PSPCB.CREATE, hPage);
+				psp.pfnDlgProc(tab.Handle, LansaRel.Win32.User.WM.WM_INITDIALOG, IntPtr.Zero, hPage);
+			}
+
+			Button ok = new Button { Text = "OK", DialogResult = DialogResult.None };
+			Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+			Button apply = new Button { Text = "Apply" };
+			ok.Click += delegate { if (Apply()) { DialogResult = DialogResult.OK; Close(); } };
+			apply.Click += delegate { Apply(); };
+			FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
+			buttons.Controls.AddRange(new Control[] { apply, cancel, ok });
+			AcceptButton = ok;
+			CancelButton = cancel;
+			Controls.Add(tabs);
+			Controls.Add(buttons);
+		}
+
+		/// <summary>
+		/// PSN_APPLY to every page; a page that answers TRUE (its result set non-zero) keeps the
+		/// sheet open.
+		/// </summary>
+		private bool Apply()
+		{
+			IntPtr nmhdr = Marshal.AllocHGlobal(3 * IntPtr.Size);
+			try
+			{
+				foreach (TabPage tab in tabs.TabPages)
+				{
+					PROPSHEETPAGE psp = (PROPSHEETPAGE)Marshal.PtrToStructure((IntPtr)tab.Tag, typeof(PROPSHEETPAGE));
+					Marshal.WriteIntPtr(nmhdr, 0, Handle);
+					Marshal.WriteIntPtr(nmhdr, IntPtr.Size, IntPtr.Zero);
+					Marshal.WriteInt32(nmhdr, 2 * IntPtr.Size, PSN_APPLY);
+					if (psp.pfnDlgProc(tab.Handle, LansaRel.Win32.User.WM.WM_NOTIFY, IntPtr.Zero, nmhdr))
+					{
+						tabs.SelectedTab = tab;
+						return false;
+					}
+				}
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(nmhdr);
+			}
+			return true;
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			foreach (IntPtr hPage in pages)
+			{
+				PROPSHEETPAGE psp = (PROPSHEETPAGE)Marshal.PtrToStructure(hPage, typeof(PROPSHEETPAGE));
+				if (psp.pfnCallback != null)
+					psp.pfnCallback(IntPtr.Zero, PSPCB.RELEASE, hPage);
+			}
+			base.OnFormClosed(e);
+		}
 	}
 }

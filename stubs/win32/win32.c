@@ -259,11 +259,21 @@ int DllGetVersion(int *info)
     info[4] = 2;
     return 0;
 }
-/* There are no image lists (SHGetFileInfo hands out none) and no native property sheets. */
+/* There are no image lists (SHGetFileInfo hands out none) and no native property sheets: a page
+   handle is a copy of the PROPSHEETPAGE (its title copied too: the caller's marshalled string is
+   freed on return), which the shell host reads back. */
 void *ImageList_GetIcon(void *himl, int i, unsigned int flags) { return NULL; }
 int ImageList_Draw(void *himl, int i, void *hdc, int x, int y, int style) { return 0; }
 int ImageList_SetOverlayImage(void *himl, int image, int overlay) { return 0; }
-void *CreatePropertySheetPage(void *page) { return NULL; }
+void *CreatePropertySheetPage(void *page)
+{
+    int size = *(int *)page;
+    char *copy = malloc(size);
+    memcpy(copy, page, size);
+    char **title = (char **)(copy + 4 + 4 + 3 * sizeof(void *));
+    if (*title) *title = strdup(*title);
+    return copy;
+}
 
 /* comdlg32: no native common dialog can be created here (CDERR_DIALOGFAILURE). */
 static int commdlg_error;
@@ -436,8 +446,12 @@ void *ExtractIcon(void *hInst, const char *file, int index)
     return bitmap;
 }
 
-/* Nothing is started through the shell here: there are no shell verbs or file associations. */
-int ShellExecuteEx(void *info) { errno = 1155; return 0; }
+/* Nothing is started through the shell here: there are no file associations. The shell host of
+   this process (stubs/explorer), when one registered, runs the shell's own verbs on its namespace
+   (the "properties" sheet). */
+static int (*shell_host)(void *info);
+void SetShellHost(int (*host)(void *info)) { shell_host = host; }
+int ShellExecuteEx(void *info) { if (shell_host && shell_host(info)) return 1; errno = 1155; return 0; }
 int ShellExecute(void *hwnd, const char *verb, const char *file, const char *params, const char *dir, int show) { return 31; }
 /* AssocQueryString: HRESULT_FROM_WIN32(ERROR_NO_ASSOCIATION). */
 unsigned int AssocQueryString(unsigned int flags, unsigned int str, const char *assoc, const char *extra, char *out, unsigned int *cch) { return 0x80070483; }

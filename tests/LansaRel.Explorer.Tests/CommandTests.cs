@@ -1,0 +1,325 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using LansaRel.Core;
+using LansaRel.Core.Tests;
+using LansaRel.Explorer;
+using LansaRel.Stubs.Explorer;
+using LansaRel.Win32.Shell;
+using Xunit;
+
+namespace LansaRel.Explorer.Tests
+{
+	// The view's context-menu commands, clicked as a user clicks them in the folder view.
+	[Collection("Explorer")]
+	public class CommandTests
+	{
+		readonly ExplorerFixture core;
+
+		public CommandTests(ExplorerFixture core)
+		{
+			this.core = core;
+		}
+
+		// The folder at this path of the namespace (a document space and the shredder, viewed by
+		// nothing, list their documents themselves).
+		static ShellFolder Folder(string path)
+		{
+			FolderInfo info = FoldersInfo.GetFolderInfo(path);
+			if (info.Flag == FolderFlag.DocumentSpace || info.Flag == FolderFlag.Shredder)
+				info.SetViewBy(-1, -1);
+			IntPtr pidl = ShellFolder.GetPidlFromFolderInfo(info);
+			return new ShellFolder(pidl, PIDLManager.GetLastItem(pidl));
+		}
+
+		static IntPtr[] Item(ShellFolder folder, string name)
+		{
+			IEnumIDList items;
+			folder.EnumObjects(IntPtr.Zero, (uint)(SHCONTF.FOLDERS | SHCONTF.NONFOLDERS), out items);
+			IntPtr[] item = new IntPtr[1];
+			int fetched;
+			while (items != null && items.Next(1, item, out fetched) == 0 && fetched == 1)
+				if (PIDLManager.GetPIDLData(item[0]).Name == name)
+					return item;
+			return null;
+		}
+
+		static System.Windows.Forms.MenuItem Find(Menu.MenuItemCollection items, string text)
+		{
+			foreach (System.Windows.Forms.MenuItem item in items)
+			{
+				if (item.Text.Replace("&", "") == text.Replace("&", ""))
+					return item;
+				// A submenu is filled as it opens.
+				if (item.IsParent)
+					typeof(System.Windows.Forms.MenuItem).GetMethod("OnPopup", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+				System.Windows.Forms.MenuItem sub = Find(item.MenuItems, text);
+				if (sub != null)
+					return sub;
+			}
+			return null;
+		}
+
+		// Right-click on the items (or the folder's background) and click the command; the
+		// dialogs shown meanwhile are answered by act (when it returns true) or with their default
+		// button, and returned as "title: texts".
+		static List<string> Click(ShellFolder folder, IntPtr[] items, string text, Func<Form, bool> act = null)
+		{
+			System.Windows.Forms.ContextMenu popup = new System.Windows.Forms.ContextMenu();
+			new ContextMenu(folder, items, items == null ? 0 : items.Length).QueryContextMenu(popup, 0, 0, 0x7FFF, 0x10000000u);
+			System.Windows.Forms.MenuItem command = Find(popup.MenuItems, text);
+			Assert.True(command != null, text + " is not in the menu");
+			act = act ?? (f => false);
+			List<string> shown = new List<string>();
+			DateTime quiet = DateTime.MaxValue;
+			Timer timer = new Timer { Interval = 200 };
+			timer.Tick += delegate
+			{
+				foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
+					if (form.Modal)
+					{
+						quiet = DateTime.MaxValue;
+						string text = form.Text + ": " + Texts(form);
+						if (!shown.Contains(text))
+							shown.Add(text);
+						form.BeginInvoke(new MethodInvoker(delegate { if (act(form)) return; if (form.AcceptButton != null) form.AcceptButton.PerformClick(); else form.Close(); }));
+					}
+			};
+			timer.Start();
+			command.PerformClick();
+			// What the command started on other threads may still show its messages.
+			for (quiet = DateTime.Now.AddSeconds(1.5); DateTime.Now < quiet; System.Threading.Thread.Sleep(50))
+			{
+				Application.DoEvents();
+				if (quiet == DateTime.MaxValue)
+					quiet = DateTime.Now.AddSeconds(1.5);
+			}
+			timer.Stop();
+			return shown;
+		}
+
+		static string Texts(Control control)
+		{
+			string s = "";
+			System.Reflection.FieldInfo text = control.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			if (text != null)
+				s += text.GetValue(control) + "|";
+			foreach (Control c in control.Controls)
+				s += c.Text + "|" + Texts(c);
+			return s;
+		}
+
+		static BrowserForm Open(string path)
+		{
+			Folder(path);
+			BrowserForm form = new BrowserForm("/e,::" + ShellFolder.guid + "\\" + path);
+			form.Show();
+			return form;
+		}
+
+		static string Added(Peer peer, string prefix, out Document doc)
+		{
+			string file = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
+			System.IO.File.WriteAllText(file, prefix);
+			doc = peer.Documents.Add(file);
+			return Path.GetFileName(file);
+		}
+
+		[Fact]
+		public void UndoCheckoutChecksTheDocumentBackIn()
+		{
+			Document doc;
+			string name = Added(core.Peer, "undo", out doc);
+			doc.CheckOut();
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+				Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.UndoCheckout);
+			Assert.Equal(eDocumentStatus.CheckedIn, core.Peer.Documents.Get(doc.ID).Status);
+		}
+
+		[Fact]
+		public void ReturnFromTheWorkspaceAddsAVersion()
+		{
+			Document doc;
+			string name = Added(core.Peer, "return", out doc);
+			string version = doc.LastVersion;
+			int openAct = doc.Open(false, false);
+			using (BrowserForm form = Open(RC.MainLayout.Workspace))
+			{
+				IntPtr[] item = Item(form.Folder, name);
+				Assert.NotNull(item);
+				System.IO.File.AppendAllText(OpenDocInfo.GetLocalPath(core.Peer.Activities.Get(openAct)), " edited");
+				Click(form.Folder, item, RC.ContextMenu.Return);
+				Assert.Null(Item(Folder(RC.MainLayout.Workspace), name));
+			}
+			Assert.NotEqual(version, core.Peer.Documents.Get(doc.ID).LastVersion);
+		}
+
+		[Fact]
+		public void AShreddedDocumentIsRestoredFromTheShredder()
+		{
+			Document doc;
+			string name = Added(core.Peer, "restore", out doc);
+			// With no licence the view's Shred removes instead (no eFeature.Remove): the document is
+			// shredded through Core, as a licensed view's Shred does.
+			doc.Delete(eDelete.Shred);
+			Assert.Null(Item(Folder(RC.MainLayout.DocumentSpace), name));
+			using (BrowserForm form = Open(RC.MainLayout.Shredder))
+				Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Restore);
+			Assert.NotNull(Item(Folder(RC.MainLayout.DocumentSpace), name));
+		}
+
+		[Fact]
+		public void PasteIntoTheFolderCopiedFromIsRefused()
+		{
+			Document doc;
+			string name = Added(core.Peer, "paste", out doc);
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+			{
+				Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Copy);
+				Assert.Contains(Click(form.Folder, null, RC.ContextMenu.Paste), shown => shown.Contains(RC.Messages.PreventSourceSameDest));
+			}
+		}
+
+		[Fact]
+		public void TheRootPropertiesOpenTheSheetOfItsHandler()
+		{
+			using (BrowserForm form = Open(""))
+			{
+				List<string> shown = Click(form.Folder, null, RC.ContextMenu.Properties);
+				string sheet = Assert.Single(shown, text => text.Contains("|Apply|Cancel|OK|"));
+				// The pages' titles (RC's built-in texts: no language file is installed).
+				Assert.Contains("General|", sheet);
+				Assert.Contains("Options|", sheet);
+				Assert.Contains("File Types|", sheet);
+				// Unregistered, the edition has no alerts page.
+				Assert.DoesNotContain("Alerts|", sheet);
+			}
+		}
+
+		[Fact]
+		public void ADocumentPastedIntoANewFolderIsFiledThere()
+		{
+			Document doc;
+			string name = Added(core.Peer, "filed", out doc);
+			string folder = RC.ContextMenu.New.Replace("&", "") + " " + RC.ContextMenu.Folder.Replace("&", "") + "\r";
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+			{
+				Click(form.Folder, null, RC.ContextMenu.Folder);
+				Click(form.Folder, null, RC.ContextMenu.Refresh);
+				IntPtr[] created = Item(form.Folder, folder);
+				Assert.NotNull(created);
+				Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Copy);
+
+				// Opened as a double click opens it, through the browser.
+				((IShellBrowser)form).BrowseObject(created[0], 0x1000);
+				Application.DoEvents();
+				Click(form.Folder, null, RC.ContextMenu.Paste);
+				Assert.NotNull(Item(form.Folder, name));
+			}
+		}
+
+		[Fact]
+		public void ThePublishingWizardPublishesADocument()
+		{
+			Document doc;
+			string name = Added(core.Peer, "publish", out doc);
+			string bin = AppDomain.CurrentDomain.BaseDirectory;
+			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("mono", "PublishingHost.exe");
+			start.WorkingDirectory = bin;
+			start.UseShellExecute = false;
+			using (System.Diagnostics.Process host = System.Diagnostics.Process.Start(start))
+			{
+				try
+				{
+					for (int i = 0; i < 100 && !Listening(ExplorerFixture.PublishingPort); i++)
+						System.Threading.Thread.Sleep(100);
+					using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+					{
+						// Next through every step; the recipients step gets one address.
+						bool published = false;
+						List<string> shown = Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Publish, delegate(Form wizard)
+						{
+							Control[] next = wizard.Controls.Find("next", true);
+							if (next.Length == 0)
+								return false;
+							// After publishing (Step7) the wizard is left by Cancel where it stops.
+							foreach (Control step in wizard.Controls.Find("panelStep", true)[0].Controls)
+								if (step.Visible && (step.Name == "Step7" || step.GetType().Name == "Step7"))
+									published = true;
+								else if (step.Visible && published && !next[0].Enabled || step.Visible && published && step.GetType().Name == "Step1")
+								{
+									((Button)wizard.Controls.Find("cancel", true)[0]).PerformClick();
+									return true;
+								}
+							Control[] users = wizard.Controls.Find("comboUsers", true);
+							if (users.Length == 1 && users[0].Visible && ((ListView)wizard.Controls.Find("listViewUsers", true)[0]).Items.Count == 0)
+							{
+								users[0].Text = "reader@example.com";
+								((Button)wizard.Controls.Find("btnAdd", true)[0]).PerformClick();
+							}
+							if (next[0].Enabled)
+								((Button)next[0]).PerformClick();
+							return true;
+						});
+						// The list is stored before the recipients are mailed; the mail fails, as
+						// the site's settings read back empty under Mono once the service has used
+						// System.Web (HttpUtility).
+						Assert.Contains(shown, text => text.Contains("The SMTP host was not specified"));
+					}
+					using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + ExplorerFixture.Database + ";"))
+					{
+						cnn.Open();
+						System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("Select Count(*) From PublishDocument Where DID = @did", cnn);
+						cmd.Parameters.AddWithValue("@did", doc.ID);
+						Assert.Equal(1, Convert.ToInt32(cmd.ExecuteScalar()));
+					}
+				}
+				finally
+				{
+					host.Kill();
+				}
+			}
+		}
+
+		[Fact]
+		public void CreateShortcutWritesALinkIntoTheChosenFolder()
+		{
+			Document doc;
+			string name = Added(core.Peer, "link", out doc);
+			string target = Path.Combine(Path.GetTempPath(), "links" + Guid.NewGuid().ToString("N").Substring(0, 6));
+			Directory.CreateDirectory(target);
+			// The folder dialog opens on the folder last sent to.
+			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\TORTEZA\LansaRel\SentDocuments"))
+				key.SetValue("", target);
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+				Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.CreateShortcut);
+			Assert.Single(Directory.GetFiles(target, "*.fslnk"));
+		}
+
+		[Fact]
+		public void UnregisteredTheNewSpaceWizardDoesNotOpen()
+		{
+			using (BrowserForm form = Open(""))
+			{
+				List<string> shown = Click(form.Folder, Item(form.Folder, RC.MainLayout.DocumentSpace), RC.ContextMenu.AddNewSpace);
+				// Only the evaluation notice every command gives; no edition creates spaces.
+				Assert.All(shown, text => Assert.Contains("The licence has expired.", text));
+			}
+		}
+
+		static bool Listening(int port)
+		{
+			try
+			{
+				using (new System.Net.Sockets.TcpClient("127.0.0.1", port))
+					return true;
+			}
+			catch (System.Net.Sockets.SocketException)
+			{
+				return false;
+			}
+		}
+	}
+}
