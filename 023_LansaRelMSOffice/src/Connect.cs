@@ -436,7 +436,8 @@ namespace LansaRel.MSOffice
 				return;
 			}
 
-			bool pdf = fdd.Export2PdfEnabled;
+			ComDlg32.FinalizeDocumentDialog.PdfExportInfo pei = fdd.Export2PdfInfo;
+			bool pdf = pei != null;
 			ComDlg32.FinalizeReportDialog frd = new ComDlg32.FinalizeReportDialog(null, pdf);
 			string pdfPath = null;
 			try
@@ -465,7 +466,7 @@ namespace LansaRel.MSOffice
 
 				if(pdf)
 				{
-					new PDFExportHelper(pdfPath, IntPtr.Zero, doc, fdd.Export2PdfInfo, frd);
+					new PDFExportHelper(pdfPath, IntPtr.Zero, doc, pei, frd);
 				}
 			}
 			catch(Exception e)

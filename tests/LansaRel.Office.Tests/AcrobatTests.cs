@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using LansaRel.Acrobat;
 using LansaRel.Core;
 using LansaRel.Core.Tests;
@@ -19,7 +20,7 @@ namespace LansaRel.Office.Tests
 		public AcrobatTests(CoreFixture core)
 		{
 			this.core = core;
-			Host.Start();
+			Host.Start(core);
 		}
 
 		/// <summary>A document of the store opened into the workspace, as the explorer opens it (the
@@ -46,6 +47,43 @@ namespace LansaRel.Office.Tests
 			LansaRel.Explorer.Global.OpenDocs.Remove(odi);
 			acrobat.LansaRelClose(odi.LocalPath);
 			Assert.False(acrobat.IsInLansaRel(odi.LocalPath));
+		}
+
+		const string PdfUrn = "http://www.lansarel.example/schemas/PDF#";
+
+		[Fact]
+		public void APdfOpensFromTheStoreThroughTheOpenDialog()
+		{
+			Host.TypeSchema(core, "PDF", PdfUrn, "Title");
+			Document doc = Host.Stored(core, "manual.pdf", "%PDF-1.4\n%%EOF\n");
+			IAcrobat acrobat = new LansaRelAcrobat();
+
+			Host.Pick(LansaRel.Explorer.RC.MainLayout.DocumentSpace, "manual.pdf");
+			string path = acrobat.LansaRelOpen().TrimEnd('\n');
+
+			Assert.True(acrobat.IsInLansaRel(path));
+			Assert.Equal(doc.ID, LansaRel.MSOffice.Global.GetLansaRelOdi(path).Doc.ID);
+		}
+
+		[Fact]
+		public void APdfIsSavedIntoTheStoreThroughTheSaveDialog()
+		{
+			Host.TypeSchema(core, "PDF", PdfUrn, "Title");
+			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string path = Path.Combine(dir, "scanned.pdf");
+			System.IO.File.WriteAllText(path, "%PDF-1.4\n%%EOF\n");
+			IAcrobat acrobat = new LansaRelAcrobat();
+
+			// The save dialog, then the bridge's prompt that the file is closed (answered OK).
+			Host.Pick(LansaRel.Explorer.RC.MainLayout.DocumentSpace, "scan.pdf");
+			string saved = acrobat.LansaRelSave(path, path, "");
+
+			// The viewer goes on with the stored document's workspace copy, checked out.
+			Assert.True(acrobat.IsInLansaRel(saved));
+			LansaRel.Rdf.RDF found = core.Peer.Documents.Search("Select ?A1 From * Where (?X, <File:Name>, ?A1) And ?A1 Like N'scan.pdf'"
+				+ " Using File for <http://www.lansarel.com/schemas/File#>", null);
+			Assert.Equal(eDocumentStatus.CheckedOut, core.Peer.Documents.Get((int)Assert.Single(found.Subjects)).Status);
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -14,6 +15,9 @@ using LansaRel.MSOffice;
 using Microsoft.Office.Core;
 using Microsoft.Win32;
 using Xunit;
+using Control = System.Windows.Forms.Control;
+using ListView = System.Windows.Forms.ListView;
+using ListViewItem = System.Windows.Forms.ListViewItem;
 using WordApp = Microsoft.Office.Interop.Word;
 
 namespace LansaRel.Office.Tests
@@ -29,7 +33,7 @@ namespace LansaRel.Office.Tests
 	{
 		static bool started;
 
-		public static void Start()
+		public static void Start(CoreFixture core)
 		{
 			if (!started)
 			{
@@ -41,6 +45,8 @@ namespace LansaRel.Office.Tests
 				provider.TypeFilterLevel = TypeFilterLevel.Full;
 				ChannelServices.RegisterChannel(new TcpChannel(props, new BinaryClientFormatterSinkProvider(), provider), false);
 				RemotingServices.Marshal(new LansaRel.Events.EventObject(), "LansaRelEvents");
+
+				LansaRel.Start.Tests.Helpers.PrepareDialogs(core.Root);
 			}
 			EPeers.InitLocalPeer();
 		}
@@ -96,19 +102,83 @@ namespace LansaRel.Office.Tests
 			((System.Windows.Forms.Button)form.Controls.Find(name, true)[0]).PerformClick();
 		}
 
-		/// <summary>A stored document that an earlier session opened, first in the add-in's recent files.</summary>
-		public static Document Recent(CoreFixture core, string name, string text)
+		/// <summary>
+		/// The user's part in the next open or save dialog (013): the folder is picked in "Look
+		/// in"; in an open dialog the document's item is selected and Open pressed, in a save dialog
+		/// the name is typed into "File name" and Save pressed. Message boxes of the next 10 s
+		/// are answered OK.
+		/// </summary>
+		public static void Pick(string folder, string name)
+		{
+			// The dialog starts at the root (no last visited folder) and at its own size.
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\TORTEZA\LansaRel\ComDlg32", false);
+			When<LansaRel.ComDlg32.CommonDialog>(dialog =>
+			{
+				Until(() => Find(dialog, folder) != null);
+				LansaRel.Start.Tests.Helpers.LookIn(dialog, folder);
+				if (dialog is LansaRel.ComDlg32.SaveDocumentDialog)
+					dialog.Controls.Find("comboBoxFileName", true)[0].Text = name;
+				else
+				{
+					ListViewItem item = null;
+					Until(() => (item = Find(dialog, name)) != null);
+					item.Selected = true;
+				}
+				Press(dialog, "buttonOpen");
+				if (dialog.Visible)
+					Press(dialog, "buttonCancel");
+
+				System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
+				int ticks = 0;
+				answer.Tick += (s, e) =>
+				{
+					LansaRel.Start.Tests.Helpers.AnswerBoxes(System.Windows.Forms.DialogResult.OK);
+					if (++ticks == 50)
+						answer.Stop();
+				};
+				answer.Start();
+			});
+		}
+
+		static ListViewItem Find(Control control, string name)
+		{
+			return control is ListView ? ((ListView)control).Items.Cast<ListViewItem>().FirstOrDefault(item => item.Text == name)
+				: control.Controls.Cast<Control>().Select(child => Find(child, name)).FirstOrDefault(item => item != null);
+		}
+
+		/// <summary>A document added to the store.</summary>
+		public static Document Stored(CoreFixture core, string name, string text)
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "office-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			System.IO.File.WriteAllText(Path.Combine(dir, name), text);
-			Document doc = core.Peer.Documents.Add(Path.Combine(dir, name));
+			return core.Peer.Documents.Add(Path.Combine(dir, name));
+		}
+
+		/// <summary>A stored document that an earlier session opened, first in the add-in's recent files.</summary>
+		public static Document Recent(CoreFixture core, string name, string text)
+		{
+			Document doc = Stored(core, name, text);
 			RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\TORTEZA\LansaRel\Office\Recent");
 			foreach (string value in key.GetValueNames())
 				key.DeleteValue(value);
 			key.SetValue("0", doc.ID + "|" + EPeers.GetPeer(0).DisplayName + "|" + RC.MainLayout.DocumentSpace + "|" + name);
 			key.Close();
 			return doc;
+		}
+
+		/// <summary>
+		/// The schema of a document type (MsWord, PDF…), added the way the administrator adds one:
+		/// the type schemas are project data that the repository does not hold.
+		/// </summary>
+		public static void TypeSchema(CoreFixture core, string id, string urn, params string[] props)
+		{
+			try { core.Peer.Schemas.Get(id); return; }
+			catch (LansaRelException) { }
+			Schema schema = core.Peer.Schemas.Add(eSchemaType.Application, id, id + " properties", urn, -1, -1);
+			foreach (string label in props)
+				schema.AddProp(new Schema.PropSpec { Label = label, Type = eSchemaPropSpecType.Text });
+			core.Peer.Schemas.Update(schema);
 		}
 
 		public static string Text(Document doc)
@@ -128,7 +198,7 @@ namespace LansaRel.Office.Tests
 		public OfficeTests(CoreFixture core)
 		{
 			this.core = core;
-			Host.Start();
+			Host.Start(core);
 		}
 
 		[Fact]
@@ -141,6 +211,75 @@ namespace LansaRel.Office.Tests
 			Assert.Equal(OfficeRC.ContextMenu.Open, ((CommandBarButton)menu.Controls[1]).Caption);
 			Assert.Equal("&1 recent.txt", Host.Item(word.CommandBars, "FSRecent0").Caption);
 			Assert.False(Host.Item(word.CommandBars, "FSRecent1").Visible);
+		}
+
+		const string WordUrn = "http://www.lansarel.example/schemas/MsWord#";
+
+		[Fact]
+		public void ADocumentOpensFromTheStoreThroughTheOpenDialog()
+		{
+			Host.TypeSchema(core, "MsWord", WordUrn, "Title");
+			Document doc = Host.Stored(core, "picked.doc", "picked from the store");
+			WordApp.Application word = Host.Word();
+
+			Host.Pick(RC.MainLayout.DocumentSpace, "picked.doc");
+			Host.Click(word.CommandBars, "OpenFromFS");
+
+			Assert.Equal("picked from the store", word.ActiveDocument.Text);
+			Assert.Equal(doc.ID, LansaRel.MSOffice.Global.GetLansaRelOdi(word.ActiveDocument.FullName).Doc.ID);
+			Assert.Equal("&1 picked.doc", Host.Item(word.CommandBars, "FSRecent0").Caption);
+		}
+
+		[Fact]
+		public void ANewDocumentIsSavedIntoTheStore()
+		{
+			Host.TypeSchema(core, "MsWord", WordUrn, "Title");
+			WordApp.Application word = Host.Word();
+			object missing = Type.Missing;
+			WordApp.Document draft = word.Documents.Add(ref missing, ref missing, ref missing, ref missing);
+			draft.Content.Text = "Quarterly figures";
+
+			// With no licence installed, the explorer's add command may show its expiry box (answered), then stores.
+			Host.Pick(RC.MainLayout.DocumentSpace, "quarter.doc");
+			Host.Click(word.CommandBars, "SaveInFS");
+
+			// The draft is closed and the stored document opened in its place.
+			Assert.Equal(1, word.Documents.Count);
+			Document doc = LansaRel.MSOffice.Global.GetLansaRelOdi(word.ActiveDocument.FullName).Doc;
+			Assert.Equal("quarter.doc", doc.Name);
+			Assert.Equal("Quarterly figures", Host.Text(doc));
+		}
+
+		[Fact]
+		public void AStoredFileIsInsertedIntoTheActiveDocument()
+		{
+			Host.Stored(core, "insert-me.txt", " and the inserted part");
+			WordApp.Application word = Host.Word();
+			object name = Path.GetTempFileName(), missing = Type.Missing;
+			System.IO.File.WriteAllText((string)name, "the letter");
+			word.Documents.Open(ref name, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+
+			Host.Pick(RC.MainLayout.DocumentSpace, "insert-me.txt");
+			Host.Click(word.CommandBars, "InsertToFS");
+
+			Assert.Equal("the letter and the inserted part", word.ActiveDocument.Text);
+		}
+
+		[Fact]
+		public void CompareMergesAStoredVersionIntoTheActiveDocument()
+		{
+			Host.TypeSchema(core, "MsWord", WordUrn, "Title");
+			Host.Stored(core, "theirs.doc", " + their changes");
+			Host.Recent(core, "mine.doc", "my text");
+			WordApp.Application word = Host.Word();
+			Host.Click(word.CommandBars, "FSRecent0");
+
+			Host.Pick(RC.MainLayout.DocumentSpace, "theirs.doc");
+			Host.Click(word.CommandBars, "CompareFS");
+
+			Assert.Equal(1, word.Documents.Count);
+			Assert.Equal("my text + their changes", word.ActiveDocument.Text);
+			Assert.False(Connect.InMerge);
 		}
 
 		[Fact]
@@ -216,6 +355,30 @@ namespace LansaRel.Office.Tests
 			Assert.Equal(0, word.Documents.Count);
 			Assert.Equal(eDocumentStatus.Finalized, core.Peer.Documents.Get(doc.ID).Status);
 			Assert.Equal("final text", Host.Text(core.Peer.Documents.Get(doc.ID)));
+		}
+
+		[Fact]
+		public void FinalizeAddsThePdfExportToTheStore()
+		{
+			Host.TypeSchema(core, "MsWord", WordUrn, "Title");
+			Host.TypeSchema(core, "PDF", "http://www.lansarel.example/schemas/PDF#", "Title", "Author");
+			Document doc = Host.Recent(core, "contract.doc", "signed");
+			WordApp.Application word = Host.Word();
+			Host.Click(word.CommandBars, "FSRecent0");
+
+			Host.When<LansaRel.ComDlg32.FinalizeDocumentDialog>(dialog =>
+			{
+				((System.Windows.Forms.CheckBox)dialog.Controls.Find("checkBoxExport2Pdf", true)[0]).Checked = true;
+				Host.Press(dialog, "buttonFinalize");
+			});
+			Host.Click(word.CommandBars, "FinalizeFS");
+
+			Assert.Equal(eDocumentStatus.Finalized, core.Peer.Documents.Get(doc.ID).Status);
+			// The host's PDF export is filed into the store on a thread of its own.
+			LansaRel.Rdf.RDF found = null;
+			Assert.True(Host.Until(() => (found = core.Peer.Documents.Search("Select ?A1 From * Where (?X, <File:Name>, ?A1) And ?A1 Like N'contract.doc.pdf'"
+				+ " Using File for <http://www.lansarel.com/schemas/File#>", null)).Subjects.Count == 1));
+			Assert.StartsWith("%PDF-1.4", Host.Text(core.Peer.Documents.Get((int)found.Subjects[0])));
 		}
 
 		[Fact]

@@ -254,8 +254,8 @@ namespace Microsoft.Office.Core
 	public class DocumentProperty
 	{
 		public DocumentProperty(string name) { Name = name; }
-		public string Name;
-		public object Value;
+		public string Name { get; set; }
+		public object Value { get; set; }
 	}
 
 	/// <summary>A document's built-in properties; the Item indexer sets a value by name.</summary>
