@@ -107,6 +107,8 @@ namespace LansaRel.Core
 		{
 			if (peer.IsRemote)
 			{
+				// As the storage's FileCopy does, the destination folder is made when missing.
+				new FileInfo(path).Directory.Create();
 				using (Stream source = Open(), destination = System.IO.File.Create(path))
 					source.CopyTo(destination);
 				return true;

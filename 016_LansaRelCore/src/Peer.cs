@@ -175,9 +175,10 @@ namespace LansaRel.Core
 
 		private void InitObjects()
 		{
+			// A remote peer's events come from the notification service of its machine, as its files
+			// come from its file storage service.
 			this.eventServer = new EventServer();
-			if (!isRemote)
-				this.eventServer.Connect(this.ip, config.EventPort);
+			this.eventServer.Connect(this.ip, config.EventPort);
 			this.schemas = new Schemas(this);
 			this.documents = new Documents(this);
 			this.activities = new Activities(this);

@@ -89,6 +89,7 @@ namespace LansaRelServiceStandIn
 			catch (Exception e)
 			{
 				// The proxy's caller (ExceptionWrapper.HandleWebException) reads the code and the actor.
+				Console.Error.WriteLine(e.Message);
 				w.WriteStartElement("Fault", Soap);
 				w.WriteElementString("faultcode", e is DocumentAlreadyExistException ? "FS103" : e is DocumentAlreadyOpenException ? "FS101" : "soap:Server");
 				w.WriteElementString("faultstring", e.Message);

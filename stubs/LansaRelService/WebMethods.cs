@@ -47,6 +47,18 @@ namespace LansaRelServiceStandIn
 
 		public void Document_Rename(int id, string newName) { peer.Documents.Get(id).Rename(newName); }
 
+		// Opening into the caller's workspace and returning it (the caller keeps the file).
+		public int Document_Open(int id) { return peer.Documents.Get(id).Open(true); }
+
+		public void Document_UndoOpen(int id, int actId) { peer.Documents.Get(id).UndoOpen(actId); }
+
+		public bool Document_ReturnInitiated(int id, int actId, bool fileChanged, bool ignoreVersionChangeException, ref bool chkout)
+		{
+			return peer.Documents.Get(id).ReturnInitiated(actId, fileChanged, ignoreVersionChangeException, ref chkout);
+		}
+
+		public void Document_Return_Completed(int id, int actId) { peer.Documents.Get(id).ReturnCompleted(actId); }
+
 		public object[] Document_EnumVersions(int id, eVersions versions)
 		{
 			ArrayList list = new ArrayList();

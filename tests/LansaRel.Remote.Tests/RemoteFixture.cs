@@ -7,24 +7,31 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
+using System.Diagnostics;
 using LansaRel.Core;
+using LansaRel.Explorer;
+using Microsoft.Win32;
 using Xunit;
 
 namespace LansaRel.Remote.Tests
 {
 	// The served space: the default instance of the install tree around the test output (database
 	// on the SQL Server stand-in from 028's scripts, settings in Config\, file storage served as
-	// fshost type 0 serves it), answered by the LansaRelService stand-in on 127.0.0.1. Remote is
-	// that space opened the way the program opens a remote peer: Peers.Get(url, ...).
+	// fshost type 0 serves it), answered by the LansaRelService stand-in (its own process) on
+	// 127.0.0.1. Remote is that space as the explorer opens a registered remote space (EPeers).
 	public class RemoteFixture : IDisposable
 	{
 		public const string Database = "LansaRelRemoteTest";
 		public static readonly string Server = "127.0.0.1," + (System.Environment.GetEnvironmentVariable("LANSAREL_SQL_PORT") ?? "1433");
-		public readonly string Url;
 		public readonly Peer Remote;
+		public const string Space = "Remote Office";
+		readonly Process service;
 
 		public RemoteFixture()
 		{
+			// HOME (test.runsettings) is relative; the workspace under it is made absolute, as Mono maps
+			// backslash paths only when they are.
+			System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.GetFullPath(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData)));
 			string root = LansaRel.Core.Environment.Path.Root.Replace('\\', '/');
 			if (!Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).StartsWith(Path.GetFullPath(root)))
 				throw new InvalidOperationException("The install root is " + root + ": MONO_REGISTRY_PATH (test.runsettings) must name the tests' own registry folder.");
@@ -53,14 +60,40 @@ namespace LansaRel.Remote.Tests
 			RemotingServices.Marshal(new LansaRel.FileStorage.FileStorage(), "FileStorage");
 
 			new Configuration(System.Environment.MachineName).ConnectionString = Server + ";" + Database + ";sa;LansaRel";
+			// The other machine's web service, started as its README line starts it.
 			int port = FreePort();
-			new LansaRelServiceStandIn.Service(port, "");
-			// The setting: the url of the other machine's web service, as the user enters it.
-			Url = "http://127.0.0.1:" + port + "/LansaRel";
-			Remote = Peers.Get(Url, null, null, null);
+			ProcessStartInfo start = new ProcessStartInfo("mono", "LansaRelService.exe " + port)
+			{
+				WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardOutput = true
+			};
+			foreach (string own in new[] { "MONO_REGISTRY_PATH", "HOME" })
+				start.EnvironmentVariables[own] = Path.GetFullPath(System.Environment.GetEnvironmentVariable(own));
+			service = Process.Start(start);
+			try
+			{
+				if (service.StandardOutput.ReadLine() == null && service.WaitForExit(10000))
+					throw new InvalidOperationException("LansaRelService.exe exited with " + service.ExitCode);
+				// The setting the explorer reads: a space registered under HKCU ...\Peers with the
+				// url of the other machine's web service as its server.
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\TORTEZA\LansaRel\Peers\" + Space))
+					key.SetValue("PeerServer", "http://127.0.0.1:" + port + "/LansaRel");
+				EPeers.InitLocalPeer();
+				Remote = EPeers.GetPeer(EPeers.GetPeer(Space)).Peer;
+			}
+			catch
+			{
+				Dispose();
+				throw;
+			}
 		}
 
-		public void Dispose() { }
+		public void Dispose()
+		{
+			Registry.CurrentUser.DeleteSubKeyTree(@"Software\TORTEZA\LansaRel\Peers\" + Space, false);
+			if (!service.HasExited)
+				service.Kill();
+			service.WaitForExit();
+		}
 
 		static void CreateDatabase()
 		{

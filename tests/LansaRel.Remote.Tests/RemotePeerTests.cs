@@ -68,6 +68,19 @@ namespace LansaRel.Remote.Tests
 		}
 
 		[Fact]
+		public void OpensARemoteDocumentIntoTheWorkspaceAndReturnsIt()
+		{
+			// The view's Open and Return: the copy in the workspace comes back as a new version.
+			Document doc = fx.Remote.Documents.Add(NewFile("work.txt", "draft"));
+			int act = doc.Open(false);
+			System.IO.File.WriteAllText(doc.GetLocalPath(act), "final text");
+			doc.Return(act, false);
+			Document again = fx.Remote.Documents.Get(doc.ID);
+			Assert.Equal(eDocumentStatus.CheckedIn, again.Status);
+			Assert.Equal("final text", Content(again));
+		}
+
+		[Fact]
 		public void AnUnknownRemoteDocumentFails()
 		{
 			Assert.ThrowsAny<LansaRelException>(() => fx.Remote.Documents.Get(999999));
