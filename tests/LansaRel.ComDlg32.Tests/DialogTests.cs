@@ -39,8 +39,10 @@ namespace LansaRel.ComDlg32.Tests
 			RegisterFolderIcons();
 			// The install tree's icons (Ico\) beside the fixture's Bin\.
 			Directory.CreateDirectory(core.Root + "Ico");
+			// (once: an open dialog keeps the icons it loaded open)
 			foreach (string icon in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Ico")))
-				File.Copy(icon, core.Root + "Ico/" + Path.GetFileName(icon), true);
+				if (!File.Exists(core.Root + "Ico/" + Path.GetFileName(icon)))
+					File.Copy(icon, core.Root + "Ico/" + Path.GetFileName(icon));
 			EPeers.InitLocalPeer();
 			// The user views the Document Space by nothing: its documents are listed.
 			FoldersInfo.GetFolderInfo(LansaRel.Explorer.RC.MainLayout.DocumentSpace).SetViewBy(-1, -1);
