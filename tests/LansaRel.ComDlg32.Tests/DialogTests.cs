@@ -34,34 +34,9 @@ namespace LansaRel.ComDlg32.Tests
 		{
 			this.core = core;
 			Helpers.StartEvents();
-			// The dialogs start at the root (no last visited folder) and at their own size.
-			Registry.CurrentUser.DeleteSubKeyTree(@"Software\TORTEZA\LansaRel\ComDlg32", false);
-			RegisterFolderIcons();
-			// The install tree's icons (Ico\) beside the fixture's Bin\.
-			Directory.CreateDirectory(core.Root + "Ico");
-			// (once: an open dialog keeps the icons it loaded open)
-			foreach (string icon in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Ico")))
-				if (!File.Exists(core.Root + "Ico/" + Path.GetFileName(icon)))
-					File.Copy(icon, core.Root + "Ico/" + Path.GetFileName(icon));
-			EPeers.InitLocalPeer();
+			Helpers.PrepareDialogs(core.Root);
 			// The user views the Document Space by nothing: its documents are listed.
 			FoldersInfo.GetFolderInfo(LansaRel.Explorer.RC.MainLayout.DocumentSpace).SetViewBy(-1, -1);
-		}
-
-		/// <summary>
-		/// The folder types' icons that the Windows setup registers under HKCR (.edms… -> class ->
-		/// DefaultIcon), here in the tests' own registry, with a blank image.
-		/// </summary>
-		static void RegisterFolderIcons()
-		{
-			string icon = Path.Combine(Path.GetTempPath(), "lansarel-folder.png");
-			using (Bitmap bmp = new Bitmap(32, 32))
-				bmp.Save(icon, System.Drawing.Imaging.ImageFormat.Png);
-			foreach (string ext in Global.FolderExt.Where(e => e != null))
-			{
-				Registry.ClassesRoot.CreateSubKey(ext).SetValue("", "LansaRel" + ext);
-				Registry.ClassesRoot.CreateSubKey("LansaRel" + ext + @"\DefaultIcon").SetValue("", icon);
-			}
 		}
 
 		/// <summary>
@@ -84,23 +59,9 @@ namespace LansaRel.ComDlg32.Tests
 			return result;
 		}
 
-		static object Field(Form dialog, string name)
-		{
-			return typeof(LansaRel.ComDlg32.CommonDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
-		}
-
-		/// <summary>The user picks the folder in the "Look in" tree.</summary>
-		static void LookIn(Form dialog, string folder)
-		{
-			TreeComboBox combo = (TreeComboBox)Field(dialog, "comboBoxLookIn");
-			combo.SelectedIndex = combo.Items.Cast<TreeComboBox.Item>().ToList().FindIndex(item => item.Text == folder);
-			typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(combo, new object[] { EventArgs.Empty });
-		}
-
-		/// <summary>The row of that name in the file list of the explorer's view in the dialog.</summary>
 		static ListViewItem Row(Form dialog, string name)
 		{
-			ListView files = ((ViewWindow)Control.FromHandle((IntPtr)Field(dialog, "hwndFileView"))).FilelistView;
+			ListView files = ((ViewWindow)Control.FromHandle((IntPtr)Helpers.DialogField(dialog, "hwndFileView"))).FilelistView;
 			return files.Items.Cast<ListViewItem>().First(item => item.Text == name);
 		}
 
@@ -110,10 +71,10 @@ namespace LansaRel.ComDlg32.Tests
 			string places = "";
 			DialogResult result = Show(new SaveDocumentDialog(), d =>
 			{
-				PlaceToolBar bar = (PlaceToolBar)Field(d, "placeToolBar");
+				PlaceToolBar bar = (PlaceToolBar)Helpers.DialogField(d, "placeToolBar");
 				for (int i = 0; i < bar.ButtonCount; i++)
 					places += bar.GetButtonAt(i).Text + "|";
-				((Button)Field(d, "buttonCancel")).PerformClick();
+				((Button)Helpers.DialogField(d, "buttonCancel")).PerformClick();
 			});
 			Assert.Equal(DialogResult.Cancel, result);
 			Assert.Contains(LansaRel.Explorer.RC.MainLayout.LansaRel + "|", places);
@@ -131,7 +92,7 @@ namespace LansaRel.ComDlg32.Tests
 				folder.Selected = true;
 				typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(folder.ListView, new object[] { EventArgs.Empty });
 				Row(d, doc.Name).Selected = true;
-				((Button)Field(d, "buttonOpen")).PerformClick();
+				((Button)Helpers.DialogField(d, "buttonOpen")).PerformClick();
 			});
 			Assert.Equal(DialogResult.OK, result);
 			Assert.Equal(doc.Name, dialog.DocumentName);
@@ -151,12 +112,12 @@ namespace LansaRel.ComDlg32.Tests
 			SaveDocumentDialog dialog = new SaveDocumentDialog { DocumentName = "offer.txt" };
 			DialogResult result = Show(dialog, d =>
 			{
-				LookIn(d, LansaRel.Explorer.RC.MainLayout.DocumentSpace);
-				PropertyListView list = (PropertyListView)((Control)Field(d, "classificationControl")).Controls[0];
+				Helpers.LookIn(d, LansaRel.Explorer.RC.MainLayout.DocumentSpace);
+				PropertyListView list = (PropertyListView)((Control)Helpers.DialogField(d, "classificationControl")).Controls[0];
 				int row = list.GetItem(schema.ID + ":" + client).Index;
 				list.SetItemValue(row, "Acme");
 				list.SetItemChanged(row, true);
-				((Button)Field(d, "buttonOpen")).PerformClick();
+				((Button)Helpers.DialogField(d, "buttonOpen")).PerformClick();
 			});
 			Assert.Equal(DialogResult.OK, result);
 			Assert.Equal("offer.txt", dialog.DocumentName);

@@ -57,8 +57,10 @@ namespace LansaRel.Start.Tests
 				Registry.ClassesRoot.CreateSubKey("LansaRel" + ext + @"\DefaultIcon").SetValue("", icon);
 			}
 			Directory.CreateDirectory(root + "Ico");
+			// (once: an open dialog keeps the icons it loaded open)
 			foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Ico")))
-				File.Copy(file, root + "Ico/" + Path.GetFileName(file), true);
+				if (!File.Exists(root + "Ico/" + Path.GetFileName(file)))
+					File.Copy(file, root + "Ico/" + Path.GetFileName(file));
 			Registry.CurrentUser.DeleteSubKeyTree(@"Software\TORTEZA\LansaRel\ComDlg32", false);
 			EPeers.InitLocalPeer();
 		}
