@@ -35,6 +35,10 @@ namespace LansaRel.Remote.Tests
 			string root = LansaRel.Core.Environment.Path.Root.Replace('\\', '/');
 			if (!Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).StartsWith(Path.GetFullPath(root)))
 				throw new InvalidOperationException("The install root is " + root + ": MONO_REGISTRY_PATH (test.runsettings) must name the tests' own registry folder.");
+			// The product registration that setup writes; with it (and no key) the install runs its
+			// evaluation period in every test, whichever runs first.
+			using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"Installer\UpgradeCodes\0A95CE9F474AD5946B3FAA2B775776A3")) k.SetValue("F9EC59A0A4744959B6F3AAB27757673A", "");
+			using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"Installer\Products\F9EC59A0A4744959B6F3AAB27757673A")) k.SetValue("Version", 0x010300BD);
 			CreateDatabase();
 			string storage = root + "Storage/", config = root + "Config/", drivers = root + "Drivers/";
 			int storagePort = FreePort();

@@ -66,9 +66,7 @@ namespace LansaRel.Remote.Tests
 		[Fact]
 		public void DiscoversAPeerOnThisMachineByMulticast()
 		{
-			// The product registration that setup writes (its version is announced with the endpoint).
-			using (var k = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"Installer\UpgradeCodes\0A95CE9F474AD5946B3FAA2B775776A3")) k.SetValue("F9EC59A0A4744959B6F3AAB27757673A", "");
-			using (var k = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"Installer\Products\F9EC59A0A4744959B6F3AAB27757673A")) k.SetValue("Version", 0x010300BD);
+			// The fixture wrote setup's product registration: its version is announced with the endpoint.
 			ApplicationInstances instances = new ApplicationInstances();
 			instances.Start();
 			try
