@@ -426,7 +426,7 @@ namespace LansaRel.Acrobat
                                 Convert.ToInt32(value.Substring(14, 2))).ToFileTime().ToString();
                         }
 
-                        rdf.SetStatement(id, "http://www.lansarel.com/schemas/CurrentFile#" +
+                        rdf.SetStatement(id, "http://www.lansarel.example/schemas/CurrentFile#" +
                             stmt[0], value);
                     }
                 }
