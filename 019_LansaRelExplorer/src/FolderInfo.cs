@@ -44,7 +44,7 @@ namespace LansaRel.Explorer
 				if(Parent != null && Flag == FolderFlag.PRIVATE_SPACE_SEARCH_RESULTS)
 				{
 					EPeer ePeer = EPeers.GetPeer(PeerIdx);
-					if(Parent.IsViewedByDocType)
+					if(Parent.IsViewedByDocType && BirthViewBySchemaIdx != -1)
 						return ((ESchema)ePeer.Schemas[BirthViewBySchemaIdx]).ID;
 					else if(Parent.IsViewedByAccessLevel)
 						return ePeer.GetAccessLevel(Name).ToString();
@@ -151,12 +151,11 @@ namespace LansaRel.Explorer
 				{
 					EPeer ePeer = EPeers.GetPeer(parent.PeerIdx);
 					ESchema eSchema = ePeer.GetESchema(name);
-					// An unknown schema name returns early, leaving Childs, Settings and grouping
-					// unset on this object.
-					if(eSchema == null)
-						return;
-					Name = eSchema.Label;
-					BirthViewBySchemaIdx = eSchema.Index;
+					if(eSchema != null)
+					{
+						Name = eSchema.Label;
+						BirthViewBySchemaIdx = eSchema.Index;
+					}
 				}
 			}
 

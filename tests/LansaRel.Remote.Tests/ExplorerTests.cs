@@ -18,18 +18,21 @@ namespace LansaRel.Remote.Tests
 		readonly RemoteFixture fx;
 		public ExplorerTests(RemoteFixture fx) { this.fx = fx; }
 
-		// The items of the view's Document Space, viewed by nothing, with the remote space as the
-		// default space; the remote document's item id, when named.
-		static List<string> Browse(string name, Action<ShellFolder, IntPtr> withItem)
+		// The items of the view's Document Space, viewed by nothing (or by document type), with the
+		// remote space as the default space; the remote document's item id, when named.
+		static List<string> Browse(string name, Action<ShellFolder, IntPtr> withItem, bool byType = false)
 		{
 			string saved = EPeers.DefaultPeerName;
 			EPeers.DefaultPeerName = RemoteFixture.Space;
 			try
 			{
 				FolderInfo spaceInfo = FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace);
-				spaceInfo.SetViewBy(-1, -1);
-				Assert.True(EPeers.GetPeer(spaceInfo.PeerIdx).Peer.IsRemote);
+				EPeer peer = EPeers.GetPeer(spaceInfo.PeerIdx);
+				spaceInfo.SetViewBy(byType ? peer.FILESchemaIdx : -1, byType ? peer.FILEExtensionIdx : -1);
+				Assert.True(peer.Peer.IsRemote);
 				IntPtr pidl = ShellFolder.GetPidlFromFolderInfo(spaceInfo);
+				// (as the view-by command refreshes the folder)
+				ShellFolder.UPDATE_DIR(pidl, spaceInfo, true);
 				ShellFolder space = new ShellFolder(pidl, PIDLManager.GetLastItem(pidl));
 				IEnumIDList items;
 				Assert.Equal(0u, space.EnumObjects(IntPtr.Zero, (uint)(SHCONTF.FOLDERS | SHCONTF.NONFOLDERS), out items));
@@ -64,6 +67,28 @@ namespace LansaRel.Remote.Tests
 			string file = NewFile("viewed");
 			fx.Remote.Documents.Add(file);
 			Assert.Contains(Path.GetFileName(file), Browse(null, null));
+		}
+
+		[Fact]
+		public void ViewedByDocumentTypeATypeWithNoSchemaOpensOnItsDocuments()
+		{
+			// .txt is of the type Text, whose schema the space does not have.
+			string file = NewFile("typed");
+			fx.Remote.Documents.Add(file);
+			List<string> inText = new List<string>();
+			Browse("Text", (space, item) =>
+			{
+				Guid iid = typeof(IShellFolder).GUID;
+				IntPtr folder;
+				IEnumIDList docs;
+				Assert.Equal(0u, space.BindToObject(item, IntPtr.Zero, ref iid, out folder));
+				Assert.Equal(0u, ((ShellFolder)System.Runtime.InteropServices.Marshal.GetObjectForIUnknown(folder)).EnumObjects(IntPtr.Zero, (uint)(SHCONTF.FOLDERS | SHCONTF.NONFOLDERS), out docs));
+				IntPtr[] doc = new IntPtr[1];
+				int fetched;
+				while (docs.Next(1, doc, out fetched) == 0 && fetched == 1)
+					inText.Add(PIDLManager.GetPIDLData(doc[0]).Name);
+			}, true);
+			Assert.Contains(Path.GetFileName(file), inText);
 		}
 
 		static System.Windows.Forms.MenuItem Item(Menu.MenuItemCollection items, string text)
