@@ -77,8 +77,9 @@ namespace LansaRel.Explorer.Tests
 			Timer timer = new Timer { Interval = 200 };
 			timer.Tick += delegate
 			{
+				// Mono can list a form before its window exists or after it is gone.
 				foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
-					if (form.Modal)
+					if (form.Modal && form.IsHandleCreated && !form.IsDisposed)
 					{
 						quiet = DateTime.MaxValue;
 						string text = form.Text + ": " + Texts(form);
@@ -88,15 +89,21 @@ namespace LansaRel.Explorer.Tests
 					}
 			};
 			timer.Start();
-			command.PerformClick();
-			// What the command started on other threads may still show its messages.
-			for (quiet = DateTime.Now.AddSeconds(1.5); DateTime.Now < quiet; System.Threading.Thread.Sleep(50))
+			try
 			{
-				Application.DoEvents();
-				if (quiet == DateTime.MaxValue)
-					quiet = DateTime.Now.AddSeconds(1.5);
+				command.PerformClick();
+				// What the command started on other threads may still show its messages.
+				for (quiet = DateTime.Now.AddSeconds(1.5); DateTime.Now < quiet; System.Threading.Thread.Sleep(50))
+				{
+					Application.DoEvents();
+					if (quiet == DateTime.MaxValue)
+						quiet = DateTime.Now.AddSeconds(1.5);
+				}
 			}
-			timer.Stop();
+			finally
+			{
+				timer.Dispose();
+			}
 			return shown;
 		}
 
@@ -278,7 +285,8 @@ namespace LansaRel.Explorer.Tests
 				}
 				finally
 				{
-					host.Kill();
+					if (!host.HasExited)
+						host.Kill();
 				}
 			}
 		}
