@@ -43,6 +43,8 @@ namespace LansaRel.ComDlg32
                 // the caller.
                 Thread t = new Thread(new ThreadStart(CreateInstance));
                 t.Start();
+                // Inc and End run on the dialog's thread, so they wait until it has its window.
+                while (!IsHandleCreated) { Thread.Sleep(10); }
             }
             catch { } //SUPRESS
         }
@@ -72,6 +74,7 @@ namespace LansaRel.ComDlg32
         /// </summary>
         public void End()
         {
+            if (InvokeRequired) { Invoke(new MethodInvoker(End)); return; }
             if (!isactive && step < 3) { Close(); }
             CanclBtn.Enabled = false;
             this.CloseBtn.Enabled = true;
@@ -86,6 +89,7 @@ namespace LansaRel.ComDlg32
         /// </summary>
         public void Inc(Status status)
         {
+            if (InvokeRequired) { Invoke(new Action<Status>(Inc), status); return; }
             try
             {
                 step++;

@@ -103,6 +103,20 @@ namespace LansaRel.Office.Tests
 		}
 
 		/// <summary>
+		/// The user's part in the finalize report, which the add-in shows on a thread of its own:
+		/// once all steps are done (Close enabled) Close is pressed, so its message loop has ended
+		/// before the next test opens windows.
+		/// </summary>
+		public static void CloseReport()
+		{
+			System.Windows.Forms.Form report = null;
+			Assert.True(Until(() => (report = LansaRel.Start.Tests.Helpers.OpenForm("FinalizeReportDialog")) != null
+				&& report.Controls.Find("CloseBtn", true)[0].Enabled));
+			report.Invoke(new Action(() => Press(report, "CloseBtn")));
+			Assert.True(Until(() => LansaRel.Start.Tests.Helpers.OpenForm("FinalizeReportDialog") == null));
+		}
+
+		/// <summary>
 		/// The user's part in the next open or save dialog (013): the folder is picked in "Look
 		/// in"; in an open dialog the document's item is selected and Open pressed, in a save dialog
 		/// the name is typed into "File name" and Save pressed. Message boxes of the next 10 s
@@ -355,6 +369,7 @@ namespace LansaRel.Office.Tests
 			Assert.Equal(0, word.Documents.Count);
 			Assert.Equal(eDocumentStatus.Finalized, core.Peer.Documents.Get(doc.ID).Status);
 			Assert.Equal("final text", Host.Text(core.Peer.Documents.Get(doc.ID)));
+			Host.CloseReport();
 		}
 
 		[Fact]
@@ -379,6 +394,7 @@ namespace LansaRel.Office.Tests
 			Assert.True(Host.Until(() => (found = core.Peer.Documents.Search("Select ?A1 From * Where (?X, <File:Name>, ?A1) And ?A1 Like N'contract.doc.pdf'"
 				+ " Using File for <http://www.lansarel.com/schemas/File#>", null)).Subjects.Count == 1));
 			Assert.StartsWith("%PDF-1.4", Host.Text(core.Peer.Documents.Get((int)found.Subjects[0])));
+			Host.CloseReport();
 		}
 
 		[Fact]
