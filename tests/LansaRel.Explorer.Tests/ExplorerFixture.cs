@@ -76,9 +76,9 @@ namespace LansaRel.Explorer.Tests
 			Directory.CreateDirectory(drivers);
 			foreach (string driver in new[] { "NTFSDriver.dll", "OSDriver.dll" })
 				System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, driver), drivers + driver, true);
-			// The toolbar's button icons (019's Ico folder of the install tree).
+			// The install tree's icons (Ico\): the toolbar's buttons, the wizards' pictures.
 			Directory.CreateDirectory(root + "Ico/");
-			foreach (string icon in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ico")))
+			foreach (string icon in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Ico")))
 				System.IO.File.Copy(icon, root + "Ico/" + Path.GetFileName(icon), true);
 
 			Host(StoragePort, "FileStorage", new LansaRel.FileStorage.FileStorage());
