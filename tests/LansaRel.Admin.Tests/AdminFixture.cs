@@ -9,6 +9,7 @@ using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.Windows.Forms;
 using LansaRel.Core;
+using LansaRel.Core.Tests;
 using Xunit;
 
 namespace LansaRel.Admin.Tests
@@ -37,7 +38,7 @@ namespace LansaRel.Admin.Tests
 			if (!Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).StartsWith(Path.GetFullPath(Root)))
 				throw new InvalidOperationException("The install root is " + Root + ": MONO_REGISTRY_PATH (test.runsettings) must name the tests' own registry folder.");
 			Storage = Root + "Storage/";
-			CreateDatabase();
+			CoreFixture.CreateDatabase(Database);
 
 			string config = Root + "Config/";
 			Directory.CreateDirectory(config);
@@ -98,46 +99,6 @@ namespace LansaRel.Admin.Tests
 			console.Show();
 			Application.DoEvents();
 			return console;
-		}
-
-		static void CreateDatabase()
-		{
-			string master = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=master;";
-			string db = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + Database + ";";
-			SqlConnection.ClearAllPools();
-			Run(master, "If Exists (Select Name From master.dbo.sysdatabases Where Name = N'" + Database + "') Drop Database [" + Database + "]");
-			Run(master, "Create Database [" + Database + "]");
-			Run(db, Script("Database.MsSql.Procedures.sql").Split(new[] { "\n/\n" }, StringSplitOptions.RemoveEmptyEntries));
-			Run(db, Script("Database.MsSql.Tables.sql"));
-			Run(db, Script("Database.InitialConsts.sql"));
-			Run(db, string.Format(Script("Database.Initials.sql"), (int)ePrivilege.All, (int)ePrivilege.NormalUser, 127, (int)ePermission.All, 135));
-			foreach (string resource in typeof(AdminFixture).Assembly.GetManifestResourceNames())
-				if (resource.StartsWith("Schemas."))
-					using (var cnn = new SqlConnection(db))
-					{
-						cnn.Open();
-						var cmd = new SqlCommand("Insert_Schema", cnn) { CommandType = CommandType.StoredProcedure };
-						cmd.Parameters.AddWithValue("@schemaid_", resource.Substring(8, resource.Length - 12));
-						cmd.Parameters.AddWithValue("@body_", Script(resource));
-						cmd.ExecuteNonQuery();
-					}
-		}
-
-		static string Script(string name)
-		{
-			using (var s = typeof(AdminFixture).Assembly.GetManifestResourceStream(name))
-				return new StreamReader(s).ReadToEnd();
-		}
-
-		static void Run(string cnnStr, params string[] sqls)
-		{
-			using (var cnn = new SqlConnection(cnnStr))
-			{
-				cnn.Open();
-				foreach (string sql in sqls)
-					if (sql.Trim().Length > 0)
-						new SqlCommand(sql.Trim(), cnn).ExecuteNonQuery();
-			}
 		}
 	}
 

@@ -36,7 +36,7 @@ namespace LansaRel.Core.Tests
 			if (!Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).StartsWith(Path.GetFullPath(Root)))
 				throw new InvalidOperationException("The install root is " + Root + ": MONO_REGISTRY_PATH (test.runsettings) must name the tests' own registry folder.");
 			Storage = Root + "Storage/";
-			CreateDatabase();
+			CreateDatabase(Database);
 
 			string config = Root + "Config/";
 			Directory.CreateDirectory(config);
@@ -75,13 +75,14 @@ namespace LansaRel.Core.Tests
 
 		public void Dispose() { }
 
-		static void CreateDatabase()
+		/// <summary>An instance database made from 028's scripts and schemas, as setup makes it.</summary>
+		public static void CreateDatabase(string database)
 		{
 			string master = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=master;";
-			string db = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + Database + ";";
+			string db = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + database + ";";
 			SqlConnection.ClearAllPools();
-			Run(master, "If Exists (Select Name From master.dbo.sysdatabases Where Name = N'" + Database + "') Drop Database [" + Database + "]");
-			Run(master, "Create Database [" + Database + "]");
+			Run(master, "If Exists (Select Name From master.dbo.sysdatabases Where Name = N'" + database + "') Drop Database [" + database + "]");
+			Run(master, "Create Database [" + database + "]");
 			Run(db, Script("Database.MsSql.Procedures.sql").Split(new[] { "\n/\n" }, StringSplitOptions.RemoveEmptyEntries));
 			Run(db, Script("Database.MsSql.Tables.sql"));
 			Run(db, Script("Database.InitialConsts.sql"));
@@ -99,7 +100,7 @@ namespace LansaRel.Core.Tests
 					}
 		}
 
-		static int FreePort()
+		public static int FreePort()
 		{
 			System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			listener.Start();

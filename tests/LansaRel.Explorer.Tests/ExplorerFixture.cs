@@ -21,9 +21,9 @@ namespace LansaRel.Explorer.Tests
 	{
 		public const string Database = "LansaRelExplorerTest";
 		// Free ports of the moment, so that the fixture can run beside other tests' services.
-		public static readonly int StoragePort = FreePort();
-		public static readonly int EventPort = FreePort();
-		public static readonly int PublishingPort = FreePort();
+		public static readonly int StoragePort = CoreFixture.FreePort();
+		public static readonly int EventPort = CoreFixture.FreePort();
+		public static readonly int PublishingPort = CoreFixture.FreePort();
 		public readonly Peer Peer;
 
 		public ExplorerFixture()
@@ -31,25 +31,7 @@ namespace LansaRel.Explorer.Tests
 			string root = LansaRel.Core.Environment.Path.Root.Replace('\\', '/');
 			if (!Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).StartsWith(Path.GetFullPath(root)))
 				throw new InvalidOperationException("The install root is " + root + ": MONO_REGISTRY_PATH (test.runsettings) must name the tests' own registry folder.");
-			string db = "Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + Database + ";";
-			string master = "Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=master;";
-			SqlConnection.ClearAllPools();
-			CoreFixture.Run(master, "If Exists (Select Name From master.dbo.sysdatabases Where Name = N'" + Database + "') Drop Database [" + Database + "]");
-			CoreFixture.Run(master, "Create Database [" + Database + "]");
-			CoreFixture.Run(db, CoreFixture.Script("Database.MsSql.Procedures.sql").Split(new[] { "\n/\n" }, StringSplitOptions.RemoveEmptyEntries));
-			CoreFixture.Run(db, CoreFixture.Script("Database.MsSql.Tables.sql"));
-			CoreFixture.Run(db, CoreFixture.Script("Database.InitialConsts.sql"));
-			CoreFixture.Run(db, string.Format(CoreFixture.Script("Database.Initials.sql"), (int)ePrivilege.All, (int)ePrivilege.NormalUser, 127, (int)ePermission.All, 135));
-			foreach (string resource in typeof(CoreFixture).Assembly.GetManifestResourceNames())
-				if (resource.StartsWith("Schemas."))
-					using (var cnn = new SqlConnection(db))
-					{
-						cnn.Open();
-						var cmd = new SqlCommand("Insert_Schema", cnn) { CommandType = CommandType.StoredProcedure };
-						cmd.Parameters.AddWithValue("@schemaid_", resource.Substring(8, resource.Length - 12));
-						cmd.Parameters.AddWithValue("@body_", CoreFixture.Script(resource));
-						cmd.ExecuteNonQuery();
-					}
+			CoreFixture.CreateDatabase(Database);
 
 			string storage = root + "Storage/";
 			string config = root + "Config/";
@@ -87,15 +69,6 @@ namespace LansaRel.Explorer.Tests
 			new Configuration(CoreFixture.InstanceName).ConnectionString = CoreFixture.Server + ";" + Database + ";sa;LansaRel";
 			Peer = Peers.Get(CoreFixture.InstanceName, eActorType.User, null, null);
 			EPeers.InitLocalPeer();
-		}
-
-		static int FreePort()
-		{
-			System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 
 		static void Host(int port, string uri, MarshalByRefObject service)

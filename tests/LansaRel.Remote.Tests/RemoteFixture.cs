@@ -9,6 +9,7 @@ using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.Diagnostics;
 using LansaRel.Core;
+using LansaRel.Core.Tests;
 using LansaRel.Explorer;
 using Microsoft.Win32;
 using Xunit;
@@ -39,9 +40,9 @@ namespace LansaRel.Remote.Tests
 			// evaluation period in every test, whichever runs first.
 			using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"Installer\UpgradeCodes\0A95CE9F474AD5946B3FAA2B775776A3")) k.SetValue("F9EC59A0A4744959B6F3AAB27757673A", "");
 			using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"Installer\Products\F9EC59A0A4744959B6F3AAB27757673A")) k.SetValue("Version", 0x010300BD);
-			CreateDatabase();
+			CoreFixture.CreateDatabase(Database);
 			string storage = root + "Storage/", config = root + "Config/", drivers = root + "Drivers/";
-			int storagePort = FreePort();
+			int storagePort = CoreFixture.FreePort();
 			if (Directory.Exists(storage))
 				Directory.Delete(storage, true);
 			Directory.CreateDirectory(storage);
@@ -50,7 +51,7 @@ namespace LansaRel.Remote.Tests
 				+ "<FileStoragePath>" + storage + "</FileStoragePath><FileStorageCatalogPath>" + storage + "</FileStorageCatalogPath>"
 				+ "<FileStorageAccount></FileStorageAccount><AuditEnabled>true</AuditEnabled></configuration>");
 			System.IO.File.WriteAllText(config + "FileStorageServer.config", "<configuration><channel port=\"" + storagePort + "\" /></configuration>");
-			System.IO.File.WriteAllText(config + "NotificationServer.config", "<configuration><channel port=\"" + FreePort() + "\" /></configuration>");
+			System.IO.File.WriteAllText(config + "NotificationServer.config", "<configuration><channel port=\"" + CoreFixture.FreePort() + "\" /></configuration>");
 			Directory.CreateDirectory(drivers);
 			foreach (string driver in new[] { "NTFSDriver.dll", "OSDriver.dll" })
 				System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, driver), drivers + driver, true);
@@ -65,7 +66,7 @@ namespace LansaRel.Remote.Tests
 
 			new Configuration(System.Environment.MachineName).ConnectionString = Server + ";" + Database + ";sa;LansaRel";
 			// The other machine's web service, started as its README line starts it.
-			int port = FreePort();
+			int port = CoreFixture.FreePort();
 			ProcessStartInfo start = new ProcessStartInfo("mono", "LansaRelService.exe " + port)
 			{
 				WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardOutput = true
@@ -97,55 +98,6 @@ namespace LansaRel.Remote.Tests
 			if (!service.HasExited)
 				service.Kill();
 			service.WaitForExit();
-		}
-
-		static void CreateDatabase()
-		{
-			string master = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=master;";
-			string db = "Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + Database + ";";
-			SqlConnection.ClearAllPools();
-			Run(master, "If Exists (Select Name From master.dbo.sysdatabases Where Name = N'" + Database + "') Drop Database [" + Database + "]");
-			Run(master, "Create Database [" + Database + "]");
-			Run(db, Script("Database.MsSql.Procedures.sql").Split(new[] { "\n/\n" }, StringSplitOptions.RemoveEmptyEntries));
-			Run(db, Script("Database.MsSql.Tables.sql"));
-			Run(db, Script("Database.InitialConsts.sql"));
-			Run(db, string.Format(Script("Database.Initials.sql"), (int)ePrivilege.All, (int)ePrivilege.NormalUser, 127, (int)ePermission.All, 135));
-			foreach (string resource in typeof(RemoteFixture).Assembly.GetManifestResourceNames())
-				if (resource.StartsWith("Schemas."))
-					using (var cnn = new SqlConnection(db))
-					{
-						cnn.Open();
-						var cmd = new SqlCommand("Insert_Schema", cnn) { CommandType = CommandType.StoredProcedure };
-						cmd.Parameters.AddWithValue("@schemaid_", resource.Substring(8, resource.Length - 12));
-						cmd.Parameters.AddWithValue("@body_", Script(resource));
-						cmd.ExecuteNonQuery();
-					}
-		}
-
-		static int FreePort()
-		{
-			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
-
-		static string Script(string name)
-		{
-			using (var s = typeof(RemoteFixture).Assembly.GetManifestResourceStream(name))
-				return new StreamReader(s).ReadToEnd();
-		}
-
-		static void Run(string cnnStr, params string[] sqls)
-		{
-			using (var cnn = new SqlConnection(cnnStr))
-			{
-				cnn.Open();
-				foreach (string sql in sqls)
-					if (sql.Trim().Length > 0)
-						new SqlCommand(sql.Trim(), cnn).ExecuteNonQuery();
-			}
 		}
 	}
 
