@@ -95,7 +95,7 @@ namespace LansaRel.Explorer
 					Column col = (Column)Columns[SortColumnIndex];
 					//Document extension need not be sorted in server.  Because it's sorted in FolderView.SortColumn funciton 
 					//after docName is sorted.
-					if(col.Predicate != "http://www.lansarel.example/schemas/Activity#DocExtension")
+					if(col.Predicate != "http://www.lansarel.com/schemas/Activity#DocExtension")
 					{
 						// Example: sorting DocSize ascending gives "DocSize ASC, DocName ASC".
 						// DocName is appended as a tie-breaker unless the sort column is already

@@ -15,7 +15,7 @@ namespace LansaRel.Core.Tests
 	// The default instance of the install tree around the test output (bin/): its database is
 	// created on the SQL Server stand-in from 028's scripts, its settings are written to Config\,
 	// its file storage (020's FileStorage, as fshost hosts it) is served from this
-	// process, and the drivers are copied to Drivers\. The peer is opened through Peers.Get.
+	// process, and the build's drivers are copied to Drivers\. The peer is opened through Peers.Get.
 	public class CoreFixture : IDisposable
 	{
 		public static readonly string Database = System.Environment.GetEnvironmentVariable("LANSAREL_TEST_DB") ?? "LansaRelCoreTest";
@@ -51,8 +51,8 @@ namespace LansaRel.Core.Tests
 
 			string drivers = Root + "Drivers/";
 			Directory.CreateDirectory(drivers);
-			foreach (string driver in new[] { "NTFSDriver.dll", "OSDriver.dll" })
-				System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, driver), drivers + driver, true);
+			foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Drivers")))
+				System.IO.File.Copy(file, drivers + Path.GetFileName(file), true);
 
 			// Bin\ of the install tree: the programs of the build output, fshost.exe among them.
 			Directory.CreateDirectory(Root + "Bin");

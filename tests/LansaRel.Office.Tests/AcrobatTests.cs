@@ -49,12 +49,9 @@ namespace LansaRel.Office.Tests
 			Assert.False(acrobat.IsInLansaRel(odi.LocalPath));
 		}
 
-		const string PdfUrn = "http://www.lansarel.example/schemas/PDF#";
-
 		[Fact]
 		public void APdfOpensFromTheStoreThroughTheOpenDialog()
 		{
-			Host.TypeSchema(core, "PDF", PdfUrn, "Title");
 			Document doc = Host.Stored(core, "manual.pdf", "%PDF-1.4\n%%EOF\n");
 			IAcrobat acrobat = new LansaRelAcrobat();
 
@@ -68,7 +65,6 @@ namespace LansaRel.Office.Tests
 		[Fact]
 		public void APdfIsSavedIntoTheStoreThroughTheSaveDialog()
 		{
-			Host.TypeSchema(core, "PDF", PdfUrn, "Title");
 			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			string path = Path.Combine(dir, "scanned.pdf");

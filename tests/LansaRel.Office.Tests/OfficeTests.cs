@@ -181,26 +181,12 @@ namespace LansaRel.Office.Tests
 			return doc;
 		}
 
-		/// <summary>
-		/// The schema of a document type (MsWord, PDF…), added the way the administrator adds one:
-		/// the type schemas are project data that the repository does not hold.
-		/// </summary>
-		public static void TypeSchema(CoreFixture core, string id, string urn, params string[] props)
-		{
-			try { core.Peer.Schemas.Get(id); return; }
-			catch (LansaRelException) { }
-			Schema schema = core.Peer.Schemas.Add(eSchemaType.Application, id, id + " properties", urn, -1, -1);
-			foreach (string label in props)
-				schema.AddProp(new Schema.PropSpec { Label = label, Type = eSchemaPropSpecType.Text });
-			core.Peer.Schemas.Update(schema);
-		}
-
 		public static string Text(Document doc)
 		{
 			string copy = Path.GetTempFileName();
 			System.IO.File.Delete(copy);
 			doc.GetVersion(null).File.CopyTo(copy);
-			return System.IO.File.ReadAllText(copy);
+			return new WordApp.Application().Documents.Open(copy, false, false).Text;
 		}
 	}
 
@@ -227,12 +213,9 @@ namespace LansaRel.Office.Tests
 			Assert.False(Host.Item(word.CommandBars, "FSRecent1").Visible);
 		}
 
-		const string WordUrn = "http://www.lansarel.example/schemas/MsWord#";
-
 		[Fact]
 		public void ADocumentOpensFromTheStoreThroughTheOpenDialog()
 		{
-			Host.TypeSchema(core, "MsWord", WordUrn, "Title");
 			Document doc = Host.Stored(core, "picked.doc", "picked from the store");
 			WordApp.Application word = Host.Word();
 
@@ -245,13 +228,13 @@ namespace LansaRel.Office.Tests
 		}
 
 		[Fact]
-		public void ANewDocumentIsSavedIntoTheStore()
+		public void ANewDocumentIsSavedIntoTheStoreWithItsProperties()
 		{
-			Host.TypeSchema(core, "MsWord", WordUrn, "Title");
 			WordApp.Application word = Host.Word();
 			object missing = Type.Missing;
 			WordApp.Document draft = word.Documents.Add(ref missing, ref missing, ref missing, ref missing);
 			draft.Content.Text = "Quarterly figures";
+			draft.BuiltInDocumentProperties["Title"] = "Q3 report";
 
 			// With no licence installed, the explorer's add command may show its expiry box (answered), then stores.
 			Host.Pick(RC.MainLayout.DocumentSpace, "quarter.doc");
@@ -262,6 +245,9 @@ namespace LansaRel.Office.Tests
 			Document doc = LansaRel.MSOffice.Global.GetLansaRelOdi(word.ActiveDocument.FullName).Doc;
 			Assert.Equal("quarter.doc", doc.Name);
 			Assert.Equal("Quarterly figures", Host.Text(doc));
+			// The host's Title is the stored document's MsWord Title, written into the file by the Office driver.
+			Assert.Equal("Q3 report", core.Peer.Documents.Get(doc.ID).GetPropertyValue("MsWord", "Title"));
+			Assert.Equal("Q3 report", doc.GetVersion(null).GetInfo().GetObject(doc.ID, core.Peer.Schemas.Get("MsWord").Urn + "Title"));
 		}
 
 		[Fact]
@@ -282,7 +268,6 @@ namespace LansaRel.Office.Tests
 		[Fact]
 		public void CompareMergesAStoredVersionIntoTheActiveDocument()
 		{
-			Host.TypeSchema(core, "MsWord", WordUrn, "Title");
 			Host.Stored(core, "theirs.doc", " + their changes");
 			Host.Recent(core, "mine.doc", "my text");
 			WordApp.Application word = Host.Word();
@@ -375,8 +360,6 @@ namespace LansaRel.Office.Tests
 		[Fact]
 		public void FinalizeAddsThePdfExportToTheStore()
 		{
-			Host.TypeSchema(core, "MsWord", WordUrn, "Title");
-			Host.TypeSchema(core, "PDF", "http://www.lansarel.example/schemas/PDF#", "Title", "Author");
 			Document doc = Host.Recent(core, "contract.doc", "signed");
 			WordApp.Application word = Host.Word();
 			Host.Click(word.CommandBars, "FSRecent0");

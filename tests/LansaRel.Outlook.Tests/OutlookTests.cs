@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using System.Data;
-using System.Data.SqlClient;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -68,19 +66,9 @@ namespace LansaRel.Outlook.Tests
 			if (prepared)
 				return;
 			prepared = true;
-			// The EMail driver and its schema (test data) beside Core's; the icons, folder types and
+			// The EMail driver beside Core's (the instance has its schema); the icons, folder types and
 			// events that the common dialogs' view of the space needs.
 			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EMailDriver.dll"), fx.Root + "Drivers/EMailDriver.dll", true);
-			using (var cnn = new SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + CoreFixture.Database + ";"))
-			{
-				cnn.Open();
-				var cmd = new SqlCommand("Insert_Schema", cnn) { CommandType = CommandType.StoredProcedure };
-				cmd.Parameters.AddWithValue("@schemaid_", "EMail");
-				cmd.Parameters.AddWithValue("@body_", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EMail.rdf")));
-				cmd.ExecuteNonQuery();
-			}
-			fx.Peer.Schemas.Refresh();
-			LansaRel.Core.Peers.LocalPeer.Schemas.Refresh();
 			Helpers.StartEvents();
 			string icon = Path.Combine(Path.GetTempPath(), "lansarel-folder.png");
 			using (Bitmap bmp = new Bitmap(32, 32))

@@ -72,7 +72,7 @@ namespace LansaRel.Remote.Tests
 		[Fact]
 		public void ViewedByDocumentTypeATypeWithNoSchemaOpensOnItsDocuments()
 		{
-			// .txt is of the type Text, whose schema the space does not have.
+			// .txt is of the type Text, whose schema the fixture removed from the space.
 			string file = NewFile("typed");
 			fx.Remote.Documents.Add(file);
 			List<string> inText = new List<string>();

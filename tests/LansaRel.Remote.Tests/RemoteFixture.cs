@@ -41,6 +41,8 @@ namespace LansaRel.Remote.Tests
 			using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"Installer\UpgradeCodes\0A95CE9F474AD5946B3FAA2B775776A3")) k.SetValue("F9EC59A0A4744959B6F3AAB27757673A", "");
 			using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"Installer\Products\F9EC59A0A4744959B6F3AAB27757673A")) k.SetValue("Version", 0x010300BD);
 			CoreFixture.CreateDatabase(Database);
+			// One document type without a schema (Text, .txt) for the view by document type.
+			CoreFixture.Run("Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + Database + ";", "Delete From RDF_Schema Where ID = 'Text'");
 			string storage = root + "Storage/", config = root + "Config/", drivers = root + "Drivers/";
 			int storagePort = CoreFixture.FreePort();
 			if (Directory.Exists(storage))

@@ -142,7 +142,7 @@ namespace LansaRel.Services.Tests
 			Assert.Equal(cnn, InstanceManager.Decrypt(cfg.RawConnectionString));
 			Assert.NotEqual(InstanceManager.DefaultInstanceConfig.FileStoragePort, cfg.FileStoragePort);
 			Assert.True(Directory.Exists(fx.Temp + "NewStorage"));
-			Assert.Equal(3, ServicesFixture.Scalar("LansaRelNewTest", "select count(*) from RDF_Schema"));
+			Assert.Equal(typeof(InstanceManager).Assembly.GetManifestResourceNames().Count(r => r.StartsWith("LansaRel.Util.Instance.Schemas.")), ServicesFixture.Scalar("LansaRelNewTest", "select count(*) from RDF_Schema"));
 			Assert.Contains(name, ApplicationInstances.Enum().Cast<string>());
 
 			manager.Remove(name, true);

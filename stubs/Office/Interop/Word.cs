@@ -1,6 +1,7 @@
 // Stand-in for Word's interop (Microsoft.Office.Interop.Word; built a second time as namespace Word
 // for the Word 2000 wrapper), with only the members that 023 calls. A document is the text of its
-// file: Open reads it, SaveAs/Save write it (wdFormatPDF writes the text as a one-page PDF). Fields
+// file: Open reads it, SaveAs/Save write it (wdFormatPDF writes the text as a one-page PDF; the Word
+// formats write a compound file, see CompoundText; a file opened as plain text is saved as text). Fields
 // are "{lansarel:...}" codes in the text whose results are document variables. Events go through
 // the Application's events and, for DocumentBeforeSave, through its connection point.
 using System;
@@ -10,6 +11,7 @@ using System.IO;
 using System.Runtime.InteropServices.ComTypes;
 using System.Text.RegularExpressions;
 using Microsoft.Office.Core;
+using OpenMcdf;
 
 #if WORD2000
 namespace Word
@@ -164,7 +166,10 @@ namespace Microsoft.Office.Interop.Word
 			string full = fileName;
 			foreach (Document d in list)
 				if (d.file == full) { app.Activate(d); return d; }
-			Document doc = new Document(app, full, File.ReadAllText(full));
+			bool binary;
+			Document doc = new Document(app, full, CompoundText.Read(full, out binary));
+			doc.binary = binary;
+			doc.SaveFormat = binary ? (int)WdSaveFormat.wdFormatDocument : (int)WdSaveFormat.wdFormatText;
 			doc.ReadOnly = readOnly;
 			list.Add(doc);
 			if (addToRecent) app.RecentFiles.Add(doc.FullName);
@@ -176,7 +181,8 @@ namespace Microsoft.Office.Interop.Word
 		/// <summary>A new untitled document, filled from the template file when one is given.</summary>
 		public Document Add(ref object Template, ref object NewTemplate, ref object DocumentType, ref object Visible)
 		{
-			Document doc = new Document(app, null, Template is string ? File.ReadAllText((string)Template) : "");
+			bool binary;
+			Document doc = new Document(app, null, Template is string ? CompoundText.Read((string)Template, out binary) : "");
 			doc.untitled = "Document" + (++untitled);
 			list.Add(doc);
 			app.Activate(doc);
@@ -202,6 +208,7 @@ namespace Microsoft.Office.Interop.Word
 		Application app;
 		internal string file;
 		internal string untitled;
+		internal bool binary;
 		public string Text;
 
 		internal Document(Application app, string file, string text)
@@ -239,7 +246,7 @@ namespace Microsoft.Office.Interop.Word
 				throw new InvalidOperationException("The document has no file name.");
 			if (app.RaiseBeforeSave(this, false))
 				return;
-			File.WriteAllText(file, Text);
+			CompoundText.Write(file, Text, binary);
 			Saved = true;
 		}
 
@@ -259,7 +266,8 @@ namespace Microsoft.Office.Interop.Word
 				WritePdf(path, Text);
 				return;
 			}
-			File.WriteAllText(path, Text);
+			binary = format == (int)WdSaveFormat.wdFormatDocument || format == (int)WdSaveFormat.wdFormatTemplate;
+			CompoundText.Write(path, Text, binary);
 			file = path;
 			SaveFormat = format;
 			Saved = true;
@@ -303,7 +311,8 @@ namespace Microsoft.Office.Interop.Word
 		/// <summary>Merges the other file's text into this document (appended after it).</summary>
 		public void Merge(string FileName, ref object MergeTarget, ref object DetectFormatChanges, ref object UseFormattingFrom, ref object AddToRecentFiles)
 		{
-			Text += File.ReadAllText(FileName);
+			bool binary;
+			Text += CompoundText.Read(FileName, out binary);
 			Saved = false;
 		}
 		public void Merge(string FileName) { object m = null; Merge(FileName, ref m, ref m, ref m, ref m); }
@@ -409,8 +418,58 @@ namespace Microsoft.Office.Interop.Word
 		public InlineShapes InlineShapes { get { return new InlineShapes(doc); } }
 		public void InsertFile(string FileName, ref object Range, ref object ConfirmConversions, ref object Link, ref object Attachment)
 		{
-			doc.Text += File.ReadAllText(FileName);
+			bool binary;
+			doc.Text += CompoundText.Read(FileName, out binary);
 			doc.Saved = false;
+		}
+	}
+
+	/// <summary>
+	/// A binary Office file (.doc, .xls…) is a compound file whose "Contents" stream holds the text.
+	/// Saving over a compound file keeps its other streams, such as the property sets that a metadata
+	/// driver writes there.
+	/// </summary>
+	internal static class CompoundText
+	{
+		const string Contents = "Contents";
+
+		static bool IsCompound(string path)
+		{
+			byte[] head = new byte[8];
+			if (!File.Exists(path))
+				return false;
+			using (FileStream f = File.OpenRead(path))
+				f.Read(head, 0, 8);
+			return BitConverter.ToUInt64(head, 0) == 0xE11AB1A1E011CFD0;
+		}
+
+		internal static string Read(string path, out bool binary)
+		{
+			if (!(binary = IsCompound(path)))
+				return File.ReadAllText(path);
+			using (RootStorage root = RootStorage.OpenRead(path, StorageModeFlags.None))
+			using (StreamReader r = new StreamReader(root.OpenStream(Contents)))
+				return r.ReadToEnd();
+		}
+
+		internal static void Write(string path, string text, bool binary)
+		{
+			bool compound = binary && IsCompound(path);
+			if (!binary)
+				File.WriteAllText(path, text);
+			else
+				using (RootStorage root = compound ? RootStorage.Open(path, FileMode.Open, FileAccess.ReadWrite, StorageModeFlags.None) : RootStorage.Create(path, OpenMcdf.Version.V3, StorageModeFlags.None))
+				{
+					CfbStream stream;
+					if (!root.TryOpenStream(Contents, out stream))
+						stream = root.CreateStream(Contents);
+					byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
+					using (stream)
+					{
+						stream.SetLength(0);
+						stream.Write(bytes, 0, bytes.Length);
+					}
+				}
 		}
 	}
 }
