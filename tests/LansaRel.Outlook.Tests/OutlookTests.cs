@@ -66,9 +66,7 @@ namespace LansaRel.Outlook.Tests
 			if (prepared)
 				return;
 			prepared = true;
-			// The EMail driver beside Core's (the instance has its schema); the icons, folder types and
-			// events that the common dialogs' view of the space needs.
-			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EMailDriver.dll"), fx.Root + "Drivers/EMailDriver.dll", true);
+			// The icons, folder types and events that the common dialogs' view of the space needs.
 			Helpers.StartEvents();
 			string icon = Path.Combine(Path.GetTempPath(), "lansarel-folder.png");
 			using (Bitmap bmp = new Bitmap(32, 32))

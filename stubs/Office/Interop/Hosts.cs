@@ -1,7 +1,6 @@
 // Stand-in for the Excel, PowerPoint, Visio and Project interop assemblies, with only the members
 // that 023 calls. Each application keeps its open documents (workbooks, presentations, drawings,
-// projects) as text files read on open and written on save (in the hosts' own formats, compound files
-// as Word's stand-in writes them); inserted files are appended.
+// projects) as text files read on open and written on save; inserted files are appended.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,10 +15,7 @@ namespace Microsoft.Office.Interop
 		internal HostApplication host;
 		internal string file;
 		public string Text = "";
-		internal bool binary;
-		static readonly string[] native = { ".xls", ".xlt", ".ppt", ".pot", ".pps", ".vsd", ".vst", ".mpp", ".mpt" };
-		internal FileDocument(HostApplication host, string file) { this.host = host; this.file = file; if (file != null) Text = Read(file); }
-		internal static string Read(object path) { bool binary; return Word.CompoundText.Read(Full(path), out binary); }
+		internal FileDocument(HostApplication host, string file) { this.host = host; this.file = file; if (file != null) Text = System.IO.File.ReadAllText(file); }
 		public string FullName { get { return file ?? "Untitled"; } }
 		public string Name { get { return file == null ? "Untitled" : file.Substring(file.LastIndexOfAny(new char[] { '/', '\\' }) + 1); } }
 		public string Path { get { return file == null ? "" : file.Substring(0, Math.Max(0, file.LastIndexOfAny(new char[] { '/', '\\' }))); } }
@@ -28,14 +24,13 @@ namespace Microsoft.Office.Interop
 		public DocumentProperties BuiltInDocumentProperties = new DocumentProperties();
 		public DocumentProperties BuiltinDocumentProperties { get { return BuiltInDocumentProperties; } }
 		internal static string Full(object path) { return (string)path; }
-		public void Save() { if (host.BeforeSave(this, false)) return; Word.CompoundText.Write(file, Text, binary); Saved = true; }
+		public void Save() { if (host.BeforeSave(this, false)) return; System.IO.File.WriteAllText(file, Text); Saved = true; }
 		internal void SaveTo(object path, bool rename)
 		{
 			if (rename && host.BeforeSave(this, true)) return;
 			string full = Full(path);
-			bool inNative = Array.IndexOf(native, System.IO.Path.GetExtension(full).ToLower()) >= 0;
-			Word.CompoundText.Write(full, Text, inNative);
-			if (rename) { binary = inNative; file = full; Saved = true; host.Recent.Insert(0, full); }
+			System.IO.File.WriteAllText(full, Text);
+			if (rename) { file = full; Saved = true; host.Recent.Insert(0, full); }
 		}
 		public void SaveCopyAs(object Filename) { SaveTo(Filename, false); }
 		public void Close() { host.Close(this); }
@@ -109,7 +104,7 @@ namespace Excel
 		{ return app.Open(new Workbook(app, FileDocument.Full(Filename))); }
 		/// <summary>A new workbook, filled from the template file when one is given.</summary>
 		public Workbook Add(object Template)
-		{ Workbook wb = app.Open(new Workbook(app, null)); if (Template is string) wb.Text = FileDocument.Read(Template); return wb; }
+		{ Workbook wb = app.Open(new Workbook(app, null)); if (Template is string) wb.Text = System.IO.File.ReadAllText(FileDocument.Full(Template)); return wb; }
 	}
 
 	public class RecentFiles { public int Maximum = 9; }
@@ -204,7 +199,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 		public new MsoTriState ReadOnly { get { return base.ReadOnly ? MsoTriState.msoTrue : MsoTriState.msoFalse; } }
 		public void SaveAs(string FileName, PpSaveAsFileType FileFormat, MsoTriState EmbedTrueTypeFonts) { SaveTo(FileName, true); }
 		public void SaveCopyAs(string FileName, PpSaveAsFileType FileFormat, MsoTriState EmbedTrueTypeFonts) { SaveTo(FileName, false); }
-		public void Merge(string Path) { Append(Read(Path)); }
+		public void Merge(string Path) { Append(System.IO.File.ReadAllText(Full(Path))); }
 	}
 
 	public class Presentations : Microsoft.Office.Interop.DocumentList<Presentation>
@@ -315,7 +310,7 @@ namespace MSProject
 		public bool FileSave() { ActiveProject.Save(); return true; }
 		public bool FileClose(PjSaveType Save, object NoAuto) { if (Save == PjSaveType.pjSave && !ActiveProject.Saved) ActiveProject.Save(); ActiveProject.Close(); return true; }
 		/// <summary>Inserts the other project's file into the active one.</summary>
-		public bool ConsolidateProjects(object Filenames, object NewWindow, object AttachToSource, object PoolResources, object HideSubtasks, PjPoolOpen openPool, object Password, object WriteReserved) { ActiveProject.Append(FileDocument.Read(Filenames)); return true; }
+		public bool ConsolidateProjects(object Filenames, object NewWindow, object AttachToSource, object PoolResources, object HideSubtasks, PjPoolOpen openPool, object Password, object WriteReserved) { ActiveProject.Append(System.IO.File.ReadAllText(FileDocument.Full(Filenames))); return true; }
 		HostApplication app() { return this; }
 		public event _EProjectApp2_WindowActivateEventHandler WindowActivate;
 		public event _EProjectApp2_WindowDeactivateEventHandler WindowDeactivate;

@@ -425,7 +425,7 @@ namespace Microsoft.Office.Interop.Word
 	}
 
 	/// <summary>
-	/// A binary Office file (.doc, .xls…) is a compound file whose "Contents" stream holds the text.
+	/// A Word file (.doc, .dot) is a compound file whose "Contents" stream holds the text.
 	/// Saving over a compound file keeps its other streams, such as the property sets that a metadata
 	/// driver writes there.
 	/// </summary>
