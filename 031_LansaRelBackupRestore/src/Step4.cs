@@ -193,6 +193,9 @@ namespace LansaRel.BackupRestore
         /// </summary>
         private bool Refresh( BackupRestoreEventArgs e, string name)
         {
+            // The events come from Do's pool thread; like Done, the bars are updated on the UI thread.
+            if (this.InvokeRequired)
+                return (bool)this.Invoke(new Func<BackupRestoreEventArgs, string, bool>(Refresh), e, name);
             if (e.Current == 0)
             {
                 this.Cursor = Cursors.WaitCursor;
