@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -65,10 +66,17 @@ namespace LansaRel.Admin.Tests
 			}
 		}
 
+		/// <summary>A copy of the open forms, taken again when a form of another thread comes or goes meanwhile.</summary>
 		static IEnumerable<Form> FormsOpen()
 		{
-			foreach (Form form in Application.OpenForms)
-				yield return form;
+			while (true)
+				try
+				{
+					return Application.OpenForms.Cast<Form>().ToArray();
+				}
+				catch (InvalidOperationException)
+				{
+				}
 		}
 
 		public void Dispose()

@@ -77,8 +77,12 @@ namespace LansaRel.Explorer.Tests
 			Timer timer = new Timer { Interval = 200 };
 			timer.Tick += delegate
 			{
-				// Mono can list a form before its window exists or after it is gone.
-				foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
+				// Mono can list a form before its window exists or after it is gone, and a form of another
+				// thread that comes or goes breaks the listing (that tick is skipped).
+				List<Form> forms;
+				try { forms = new List<Form>(Application.OpenForms.Cast<Form>()); }
+				catch (InvalidOperationException) { return; }
+				foreach (Form form in forms)
 					if (form.Modal && form.IsHandleCreated && !form.IsDisposed)
 					{
 						quiet = DateTime.MaxValue;

@@ -76,7 +76,7 @@ namespace LansaRel.Office.Tests
 			string saved = acrobat.LansaRelSave(path, path, "");
 
 			// The viewer goes on with the stored document's workspace copy, checked out.
-			Assert.True(acrobat.IsInLansaRel(saved));
+			Assert.True(acrobat.IsInLansaRel(saved), "Saved as '" + saved + "'");
 			LansaRel.Rdf.RDF found = core.Peer.Documents.Search("Select ?A1 From * Where (?X, <File:Name>, ?A1) And ?A1 Like N'scan.pdf'"
 				+ " Using File for <http://www.lansarel.com/schemas/File#>", null);
 			Assert.Equal(eDocumentStatus.CheckedOut, core.Peer.Documents.Get((int)Assert.Single(found.Subjects)).Status);

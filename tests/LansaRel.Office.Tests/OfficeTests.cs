@@ -86,7 +86,7 @@ namespace LansaRel.Office.Tests
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
 			timer.Tick += (s, e) =>
 			{
-				foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+				foreach (System.Windows.Forms.Form form in LansaRel.Start.Tests.Helpers.Forms())
 					if (form is T && form.Visible)
 					{
 						timer.Stop();

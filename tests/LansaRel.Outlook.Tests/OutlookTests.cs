@@ -181,7 +181,7 @@ namespace LansaRel.Outlook.Tests
 				{
 					boxes += Helpers.AnswerBoxes(DialogResult.OK);
 					// A dialog is used once it has listed the folder it opened on.
-					Form dialog = Application.OpenForms.OfType<LansaRel.ComDlg32.CommonDialog>().FirstOrDefault(f => f.Visible);
+					Form dialog = Helpers.Forms().OfType<LansaRel.ComDlg32.CommonDialog>().FirstOrDefault(f => f.Visible);
 					if (dialog != null && todo.Count > 0 && Listed((Control)Field(dialog, "mainWindowControl")))
 						todo.Dequeue()(dialog);
 				};

@@ -51,7 +51,10 @@ namespace LansaRel.Recovery.Tests
 			var driver = new Timer { Interval = 200 };
 			driver.Tick += (s, e) =>
 			{
-				Form wizard = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DRWizard");
+				// A form of another thread that comes or goes breaks the listing (that tick is skipped).
+				Form wizard;
+				try { wizard = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DRWizard"); }
+				catch (InvalidOperationException) { return; }
 				Control panel = wizard?.Controls.Find("panelStep", true)[0];
 				if (panel == null || panel.Controls.Count == 0)
 					return;

@@ -139,7 +139,11 @@ namespace LansaRel.Remote.Tests
 				Timer timer = new Timer { Interval = 200 };
 				timer.Tick += delegate
 				{
-					foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
+					// A form of another thread that comes or goes breaks the listing (that tick is skipped).
+					List<Form> forms;
+					try { forms = new List<Form>(Application.OpenForms.Cast<Form>()); }
+					catch (InvalidOperationException) { return; }
+					foreach (Form form in forms)
 						if (form.Modal && form.Visible)
 						{
 							shown.Add(form.Text);

@@ -52,7 +52,11 @@ namespace LansaRel.Setup.Tests
 			Timer timer = new Timer { Interval = 100 };
 			timer.Tick += delegate
 			{
-				foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" || f.GetType().Name == "AssemblyInUse").ToArray())
+				// A form of another thread that comes or goes breaks the listing (that tick is skipped).
+				Form[] forms;
+				try { forms = Application.OpenForms.Cast<Form>().ToArray(); }
+				catch (InvalidOperationException) { return; }
+				foreach (Form box in forms.Where(f => f.GetType().Name == "MessageBoxForm" || f.GetType().Name == "AssemblyInUse"))
 				{
 					Boxes.Add(string.Join("|", box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
 						.Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));

@@ -87,7 +87,24 @@ namespace LansaRel.Start.Tests
 
 		public static Form OpenForm(string typeName)
 		{
-			return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == typeName);
+			return Forms().FirstOrDefault(f => f.GetType().Name == typeName);
+		}
+
+		/// <summary>
+		/// A copy of the open forms. A form of another thread (a progress dialog) that opens or closes
+		/// meanwhile breaks the enumeration; the copy is then taken again, so that no exception leaves a
+		/// timer's tick (under Mono it would come out of the modal loop the product is in).
+		/// </summary>
+		public static Form[] Forms()
+		{
+			while (true)
+				try
+				{
+					return Application.OpenForms.Cast<Form>().ToArray();
+				}
+				catch (InvalidOperationException)
+				{
+				}
 		}
 
 		/// <summary>
@@ -97,7 +114,7 @@ namespace LansaRel.Start.Tests
 		public static string AnswerBoxes(DialogResult answer)
 		{
 			string texts = "";
-			foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+			foreach (Form box in Forms().Where(f => f.GetType().Name == "MessageBoxForm"))
 			{
 				texts += box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box) + "\n";
 				Button button = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text == answer.ToString());

@@ -58,7 +58,7 @@ namespace LansaRel.Start.Tests
 				timer.Tick += delegate
 				{
 					boxes += Helpers.AnswerBoxes(answer);
-					Form open = Application.OpenForms.OfType<LansaRel.ComDlg32.CommonDialog>().FirstOrDefault();
+					Form open = Helpers.Forms().OfType<LansaRel.ComDlg32.CommonDialog>().FirstOrDefault();
 					if (open != null && ++shown == 20)
 						dialog(open);
 				};
