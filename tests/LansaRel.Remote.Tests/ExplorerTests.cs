@@ -139,11 +139,7 @@ namespace LansaRel.Remote.Tests
 				Timer timer = new Timer { Interval = 200 };
 				timer.Tick += delegate
 				{
-					// A form of another thread that comes or goes breaks the listing (that tick is skipped).
-					List<Form> forms;
-					try { forms = new List<Form>(Application.OpenForms.Cast<Form>()); }
-					catch (InvalidOperationException) { return; }
-					foreach (Form form in forms)
+					foreach (Form form in LansaRel.Start.Tests.Helpers.Forms())
 						if (form.Modal && form.Visible)
 						{
 							shown.Add(form.Text);
