@@ -42,6 +42,18 @@ namespace LansaRel.Services.Tests
 		}
 
 		[Fact]
+		public void ContentSearchFindsTheStoredDocumentsHoldingTheWord()
+		{
+			Peer peer = fx.Peer;
+			string tag = Guid.NewGuid().ToString("N");
+			Document holding = peer.Documents.Add(NewFile(tag + "-report.txt", "Quarterly Revenue rose by a tenth."));
+			Document other = peer.Documents.Add(NewFile(tag + "-memo.txt", "Costs fell by a tenth."));
+			var found = peer.Documents.Search(string.Format(Criteria, tag + "%"), "revenue").Subjects.Cast<int>().ToList();
+			Assert.Contains(holding.ID, found);
+			Assert.DoesNotContain(other.ID, found);
+		}
+
+		[Fact]
 		public void NotificationServiceDeliversAnEventOfAnotherClient()
 		{
 			Peer peer = fx.Peer;
