@@ -315,6 +315,8 @@ namespace LansaRel.Core
                 SqlQuote(sc.Urn),
                 Convert.ToInt16((sc.Type == eSchemaType.Business)));
             dbCommand.ExecQuery(sql);
+            // The cached lists no longer hold every link; the next lookups read them again.
+            this.Refresh();
             // ID is this common schema's own ID, not schemaID.
             peer.EventServer.OnSchemaUpdated(ID, null);        
         }

@@ -130,6 +130,45 @@ namespace LansaRel.Admin.Tests
 				id => file.GetProp(id).Label == moved && file.GetProp(id).DisplayOrder == 1);
 		}
 
+		[Fact]
+		public void MapsACommonPropertyToASchemaProperty()
+		{
+			ConsoleWindow console = fx.OpenConsole();
+			console.SelectPath(AdminFixture.InstanceName, "Classification", "Common");
+			console.SelectRows(RowOf(console, "Mapping"));
+			string[] mapped = null;
+			// Common → Mapping → Properties, with the common Title chosen; act does the rest.
+			Action<Action<Form>> open = act =>
+			{
+				using (Dialogs dialogs = new Dialogs().Then("EditCommonProp", map =>
+				{
+					ComboBox common = Dialogs.Field<ComboBox>(map, "cmbCommon");
+					common.SelectedIndex = common.FindStringExact("Title");
+					act(map);
+				}))
+				{
+					console.RunMenu("P&roperties");
+					Assert.True(dialogs.Pending == 0, console.StatusText);
+				}
+			};
+			open(map =>
+			{
+				ComboBox schemas = Dialogs.Field<ComboBox>(map, "cmbSchemas");
+				schemas.SelectedIndex = schemas.FindStringExact(fx.Peer.Schemas.Get("PDF").Label);
+				Dialogs.Field<ListView>(map, "listViewSchemas").Items.Cast<ListViewItem>().First(i => i.Text == "Title").Selected = true;
+				Dialogs.Click(map, "btnAdd");
+				Dialogs.Click(map, "btnOK");
+			});
+			Assert.Contains(new System.Collections.DictionaryEntry("PDF", "Title"), fx.Peer.Schemas.Common.GetMappedProperties("Title").Cast<System.Collections.DictionaryEntry>());
+			// Opened again, the dialog lists the saved mapping.
+			open(map =>
+			{
+				mapped = Dialogs.Field<ListView>(map, "listViewCommon").Items.Cast<ListViewItem>().Select(i => i.Text + "/" + i.SubItems[1].Text).ToArray();
+				Dialogs.Click(map, "btnCancel");
+			});
+			Assert.Equal(new[] { "Title/" + fx.Peer.Schemas.Get("PDF").Label }, mapped);
+		}
+
 		string SchemaIdOf(string label)
 		{
 			Peer peer = Peers.Get(AdminFixture.InstanceName);
