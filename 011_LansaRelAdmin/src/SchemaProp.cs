@@ -46,6 +46,7 @@ namespace LansaRel.Admin
 			Load_Resources();
 
 			schema = new Schema(GlobalDefinitions.peerInfo.Peer.Schemas.Get(schemaID).Serialize());
+			this.Text = string.Format(RC.SchemaPropertiesDialog.Title, schema.Label);
 			textBoxName.Text = schema.Label;
 			textBoxDescription.Text = schema.Description;
 			textBoxUrn.Text = schema.Urn;
@@ -62,7 +63,6 @@ namespace LansaRel.Admin
 
 		void Load_Resources()
 		{
-			this.Text = RC.SchemaPropertiesDialog.Title;
 			labelName.Text = RC.Labels.Name;
 			labelDescription.Text = RC.Labels.Description;
 			labelUrn.Text = RC.Labels.URN;

@@ -106,10 +106,11 @@ namespace LansaRel.Admin.Tests
 			ConsoleWindow console = fx.OpenConsole();
 			console.SelectPath(AdminFixture.InstanceName, "Classification", "System");
 			console.SelectRows(RowOf(console, fx.Peer.Schemas.Get("File").Label));
-			string moved = null;
+			string moved = null, title = null;
 			using (Dialogs dialogs = new Dialogs()
 				.Then("SchemaProp", prop =>
 				{
+					title = prop.Text;
 					Dialogs.Click(prop, "btnDisplayOrder");
 					Dialogs.Click(prop, "btnOK");
 				})
@@ -125,6 +126,7 @@ namespace LansaRel.Admin.Tests
 				console.RunMenu("P&roperties");
 				Assert.Equal(0, dialogs.Pending);
 			}
+			Assert.Equal(fx.Peer.Schemas.Get("File").Label + " Properties", title);
 			Schema file = Peers.Get(AdminFixture.InstanceName).Schemas.Get("File");
 			Assert.Contains(file.EnumProps().GetArrayList().Cast<object>().Select(o => o.ToString()).Where(id => id != ""),
 				id => file.GetProp(id).Label == moved && file.GetProp(id).DisplayOrder == 1);
