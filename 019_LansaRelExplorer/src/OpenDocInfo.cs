@@ -49,12 +49,12 @@ namespace LansaRel.Explorer
 		}
 
 		/// <summary>
-		/// Returns the ID of the first checkout activity for the document from the given peer, or 0
-		/// when none matches.
+		/// Returns the ID of the first active open activity for the document from the given peer
+		/// (the one whose workspace folder holds the local copy), or 0 when none matches.
 		/// </summary>
 		public static int GetOpenActId( int docId, string peerName )
 		{
-			RDF dt = LocalPeer.Activities.Search( eAction.CheckOut, eActivityType.ActiveOnly );
+			RDF dt = LocalPeer.Activities.Search( eAction.Open, eActivityType.ActiveOnly );
 			foreach ( System.Data.DataRow row in dt.DataTable.Rows )
 			{
 				if ( docId == Convert.ToInt32( row[ "http://www.lansarel.com/schemas/Activity#DID" ] ) && peerName == ( string ) row[ "http://www.lansarel.com/schemas/Activity#SourcePeerName" ] )
