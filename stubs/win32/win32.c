@@ -61,6 +61,7 @@ void *GetParent(void *hwnd) { return NULL; }
 void *SetParent(void *child, void *parent) { return NULL; }
 int ShowWindow(int hwnd, int cmdShow) { return 0; }
 void *SetActiveWindow(void *hwnd) { return NULL; }
+void *GetActiveWindow(void) { return NULL; }
 int SetForegroundWindow(void *hwnd) { return 0; }
 int MoveWindow(void *hwnd, int x, int y, int width, int height, int repaint) { return 0; }
 int EnumWindows(void *callback, intptr_t lParam) { return 1; }

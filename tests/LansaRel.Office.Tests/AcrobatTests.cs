@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using LansaRel.Acrobat;
 using LansaRel.Core;
 using LansaRel.Core.Tests;
@@ -80,6 +81,46 @@ namespace LansaRel.Office.Tests
 			LansaRel.Rdf.RDF found = core.Peer.Documents.Search("Select ?A1 From * Where (?X, <File:Name>, ?A1) And ?A1 Like N'scan.pdf'"
 				+ " Using File for <http://www.lansarel.com/schemas/File#>", null);
 			Assert.Equal(eDocumentStatus.CheckedOut, core.Peer.Documents.Get((int)Assert.Single(found.Subjects)).Status);
+		}
+
+		/// <summary>
+		/// A PDF that an earlier session saved into the store (opened into the workspace and checked
+		/// out, as the bridge's save leaves it) is opened from the store again and finalized in one
+		/// session of the viewer, through the example host.
+		/// </summary>
+		[Fact]
+		public void ASavedPdfIsOpenedAndFinalizedInOneSession()
+		{
+			Document doc = Host.Stored(core, "report.pdf", "%PDF-1.4\n%%EOF\n");
+			doc.Open();
+			doc.CheckOut();
+
+			// The open dialog and the finalize dialog. The bridge's questions come on the progress
+			// dialog's thread while this one waits for them: message boxes of the next 20 s are
+			// answered Yes, else OK, from another thread.
+			Host.Pick(LansaRel.Explorer.RC.MainLayout.DocumentSpace, "report.pdf");
+			Host.When<LansaRel.ComDlg32.FinalizeDocumentDialog>(dialog => Host.Press(dialog, "buttonFinalize"));
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				for (int i = 0; i < 100; i++, System.Threading.Thread.Sleep(200))
+					foreach (System.Windows.Forms.Form box in LansaRel.Start.Tests.Helpers.Forms().Where(f => f.GetType().Name == "MessageBoxForm"))
+						try
+						{
+							System.Windows.Forms.Button[] buttons = box.Controls.OfType<System.Windows.Forms.Button>().ToArray();
+							System.Windows.Forms.Button answer = buttons.FirstOrDefault(b => b.Text == "Yes") ?? buttons.First(b => b.Text == "OK");
+							box.Invoke(new Action(answer.PerformClick));
+						}
+						catch (Exception)
+						{
+							// (closed meanwhile)
+						}
+			});
+			object code = System.Reflection.Assembly.Load("OfficeHost").EntryPoint.Invoke(null,
+				new object[] { new[] { "acrobat", "open", "-", "finalize", "-", "close", "-" } });
+			Host.CloseReport();
+
+			Assert.Equal(0, code);
+			Assert.Equal(eDocumentStatus.Finalized, core.Peer.Documents.Get(doc.ID).Status);
 		}
 
 		[Fact]

@@ -4,8 +4,11 @@
 //     (Connect.OnConnection, OnStartupComplete), opens the file, and shows a window with the
 //     add-in's LansaRel menu: a button per item (clicking it clicks the item) and the active
 //     document's text, which can be edited and saved (the host's own Save As).
-//   OfficeHost acrobat isin|version|open|save|finalize|close <path>
-//     calls the bridge's IAcrobat method as the plug-in does and prints the answer.
+//   OfficeHost acrobat <verb> <path> [<verb> <path>...]   verbs: isin|version|open|save|finalize|close
+//     one session of the viewer: calls the bridge's IAcrobat methods in turn, as the plug-in does,
+//     and prints the answers; a path "-" is the document the viewer shows: the last path given, or
+//     the one the last open or save answered; an open or save that answers nothing (cancelled)
+//     ends the session. The session ends as the viewer's does, with its message loop.
 using System;
 using System.Collections;
 using System.Windows.Forms;
@@ -36,12 +39,22 @@ static class OfficeHost
 		addin.OnStartupComplete(ref custom);
 		if (args.Length > 1 && app is Microsoft.Office.Interop.Word.Application)
 			((Microsoft.Office.Interop.Word.Application)app).Documents.Open(args[1], false, true);
+		else if (args.Length > 1 && app is Word.Application)
+			((Word.Application)app).Documents.Open(args[1], false, true);
+		else if (args.Length > 1 && app is Excel.Application)
+			((Excel.Application)app).Workbooks.Open(args[1], null, null, null, null, null, null, null, null, null, null, null, null);
+		else if (args.Length > 1 && app is Microsoft.Office.Interop.PowerPoint.Application)
+			((Microsoft.Office.Interop.PowerPoint.Application)app).Presentations.Open(args[1], MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
+		else if (args.Length > 1 && app is Visio.Application)
+			((Visio.Application)app).Documents.Open(args[1]);
+		else if (args.Length > 1 && app is MSProject.Application)
+			((MSProject.Application)app).FileOpen(args[1], false);
 
 		_CommandBars bars = app is Microsoft.Office.Interop.Word.Application ? ((Microsoft.Office.Interop.Word.Application)app).CommandBars
 			: app is Word.Application ? ((Word.Application)app).CommandBars : ((Microsoft.Office.Interop.HostApplication)app).CommandBars;
 		Form window = new Form { Text = app.GetType().FullName, Width = 700, Height = 500 };
 		TextBox text = new TextBox { Multiline = true, Dock = DockStyle.Fill };
-		FlowLayoutPanel menu = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 70 };
+		FlowLayoutPanel menu = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
 		Button save = new Button { Text = "Save As (host)", AutoSize = true };
 		Action refresh = () =>
 		{
@@ -66,6 +79,7 @@ static class OfficeHost
 		};
 		window.Controls.Add(text);
 		window.Controls.Add(menu);
+		window.Shown += (s, e) => { refresh(); Show(app, text); };
 		window.Activated += (s, e) => { refresh(); Show(app, text); };
 		Application.Run(window);
 		addin.OnBeginShutdown(ref custom);
@@ -90,22 +104,36 @@ static class OfficeHost
 	static int Acrobat(string[] args)
 	{
 		LansaRel.Acrobat.IAcrobat acrobat = new LansaRel.Acrobat.LansaRelAcrobat();
-		string path = args.Length > 2 ? args[2] : "";
-		switch (args.Length > 1 ? args[1] : "")
+		int code = 0;
+		string path = "";
+		EventHandler session = null;
+		session = (s, e) =>
 		{
-			case "isin": Console.WriteLine(acrobat.IsInLansaRel(path)); break;
-			case "version": acrobat.IsInLansaRel(path); Console.WriteLine(acrobat.IsOpenVersion(path)); break;
-			case "open": Console.Write(acrobat.LansaRelOpen()); break;
-			case "save": Console.WriteLine(acrobat.LansaRelSave(path, path, "")); break;
-			case "finalize":
-				acrobat.RemoveOdi(path);
-				bool confirmed = acrobat.LansaRelFinalizeConfirm(path);
-				acrobat.LansaRelFinalize(path, !confirmed);
-				Console.WriteLine(confirmed);
-				break;
-			case "close": acrobat.LansaRelClose(path); break;
-			default: Console.Error.WriteLine("OfficeHost acrobat isin|version|open|save|finalize|close <path>"); return 1;
-		}
-		return 0;
+			Application.Idle -= session;
+			for (int i = 1; i < Math.Max(args.Length, 2) && code == 0; i += 2)
+			{
+				if (i + 1 < args.Length && args[i + 1] != "-")
+					path = args[i + 1];
+				switch (i < args.Length ? args[i] : "")
+				{
+					case "isin": Console.WriteLine(acrobat.IsInLansaRel(path)); break;
+					case "version": acrobat.IsInLansaRel(path); Console.WriteLine(acrobat.IsOpenVersion(path)); break;
+					case "open": Console.Write(path = acrobat.LansaRelOpen()); path = path.Split('\n')[0]; code = path.Length > 0 ? 0 : 1; break;
+					case "save": Console.WriteLine(path = acrobat.LansaRelSave(path, path, "")); code = path.Length > 0 ? 0 : 1; break;
+					case "finalize":
+						acrobat.RemoveOdi(path);
+						bool confirmed = acrobat.LansaRelFinalizeConfirm(path);
+						acrobat.LansaRelFinalize(path, !confirmed);
+						Console.WriteLine(confirmed);
+						break;
+					case "close": acrobat.LansaRelClose(path); break;
+					default: Console.Error.WriteLine("OfficeHost acrobat isin|version|open|save|finalize|close <path|-> [<verb> <path|->...]"); code = 1; break;
+				}
+			}
+			Application.ExitThread();
+		};
+		Application.Idle += session;
+		Application.Run();
+		return code;
 	}
 }
