@@ -8,10 +8,14 @@
 // verb on the namespace (ShellExecuteEx, which the Win32 stand-in hands to this process's shell
 // host) opens the property sheet of the namespace's registered sheet handler (PSHandler): its
 // pages are the sheet pages the handler creates, shown as tabs; OK and Apply send PSN_APPLY.
+// The common file dialog (GetOpenFileName, which the Win32 stand-in hands to this process's file
+// chooser) is a Windows Forms OpenFileDialog.
 using System;
 using System.Collections;
 using System.Drawing;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 
 using LansaRel.Explorer;
@@ -118,6 +122,8 @@ namespace LansaRel.Stubs.Explorer
 			browserPtr = Marshal.GetComInterfaceForObject(this, typeof(INativeShellBrowser));
 			shellHost = new ShellHostProc(RunShellVerb);
 			SetShellHost(shellHost);
+			openFileHost = new OpenFileHostProc(OpenFiles);
+			SetOpenFileHost(openFileHost);
 
 			TreeNode root = new TreeNode(RC.MainLayout.LansaRel);
 			root.Tag = PIDLManager.Copy(ShellFolder.RootPIDL);
@@ -254,6 +260,71 @@ namespace LansaRel.Stubs.Explorer
 					sheet.ShowDialog(this);
 			}));
 			return 1;
+		}
+		#endregion
+
+		#region File chooser
+		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+		private delegate int OpenFileHostProc(IntPtr ofn, ref int error);
+
+		[DllImport("libwin32stub.so")]
+		private static extern void SetOpenFileHost(OpenFileHostProc host);
+
+		private OpenFileHostProc openFileHost;
+
+		/// <summary>
+		/// GetOpenFileName: the caller's title and multi-select flag (Mono marshals the caller's
+		/// filter, pairs of strings joined by zeros, cut at its first zero: no pattern arrives, and
+		/// all files are listed); the file buffer gets the one path chosen, or the folder and then
+		/// the names. Under Mono the caller reads each string as UTF-8 and steps two bytes a
+		/// character, so each string and its zero sit in (length + 1) * 2 zeroed bytes; a name
+		/// whose UTF-8 is longer than that can't be handed back and the chooser refuses it.
+		/// </summary>
+		private int OpenFiles(IntPtr info, ref int error)
+		{
+			OpenFileName ofn = (OpenFileName)Marshal.PtrToStructure(info, typeof(OpenFileName));
+			using (OpenFileDialog dialog = new OpenFileDialog())
+			{
+				dialog.Title = ofn.title;
+				dialog.Multiselect = (ofn.flags & OpenFileName.OFN_ALLOWMULTISELECT) != 0;
+				dialog.FileOk += delegate(object sender, System.ComponentModel.CancelEventArgs e)
+				{
+					string name = Array.Find(Chosen(dialog.FileNames), s => Encoding.UTF8.GetByteCount(s) > s.Length * 2 + 1);
+					if (name != null)
+						MessageBox.Show(name + ": the program can't take this name.", dialog.Title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					e.Cancel = name != null;
+				};
+				if (dialog.ShowDialog(this) != DialogResult.OK)
+					return 0;
+				string[] chosen = Chosen(dialog.FileNames);
+				int size = 2;
+				foreach (string s in chosen)
+					size += (s.Length + 1) * 2;
+				if (size > ofn.maxFile * 2)
+				{
+					error = 0x3003;	// FNERR_BUFFERTOOSMALL
+					return 0;
+				}
+				byte[] buffer = new byte[size];
+				for (int i = 0, at = 0; i < chosen.Length; at += (chosen[i].Length + 1) * 2, i++)
+					Encoding.UTF8.GetBytes(chosen[i], 0, chosen[i].Length, buffer, at);
+				Marshal.Copy(buffer, 0, ofn.file, size);
+				return 1;
+			}
+		}
+
+		/// <summary>
+		/// The strings of the file buffer: one file's path, or several files' folder and names.
+		/// </summary>
+		private static string[] Chosen(string[] files)
+		{
+			if (files.Length == 1)
+				return files;
+			string[] chosen = new string[files.Length + 1];
+			chosen[0] = Path.GetDirectoryName(files[0]);
+			for (int i = 0; i < files.Length; i++)
+				chosen[i + 1] = Path.GetFileName(files[i]);
+			return chosen;
 		}
 		#endregion
 

@@ -276,9 +276,13 @@ void *CreatePropertySheetPage(void *page)
     return copy;
 }
 
-/* comdlg32: no native common dialog can be created here (CDERR_DIALOGFAILURE). */
+/* comdlg32: no native common dialog can be created here (CDERR_DIALOGFAILURE). The file chooser
+   of this process (stubs/explorer), when one registered, answers GetOpenFileName and sets the
+   extended error (0 on Cancel). */
 static int commdlg_error;
-int GetOpenFileName(void *ofn) { commdlg_error = 0xFFFF; return 0; }
+static int (*open_file_host)(void *ofn, int *error);
+void SetOpenFileHost(int (*host)(void *ofn, int *error)) { open_file_host = host; }
+int GetOpenFileName(void *ofn) { commdlg_error = open_file_host ? 0 : 0xFFFF; return open_file_host ? open_file_host(ofn, &commdlg_error) : 0; }
 int CommDlgExtendedError(void) { return commdlg_error; }
 
 /* hhctrl.ocx: there is no HTML Help viewer, so no help window opens. */

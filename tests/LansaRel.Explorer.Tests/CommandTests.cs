@@ -311,6 +311,29 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void AddDocumentsAddsTheFilesPickedInTheFileChooser()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "pick" + Guid.NewGuid().ToString("N").Substring(0, 6));
+			Directory.CreateDirectory(dir);
+			string[] files = { Path.Combine(dir, "first.txt"), Path.Combine(dir, "second.txt") };
+			foreach (string file in files)
+				System.IO.File.WriteAllText(file, file);
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+			{
+				// The chooser's file name box gets both paths, then its Open is clicked.
+				Click(form.Folder, null, RC.ContextMenu.AddDocuments, delegate(Form dialog)
+				{
+					foreach (ComboBox box in dialog.Controls.OfType<ComboBox>())
+						if (box.DropDownStyle != ComboBoxStyle.DropDownList)
+							box.Text = "\"" + string.Join("\" \"", files) + "\"";
+					return false;
+				});
+				foreach (string file in files)
+					Assert.NotNull(Item(Folder(RC.MainLayout.DocumentSpace), Path.GetFileName(file)));
+			}
+		}
+
+		[Fact]
 		public void UnregisteredTheNewSpaceWizardDoesNotOpen()
 		{
 			using (BrowserForm form = Open(""))
