@@ -19,6 +19,10 @@ namespace LansaRel.FileStorage
 
 		public FileDriver(string driver, string filePath)
 		{
+			// Full paths: under Mono, MONO_IOMAP maps a '\' for managed calls only, not for the runtime's
+			// loader (a driver's own assemblies beside it) or a driver's native code (libgdiplus, fsxmp).
+			driver = Path.GetFullPath(driver);
+			filePath = Path.GetFullPath(filePath);
 			if(driversAssembly == null)
 			{
 				driversAssembly = new Hashtable();

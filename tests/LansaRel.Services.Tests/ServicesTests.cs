@@ -54,6 +54,16 @@ namespace LansaRel.Services.Tests
 		}
 
 		[Fact]
+		public void AddedImageKeepsTheImageDriversWidth()
+		{
+			string path = NewFile("photo.jpg", "");
+			using (var bitmap = new System.Drawing.Bitmap(64, 48))
+				bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg);
+			Document doc = fx.Peer.Documents.Add(path);
+			Assert.Equal("64", doc.GetPropertyValue("Image", "Width"));
+		}
+
+		[Fact]
 		public void NotificationServiceDeliversAnEventOfAnotherClient()
 		{
 			Peer peer = fx.Peer;
