@@ -246,7 +246,7 @@ namespace Microsoft.Office.Interop.Word
 				throw new InvalidOperationException("The document has no file name.");
 			if (app.RaiseBeforeSave(this, false))
 				return;
-			CompoundText.Write(file, Text, binary);
+			CompoundText.Write(file, Text, binary, BuiltInDocumentProperties);
 			Saved = true;
 		}
 
@@ -263,11 +263,11 @@ namespace Microsoft.Office.Interop.Word
 			int format = FileFormat is int ? (int)FileFormat : FileFormat is Enum ? Convert.ToInt32(FileFormat) : SaveFormat;
 			if (format == (int)WdSaveFormat.wdFormatPDF)
 			{
-				WritePdf(path, Text);
+				WritePdf(path, Text, BuiltInDocumentProperties);
 				return;
 			}
 			binary = format == (int)WdSaveFormat.wdFormatDocument || format == (int)WdSaveFormat.wdFormatTemplate;
-			CompoundText.Write(path, Text, binary);
+			CompoundText.Write(path, Text, binary, BuiltInDocumentProperties);
 			file = path;
 			SaveFormat = format;
 			Saved = true;
@@ -276,26 +276,36 @@ namespace Microsoft.Office.Interop.Word
 				app.RecentFiles.Add(FullName);
 		}
 
-		/// <summary>The text as a one-page PDF, each line a text line in Helvetica.</summary>
-		internal static void WritePdf(string path, string text)
+		/// <summary>The text as a one-page PDF, each line a text line in Helvetica; its document
+		/// information holds the creation date and the Title, Subject, Author and Keywords set.</summary>
+		internal static void WritePdf(string path, string text, DocumentProperties properties)
 		{
+			Func<object, string> literal = v => "(" + v.ToString().Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ")";
 			System.Text.StringBuilder content = new System.Text.StringBuilder("BT /F1 12 Tf 72 770 Td 14 TL\n");
 			foreach (string line in text.Replace("\r", "").Split('\n'))
-				content.Append("(" + line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj T*\n");
+				content.Append(literal(line) + " Tj T*\n");
 			content.Append("ET");
+			System.Text.StringBuilder info = new System.Text.StringBuilder("<< /CreationDate (D:" + DateTime.Now.ToString("yyyyMMddHHmmss") + ")");
+			foreach (string name in new string[] { "Title", "Subject", "Author", "Keywords" })
+			{
+				object value = ((DocumentProperty)properties[name]).Value;
+				if (value != null && value.ToString() != "")
+					info.Append(" /" + name + " " + literal(value));
+			}
 			string[] objs = {
 				"<< /Type /Catalog /Pages 2 0 R >>",
 				"<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
 				"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 612 792] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
 				"<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
-				"<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>" };
+				"<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
+				info + " >>" };
 			System.Text.StringBuilder pdf = new System.Text.StringBuilder("%PDF-1.4\n");
 			List<int> offsets = new List<int>();
 			for (int i = 0; i < objs.Length; i++) { offsets.Add(pdf.Length); pdf.Append((i + 1) + " 0 obj\n" + objs[i] + "\nendobj\n"); }
 			int xref = pdf.Length;
 			pdf.Append("xref\n0 " + (objs.Length + 1) + "\n0000000000 65535 f \n");
 			foreach (int o in offsets) pdf.Append(o.ToString("D10") + " 00000 n \n");
-			pdf.Append("trailer\n<< /Size " + (objs.Length + 1) + " /Root 1 0 R >>\nstartxref\n" + xref + "\n%%EOF\n");
+			pdf.Append("trailer\n<< /Size " + (objs.Length + 1) + " /Root 1 0 R /Info 6 0 R >>\nstartxref\n" + xref + "\n%%EOF\n");
 			File.WriteAllText(path, pdf.ToString(), System.Text.Encoding.ASCII);
 		}
 
@@ -425,9 +435,10 @@ namespace Microsoft.Office.Interop.Word
 	}
 
 	/// <summary>
-	/// A Word file (.doc, .dot) is a compound file whose "Contents" stream holds the text.
+	/// A Word file (.doc, .dot) is a compound file whose "Contents" stream holds the text, and whose
+	/// SummaryInformation property set holds the Title, Subject, Author and Keywords set in the document.
 	/// Saving over a compound file keeps its other streams, such as the property sets that a metadata
-	/// driver writes there.
+	/// driver writes there, and keeps its SummaryInformation when the document has none of them set.
 	/// </summary>
 	internal static class CompoundText
 	{
@@ -452,7 +463,7 @@ namespace Microsoft.Office.Interop.Word
 				return r.ReadToEnd();
 		}
 
-		internal static void Write(string path, string text, bool binary)
+		internal static void Write(string path, string text, bool binary, DocumentProperties properties)
 		{
 			bool compound = binary && IsCompound(path);
 			if (!binary)
@@ -469,7 +480,54 @@ namespace Microsoft.Office.Interop.Word
 						stream.SetLength(0);
 						stream.Write(bytes, 0, bytes.Length);
 					}
+					byte[] summary = Summary(properties);
+					if (summary != null)
+					{
+						if (!root.TryOpenStream("\u0005SummaryInformation", out stream))
+							stream = root.CreateStream("\u0005SummaryInformation");
+						using (stream)
+						{
+							stream.SetLength(0);
+							stream.Write(summary, 0, summary.Length);
+						}
+					}
 				}
+		}
+
+		/// <summary>
+		/// The SummaryInformation property set (one section: the UTF-8 code page, then each property set
+		/// as a string, Title = 2 to Keywords = 5), or null when none is set.
+		/// </summary>
+		static byte[] Summary(DocumentProperties properties)
+		{
+			string[] names = { "Title", "Subject", "Author", "Keywords" };
+			List<int> ids = new List<int> { 1 };
+			List<byte[]> values = new List<byte[]> { new byte[] { 2, 0, 0, 0, 0xE9, 0xFD, 0, 0 } };
+			for (int i = 0; i < names.Length; i++)
+			{
+				object value = ((DocumentProperty)properties[names[i]]).Value;
+				if (value == null || value.ToString() == "")
+					continue;
+				byte[] text = System.Text.Encoding.UTF8.GetBytes(value + "\0");
+				byte[] v = new byte[8 + (text.Length + 3) / 4 * 4];
+				v[0] = 30;
+				BitConverter.GetBytes(text.Length).CopyTo(v, 4);
+				text.CopyTo(v, 8);
+				ids.Add(i + 2);
+				values.Add(v);
+			}
+			if (ids.Count == 1)
+				return null;
+			MemoryStream ms = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(ms);
+			w.Write((ushort)0xFFFE); w.Write((ushort)0); w.Write(0); w.Write(new byte[16]); w.Write(1);
+			w.Write(new Guid("F29F85E0-4FF9-1068-AB91-08002B27B3D9").ToByteArray()); w.Write(48);
+			int offset = 8 + 8 * ids.Count, size = offset;
+			foreach (byte[] v in values) size += v.Length;
+			w.Write(size); w.Write(ids.Count);
+			for (int i = 0; i < ids.Count; i++) { w.Write(ids[i]); w.Write(offset); offset += values[i].Length; }
+			foreach (byte[] v in values) w.Write(v);
+			return ms.ToArray();
 		}
 	}
 }
