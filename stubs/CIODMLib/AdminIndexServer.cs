@@ -50,6 +50,8 @@ namespace CIODMLib
 				throw new ArgumentException("Catalog already exists.", "catName");
 			lines.Add("catalog\t" + catName + "\t" + catLocation);
 			Save(lines);
+			// The catalog's own files go in catalog.wci under its location, as the service keeps them
+			Directory.CreateDirectory(Path.Combine(catLocation, "catalog.wci"));
 			return new CatAdm(catName);
 		}
 

@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using LansaRel.BackupRestore;
 using LansaRel.Controls;
+using LansaRel.Packaging;
+using LansaRel.Packaging.Tar;
+using LansaRel.Util;
 using Microsoft.Win32;
 using Xunit;
 
@@ -21,7 +25,9 @@ namespace LansaRel.Recovery.Tests
 		{
 			System.Environment.SetEnvironmentVariable("RECOVERY_TESTS_TMP", tmp);
 			System.Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", tmp + "registry");
+			System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", tmp);		// the Indexing Service stand-in's catalogs
 			using (var k = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion")) k.SetValue("ProductId", pid);
+			using (var k = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion")) k.SetValue("ProductId", pid);
 		}
 
 		static string Encrypt(string s) =>
@@ -41,6 +47,28 @@ namespace LansaRel.Recovery.Tests
 			File.WriteAllText(root + "Config/NotificationServer.config", "<configuration><channel port=\"21991\" /></configuration>");
 			foreach (string f in storageFiles)
 				File.WriteAllText(root + "Storage/" + f, "content of " + f);
+			return root;
+		}
+
+		// An install tree whose instances are made as the README's line makes them (028's
+		// InstanceManager): the default instance, with two stored files, and a second one, "Copy".
+		static string InstanceTree()
+		{
+			string root = tmp + "instances/";
+			if (Directory.Exists(root))
+				return root;
+			// Core takes the registry's install root when it holds bin/LansaRel.Core.dll (spelled so).
+			Directory.CreateDirectory(root + "bin");
+			File.Copy(typeof(Core.Peer).Assembly.Location, root + "bin/LansaRel.Core.dll");
+			Directory.CreateDirectory(root + "Config");
+			foreach (string f in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../033_LansaRel/Config")))
+				File.Copy(f, root + "Config/" + Path.GetFileName(f));
+			InstallRoot(root);
+			string cnn = "Provider=SQLOLEDB;Data Source=" + DocumentRecoveryTests.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=";
+			new InstanceManager().Add(System.Environment.MachineName, "Default Instance", cnn + "LansaRelBackupTest;", root + "Storage", null, null, root + "Catalog", 0);
+			new InstanceManager().Add(System.Environment.MachineName + "\\Copy", "Copy", cnn + "LansaRelRestoreTest;", root + "CopyStorage", null, null, root + "CopyCatalog", (int)Core.eWebServerType.Default);
+			File.WriteAllText(root + "Storage/1_000.001_report_.txt", "content of report");
+			File.WriteAllText(root + "Storage/2_000.001_notes_.txt", "content of notes");
 			return root;
 		}
 
@@ -100,6 +128,36 @@ namespace LansaRel.Recovery.Tests
 			InstallRoot(b);
 			Run("/restore", "/in", Win(package), "/ignoredb");
 			AssertRestored(a, b);
+		}
+
+		[Fact]
+		public void ReadmeBackupPacksTheInstancesConfigAndStorage()
+		{
+			InstallRoot(InstanceTree());
+			Directory.CreateDirectory(tmp + "readme-pkg");
+			Run("/backup", "/out", Win(tmp + "readme-pkg/"), "/ignoredb");
+
+			TarPackage package = new TarPackage(Assert.Single(Directory.GetFiles(tmp + "readme-pkg")));
+			package.Open();
+			List<string> entries = new List<string>();
+			for (TarEntry te = package.GetNextEntry(); te != null; te = package.GetNextEntry())
+				entries.Add(te.Name);
+			package.Close();
+			Assert.Equal(new[] { BackupRestore.BackupRestore.sEntryConfig, "Instance.config", BackupRestore.BackupRestore.sEntryDocumentStorage }, entries.GetRange(0, 3));
+			Assert.Contains("1_000.001_report_.txt", entries);
+			Assert.Contains("2_000.001_notes_.txt", entries);
+		}
+
+		[Fact]
+		public void ReadmeRestoreBringsTheStorageFilesIntoASecondInstance()
+		{
+			string root = InstanceTree();
+			InstallRoot(root);
+			Directory.CreateDirectory(tmp + "copy-pkg");
+			Run("/backup", "/out", Win(tmp + "copy-pkg/"), "/ignoredb");
+			Run("/restore", "/in", Win(Assert.Single(Directory.GetFiles(tmp + "copy-pkg"))), "/space", System.Environment.MachineName + "\\Copy", "/ignoredb");
+			Assert.Equal("content of report", File.ReadAllText(root + "CopyStorage/1_000.001_report_.txt"));
+			Assert.Equal("content of notes", File.ReadAllText(root + "CopyStorage/2_000.001_notes_.txt"));
 		}
 
 		[Fact]

@@ -22,7 +22,7 @@ namespace LansaRel.Recovery.Tests
 	public class DocumentRecoveryTests
 	{
 		const string Database = "LansaRelRecoveryTest";
-		static readonly string Server = "127.0.0.1," + (System.Environment.GetEnvironmentVariable("LANSAREL_SQL_PORT") ?? "1433");
+		internal static readonly string Server = "127.0.0.1," + (System.Environment.GetEnvironmentVariable("LANSAREL_SQL_PORT") ?? "1433");
 
 		[Fact]
 		public void RecoversAChosenDocumentWithItsVersions()

@@ -88,7 +88,7 @@ namespace LansaRel.Util
 
 			// File storage
 			Managing("Creating file storage", name);
-			Save(cfg, description, connectionString, fileStorageFolder, fileStorageUser, fileStoragePassword, catalogFolder, webServerType);
+			Save(cfg, name, description, connectionString, fileStorageFolder, fileStorageUser, fileStoragePassword, catalogFolder, webServerType);
 			Instance.FileStorage.Initial(name, fileStorageFolder, fileStorageUser, fileStoragePassword, catalogFolder);
 
 			Managing("Instance created", name);
@@ -116,7 +116,7 @@ namespace LansaRel.Util
 		{
 			if (!Instance.Database.VerifyConnection(ref connectionString, false))
 				throw new Exception("Instance error.");
-			Save(new Configuration(name), description, connectionString, fileStorageFolder, fileStorageUser, fileStoragePassword, catalogFolder, webServerType);
+			Save(new Configuration(name), name, description, connectionString, fileStorageFolder, fileStorageUser, fileStoragePassword, catalogFolder, webServerType);
 		}
 
 		private static void SetPort(string configFile, int port)
@@ -126,14 +126,16 @@ namespace LansaRel.Util
 			cxf.Save();
 		}
 
-		private static void Save(Configuration cfg, string description, string connectionString, string fileStorageFolder,
+		private static void Save(Configuration cfg, string name, string description, string connectionString, string fileStorageFolder,
 			string fileStorageUser, string fileStoragePassword, string catalogFolder, int webServerType)
 		{
 			ConfigXmlFile cxf = new ConfigXmlFile(cfg.ConfigFile);
+			cxf["Name"] = name;
 			cxf["Description"] = description;
 			cxf["ConnectionString"] = Cryptography.Encrypt(connectionString, Core.Environment.WindowsProductId);
-			cxf["FileStoragePath"] = fileStorageFolder;
-			cxf["FileStorageCatalogPath"] = catalogFolder;
+			// Folders end with a separator: their readers join file names straight on
+			cxf["FileStoragePath"] = fileStorageFolder.TrimEnd('\\') + "\\";
+			cxf["FileStorageCatalogPath"] = catalogFolder.TrimEnd('\\') + "\\";
 			cxf["FileStorageAccount"] = fileStorageUser == null ? "" : Cryptography.Encrypt(fileStorageUser + "\n" + fileStoragePassword, Core.Environment.WindowsProductId);
 			cxf.Save();
 
