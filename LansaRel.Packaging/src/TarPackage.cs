@@ -99,11 +99,12 @@ namespace LansaRel.Packaging
 		}
 
 		/// <summary>
-		/// Copies the data of the current entry into the stream.
+		/// Copies the data of the current entry into the stream, flushed to its file.
 		/// </summary>
 		public void EntryToStream(Stream stream, TarEntry entry)
 		{
 			input.CopyEntryContents(stream);
+			stream.Flush();
 		}
 
 		public void Close()

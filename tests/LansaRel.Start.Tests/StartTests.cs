@@ -162,6 +162,8 @@ namespace LansaRel.Start.Tests
 
 			Assert.Contains(string.Format(RC.Messages.FileAddedToFS, source.Name), Run(DialogResult.Yes, "O", package));
 			Assert.Contains("packed by the tests", core.Peer.Activities.Search(eAction.Add, eActivityType.ActiveOnly).Xml);
+			using (Stream added = core.Peer.Documents.Get(source.ID + 1).GetVersion().File.Open())
+				Assert.Equal("package", new StreamReader(added).ReadToEnd());
 		}
 
 		/// <summary>
