@@ -101,6 +101,33 @@ namespace LansaRel.Admin.Tests
 		}
 
 		[Fact]
+		public void TypingTheNewSchemasNameKeepsEveryCharacter()
+		{
+			ConsoleWindow console = fx.OpenConsole();
+			console.SelectPath(AdminFixture.InstanceName, "Classification", "Application");
+			string label = "Typed" + Guid.NewGuid().ToString("N").Substring(0, 6);
+			string typed = null;
+			using (Dialogs dialogs = new Dialogs().Then("SchemaWizard", form =>
+			{
+				SchemaWizard.SchemaWizard wizard = (SchemaWizard.SchemaWizard)form;
+				Dialogs.Field<RadioButton>(wizard.GetStep("Step1"), "RadioNew").Checked = true;
+				Dialogs.Field<TextBox>(wizard.GetStep("Step1"), "txtExtension").Text = label.ToLower();
+				wizard.next.PerformClick();
+				TextBox name = Dialogs.Field<TextBox>(wizard.GetStep("Step2"), "text_Label");
+				name.Focus();
+				Dialogs.Type(wizard, label);
+				typed = name.Text;
+				wizard.next.PerformClick();
+			}))
+			{
+				console.RunMenu("&New Application Schema");
+				Assert.Equal(0, dialogs.Pending);
+			}
+			Assert.Equal(label, typed);
+			Assert.True(RowOf(console, label) >= 0, string.Join(", ", console.Rows.Select(r => r[0])));
+		}
+
+		[Fact]
 		public void SetsTheDisplayOrderOfASchemasProperties()
 		{
 			ConsoleWindow console = fx.OpenConsole();

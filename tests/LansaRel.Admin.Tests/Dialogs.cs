@@ -101,6 +101,22 @@ namespace LansaRel.Admin.Tests
 			Field<Button>(owner, button).PerformClick();
 		}
 
+		/// <summary>
+		/// Types the text as a user does: each character goes to the control that has the focus
+		/// when it is typed.
+		/// </summary>
+		public static void Type(Control window, string text)
+		{
+			foreach (char c in text)
+			{
+				Control focused = window;
+				while (!focused.Focused)
+					focused = focused.Controls.Cast<Control>().First(child => child.ContainsFocus);
+				Message m = Message.Create(focused.Handle, 0x0102 /* WM_CHAR */, (IntPtr)c, IntPtr.Zero);
+				typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(focused, new object[] { m });
+			}
+		}
+
 		public static void Set(object owner, string property, object value)
 		{
 			owner.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value, null);

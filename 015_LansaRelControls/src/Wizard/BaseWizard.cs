@@ -254,8 +254,9 @@ namespace LansaRel.Controls
 			set	
 			{ 
 				this.next.Enabled = value; 
-				// Focus moves to Next whenever it is enabled, so Enter and the keyboard act on it.
-				if (value == true)
+				// Focus moves to Next when it is enabled, so Enter and the keyboard act on it,
+				// unless it is in the step (a step enabling Next as the user types keeps it).
+				if (value == true && !this.panelStep.ContainsFocus)
 					this.next.Focus();
 			}
 		}
