@@ -233,12 +233,15 @@ namespace LansaRel.Core
 		/// </summary>
 		internal void RefreshPrivilege(DBCommand cmd)
 		{
-			string ids = "'" + id.Replace("'", "''") + "'";
-			foreach (string group in userGroups.GetArrayList())
-				ids += ", '" + group.Replace("'", "''") + "'";
+			ArrayList args = new ArrayList(userGroups.GetArrayList());
+			args.Insert(0, id);
+			string ids = "@p0";
+			for (int i = 1; i < args.Count; i++)
+				ids += ", @p" + i;
 
-			DataRow[] rows;
-			cmd.ExecQuery("SELECT ACRID, Allowed, Denied FROM Actor WHERE ACRID IN (" + ids + ")", out rows);
+			DataTable table;
+			cmd.ExecQuery("SELECT ACRID, Allowed, Denied FROM Actor WHERE ACRID IN (" + ids + ")", out table, args.ToArray());
+			DataRow[] rows = table.Select();
 			allowed = denied = 0;
 			pureAllowed = pureDenied = 0;
 			foreach (DataRow row in rows)
@@ -253,7 +256,8 @@ namespace LansaRel.Core
 			}
 			privilege = allowed & ~denied;
 
-			cmd.ExecQuery("SELECT AccessLevel, Allow FROM AccessLevelActor WHERE ACRID IN (" + ids + ")", out rows);
+			cmd.ExecQuery("SELECT AccessLevel, Allow FROM AccessLevelActor WHERE ACRID IN (" + ids + ")", out table, args.ToArray());
+			rows = table.Select();
 			int level = 0;
 			ArrayList deniedLevels = new ArrayList();
 			foreach (DataRow row in rows)
