@@ -120,12 +120,21 @@ namespace SqlServerStandIn
 			string db = Encoding.Unicode.GetString(d, BitConverter.ToUInt16(d, 68), BitConverter.ToUInt16(d, 70) * 2);
 			if (db == "") db = "master";
 			string user = Encoding.Unicode.GetString(d, BitConverter.ToUInt16(d, 40), BitConverter.ToUInt16(d, 42) * 2);
-			var cs = new NpgsqlConnectionStringBuilder(pgBase) { Pooling = false };
+			// The password's bytes come with their nibbles swapped and XORed with 0xA5.
+			byte[] pw = d.Skip(BitConverter.ToUInt16(d, 44)).Take(BitConverter.ToUInt16(d, 46) * 2).Select(b => (byte)((b ^ 0xA5) << 4 | (b ^ 0xA5) >> 4)).ToArray();
+			// The login is a PostgreSQL role of the same name and password (start.sh makes "sa").
+			var cs = new NpgsqlConnectionStringBuilder(pgBase) { Pooling = false, Username = user, Password = Encoding.Unicode.GetString(pw) };
 			if (!db.Equals("master", StringComparison.OrdinalIgnoreCase)) cs.Database = db.ToLowerInvariant();
 			try
 			{
 				pg = new NpgsqlConnection(cs.ConnectionString);
 				pg.Open();
+			}
+			catch (PostgresException e) when (e.SqlState.StartsWith("28"))
+			{
+				w.Error(18456, 14, "Login failed for user '" + user + "'.");
+				w.Done(0xFD, TdsWriter.Err, 0, 0);
+				return;
 			}
 			catch (Exception e)
 			{

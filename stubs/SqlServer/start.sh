@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the SQL Server stand-in (TDS on 127.0.0.1,PORT; SQL Browser on UDP 1434) over the local
-# PostgreSQL. Installs PostgreSQL when missing, starts its cluster when down, creates the role and
+# PostgreSQL. Installs PostgreSQL when missing, starts its cluster when down, creates the roles and
 # database when missing. Stops nothing. Usage: start.sh [PORT]  (default $LANSAREL_SQL_PORT or 1433)
 set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
@@ -18,6 +18,10 @@ fi
 psql_() { runuser -u postgres -- psql -p "$pgport" -tAc "$1"; }
 [ "$(psql_ "SELECT 1 FROM pg_roles WHERE rolname = 'lansarel'")" = 1 ] ||
   psql_ "CREATE ROLE lansarel LOGIN CREATEDB PASSWORD 'LansaRel'"
+# The SQL Server login the project uses: the stand-in opens PostgreSQL as the login's user and
+# password; sa acts as lansarel, which owns the databases.
+[ "$(psql_ "SELECT 1 FROM pg_roles WHERE rolname = 'sa'")" = 1 ] ||
+  psql_ "CREATE ROLE sa LOGIN PASSWORD 'LansaRel' IN ROLE lansarel; ALTER ROLE sa SET role = 'lansarel'"
 [ "$(psql_ "SELECT 1 FROM pg_database WHERE datname = 'lansarel'")" = 1 ] ||
   psql_ "CREATE DATABASE lansarel OWNER lansarel"
 

@@ -80,7 +80,8 @@ namespace LansaRel.Setup.Tests
 			Set(wizard.GetStep("Step4"), "TextBoxCatalog", catalog);
 			Next(wizard);
 
-			// Database: a server that does not answer is refused, the database stand-in is taken.
+			// Database: a server that does not answer and a wrong password are refused, the database
+			// stand-in is taken.
 			Assert.Equal("StepDb", Current(wizard));
 			BaseStep db = wizard.GetStep("StepDb");
 			Set(db, "comboBoxSQLServer", "127.0.0.1,1");
@@ -92,6 +93,12 @@ namespace LansaRel.Setup.Tests
 			Assert.Equal("StepDb", Current(wizard));
 			Assert.Contains(Harness.Boxes, b => b.Contains(RC.StepDb.ConnectionFail));
 			Set(db, "comboBoxSQLServer", server);
+			Set(db, "textBoxSQLPassword", "wrong");
+			Harness.Boxes.Clear();
+			Next(wizard);
+			Assert.Equal("StepDb", Current(wizard));
+			Assert.Contains(Harness.Boxes, b => b.Contains("Login failed for user 'sa'."));
+			Set(db, "textBoxSQLPassword", "LansaRel");
 			Next(wizard);
 
 			Assert.Equal("Step7", Current(wizard));
