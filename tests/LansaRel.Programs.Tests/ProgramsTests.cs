@@ -59,6 +59,9 @@ namespace LansaRel.Tests
             Assert.Equal("Already fixed", Call(form, "fsfxnet20_fix"));
             using (var k = Registry.LocalMachine.OpenSubKey(@"Software\TORTEZA\LansaRel\InstallRoot"))
                 Assert.Equal("PID", crypto.GetMethod("Decrypt").Invoke(null, new object[] { k.GetValue("PID"), pid }));
+            // Read by the hotfix alone: through them the licence storage (the register test, same
+            // process and registry) would start an evaluation.
+            Registry.ClassesRoot.DeleteSubKeyTree("Installer");
         }
 
         [Fact]

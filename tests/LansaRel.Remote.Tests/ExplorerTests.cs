@@ -129,18 +129,20 @@ namespace LansaRel.Remote.Tests
 			string file = NewFile("mailed from the view");
 			fx.Remote.Documents.Add(file);
 			List<string> shown = new List<string>();
+			string boxes = "";
 			Browse(Path.GetFileName(file), (space, item) =>
 			{
 				System.Windows.Forms.ContextMenu popup = new System.Windows.Forms.ContextMenu();
 				new LansaRel.Explorer.ContextMenu(space, new[] { item }, 1).QueryContextMenu(popup, 0, 0, 0x7FFF, 0x10000000u);
 				System.Windows.Forms.MenuItem mail = Item(Item(popup.MenuItems, RC.ContextMenu.SendTo).MenuItems, RC.ContextMenu.SendToMailRecipient);
 				typeof(System.Windows.Forms.MenuItem).GetMethod("OnPopup", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mail, new object[] { EventArgs.Empty });
-				// The send options dialog is answered OK; any other box is noted and closed.
+				// Message boxes are answered OK; the send options dialog too, any other form is noted and closed.
 				Timer timer = new Timer { Interval = 200 };
 				timer.Tick += delegate
 				{
+					boxes += LansaRel.Start.Tests.Helpers.AnswerBoxes(DialogResult.OK);
 					foreach (Form form in LansaRel.Start.Tests.Helpers.Forms())
-						if (form.Modal && form.Visible)
+						if (form.Modal && form.Visible && form.GetType().Name != "MessageBoxForm")
 						{
 							shown.Add(form.Text);
 							if (form.AcceptButton != null) form.AcceptButton.PerformClick(); else form.Close();
@@ -150,7 +152,9 @@ namespace LansaRel.Remote.Tests
 				Item(mail.MenuItems, "Friend").PerformClick();
 				timer.Stop();
 			});
-			// Only the send options were asked (an error would have shown a box too).
+			// With no key the command shows the licence message and goes on (an error would have shown
+			// another box); only the send options were asked.
+			Assert.Equal("The licence has expired.\n", boxes);
 			Assert.Single(shown);
 			// The mail goes out on a thread of its own.
 			string attachment = null;

@@ -36,10 +36,6 @@ namespace LansaRel.Remote.Tests
 			string root = LansaRel.Core.Environment.Path.Root.Replace('\\', '/');
 			if (!Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).StartsWith(Path.GetFullPath(root)))
 				throw new InvalidOperationException("The install root is " + root + ": MONO_REGISTRY_PATH (test.runsettings) must name the tests' own registry folder.");
-			// The product registration that setup writes; with it (and no key) the install runs its
-			// evaluation period in every test, whichever runs first.
-			using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"Installer\UpgradeCodes\0A95CE9F474AD5946B3FAA2B775776A3")) k.SetValue("F9EC59A0A4744959B6F3AAB27757673A", "");
-			using (RegistryKey k = Registry.ClassesRoot.CreateSubKey(@"Installer\Products\F9EC59A0A4744959B6F3AAB27757673A")) k.SetValue("Version", 0x010300BD);
 			CoreFixture.CreateDatabase(Database);
 			// One document type without a schema (Text, .txt) for the view by document type.
 			CoreFixture.Run("Data Source=" + Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + Database + ";", "Delete From RDF_Schema Where ID = 'Text'");

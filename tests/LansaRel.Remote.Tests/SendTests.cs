@@ -66,7 +66,9 @@ namespace LansaRel.Remote.Tests
 		[Fact]
 		public void DiscoversAPeerOnThisMachineByMulticast()
 		{
-			// The fixture wrote setup's product registration: its version is announced with the endpoint.
+			// The version an install registers is announced with the endpoint; the installer's
+			// registration is not written (through it the licence storage starts an evaluation).
+			typeof(LansaRel.Core.Environment).GetField("version", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "1.3.189");
 			ApplicationInstances instances = new ApplicationInstances();
 			instances.Start();
 			try
