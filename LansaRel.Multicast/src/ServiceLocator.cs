@@ -43,7 +43,8 @@ namespace LansaRel.Multicast
 					client.Send(request, request.Length, new IPEndPoint(IPAddress.Parse(multicastIP), port));
 				}
 				catch (SocketException) {}
-				client.Send(request, request.Length, new IPEndPoint(IPAddress.Loopback, port));
+				if (!IPAddress.IsLoopback(IPAddress.Parse(multicastIP)))
+					client.Send(request, request.Length, new IPEndPoint(IPAddress.Loopback, port));
 
 				DateTime end = DateTime.Now.AddMilliseconds(timeout);
 				while (true)

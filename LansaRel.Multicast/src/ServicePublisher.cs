@@ -75,6 +75,7 @@ namespace LansaRel.Multicast
 					listener.JoinMulticastGroup(IPAddress.Parse(multicastIP), ttl);
 				}
 				catch (SocketException) {}
+				catch (ArgumentException) {}	// a unicast address (127.0.0.1): no group to join
 				thread = new Thread(new ThreadStart(Listen));
 				thread.IsBackground = true;
 				thread.Start();

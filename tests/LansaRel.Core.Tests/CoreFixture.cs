@@ -40,6 +40,8 @@ namespace LansaRel.Core.Tests
 
 			string config = Root + "Config/";
 			Directory.CreateDirectory(config);
+			// The shipped settings: peer discovery (MulticastIP) on this machine.
+			System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Config/LansaRel.config"), config + "LansaRel.config", true);
 			if (Directory.Exists(Storage))
 				Directory.Delete(Storage, true);
 			Directory.CreateDirectory(Storage);

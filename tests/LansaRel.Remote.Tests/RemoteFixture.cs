@@ -45,6 +45,8 @@ namespace LansaRel.Remote.Tests
 				Directory.Delete(storage, true);
 			Directory.CreateDirectory(storage);
 			Directory.CreateDirectory(config);
+			// The shipped settings: peer discovery (MulticastIP) on this machine.
+			System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../build/Config/LansaRel.config"), config + "LansaRel.config", true);
 			System.IO.File.WriteAllText(config + "Instance.config", "<configuration><ConnectionString></ConnectionString><Description>Remote tests</Description>"
 				+ "<FileStoragePath>" + storage + "</FileStoragePath><FileStorageCatalogPath>" + storage + "</FileStorageCatalogPath>"
 				+ "<FileStorageAccount></FileStorageAccount><AuditEnabled>true</AuditEnabled></configuration>");
