@@ -311,6 +311,26 @@ namespace LansaRel.Office.Tests
 		}
 
 		[Fact]
+		public void CloseAndReturnIsDisabledOnceTheLastDocumentIsClosed()
+		{
+			string file = Path.GetTempFileName();
+			WordApp.Application word = Host.Word();
+			word.Documents.Open(file, false, true);
+			Excel.Application excel = new Excel.Application();
+			Array custom = null;
+			new Connect().OnConnection(excel, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
+			excel.Workbooks.Open(file, null, null, null, null, null, null, null, null, null, null, null, null);
+
+			Host.Click(word.CommandBars, "CloseFS");
+			Host.Click(excel.CommandBars, "CloseFS");
+
+			Assert.Equal(0, word.Documents.Count + excel.Workbooks.Count);
+			Assert.False(Host.Item(excel.CommandBars, "CloseFS").Enabled);
+			// Word's add-in checks half a second later that no document is left.
+			Assert.True(Host.Until(() => !Host.Item(word.CommandBars, "CloseFS").Enabled));
+		}
+
+		[Fact]
 		public void SaveAsOfAStoredVersionSavesItBack()
 		{
 			Document doc = Host.Recent(core, "intercepted.txt", "first");

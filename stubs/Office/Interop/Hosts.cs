@@ -62,7 +62,8 @@ namespace Microsoft.Office.Interop
 			return doc;
 		}
 		internal void Activate(FileDocument doc) { if (active != null) Activated(active, false); active = doc; if (doc != null) Activated(doc, true); }
-		internal void Close(FileDocument doc) { docs.Remove(doc); Activate(docs.Count > 0 ? docs[docs.Count - 1] : null); }
+		/// <summary>As Office does, the closing window is deactivated while its document is still open.</summary>
+		internal void Close(FileDocument doc) { if (doc == active) Activate(null); docs.Remove(doc); Activate(docs.Count > 0 ? docs[docs.Count - 1] : null); }
 		internal FileDocument Active { get { if (active == null) throw new InvalidOperationException("No document is open."); return active; } }
 		public FileDialog get_FileDialog(MsoFileDialogType FileDialogType) { FileDialog d = new FileDialog(FileDialogType); d.Filters.Add("All Files", "*.*", null); return d; }
 	}

@@ -191,8 +191,11 @@ namespace Microsoft.Office.Interop.Word
 		}
 		int untitled;
 
+		/// <summary>As Word does, the closing window is deactivated while its document is still open.</summary>
 		internal void Closed(Document doc)
 		{
+			if (doc == app.active)
+				app.Activate(null);
 			list.Remove(doc);
 			app.Activate(list.Count > 0 ? list[list.Count - 1] : null);
 		}
