@@ -2,8 +2,8 @@
 //   OfficeHost word|word2000|excel|powerpoint|visio|project [file]
 //     creates the application (stubs/Office/Interop), hands it to the add-in the way Office does
 //     (Connect.OnConnection, OnStartupComplete), opens the file, and shows a window with the
-//     add-in's LansaRel menu: a button per item (clicking it clicks the item) and the active
-//     document's text, which can be edited and saved (the host's own Save As).
+//     add-in's LansaRel menu: a button per item (clicking it clicks the item) and, for word, the
+//     active document's text, which can be edited and saved (the host's own Save As).
 //   OfficeHost acrobat <verb> <path> [<verb> <path>...]   verbs: isin|version|open|save|finalize|close
 //     one session of the viewer: calls the bridge's IAcrobat methods in turn, as the plug-in does,
 //     and prints the answers; a path "-" is the document the viewer shows: the last path given, or
@@ -64,11 +64,12 @@ static class OfficeHost
 			{
 				if (!c.Visible) continue;
 				CommandBarControl item = c;
-				Button b = new Button { Text = c.Caption.Replace("&", ""), Enabled = c.Enabled, AutoSize = true };
+				Button b = new Button { Text = c.Caption.Replace("&", ""), Enabled = c.Enabled, AutoSize = true, Tag = c };
 				b.Click += (s, e) => { Apply(app, text.Text); item.Execute(); Show(app, text); };
 				menu.Controls.Add(b);
 			}
-			menu.Controls.Add(save);
+			if (app is Microsoft.Office.Interop.Word.Application)
+				menu.Controls.Add(save);
 		};
 		save.Click += (s, e) =>
 		{
@@ -76,6 +77,14 @@ static class OfficeHost
 			Apply(app, text.Text);
 			object name = doc.FullName, missing = Type.Missing;
 			doc.SaveAs(ref name, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+		};
+		// The add-in enables and disables its items on the host's events (Word's a moment after a
+		// close): the buttons follow them; the host's Save As needs an open document.
+		Timer follow = new Timer { Interval = 200, Enabled = true };
+		follow.Tick += (s, e) =>
+		{
+			foreach (Control b in menu.Controls) if (b.Tag != null) b.Enabled = ((CommandBarControl)b.Tag).Enabled;
+			save.Enabled = app is Microsoft.Office.Interop.Word.Application && ((Microsoft.Office.Interop.Word.Application)app).Documents.Count > 0;
 		};
 		window.Controls.Add(text);
 		window.Controls.Add(menu);
