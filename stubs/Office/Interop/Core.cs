@@ -97,7 +97,7 @@ namespace Microsoft.Office.Core
 		public bool Visible;
 		public bool Enabled = true;
 		public int RowIndex, Left, Top;
-		public CommandBarControls Controls;
+		public CommandBarControls Controls { get; }
 
 		internal IEnumerable<CommandBarControl> AllControls()
 		{
@@ -146,7 +146,7 @@ namespace Microsoft.Office.Core
 			}
 		}
 
-		public CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary)
+		public CommandBarControl Add(object Type = null, object Id = null, object Parameter = null, object Before = null, object Temporary = null)
 		{
 			CommandBarControl c = Type is MsoControlType && (MsoControlType)Type == MsoControlType.msoControlPopup
 				? (CommandBarControl)new CommandBarPopup(parent.owner) : new CommandBarButton();
