@@ -325,6 +325,8 @@ namespace LansaRel.Explorer
 			string ext = data.IsFolder ?
 				(data.FolderFlag < Global.FolderExt.Length ? Global.FolderExt[data.FolderFlag] : "") :
 				System.IO.Path.GetExtension(data.Name);
+			if (ext == null)
+				return -1;
 			if (imageIndexes.Contains(ext))
 				return (int)imageIndexes[ext];
 

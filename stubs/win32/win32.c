@@ -313,11 +313,13 @@ static void *gdiplus(const char *name)
    folder), its icon an empty (transparent) one of the asked size (16 with SHGFI_SMALLICON, else
    32), as Windows gives an icon for every file; the display name is the last part of the path.
    There is no system image list: SHGFI_SYSICONINDEX gives NULL. SHFILEINFO is hIcon, iIcon,
-   dwAttributes, szDisplayName[260], szTypeName[80] (the platform's strings). */
+   dwAttributes, szDisplayName[260], szTypeName[80] (the platform's strings). A NULL path fails
+   (0), nothing read or written, as on Windows. */
 typedef struct { void *hIcon; int iIcon; unsigned int dwAttributes; char szDisplayName[260], szTypeName[80]; } SHFILEINFO;
 void *SHGetFileInfo(const char *path, unsigned int attributes, SHFILEINFO *info, int size, unsigned int flags)
 {
     const char *name = path, *ext;
+    if (!path) return NULL;
     for (const char *p = path; *p; p++) if (*p == '\\' || *p == '/') name = p + 1;
     ext = strrchr(name, '.');
     info->iIcon = 0;
