@@ -82,6 +82,38 @@ namespace LansaRel.ComDlg32.Tests
 		}
 
 		[Fact]
+		public void WithASecondInstanceTheSaveDialogOpensOnTheRootListingIt()
+		{
+			// A second instance, as the folder view's New Space wizard makes one: its folder has no
+			// folder type (no extension, so no icon) in the Look in list and the root's view.
+			string name = System.Environment.MachineName + "\\Restore Copy";
+			new LansaRel.Util.InstanceManager().Add(name, "Restore Copy", "Provider=SQLOLEDB;Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=LansaRelComDlgCopy;",
+				core.Root + "CopyStorage", null, null, core.Root + "CopyCatalog", 2);
+			try
+			{
+				FoldersInfo.Root.IsUpdate = false;
+				string lookIn = "", items = "";
+				DialogResult result = Show(new SaveDocumentDialog(), d =>
+				{
+					foreach (TreeComboBox.Item item in ((TreeComboBox)Helpers.DialogField(d, "comboBoxLookIn")).Items)
+						lookIn += item.Text + "|";
+					ViewWindow view = Control.FromHandle((IntPtr)Helpers.DialogField(d, "hwndFileView")) as ViewWindow;
+					foreach (ListViewItem item in view == null ? new ListViewItem[0] : view.FilelistView.Items.Cast<ListViewItem>())
+						items += item.Text + "|";
+					((Button)Helpers.DialogField(d, "buttonCancel")).PerformClick();
+				});
+				Assert.Equal(DialogResult.Cancel, result);
+				Assert.Contains("|Restore Copy|", lookIn);
+				Assert.Contains("Restore Copy|", items);
+			}
+			finally
+			{
+				new LansaRel.Util.InstanceManager().Remove(name, true);
+				FoldersInfo.Root.IsUpdate = false;
+			}
+		}
+
+		[Fact]
 		public void TheOpenDialogReturnsTheDocumentChosenInTheSpace()
 		{
 			Document doc = core.Peer.Documents.Add(Helpers.NewFile("pick"));

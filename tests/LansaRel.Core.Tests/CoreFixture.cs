@@ -45,7 +45,7 @@ namespace LansaRel.Core.Tests
 			if (Directory.Exists(Storage))
 				Directory.Delete(Storage, true);
 			Directory.CreateDirectory(Storage);
-			System.IO.File.WriteAllText(config + "Instance.config", "<configuration><ConnectionString></ConnectionString><Description>Core tests</Description>"
+			System.IO.File.WriteAllText(config + "Instance.config", "<configuration><Name></Name><ConnectionString></ConnectionString><Description>Core tests</Description>"
 				+ "<FileStoragePath>" + Storage + "</FileStoragePath><FileStorageCatalogPath>" + Storage + "</FileStorageCatalogPath>"
 				+ "<FileStorageAccount></FileStorageAccount><AuditEnabled>true</AuditEnabled></configuration>");
 			System.IO.File.WriteAllText(config + "FileStorageServer.config", "<configuration><channel port=\"" + StoragePort + "\" /></configuration>");
