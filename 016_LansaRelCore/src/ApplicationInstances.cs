@@ -54,7 +54,7 @@ namespace LansaRel.Core
 		{
             // Accepts the bare machine name or "MACHINE\name", ignoring case, so only instances on
             // this machine are started or stopped.
-            return (string.Compare(System.Environment.MachineName, name, true) == 0 || name.ToUpper().StartsWith(System.Environment.MachineName + '\\'));
+            return (string.Compare(System.Environment.MachineName, name, true) == 0 || name.ToUpper().StartsWith(System.Environment.MachineName.ToUpper() + '\\'));
 		}
         private static bool IsValidConfigPath(string configPath)
         {
