@@ -181,9 +181,9 @@ namespace LansaRel.Explorer
 
 		internal void UpdatePeer(bool forceGet)
 		{
-			if(FolderFlag.IsViewByAbleRoot(Flag) && Flag != FolderFlag.PRIVATE_SPACE)
+			if(FolderFlag.IsViewByAbleRoot(Flag) && Flag != FolderFlag.PRIVATE_SPACE || Flag == FolderFlag.GhostAppSchemaWithEDMS)
 			{
-				string peerName = FolderFlag.IsPeerSpaceNoDocumentSpace(Flag) ? Name : EPeers.DefaultPeerName;
+				string peerName = FolderFlag.IsPeerSpaceNoDocumentSpace(Flag) || Flag == FolderFlag.GhostAppSchemaWithEDMS ? Name : EPeers.DefaultPeerName;
 				PeerIdx = EPeers.FindPeer(peerName);
 				if(PeerIdx == -1)
 				{

@@ -990,7 +990,7 @@ namespace LansaRel.Explorer
 					{
 						if (String.Compare(child.Name, name, true) == 0)
 						{
-							if ((child.PeerIdx == -1) && FolderFlag.IsViewByAbleRoot(child.Flag))
+							if ((child.PeerIdx == -1) && (FolderFlag.IsViewByAbleRoot(child.Flag) || child.Flag == FolderFlag.GhostAppSchemaWithEDMS))
 							{
 								if (getPeerInf)
 								{
@@ -1010,7 +1010,7 @@ namespace LansaRel.Explorer
 							
 							if (rdql != null)
 							{
-								if (FolderFlag.IsViewByAbleRoot(child.Flag))
+								if (FolderFlag.IsViewByAbleRoot(child.Flag) || child.Flag == FolderFlag.GhostAppSchemaWithEDMS)
 								{
 									rdql.PeerIdx = child.PeerIdx;
 									peer = EPeers.GetPeer( child.PeerIdx);

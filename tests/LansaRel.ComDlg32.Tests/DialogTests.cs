@@ -65,6 +65,13 @@ namespace LansaRel.ComDlg32.Tests
 			return files.Items.Cast<ListViewItem>().First(item => item.Text == name);
 		}
 
+		// The names the dialog's folder view lists, "|"-joined; null when it has no view.
+		static string Items(Form dialog)
+		{
+			ViewWindow view = Control.FromHandle((IntPtr)Helpers.DialogField(dialog, "hwndFileView")) as ViewWindow;
+			return view == null ? null : string.Concat(view.FilelistView.Items.Cast<ListViewItem>().Select(item => item.Text + "|"));
+		}
+
 		[Fact]
 		public void TheSaveDialogOpensOnTheRootOfTheLocalSpace()
 		{
@@ -85,26 +92,29 @@ namespace LansaRel.ComDlg32.Tests
 		public void WithASecondInstanceTheSaveDialogOpensOnTheRootListingIt()
 		{
 			// A second instance, as the folder view's New Space wizard makes one: its folder has no
-			// folder type (no extension, so no icon) in the Look in list and the root's view.
+			// folder type (no extension, so no icon) in the Look in list and the root's view, and
+			// lists that instance's documents (none yet), not this space's.
+			Document doc = core.Peer.Documents.Add(Helpers.NewFile("here"));
 			string name = System.Environment.MachineName + "\\Restore Copy";
 			new LansaRel.Util.InstanceManager().Add(name, "Restore Copy", "Provider=SQLOLEDB;Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=LansaRelComDlgCopy;",
 				core.Root + "CopyStorage", null, null, core.Root + "CopyCatalog", 2);
 			try
 			{
 				FoldersInfo.Root.IsUpdate = false;
-				string lookIn = "", items = "";
+				string lookIn = "", items = null, copyItems = null;
 				DialogResult result = Show(new SaveDocumentDialog(), d =>
 				{
 					foreach (TreeComboBox.Item item in ((TreeComboBox)Helpers.DialogField(d, "comboBoxLookIn")).Items)
 						lookIn += item.Text + "|";
-					ViewWindow view = Control.FromHandle((IntPtr)Helpers.DialogField(d, "hwndFileView")) as ViewWindow;
-					foreach (ListViewItem item in view == null ? new ListViewItem[0] : view.FilelistView.Items.Cast<ListViewItem>())
-						items += item.Text + "|";
+					items = Items(d);
+					Helpers.LookIn(d, "Restore Copy");
+					copyItems = Items(d);
 					((Button)Helpers.DialogField(d, "buttonCancel")).PerformClick();
 				});
 				Assert.Equal(DialogResult.Cancel, result);
 				Assert.Contains("|Restore Copy|", lookIn);
 				Assert.Contains("Restore Copy|", items);
+				Assert.Equal("", copyItems);
 			}
 			finally
 			{
