@@ -98,8 +98,14 @@ namespace LansaRel.ComDlg32.Tests
 			string name = System.Environment.MachineName + "\\Restore Copy";
 			new LansaRel.Util.InstanceManager().Add(name, "Restore Copy", "Provider=SQLOLEDB;Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=LansaRelComDlgCopy;",
 				core.Root + "CopyStorage", null, null, core.Root + "CopyCatalog", 2);
+			// Its services, started as the wizard starts them.
+			ApplicationInstances services = new ApplicationInstances();
+			services.Start(name);
 			try
 			{
+				Configuration cfg = new Configuration(name);
+				foreach (int port in new[] { cfg.FileStoragePort, cfg.EventPort })
+					Assert.True(Helpers.WaitFor(() => { try { new System.Net.Sockets.TcpClient("127.0.0.1", port).Close(); return true; } catch (System.Net.Sockets.SocketException) { return false; } }));
 				FoldersInfo.Root.IsUpdate = false;
 				string lookIn = "", items = null, copyItems = null;
 				DialogResult result = Show(new SaveDocumentDialog(), d =>
@@ -118,6 +124,7 @@ namespace LansaRel.ComDlg32.Tests
 			}
 			finally
 			{
+				services.Stop(name);
 				new LansaRel.Util.InstanceManager().Remove(name, true);
 				FoldersInfo.Root.IsUpdate = false;
 			}
