@@ -243,8 +243,8 @@ namespace LansaRel.Core
 		/// And ?A1 = N'v', ?A2 Like N'v%', ?A3 IN (N'a', N'b'), ?A4 Not IN (...), ?A5 &lt; L'7' ...
 		/// IsNull ?A1, ?A2 (or ?A1 | ?A2) OrderBy ?A1 Asc, ... Using prefix for &lt;urn&gt;, ...
 		/// The result holds, per subject, the selected variables under their full predicates;
-		/// DISTINCT numbers its rows 1, 2, ... and Count or Sum give one row (subject 0) under
-		/// "Count" or "Sum".
+		/// DISTINCT numbers its rows 1, 2, ... (with Count, each row's subjects counted under
+		/// EDMS#Count) and Count or Sum alone give one row (subject 0) under "Count" or "Sum".
 		/// </summary>
 		internal RDF ExecQuery(string rdql)
 		{
@@ -256,7 +256,7 @@ namespace LansaRel.Core
 			RDF rdf = new RDF();
 			rdf.OnAddingPredicate += new RDF.AddingPredicate(peer.rdf_OnAddingPredicate);
 			DataTable table;
-			if (query.IsCount || query.SumVar != null)
+			if (query.IsCount && !query.IsDistinct || query.SumVar != null)
 			{
 				string select = query.IsCount ? "COUNT(DISTINCT d.Subject)" : "SUM(CAST(" + query.Column(query.SumVar) + " AS DECIMAL(38,4)))";
 				dbCommand.ExecQuery("SELECT " + select + from, out table, args.ToArray());
@@ -270,9 +270,11 @@ namespace LansaRel.Core
 				sql.Append("DISTINCT ");
 			else
 				sql.Append("d.Subject, ");
+			string columns = "";
 			for (int i = 0; i < query.SelectVars.Count; i++)
-				sql.Append((i == 0 ? "" : ", ") + query.Column((string)query.SelectVars[i]));
-			sql.Append(from);
+				columns += (i == 0 ? "" : ", ") + query.Column((string)query.SelectVars[i]);
+			sql.Append(columns + (query.IsCount ? ", COUNT(DISTINCT d.Subject)" : ""));
+			sql.Append(from + (query.IsCount ? " GROUP BY " + columns : ""));
 			sql.Append(query.OrderBySql());
 			dbCommand.ExecQuery(sql.ToString(), out table, args.ToArray());
 
@@ -286,6 +288,8 @@ namespace LansaRel.Core
 					object value = row[i + offset];
 					rdf.SetStatement(subject, query.Predicate((string)query.SelectVars[i]), value == DBNull.Value ? null : value.ToString());
 				}
+				if (query.IsCount)
+					rdf.SetStatement(subject, "http://www.lansarel.com/schemas/EDMS#Count", row[query.SelectVars.Count].ToString());
 			}
 			rdf.AcceptChanges();
 			return rdf;

@@ -43,6 +43,19 @@ namespace LansaRel.Core.Tests
 		}
 
 		[Fact]
+		public void CountsTheDocumentsOfEachDistinctValue()
+		{
+			// The folder view's grouping query: each value of the property with its documents' count.
+			string ext = ".c" + Guid.NewGuid().ToString("N").Substring(0, 6);
+			fx.Peer.Documents.Add(NewFile("one" + ext, "1"));
+			fx.Peer.Documents.Add(NewFile("two" + ext, "2"));
+			RDF found = fx.Peer.Documents.Search("Select DISTINCT ?A1, Count From * Where (?X, <File:Extension>, ?A1) And ?A1 = N'" + ext
+				+ "' Using File for <http://www.lansarel.com/schemas/File#>", null);
+			Assert.Equal(ext, found.GetObject(1, "http://www.lansarel.com/schemas/File#Extension"));
+			Assert.Equal("2", found.GetObject(1, "http://www.lansarel.com/schemas/EDMS#Count"));
+		}
+
+		[Fact]
 		public void OpensAndReturnsADocument()
 		{
 			Document doc = fx.Peer.Documents.Add(NewFile("open.txt", "open me"));
