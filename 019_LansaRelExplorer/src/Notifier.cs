@@ -137,7 +137,8 @@ namespace LansaRel.Explorer
                     if (FolderFlag.IsViewByAbleRoot(flag) && IsNotificationValid(SHCNE.CREATE, doc, null, flag))
                     {
                         FolderInfo fInfo = FoldersInfo.GetSpecialFolder(flag, ePeer.DisplayName);
-                        if (fInfo != null && fInfo.PeerIdx == td.PeerIdx)
+                        // A flag with no folder of its own (LocalSpace) finds the root, which is not re-read.
+                        if (fInfo != null && fInfo.PeerIdx == td.PeerIdx && fInfo.Flag == flag)
                         {
                             pidlFolder = ShellFolder.AddDocumentFolder(fInfo, doc);
                         }
@@ -205,7 +206,7 @@ namespace LansaRel.Explorer
 					if( FolderFlag.IsViewByAbleRoot(flag) && IsNotificationValid(SHCNE.DELETE,doc,null,flag) )
 					{
 						FolderInfo fInfo = FoldersInfo.GetSpecialFolder( flag, ePeer.DisplayName );
-						if( fInfo != null && fInfo.PeerIdx == td.PeerIdx )
+						if( fInfo != null && fInfo.PeerIdx == td.PeerIdx && fInfo.Flag == flag )
 						{
 							pidlFolder = ShellFolder.DeleteDocumentFolder(fInfo, doc);
 						}

@@ -421,6 +421,7 @@ namespace LansaRel.Explorer
 				foreach (FolderInfo child in fInfo.Childs)
 					before.Add(child);
 
+			fInfo.IsUpdate = false;
 			FoldersInfo.GetFolder(fInfo, FolderInfoFlag.Folders);
 
 			ArrayList after = fInfo.Childs == null ? new ArrayList() : new ArrayList(fInfo.Childs);
@@ -439,6 +440,14 @@ namespace LansaRel.Explorer
 				if (!found)
 					changed.Add(child);
 			}
+			// The folders already known stay as they are (a view and the tree below hold them);
+			// only the new ones are added, or the gone ones taken away.
+			if (eventId == SHCNE.MKDIR)
+				before.AddRange(changed);
+			else
+				foreach (FolderInfo child in changed)
+					before.Remove(child);
+			fInfo.Childs = before;
 
 			IntPtr pidlParent = GetPidlFromFolderInfo(fInfo);
 			IntPtr ret = IntPtr.Zero;

@@ -114,6 +114,31 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void ADocumentOfANewTypeAddsItsFolderToTheGroupedDocumentSpace()
+		{
+			// Grouped by document type, as the space is by default, and read once; the document
+			// added afterwards is announced by the notification service.
+			FolderInfo spaceInfo = FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace);
+			EPeer peer = EPeers.GetPeer(spaceInfo.PeerIdx);
+			int schemaIdx = spaceInfo.ViewBySchemaIdx, propIdx = spaceInfo.ViewByPropIdx;
+			spaceInfo.SetViewBy(peer.FILESchemaIdx, peer.FILEExtensionIdx);
+			spaceInfo.IsUpdate = false;
+			IntPtr pidl = ShellFolder.GetPidlFromFolderInfo(spaceInfo);
+			ShellFolder space = new ShellFolder(pidl, PIDLManager.GetLastItem(pidl));
+			string type = peer.GetESchema(core.Peer.DocumentsType.Get(".rtf")).Label;
+			Assert.DoesNotContain(type, Names(space, SHCONTF.FOLDERS));
+
+			string file = Path.Combine(Path.GetTempPath(), "type" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".rtf");
+			System.IO.File.WriteAllText(file, "type");
+			core.Peer.Documents.Add(file);
+			for (int i = 0; i < 100 && !Names(space, SHCONTF.FOLDERS).Contains(type); i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.Contains(type, Names(space, SHCONTF.FOLDERS));
+			spaceInfo.SetViewBy(schemaIdx, propIdx);
+			PIDLManager.Delete(pidl);
+		}
+
+		[Fact]
 		public void ADocumentsContextMenuOffersFinalizeAndShred()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "menu" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
