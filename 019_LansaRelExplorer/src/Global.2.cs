@@ -787,6 +787,7 @@ namespace LansaRel.Explorer
 				threadCheckOpenedDocs.Abort();
 			}
 			threadCheckOpenedDocs = new Thread(new ThreadStart(CkeckOpenedDocs));
+			threadCheckOpenedDocs.IsBackground = true;
 			threadCheckOpenedDocs.Start();
 
 			if(!LansaRel.Core.Edition.Support(eFeature.NetworkPeer))

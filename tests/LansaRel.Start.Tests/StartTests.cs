@@ -97,6 +97,29 @@ namespace LansaRel.Start.Tests
 					+ "' Using File for <http://www.lansarel.com/schemas/File#>", null).Subjects);
 		}
 
+		/// <summary>
+		/// LansaRel.exe ADD with its save dialog cancelled, in an application domain of its own as
+		/// in its own process (019's Global starts its threads there): when Main has returned, no
+		/// thread of Global's is left that keeps the process alive.
+		/// </summary>
+		[Fact]
+		public void AddCancelledLeavesNoThreadThatKeepsTheProcessAlive()
+		{
+			Helpers.PrepareDialogs(core.Root);
+			AppDomain domain = AppDomain.CreateDomain("add", null, AppDomain.CurrentDomain.SetupInformation);
+			domain.SetData("file", Helpers.NewFile("cancel"));
+			domain.DoCallBack(CancelAdd);
+			Assert.Equal("", domain.GetData("threads"));
+		}
+
+		static void CancelAdd()
+		{
+			EPeers.InitLocalPeer();
+			string boxes = Run(DialogResult.OK, d => ((Button)Helpers.DialogField(d, "buttonCancel")).PerformClick(), "ADD", (string)AppDomain.CurrentDomain.GetData("file"));
+			AppDomain.CurrentDomain.SetData("threads", boxes == null ? "Main did not return" : string.Join(" ", typeof(Global).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(f => f.FieldType == typeof(Thread) && f.GetValue(null) is Thread t && t.IsAlive && !t.IsBackground).Select(f => f.Name)));
+		}
+
 		[Fact]
 		public void CommandSavesThroughItsEventsAndChecksOutAndReturns()
 		{
