@@ -772,6 +772,14 @@ namespace LansaRel.Explorer
 				e.CancelEdit = true;
 				return;
 			}
+			// SetNameOf's notification may have listed the folder again here (the old items and
+			// their pidls gone, the new name shown).
+			if (item.ListView != FilelistView)
+			{
+				PIDLManager.Delete(newPidl);
+				e.CancelEdit = true;
+				return;
+			}
 			PIDLManager.Delete((IntPtr)item.Tag);
 			item.Tag = newPidl;
 		}

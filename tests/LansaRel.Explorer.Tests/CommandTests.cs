@@ -334,6 +334,36 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void ADocumentRenamedInTheViewCanBeRenamedAgain()
+		{
+			Document doc;
+			string name = Added(core.Peer, "rename", out doc);
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+			{
+				ListView list = form.Folder.ShlView.viewWindow.FilelistView;
+				foreach (string to in new[] { "renamed" + name, "again" + name })
+				{
+					// F2 on the selected document, the new name typed into its label and Enter.
+					list.Items.Cast<ListViewItem>().Single(item => item.Text == name).Selected = true;
+					Key(list, Keys.F2);
+					object items = typeof(ListView).GetField("item_control", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(list);
+					TextBox box = (TextBox)items.GetType().GetField("edit_text_box", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(items);
+					box.Text = to;
+					Key(box, Keys.Enter);
+					Application.DoEvents();
+					Assert.Contains(list.Items.Cast<ListViewItem>(), item => item.Text == to && PIDLManager.GetPIDLData((IntPtr)item.Tag).Name == to);
+					name = to;
+				}
+			}
+			Assert.Equal(name, core.Peer.Documents.Get(doc.ID).Name);
+		}
+
+		static void Key(Control control, Keys key)
+		{
+			control.GetType().GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
+		}
+
+		[Fact]
 		public void UnregisteredTheNewSpaceWizardDoesNotOpen()
 		{
 			using (BrowserForm form = Open(""))
