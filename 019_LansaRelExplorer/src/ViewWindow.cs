@@ -658,6 +658,10 @@ namespace LansaRel.Explorer
 			ContextMenu menu = CreateContextMenu(onItems, index);
 			System.Windows.Forms.ContextMenu popup = new System.Windows.Forms.ContextMenu();
 			menu.QueryContextMenu(popup, 0, 0, 0x7FFF, iFSCommDlgBrowser != null ? 0x30000000u : 0x10000000u);
+			// The "rename" verb is the view's, as on Windows: it starts the label edit, as F2 does.
+			foreach (System.Windows.Forms.MenuItem item in popup.MenuItems)
+				if (item is MenuItemEx && ((MenuItemEx)item).ID == MenuItemID.Rename)
+					item.Click += delegate { OnListKeyDown(FilelistView, new KeyEventArgs(Keys.F2)); };
 			popup.Show(FilelistView, FilelistView.PointToClient(Cursor.Position));
 		}
 
