@@ -343,6 +343,17 @@ void *SHGetFileInfo(const char *path, unsigned int attributes, SHFILEINFO *info,
 /* No shell views to notify, and no shell settings. */
 void SHChangeNotify(int eventId, unsigned int flags, void *item1, void *item2) { }
 void SHGetSettings(unsigned int *state, unsigned int mask) { *state = 0; }
+/* shell32 FindExecutable: no program is associated with a file type here, so an existing file
+   (relative to directory when one is given) gets SE_ERR_NOASSOC (31) and a missing one
+   SE_ERR_FNF (2), with an empty result, as the shell answers. */
+void *FindExecutable(const char *file, const char *directory, char *result)
+{
+    char path[4096];
+    int relative = *file != '/' && directory && *directory;
+    snprintf(path, sizeof path, "%s%s%s", relative ? directory : "", relative ? "/" : "", file);
+    *result = 0;
+    return (void *)(intptr_t)(access(path, F_OK) == 0 ? 31 : 2);
+}
 
 /* ExtractIcon: the icon group number index of a PE file's resources, written out as an .ico and
    loaded with GDI+. NULL when the file has no such icon. */
