@@ -553,6 +553,9 @@ namespace LansaRel.ComDlg32
 					int w = Math.Max(this.Width, Convert.ToInt32(fs.GetValue("Width",this.Width)));
 					int h = Math.Max(this.Height, Convert.ToInt32(fs.GetValue("Height",this.Height)));
 					this.Size = new System.Drawing.Size(w,h);								
+					// The form is scaled from its AutoScaleBaseSize before Load (by 1 on Windows at
+					// the base font, more under Mono), so the stored size is set again after that.
+					this.Load += delegate { this.Size = new System.Drawing.Size(w,h); };
 					fs.Close();
 				}
 

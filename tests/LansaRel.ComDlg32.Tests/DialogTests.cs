@@ -89,6 +89,23 @@ namespace LansaRel.ComDlg32.Tests
 		}
 
 		[Fact]
+		public void TheSaveDialogOpensAgainAtTheSizeItWasClosedAt()
+		{
+			// Opened and cancelled twice: the second reads the size the first left in the registry.
+			int[] widths = new int[2];
+			for (int i = 0; i < 2; i++)
+			{
+				int n = i;
+				Show(new SaveDocumentDialog(), d =>
+				{
+					widths[n] = d.Width;
+					((Button)Helpers.DialogField(d, "buttonCancel")).PerformClick();
+				});
+			}
+			Assert.Equal(widths[0], widths[1]);
+		}
+
+		[Fact]
 		public void WithASecondInstanceTheSaveDialogOpensOnTheRootListingIt()
 		{
 			// A second instance, as the folder view's New Space wizard makes one: its folder has no
