@@ -1,6 +1,8 @@
 // Stand-in for Microsoft SQL Server: the T-SQL forms that the project's own SQL uses, rewritten for
 // PostgreSQL. N'...' literals, [bracketed] names, the drop-database-if-exists form of the instance
-// setup, and @name parameters of sp_executesql. Everything else passes unchanged.
+// setup, @name parameters of sp_executesql, and LIKE patterns, which SQL Server reads with no escape
+// character unless ESCAPE names one and with [_], [%] and [[] as the literal character. Everything
+// else passes unchanged.
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -11,6 +13,10 @@ namespace SqlServerStandIn
 		static readonly Regex DropDb = new Regex(
 			@"^If Exists \(Select Name From master\.dbo\.sysdatabases Where Name = N'[^']*'\) Drop Database \[([^\]]+)\]$",
 			RegexOptions.IgnoreCase);
+
+		// A literal (skipped whole) or the pattern of a LIKE without ESCAPE, a literal or a parameter.
+		static readonly Regex LikePattern = new Regex(
+			@"'(?:[^']|'')*'|\b(LIKE\s+)((?>\$\d+|'(?:[^']|'')*'))(?!\s*ESCAPE\b)", RegexOptions.IgnoreCase);
 
 		public static string Sql(string sql, IList<string> paramNames)
 		{
@@ -57,7 +63,9 @@ namespace SqlServerStandIn
 					i++;
 				}
 			}
-			return sb.ToString();
+			// In PostgreSQL backslash is LIKE's escape: a backslash is doubled, and [c] becomes \c.
+			return LikePattern.Replace(sb.ToString(), l => !l.Groups[1].Success ? l.Value
+				: l.Groups[1].Value + "regexp_replace(" + l.Groups[2].Value + @", '(\\)|\[([_%[])\]', '\\\1\2', 'g')");
 		}
 
 		static bool IsWord(char c) => char.IsLetterOrDigit(c) || c == '_';

@@ -108,6 +108,31 @@ namespace LansaRel.Database.Tests
 		}
 
 		[Fact]
+		public void LikeReadsPatternAsSqlServer()
+		{
+			// As RdfDB runs a Like of 019 RDQL.GetLikeFormat: a backslash is no escape character, and
+			// [_] is a literal _.
+			using (var cnn = new SqlConnection(cnnStr))
+			{
+				cnn.Open();
+				SqlTransaction tx = cnn.BeginTransaction();
+				new SqlCommand("INSERT INTO RDF_Predicate (Predicate) VALUES (N'http://www.lansarel.com/schemas/EDMS#Path')", cnn, tx).ExecuteNonQuery();
+				foreach (string path in new[] { @"Static Folder\a.txt", @"Static Folder\b_c.txt", @"Static Folder\bxc.txt" })
+				{
+					var insert = new SqlCommand("INSERT INTO RDF_Statement (Subject, PredicateID, Object) SELECT -1, MIN(ID), @p0 FROM RDF_Predicate", cnn, tx);
+					insert.Parameters.AddWithValue("@p0", path);
+					insert.ExecuteNonQuery();
+				}
+				var count = new SqlCommand("SELECT COUNT(*) FROM RDF_Statement WHERE Subject = -1 AND Object LIKE @p0", cnn, tx);
+				count.Parameters.AddWithValue("@p0", @"Static Folder\%");
+				Assert.Equal(3, Convert.ToInt32(count.ExecuteScalar()));
+				count.Parameters["@p0"].Value = "%b[_]c%";
+				Assert.Equal(1, Convert.ToInt32(count.ExecuteScalar()));
+				tx.Rollback();
+			}
+		}
+
+		[Fact]
 		public void MissingDatabaseFailsLogin()
 		{
 			// Without ConnectRetryCount=0 SqlClient retries error 4060 once after 10 seconds.
