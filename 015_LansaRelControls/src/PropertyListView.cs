@@ -493,6 +493,10 @@ namespace LansaRel.Controls
 			}
 			ctrl.Show();
 			ctrl.BringToFront();
+			// Mono stacks a shown or raised child under the list's own item area, a child window
+			// there; the list's WM_SHOWWINDOW stacks its children over it, as Windows draws them.
+			Message m = Message.Create(Handle, 0x18, (IntPtr)1, IntPtr.Zero);
+			base.WndProc(ref m);
 			ctrl.Focus();
 		}
 

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using LansaRel.Controls;
 using LansaRel.Controls.Outlook;
@@ -98,6 +100,41 @@ namespace LansaRel.Tests
             var names = new string[list.Items.Count];
             for (int i = 0; i < names.Length; i++) names[i] = list.Items[i].Text;
             return names;
+        }
+
+        class KeyedPropertyList : PropertyListView
+        {
+            public void Key(Keys key) { OnKeyDown(new KeyEventArgs(key)); }
+        }
+
+        [DllImport("libX11")] static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")] static extern int XCloseDisplay(IntPtr display);
+        [DllImport("libX11")] static extern int XTranslateCoordinates(IntPtr display, IntPtr from, IntPtr to, int x, int y, out int toX, out int toY, out IntPtr child);
+
+        [Fact]
+        public void PropertyEditorIsTopmostOverTheValue()
+        {
+            using (var form = new Form { Size = new Size(400, 300) })
+            {
+                var list = new KeyedPropertyList { Dock = DockStyle.Fill };
+                form.Controls.Add(list);
+                list.AddItem(new PropertyListView.Item("Title", "Draft"));
+                form.Show();
+                list.Items[0].Selected = true;
+                list.Key(Keys.F2);
+                Application.DoEvents();
+
+                Control editor = list.Controls[0];
+                Assert.True(editor.Visible && editor.Focused);
+                // The X window that is drawn and clicked at the value's centre: the deepest mapped one there.
+                Rectangle value = list.Items[0].SubItems[1].Bounds;
+                IntPtr display = XOpenDisplay(IntPtr.Zero), window = list.Handle, child;
+                int x, y;
+                while (XTranslateCoordinates(display, list.Handle, window, value.X + value.Width / 2, value.Y + value.Height / 2, out x, out y, out child) != 0 && child != IntPtr.Zero)
+                    window = child;
+                XCloseDisplay(display);
+                Assert.Equal(editor.Handle, window);
+            }
         }
 
         class TestWizard : BaseWizard
