@@ -18,10 +18,10 @@ namespace LansaRel.API
 
 		public enum eDelete
 		{
-			UnShred,
-			Shred,
-			Logical,
-			Physical,
+			UnShred	= 0,
+			Shred		= 2,
+			Logical		= 1,
+			Physical	= 3,
 		}
 
 		private Peer peer;

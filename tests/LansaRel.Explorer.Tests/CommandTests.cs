@@ -172,12 +172,17 @@ namespace LansaRel.Explorer.Tests
 		{
 			Document doc;
 			string name = Added(core.Peer, "restore", out doc);
-			// With no licence the view's Shred removes instead (no eFeature.Remove): the document is
-			// shredded through Core, as a licensed view's Shred does.
-			doc.Delete(eDelete.Shred);
+			// With no licence (no eFeature.Remove) the view's Shred sends the document to the
+			// shredder, as the Delete key does.
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+				Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Shred);
 			Assert.Null(Item(Folder(RC.MainLayout.DocumentSpace), name));
 			using (BrowserForm form = Open(RC.MainLayout.Shredder))
-				Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Restore);
+			{
+				IntPtr[] item = Item(form.Folder, name);
+				Assert.NotNull(item);
+				Click(form.Folder, item, RC.ContextMenu.Restore);
+			}
 			Assert.NotNull(Item(Folder(RC.MainLayout.DocumentSpace), name));
 		}
 

@@ -198,16 +198,16 @@ namespace LansaRel.Core {
     public enum eDelete {
         
         /// <remarks/>
-        UnShred,
+        UnShred = 0,
         
         /// <remarks/>
-        Shred,
+        Shred = 2,
         
         /// <remarks/>
-        Logical,
+        Logical = 1,
         
         /// <remarks/>
-        Physical,
+        Physical = 3,
         
         /// <remarks/>
         NULL = UnShred,
