@@ -205,10 +205,10 @@ namespace LansaRel.Explorer.PublishWizard
 				RC.PublishWizard.LastGenereted :
 				RC.PublishWizard.ManualPassword;
 			// Manual passwords show one '*' per character; the other types always show eight.
-			pass = (passType==RC.PublishWizard.ManualPassword) ? new string('*', user.Password.Length) : "********";gviewPassword.Rows.Add(new object[]{img, user.Email, passType, pass});
+			pass = (passType==RC.PublishWizard.ManualPassword) ? new string('*', user.Password.Length) : "********";internalChange = true;gviewPassword.Rows.Add(new object[]{img, user.Email, passType, pass});
 				// Tag keeps user.ID; every handler passes it back to PublishList.ExternalUsers to
 				// reach the user.
-				gviewPassword.Rows[gviewPassword.Rows.Count-1].Tag = user.ID;
+				gviewPassword.Rows[gviewPassword.Rows.Count-1].Tag = user.ID;internalChange = false;
 			}radioResticted.Checked = PublishList.IsSecure;
 		}
 
