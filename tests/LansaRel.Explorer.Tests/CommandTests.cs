@@ -231,68 +231,82 @@ namespace LansaRel.Explorer.Tests
 			}
 		}
 
+		// The publishing site's host (PublishingHost) and the SMTP server that .ci/run installs
+		// (aiosmtpd, keeping each message as a file under mail's new/), on the fixture's ports,
+		// while run runs.
+		static void Publishing(string mail, Action run)
+		{
+			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("mono", "PublishingHost.exe");
+			start.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
+			start.UseShellExecute = false;
+			System.Diagnostics.ProcessStartInfo smtp = new System.Diagnostics.ProcessStartInfo("aiosmtpd", "-n -l localhost:" + ExplorerFixture.SmtpPort + " -c aiosmtpd.handlers.Mailbox " + mail);
+			smtp.UseShellExecute = false;
+			using (System.Diagnostics.Process host = System.Diagnostics.Process.Start(start))
+			using (System.Diagnostics.Process server = System.Diagnostics.Process.Start(smtp))
+			{
+				try
+				{
+					for (int i = 0; i < 100 && !(Listening(ExplorerFixture.PublishingPort) && Listening(ExplorerFixture.SmtpPort)); i++)
+						System.Threading.Thread.Sleep(100);
+					run();
+				}
+				finally
+				{
+					foreach (System.Diagnostics.Process process in new[] { host, server })
+						if (!process.HasExited)
+							process.Kill();
+				}
+			}
+		}
+
 		[Fact]
 		public void ThePublishingWizardPublishesADocument()
 		{
 			Document doc;
 			string name = Added(core.Peer, "publish", out doc);
-			string bin = AppDomain.CurrentDomain.BaseDirectory;
-			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("mono", "PublishingHost.exe");
-			start.WorkingDirectory = bin;
-			start.UseShellExecute = false;
-			using (System.Diagnostics.Process host = System.Diagnostics.Process.Start(start))
+			string mail = Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6));
+			Publishing(mail, delegate
 			{
-				try
+				using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
 				{
-					for (int i = 0; i < 100 && !Listening(ExplorerFixture.PublishingPort); i++)
-						System.Threading.Thread.Sleep(100);
-					using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+					// Next through every step; the recipients step gets one address.
+					bool published = false;
+					Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Publish, delegate(Form wizard)
 					{
-						// Next through every step; the recipients step gets one address.
-						bool published = false;
-						List<string> shown = Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Publish, delegate(Form wizard)
-						{
-							Control[] next = wizard.Controls.Find("next", true);
-							if (next.Length == 0)
-								return false;
-							// After publishing (Step7) the wizard is left by Cancel where it stops.
-							foreach (Control step in wizard.Controls.Find("panelStep", true)[0].Controls)
-								if (step.Visible && (step.Name == "Step7" || step.GetType().Name == "Step7"))
-									published = true;
-								else if (step.Visible && published && !next[0].Enabled || step.Visible && published && step.GetType().Name == "Step1")
-								{
-									((Button)wizard.Controls.Find("cancel", true)[0]).PerformClick();
-									return true;
-								}
-							Control[] users = wizard.Controls.Find("comboUsers", true);
-							if (users.Length == 1 && users[0].Visible && ((ListView)wizard.Controls.Find("listViewUsers", true)[0]).Items.Count == 0)
+						Control[] next = wizard.Controls.Find("next", true);
+						if (next.Length == 0)
+							return false;
+						// After publishing (Step7) the wizard is left by Cancel where it stops.
+						foreach (Control step in wizard.Controls.Find("panelStep", true)[0].Controls)
+							if (step.Visible && (step.Name == "Step7" || step.GetType().Name == "Step7"))
+								published = true;
+							else if (step.Visible && published && !next[0].Enabled || step.Visible && published && step.GetType().Name == "Step1")
 							{
-								users[0].Text = "reader@example.com";
-								((Button)wizard.Controls.Find("btnAdd", true)[0]).PerformClick();
+								((Button)wizard.Controls.Find("cancel", true)[0]).PerformClick();
+								return true;
 							}
-							if (next[0].Enabled)
-								((Button)next[0]).PerformClick();
-							return true;
-						});
-						// The list is stored before the recipients are mailed; the mail fails, as
-						// the site's settings read back empty under Mono once the service has used
-						// System.Web (HttpUtility).
-						Assert.Contains(shown, text => text.Contains("The SMTP host was not specified"));
-					}
-					using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + ExplorerFixture.Database + ";"))
-					{
-						cnn.Open();
-						System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("Select Count(*) From PublishDocument Where DID = @did", cnn);
-						cmd.Parameters.AddWithValue("@did", doc.ID);
-						Assert.Equal(1, Convert.ToInt32(cmd.ExecuteScalar()));
-					}
+						Control[] users = wizard.Controls.Find("comboUsers", true);
+						if (users.Length == 1 && users[0].Visible && ((ListView)wizard.Controls.Find("listViewUsers", true)[0]).Items.Count == 0)
+						{
+							users[0].Text = "reader@example.com";
+							((Button)wizard.Controls.Find("btnAdd", true)[0]).PerformClick();
+						}
+						if (next[0].Enabled)
+							((Button)next[0]).PerformClick();
+						return true;
+					});
 				}
-				finally
-				{
-					if (!host.HasExited)
-						host.Kill();
-				}
+			});
+			using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + ExplorerFixture.Database + ";"))
+			{
+				cnn.Open();
+				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("Select Count(*) From PublishDocument Where DID = @did", cnn);
+				cmd.Parameters.AddWithValue("@did", doc.ID);
+				Assert.Equal(1, Convert.ToInt32(cmd.ExecuteScalar()));
 			}
+			// The recipient's mail, with the list's link, reached the SMTP server.
+			Assert.Contains(Directory.GetFiles(Path.Combine(mail, "new")), file =>
+				System.IO.File.ReadAllText(file).Contains("To: reader@example.com") && System.IO.File.ReadAllText(file).Contains("Default.aspx?pl="));
 		}
 
 		[Fact]

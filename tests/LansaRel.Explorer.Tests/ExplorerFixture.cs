@@ -24,6 +24,7 @@ namespace LansaRel.Explorer.Tests
 		public static readonly int StoragePort = CoreFixture.FreePort();
 		public static readonly int EventPort = CoreFixture.FreePort();
 		public static readonly int PublishingPort = CoreFixture.FreePort();
+		public static readonly int SmtpPort = CoreFixture.FreePort();
 		public readonly Peer Peer;
 
 		public ExplorerFixture()
@@ -45,14 +46,14 @@ namespace LansaRel.Explorer.Tests
 			System.IO.File.WriteAllText(config + "FileStorageServer.config", "<configuration><channel port=\"" + StoragePort + "\" /></configuration>");
 			System.IO.File.WriteAllText(config + "NotificationServer.config", "<configuration><channel port=\"" + EventPort + "\" /></configuration>");
 			// The publishing service (PublishingHost, the publishing site's host) on a port of its
-			// own, over this database.
+			// own, over this database, mailing through an SMTP server on a port of its own.
 			System.IO.File.WriteAllText(config + "LansaRel.Publishing.Client.config", "<configuration><system.runtime.remoting><application><client>"
 				+ "<wellknown type=\"LansaRel.Publishing.Core.PublishingService, LansaRel.Publishing.Core\" url=\"tcp://127.0.0.1:" + PublishingPort + "/PublishingService.rem\" />"
 				+ "</client></application></system.runtime.remoting></configuration>");
 			// The site's web.config beside PublishingHost.exe, from the stand-in's own.
 			string site = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/PublishingHost/web.config");
 			System.IO.File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "web.config"), System.IO.File.ReadAllText(site)
-				.Replace("Initial Catalog=LansaRelDefault;", "Initial Catalog=" + Database + ";").Replace("port=\"8093\"", "port=\"" + PublishingPort + "\"")
+				.Replace("Initial Catalog=LansaRelDefault;", "Initial Catalog=" + Database + ";").Replace("port=\"8093\"", "port=\"" + PublishingPort + "\"").Replace("port=\"8025\"", "port=\"" + SmtpPort + "\"")
 				.Replace("Data Source=127.0.0.1,1433;", "Data Source=" + CoreFixture.Server + ";"));
 			string drivers = root + "Drivers/";
 			Directory.CreateDirectory(drivers);
