@@ -75,6 +75,7 @@ namespace LansaRel.Explorer
 		private Splitter recordSplitter;
 		private ViewbyControl viewbyBar;
 		private SearchControl searchControl;
+		private PublishControl publishControl;
 		private ImageList smallImages = new ImageList();
 		private ImageList largeImages = new ImageList();
 		private Hashtable imageIndexes = new Hashtable();
@@ -140,6 +141,13 @@ namespace LansaRel.Explorer
 				searchControl = new SearchControl(this);
 				searchControl.Dock = DockStyle.Top;
 				Controls.Add(searchControl);
+			}
+			else if (fInfo != null && fInfo.Flag == FolderFlag.PublisherFolder)
+			{
+				publishControl = new PublishControl(fInfo);
+				publishControl.Dock = DockStyle.Fill;
+				Controls.Add(publishControl);
+				FilelistView.Visible = false;
 			}
 			else if (fInfo != null && fInfo.IsViewByBarAble)
 			{
@@ -228,6 +236,12 @@ namespace LansaRel.Explorer
 			if (searchControl != null && !searchDone)
 			{
 				SetSearchListViewText(eSearchListViewText.EnterCriteria);
+				return;
+			}
+			if (publishControl != null)
+			{
+				publishControl.Fill();
+				UpdateStatusBar();
 				return;
 			}
 
@@ -567,7 +581,7 @@ namespace LansaRel.Explorer
 			int selected = FilelistView.SelectedItems.Count;
 			SetStatusText(0, selected > 0 ?
 				selected + " " + RC.Labels.StatusBar_SelectedObjects :
-				FilelistView.Items.Count + " " + RC.Labels.StatusBar_Objects);
+				(publishControl != null ? publishControl.Items.Count : FilelistView.Items.Count) + " " + RC.Labels.StatusBar_Objects);
 		}
 
 		private void SetToolbarButton(int command, bool enabled, bool pressed)

@@ -71,6 +71,12 @@ namespace LansaRel.Explorer.Tests
 			new ContextMenu(folder, items, items == null ? 0 : items.Length).QueryContextMenu(popup, 0, 0, 0x7FFF, 0x10000000u);
 			System.Windows.Forms.MenuItem command = Find(popup.MenuItems, text);
 			Assert.True(command != null, text + " is not in the menu");
+			return Answered(command.PerformClick, act);
+		}
+
+		// Runs job; the dialogs shown meanwhile are answered as Click answers them.
+		static List<string> Answered(Action job, Func<Form, bool> act = null)
+		{
 			act = act ?? (f => false);
 			List<string> shown = new List<string>();
 			DateTime quiet = DateTime.MaxValue;
@@ -95,7 +101,7 @@ namespace LansaRel.Explorer.Tests
 			timer.Start();
 			try
 			{
-				command.PerformClick();
+				job();
 				// What the command started on other threads may still show its messages.
 				for (quiet = DateTime.Now.AddSeconds(1.5); DateTime.Now < quiet; System.Threading.Thread.Sleep(50))
 				{
@@ -307,6 +313,38 @@ namespace LansaRel.Explorer.Tests
 			// The recipient's mail, with the list's link, reached the SMTP server.
 			Assert.Contains(Directory.GetFiles(Path.Combine(mail, "new")), file =>
 				System.IO.File.ReadAllText(file).Contains("To: reader@example.com") && System.IO.File.ReadAllText(file).Contains("Default.aspx?pl="));
+		}
+
+		[Fact]
+		public void ThePublishersFolderListsAPublishedList()
+		{
+			Document doc;
+			string name = Added(core.Peer, "listed", out doc);
+			string list = "List " + Guid.NewGuid().ToString("N").Substring(0, 6);
+			Publishing(Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6)), delegate
+			{
+				PublishList publishList = new PublishList(0, list, false);
+				PublishDocument document = new PublishDocument(doc.ID, name, 0, 0);
+				document.ExternalUserAccesses.Everyone.Permission = (int)PublishList.ePermission.View;
+				publishList.Documents.Add(document);
+				core.Peer.PublishServer.Publish(publishList);
+				Answered(delegate
+				{
+					// The publisher's folder is listed in Published.
+					Assert.NotNull(Item(Folder(RC.MainLayout.Published), core.Peer.Actor.Name));
+					using (BrowserForm form = Open(RC.MainLayout.Published + "\\" + core.Peer.Actor.Name))
+					{
+						// The view's publish list control: the list as a group, its document as a row.
+						ListView rows = Descendants(form).OfType<PublishControl>().Single().Controls.OfType<ListView>().Single();
+						Assert.Contains(rows.Groups.Cast<ListViewGroup>(), group => group.Header == list && group.Items.Cast<ListViewItem>().Any(row => row.Text == name));
+					}
+				});
+			});
+		}
+
+		static IEnumerable<Control> Descendants(Control control)
+		{
+			return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
 		}
 
 		[Fact]
