@@ -375,7 +375,7 @@ namespace LansaRel.Core
 						switch (schema.GetProp(propID).Type)
 						{
 							case eSchemaPropSpecType.Number:
-								type = typeof(double);
+								type = typeof(long);
 								break;
 							case eSchemaPropSpecType.DateTime:
 								type = typeof(long);

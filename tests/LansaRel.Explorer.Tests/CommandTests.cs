@@ -280,9 +280,14 @@ namespace LansaRel.Explorer.Tests
 			{
 				using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
 				{
+					// The document's type folder of the space grouped by document type, as it is by default.
+					FolderInfo space = FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace);
+					EPeer peer = EPeers.GetPeer(space.PeerIdx);
+					space.SetViewBy(peer.FILESchemaIdx, peer.FILEExtensionIdx);
+					space.IsUpdate = false;
 					// Next through every step; the recipients step gets one address.
 					bool published = false;
-					Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Publish, delegate(Form wizard)
+					Click(form.Folder, Item(form.Folder, peer.GetESchema(core.Peer.DocumentsType.Get(".txt")).Label), RC.ContextMenu.Publish, delegate(Form wizard)
 					{
 						Control[] next = wizard.Controls.Find("next", true);
 						if (next.Length == 0)
