@@ -132,25 +132,12 @@ namespace LansaRel.Explorer
 		}
 
 		/// <summary>
-		/// Flag of the top-level area the folder sits under (its first item below the root).
+		/// Flag of the special area the folder belongs to (Favorites, Templates, the Shredder...):
+		/// its nearest non-folder item, as RootFlag.
 		/// </summary>
 		public int MainRootFlag
 		{
-			get
-			{
-				IntPtr item = FirstDataItem(pidlFQ);
-				return item == IntPtr.Zero ? FolderFlag.Root : PIDLManager.GetPIDLData(item).FolderFlag;
-			}
-		}
-
-		private static IntPtr FirstDataItem(IntPtr pidl)
-		{
-			for (IntPtr item = pidl; item != IntPtr.Zero && PIDLManager.GetItemSize(item) != 0; item = PIDLManager.GetNextItem(item))
-			{
-				if (PIDLManager.GetPIDLData(item) != null)
-					return item;
-			}
-			return IntPtr.Zero;
+			get { return GetRootFlag(pidlFQ); }
 		}
 
 		private static int GetFlag(IntPtr pidl)

@@ -182,6 +182,20 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void AFavoriteIsRemovedFromFavoritesNotShredded()
+		{
+			Document doc;
+			string name = Added(core.Peer, "favorite", out doc);
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+				Click(form.Folder, Item(form.Folder, name), RC.MainLayout.Favorites);
+			ShellFolder favorites = Folder(RC.MainLayout.Workspace + "\\" + RC.MainLayout.Favorites);
+			System.Windows.Forms.ContextMenu popup = new System.Windows.Forms.ContextMenu();
+			new ContextMenu(favorites, Item(favorites, name), 1).QueryContextMenu(popup, 0, 0, 0x7FFF, 0x10000000u);
+			Assert.NotNull(Find(popup.MenuItems, RC.ContextMenu.RemoveFromFavorites));
+			Assert.Null(Find(popup.MenuItems, RC.ContextMenu.Shred));
+		}
+
+		[Fact]
 		public void PasteIntoTheFolderCopiedFromIsRefused()
 		{
 			Document doc;
