@@ -139,7 +139,7 @@ namespace LansaRel.Explorer
         TrashSize = 0x0100,
         IgnoreVFolders = 0x0200,
         GetUnClassified = 0x0400,
-        Counting = Count,
+        Counting = Size | Count,
         SizeAndCount = Size | Count,
         AllSubFoldersCountsFiles = AllCount
     }

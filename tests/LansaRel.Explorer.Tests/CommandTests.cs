@@ -224,6 +224,36 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void TheDocumentSpacesTotalSizeIsTheSumOfItsDocumentsSizes()
+		{
+			Document doc;
+			Added(core.Peer, "size", out doc);
+			IEnumIDList items;
+			Folder(RC.MainLayout.DocumentSpace).EnumObjects(IntPtr.Zero, (uint)SHCONTF.NONFOLDERS, out items);
+			long sum = 0;
+			int waited = 0;
+			IntPtr[] item = new IntPtr[1];
+			int fetched;
+			while (items.Next(1, item, out fetched) == 0 && fetched == 1)
+				sum += PIDLManager.GetPIDLData(item[0]).DocSize;
+			using (BrowserForm form = Open(""))
+				Assert.Contains(Click(form.Folder, Item(form.Folder, RC.MainLayout.DocumentSpace), RC.ContextMenu.Properties, delegate(Form sheet)
+				{
+					// The General page fills on the sheet's first activation, which Xvfb with no
+					// window manager does not give: another page is picked, then General again,
+					// and the sheet is read on the next tick.
+					foreach (TabControl pages in sheet.Controls.Find("tabControlProperties", true))
+						if (waited++ == 0)
+						{
+							pages.SelectedIndex = 1;
+							pages.SelectedIndex = 0;
+							return true;
+						}
+					return false;
+				}), shown => shown.Contains("(" + sum.ToString("N0") + " bytes)"));
+		}
+
+		[Fact]
 		public void ADocumentPastedIntoANewFolderIsFiledThere()
 		{
 			Document doc;
