@@ -533,8 +533,14 @@ namespace LansaRel.Stubs.Explorer
 				tabs.TabPages.Add(tab);
 				if (psp.pfnCallback != null)
 					psp.pfnCallback(IntPtr.Zero, PSPCB.CREATE, hPage);
-				psp.pfnDlgProc(tab.Handle, LansaRel.Win32.User.WM.WM_INITDIALOG, IntPtr.Zero, hPage);
 			}
+			// Each page's window is made as the sheet is shown, as Windows makes it (under Mono a
+			// page window made before the sheet's own keeps the controls put into it unseen).
+			Load += delegate
+			{
+				foreach (TabPage tab in tabs.TabPages)
+					((PROPSHEETPAGE)Marshal.PtrToStructure((IntPtr)tab.Tag, typeof(PROPSHEETPAGE))).pfnDlgProc(tab.Handle, LansaRel.Win32.User.WM.WM_INITDIALOG, IntPtr.Zero, (IntPtr)tab.Tag);
+			};
 
 			Button ok = new Button { Text = "OK", DialogResult = DialogResult.None };
 			Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };

@@ -1,0 +1,3 @@
+using System.Reflection;
+
+[assembly: AssemblyCopyright("Copyright © LansaRel Inc")]
