@@ -755,6 +755,16 @@ namespace LansaRel.Explorer
 					case MenuItemID.Explore:
 						DoExplore();
 						break;
+
+					case MenuItemID.ViewLarge:
+					case MenuItemID.ViewSmall:
+					case MenuItemID.ViewList:
+					case MenuItemID.ViewDetail:
+						// The view applies its modes: the command goes to its window as WM_COMMAND,
+						// as the common dialog's Views menu sends it.
+						System.Windows.Forms.Message viewMode = System.Windows.Forms.Message.Create(sfParent.ShlView.viewWindow.Handle, 0x0111, (IntPtr)iCmd, IntPtr.Zero);
+						sfParent.ShlView.viewWindow.WindowTarget.OnMessage(ref viewMode);
+						break;
 						
 					case MenuItemID.Add:
 						if(this.fInfo.IsAddAble)

@@ -79,6 +79,11 @@ namespace LansaRel.Explorer
 		private ImageList largeImages = new ImageList();
 		private Hashtable imageIndexes = new Hashtable();
 		private bool searchDone = false;
+		/// <summary>
+		/// The list's look for each FOLDERSETTINGS.ViewMode, FVM_ICON (1) to FVM_DETAILS (4); the
+		/// view commands ViewLarge to ViewDetail (FCIDM_SHVIEW_BIGICON...) follow the same order.
+		/// </summary>
+		private static readonly View[] viewModes = { View.Details, View.LargeIcon, View.SmallIcon, View.List, View.Details };
 
 		public ViewWindow(ShellFolder folder)
 		{
@@ -94,7 +99,7 @@ namespace LansaRel.Explorer
 
 			FilelistView = new FileListView();
 			FilelistView.Dock = DockStyle.Fill;
-			FilelistView.View = View.Details;
+			FilelistView.View = svView != null && svView.foldersetting.ViewMode < viewModes.Length ? viewModes[svView.foldersetting.ViewMode] : View.Details;
 			FilelistView.FullRowSelect = true;
 			FilelistView.HideSelection = false;
 			FilelistView.LabelEdit = true;
@@ -843,6 +848,14 @@ namespace LansaRel.Explorer
 					case MenuItemID.ViewbyBar:
 						if (viewbyBar != null)
 							viewbyBar.Visible = !viewbyBar.Visible;
+						break;
+					case MenuItemID.ViewLarge:
+					case MenuItemID.ViewSmall:
+					case MenuItemID.ViewList:
+					case MenuItemID.ViewDetail:
+						// The browser reads the mode back (GetCurrentInfo) for the next view.
+						svView.foldersetting.ViewMode = (uint)(command - MenuItemID.ViewLarge + 1);
+						FilelistView.View = viewModes[svView.foldersetting.ViewMode];
 						break;
 					case MenuItemID.History:
 						subListView.Visible = subSplitter.Visible = !subListView.Visible;

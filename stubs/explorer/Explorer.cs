@@ -201,7 +201,10 @@ namespace LansaRel.Stubs.Explorer
 				return;
 			ShellView newView = newFolder.ShlView;
 
+			// The next view starts in the mode of the one shown, as the shell keeps it.
 			FOLDERSETTINGS fs = new FOLDERSETTINGS();
+			if (view != null)
+				((IShellView)view).GetCurrentInfo(out fs);
 			RECT rect = new RECT();
 			rect.right = viewPanel.ClientSize.Width;
 			rect.bottom = viewPanel.ClientSize.Height;
@@ -473,11 +476,8 @@ namespace LansaRel.Stubs.Explorer
 					continue;
 				}
 				int index = button.iString.ToInt32();
-				ToolStripButton item = new ToolStripButton(index >= 0 && index < toolbarStrings.Count ? (string)toolbarStrings[index] : button.idCommand.ToString());
-				item.Tag = button.idCommand;
-				item.Enabled = (button.fsState & 4) != 0;
-				item.Checked = (button.fsState & 2) != 0;
-				item.Click += delegate(object sender, EventArgs e)
+				string text = index >= 0 && index < toolbarStrings.Count ? (string)toolbarStrings[index] : button.idCommand.ToString();
+				EventHandler click = delegate(object sender, EventArgs e)
 				{
 					if (viewWindow != null)
 					{
@@ -485,6 +485,24 @@ namespace LansaRel.Stubs.Explorer
 						viewWindow.WindowTarget.OnMessage(ref m);
 					}
 				};
+				// A whole-dropdown button (BTNS_WHOLEDROPDOWN, the view's Views) opens the shell's
+				// view-mode menu, whose items are the view commands FCIDM_SHVIEW_BIGICON (4096)
+				// to FCIDM_SHVIEW_REPORTVIEW (4099).
+				if ((button.fsStyle & 0x80) != 0)
+				{
+					ToolStripDropDownButton views = new ToolStripDropDownButton(text);
+					views.Enabled = (button.fsState & 4) != 0;
+					string[] modes = { RC.ContextMenu.ViewLarge, RC.ContextMenu.ViewSmall, RC.ContextMenu.ViewList, RC.ContextMenu.ViewDetail };
+					for (int mode = 0; mode < modes.Length; mode++)
+						views.DropDownItems.Add(modes[mode], null, click).Tag = 4096 + mode;
+					toolbar.Items.Add(views);
+					continue;
+				}
+				ToolStripButton item = new ToolStripButton(text);
+				item.Tag = button.idCommand;
+				item.Enabled = (button.fsState & 4) != 0;
+				item.Checked = (button.fsState & 2) != 0;
+				item.Click += click;
 				toolbar.Items.Add(item);
 			}
 			return S_OK;
