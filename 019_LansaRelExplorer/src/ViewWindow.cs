@@ -391,8 +391,10 @@ namespace LansaRel.Explorer
 			SearchData searchData = searchControl.SearchData;
 			RDQL rdql = searchData.RDQL;
 			RDF rdf = null;
-			FolderInfo location = searchData.Pidl == IntPtr.Zero ? FoldersInfo.GetSpecialFolder(searchData.MainFolderFlag, null) : FoldersInfo.GetFolderInfo(searchData.Pidl);
-			FoldersInfo.GetFolder(location, rdql, searchData.Contain, ref rdf);
+			// The search folder lists what the criteria find (they hold the location's path) on the
+			// searched peer; a space's folder would list only its own level (EDMS#Path IsNull).
+			fInfo.PeerIdx = searchData.PeerIdx;
+			FoldersInfo.GetFolder(fInfo, rdql, searchData.Contain, ref rdf);
 
 			ArrayList pidls = new ArrayList();
 			if (rdf != null)
