@@ -56,7 +56,9 @@ namespace LansaRel.Explorer
 		public const int InBox				= Intray;
 		public const int INBOXROOT			= Workspace;
 		public const int ReceivedTop		= Intray;
-		public const int WSRECEIVERDOCS		= Intray;
+		// The workspace's entries that carry the document id and keep their activity id apart
+		// (EnumIDList), which removing a favorite reads: Favorites is not activity-ID based.
+		public const int WSRECEIVERDOCS		= Favorites;
 		public const int RECEIVEDROOT		= IntrayFull;
 		public const int Outtray			= OutTray;
 		public const int OutBox				= OutTray;
