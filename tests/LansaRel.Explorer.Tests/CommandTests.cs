@@ -228,14 +228,25 @@ namespace LansaRel.Explorer.Tests
 		{
 			Document doc;
 			Added(core.Peer, "size", out doc);
-			IEnumIDList items;
-			Folder(RC.MainLayout.DocumentSpace).EnumObjects(IntPtr.Zero, (uint)SHCONTF.NONFOLDERS, out items);
-			long sum = 0;
+			// The documents listed in the space and in its static folders.
+			Func<ShellFolder, long> size = null;
+			size = delegate(ShellFolder folder)
+			{
+				IEnumIDList items;
+				folder.EnumObjects(IntPtr.Zero, (uint)(SHCONTF.FOLDERS | SHCONTF.NONFOLDERS), out items);
+				long sum = 0;
+				IntPtr[] item = new IntPtr[1];
+				int fetched;
+				while (items.Next(1, item, out fetched) == 0 && fetched == 1)
+				{
+					PIDLDATA data = PIDLManager.GetPIDLData(item[0]);
+					IntPtr pidl = PIDLManager.Concatinate(folder.pidlFQ, item[0]);
+					sum += !data.IsFolder ? data.DocSize : data.FolderFlag == FolderFlag.RealFolder ? size(new ShellFolder(pidl, PIDLManager.GetLastItem(pidl))) : 0;
+				}
+				return sum;
+			};
+			long total = size(Folder(RC.MainLayout.DocumentSpace));
 			int waited = 0;
-			IntPtr[] item = new IntPtr[1];
-			int fetched;
-			while (items.Next(1, item, out fetched) == 0 && fetched == 1)
-				sum += PIDLManager.GetPIDLData(item[0]).DocSize;
 			using (BrowserForm form = Open(""))
 				Assert.Contains(Click(form.Folder, Item(form.Folder, RC.MainLayout.DocumentSpace), RC.ContextMenu.Properties, delegate(Form sheet)
 				{
@@ -250,7 +261,7 @@ namespace LansaRel.Explorer.Tests
 							return true;
 						}
 					return false;
-				}), shown => shown.Contains("(" + sum.ToString("N0") + " bytes)"));
+				}), shown => shown.Contains("(" + total.ToString("N0") + " bytes)"));
 		}
 
 		[Fact]

@@ -32,7 +32,7 @@ namespace LansaRel.Explorer.Tests
 
 			Assert.Equal(FolderFlag.VirtualFolder, folder.Flag);
 			Assert.Equal(FolderFlag.Intray, folder.RootFlag);
-			Assert.Equal(FolderFlag.Workspace, folder.MainRootFlag);
+			Assert.Equal(FolderFlag.Intray, folder.MainRootFlag);
 			Assert.Equal("Workspace\\Intray\\Letters", PIDLManager.GetFullPath(folder.pidlFQ));
 			PIDLManager.Delete(pidl);
 		}
