@@ -120,9 +120,9 @@ namespace LansaRel.Explorer
 					if(pidl.ToInt64() == 0 && sfParent != null)
 						return GetMenuItemOfBackground();
 					
-					// From here on flag is the main root flag rather than the immediate root flag,
-					// so checks against HISROOT, TEMPLATEROOT and the others refer to the
-					// top-level area the item sits under.
+					// From here on flag is the main root flag, the special area the item sits
+					// under (Favorites, Templates, the Shredder...), which the checks against
+					// HISROOT, TEMPLATEROOT, FAVROOT and the others compare.
 					flag = sfParent.MainRootFlag;
 
 					// dwAttributes starts as the mask of SFGAO bits to ask for; the folder clears
