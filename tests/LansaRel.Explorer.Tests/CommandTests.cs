@@ -247,8 +247,8 @@ namespace LansaRel.Explorer.Tests
 			};
 			long total = size(Folder(RC.MainLayout.DocumentSpace));
 			int waited = 0;
-			using (BrowserForm form = Open(""))
-				Assert.Contains(Click(form.Folder, Item(form.Folder, RC.MainLayout.DocumentSpace), RC.ContextMenu.Properties, delegate(Form sheet)
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+				Assert.Contains(Click(form.Folder, null, RC.ContextMenu.Properties, delegate(Form sheet)
 				{
 					// The General page fills on the sheet's first activation, which Xvfb with no
 					// window manager does not give: another page is picked, then General again,
