@@ -120,9 +120,9 @@ namespace LansaRel.Explorer
 					if(pidl.ToInt64() == 0 && sfParent != null)
 						return GetMenuItemOfBackground();
 					
-					// From here on flag is the main root flag rather than the immediate root flag,
-					// so checks against HISROOT, TEMPLATEROOT and the others refer to the
-					// top-level area the item sits under.
+					// From here on flag is the main root flag, the special area the item sits
+					// under (Favorites, Templates, the Shredder...), which the checks against
+					// HISROOT, TEMPLATEROOT, FAVROOT and the others compare.
 					flag = sfParent.MainRootFlag;
 
 					// dwAttributes starts as the mask of SFGAO bits to ask for; the folder clears
@@ -754,6 +754,16 @@ namespace LansaRel.Explorer
 					
 					case MenuItemID.Explore:
 						DoExplore();
+						break;
+
+					case MenuItemID.ViewLarge:
+					case MenuItemID.ViewSmall:
+					case MenuItemID.ViewList:
+					case MenuItemID.ViewDetail:
+						// The view applies its modes: the command goes to its window as WM_COMMAND,
+						// as the common dialog's Views menu sends it.
+						System.Windows.Forms.Message viewMode = System.Windows.Forms.Message.Create(sfParent.ShlView.viewWindow.Handle, 0x0111, (IntPtr)iCmd, IntPtr.Zero);
+						sfParent.ShlView.viewWindow.WindowTarget.OnMessage(ref viewMode);
 						break;
 						
 					case MenuItemID.Add:

@@ -193,6 +193,20 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void AFavoriteIsRemovedFromFavoritesNotShredded()
+		{
+			Document doc;
+			string name = Added(core.Peer, "favorite", out doc);
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+				Click(form.Folder, Item(form.Folder, name), RC.MainLayout.Favorites);
+			ShellFolder favorites = Folder(RC.MainLayout.Workspace + "\\" + RC.MainLayout.Favorites);
+			System.Windows.Forms.ContextMenu popup = new System.Windows.Forms.ContextMenu();
+			new ContextMenu(favorites, Item(favorites, name), 1).QueryContextMenu(popup, 0, 0, 0x7FFF, 0x10000000u);
+			Assert.NotNull(Find(popup.MenuItems, RC.ContextMenu.RemoveFromFavorites));
+			Assert.Null(Find(popup.MenuItems, RC.ContextMenu.Shred));
+		}
+
+		[Fact]
 		public void PasteIntoTheFolderCopiedFromIsRefused()
 		{
 			Document doc;
@@ -218,6 +232,47 @@ namespace LansaRel.Explorer.Tests
 				// Unregistered, the edition has no alerts page.
 				Assert.DoesNotContain("Alerts|", sheet);
 			}
+		}
+
+		[Fact]
+		public void TheDocumentSpacesTotalSizeIsTheSumOfItsDocumentsSizes()
+		{
+			Document doc;
+			Added(core.Peer, "size", out doc);
+			// The documents listed in the space and in its static folders.
+			Func<ShellFolder, long> size = null;
+			size = delegate(ShellFolder folder)
+			{
+				IEnumIDList items;
+				folder.EnumObjects(IntPtr.Zero, (uint)(SHCONTF.FOLDERS | SHCONTF.NONFOLDERS), out items);
+				long sum = 0;
+				IntPtr[] item = new IntPtr[1];
+				int fetched;
+				while (items.Next(1, item, out fetched) == 0 && fetched == 1)
+				{
+					PIDLDATA data = PIDLManager.GetPIDLData(item[0]);
+					IntPtr pidl = PIDLManager.Concatinate(folder.pidlFQ, item[0]);
+					sum += !data.IsFolder ? data.DocSize : data.FolderFlag == FolderFlag.RealFolder ? size(new ShellFolder(pidl, PIDLManager.GetLastItem(pidl))) : 0;
+				}
+				return sum;
+			};
+			long total = size(Folder(RC.MainLayout.DocumentSpace));
+			int waited = 0;
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+				Assert.Contains(Click(form.Folder, null, RC.ContextMenu.Properties, delegate(Form sheet)
+				{
+					// The General page fills on the sheet's first activation, which Xvfb with no
+					// window manager does not give: another page is picked, then General again,
+					// and the sheet is read on the next tick.
+					foreach (TabControl pages in sheet.Controls.Find("tabControlProperties", true))
+						if (waited++ == 0)
+						{
+							pages.SelectedIndex = 1;
+							pages.SelectedIndex = 0;
+							return true;
+						}
+					return false;
+				}), shown => shown.Contains("(" + total.ToString("N0") + " bytes)"));
 		}
 
 		[Fact]
