@@ -556,7 +556,10 @@ namespace LansaRel.Explorer
 			ppenumIDList = null;
 			try
 			{
-				ppenumIDList = new EnumIDList(this, pidlFQ, grfFlags);
+				// A notifier's re-read (UpdateDocumentFolders) empties a folder's list before filling
+				// it again, under this lock; the folder is looked up by its path once it is done.
+				lock (FoldersInfo.DeleteDocumentLock)
+					ppenumIDList = new EnumIDList(this, pidlFQ, grfFlags);
 			}
 			catch
 			{

@@ -490,6 +490,16 @@ namespace LansaRel.Stubs.Explorer
 			return S_OK;
 		}
 		#endregion
+
+		// The shell destroys the view with its window, which takes it out of the views that
+		// notifications refresh.
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && view != null)
+				((IShellView)view).DestroyViewWindow();
+			view = null;
+			base.Dispose(disposing);
+		}
 	}
 
 	/// <summary>

@@ -187,6 +187,34 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void AGroupedViewOpenWhileADocumentIsShreddedAndRestoredListsItsDocuments()
+		{
+			// Document Space grouped by document type, as it is by default, with its Text folder open.
+			FolderInfo spaceInfo = FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace);
+			EPeer peer = EPeers.GetPeer(spaceInfo.PeerIdx);
+			spaceInfo.SetViewBy(peer.FILESchemaIdx, peer.FILEExtensionIdx);
+			spaceInfo.IsUpdate = false;
+			Document doc, kept;
+			string name = Added(core.Peer, "grouped", out doc), other = Added(core.Peer, "kept", out kept);
+			FoldersInfo.GetFolder(spaceInfo, FolderInfoFlag.Folders);
+			string type = RC.MainLayout.DocumentSpace + "\\" + peer.GetESchema(core.Peer.DocumentsType.Get(".txt")).Label;
+			using (BrowserForm form = new BrowserForm("/e,::" + ShellFolder.guid + "\\" + type))
+			{
+				form.Show();
+				// The view's list, read again on each notification.
+				Func<string[]> listed = () => form.Folder.ShlView.viewWindow.FilelistView.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
+				List<string> shown = Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Shred);
+				Assert.DoesNotContain(name, listed());
+				Assert.Contains(other, listed());
+				using (BrowserForm shredder = Open(RC.MainLayout.Shredder))
+					shown.AddRange(Click(shredder.Folder, Item(shredder.Folder, name), RC.ContextMenu.Restore));
+				Assert.DoesNotContain(shown, text => text.Contains("Object reference not set"));
+				Assert.Contains(name, listed());
+				Assert.Contains(other, listed());
+			}
+		}
+
+		[Fact]
 		public void PasteIntoTheFolderCopiedFromIsRefused()
 		{
 			Document doc;
