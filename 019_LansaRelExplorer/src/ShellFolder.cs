@@ -559,7 +559,12 @@ namespace LansaRel.Explorer
 				// A notifier's re-read (UpdateDocumentFolders) empties a folder's list before filling
 				// it again, under this lock; the folder is looked up by its path once it is done.
 				lock (FoldersInfo.DeleteDocumentLock)
+				{
+					// A folder taken away meanwhile (its last document gone) lists nothing.
+					if (FoldersInfo.FindFolderInfo(PIDLManager.GetFullPath(pidlFQ, true)) == null)
+						return E_FAIL;
 					ppenumIDList = new EnumIDList(this, pidlFQ, grfFlags);
+				}
 			}
 			catch
 			{

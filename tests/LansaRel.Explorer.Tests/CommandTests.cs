@@ -130,9 +130,9 @@ namespace LansaRel.Explorer.Tests
 			return form;
 		}
 
-		static string Added(Peer peer, string prefix, out Document doc)
+		static string Added(Peer peer, string prefix, out Document doc, string extension = ".txt")
 		{
-			string file = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
+			string file = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N").Substring(0, 6) + extension);
 			System.IO.File.WriteAllText(file, prefix);
 			doc = peer.Documents.Add(file);
 			return Path.GetFileName(file);
@@ -187,30 +187,44 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
-		public void AGroupedViewOpenWhileADocumentIsShreddedAndRestoredListsItsDocuments()
+		public void GroupedViewsOpenWhileADocumentIsShreddedAndRestoredListWhatTheyHold()
 		{
-			// Document Space grouped by document type, as it is by default, with its Text folder open.
-			FolderInfo spaceInfo = FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace);
-			EPeer peer = EPeers.GetPeer(spaceInfo.PeerIdx);
-			spaceInfo.SetViewBy(peer.FILESchemaIdx, peer.FILEExtensionIdx);
-			spaceInfo.IsUpdate = false;
+			// Document Space and the Shredder grouped by document type, as they are by default, with
+			// the folder of a type no other test adds open in each.
+			EPeer peer = EPeers.GetPeer(FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace).PeerIdx);
+			foreach (string root in new[] { RC.MainLayout.DocumentSpace, RC.MainLayout.Shredder })
+			{
+				FolderInfo info = FoldersInfo.GetFolderInfo(root);
+				info.SetViewBy(peer.FILESchemaIdx, peer.FILEExtensionIdx);
+				info.IsUpdate = false;
+			}
+			FoldersInfo.GetFolder(FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace), FolderInfoFlag.Folders);
+			FoldersInfo.GetFolder(FoldersInfo.GetFolderInfo(RC.MainLayout.Shredder), FolderInfoFlag.Folders);
 			Document doc, kept;
-			string name = Added(core.Peer, "grouped", out doc), other = Added(core.Peer, "kept", out kept);
-			FoldersInfo.GetFolder(spaceInfo, FolderInfoFlag.Folders);
-			string type = RC.MainLayout.DocumentSpace + "\\" + peer.GetESchema(core.Peer.DocumentsType.Get(".txt")).Label;
-			using (BrowserForm form = new BrowserForm("/e,::" + ShellFolder.guid + "\\" + type))
+			string other = Added(core.Peer, "kept", out kept, ".mpp");
+			string type = "\\" + peer.GetESchema(core.Peer.DocumentsType.Get(".mpp")).Label;
+			// The space's folder of the type comes with the notification of the document added.
+			for (int i = 0; i < 100 && FoldersInfo.FindFolderInfo(RC.MainLayout.DocumentSpace + type) == null; i++)
+				System.Threading.Thread.Sleep(100);
+			using (BrowserForm form = new BrowserForm("/e,::" + ShellFolder.guid + "\\" + RC.MainLayout.DocumentSpace + type))
 			{
 				form.Show();
-				// The view's list, read again on each notification.
-				Func<string[]> listed = () => form.Folder.ShlView.viewWindow.FilelistView.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
+				string name = Added(core.Peer, "grouped", out doc, ".mpp");
+				// The views' lists, read again on each notification.
+				Func<BrowserForm, string[]> listed = f => f.Folder.ShlView.viewWindow.FilelistView.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
 				List<string> shown = Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Shred);
-				Assert.DoesNotContain(name, listed());
-				Assert.Contains(other, listed());
-				using (BrowserForm shredder = Open(RC.MainLayout.Shredder))
+				Assert.Equal(new[] { other }, listed(form));
+				for (int i = 0; i < 100 && FoldersInfo.FindFolderInfo(RC.MainLayout.Shredder + type) == null; i++)
+					System.Threading.Thread.Sleep(100);
+				// The Shredder's folder of the type goes with the document restored from it.
+				using (BrowserForm shredder = new BrowserForm("/e,::" + ShellFolder.guid + "\\" + RC.MainLayout.Shredder + type))
+				{
+					shredder.Show();
 					shown.AddRange(Click(shredder.Folder, Item(shredder.Folder, name), RC.ContextMenu.Restore));
+					Assert.Empty(listed(shredder));
+				}
 				Assert.DoesNotContain(shown, text => text.Contains("Object reference not set"));
-				Assert.Contains(name, listed());
-				Assert.Contains(other, listed());
+				Assert.Equal(new[] { name, other }.OrderBy(n => n), listed(form).OrderBy(n => n));
 			}
 		}
 
