@@ -543,7 +543,15 @@ namespace LansaRel.Explorer
 			ppenumIDList = null;
 			try
 			{
-				ppenumIDList = new EnumIDList(this, pidlFQ, grfFlags);
+				// A notifier's re-read (UpdateDocumentFolders) empties a folder's list before filling
+				// it again, under this lock; the folder is looked up by its path once it is done.
+				lock (FoldersInfo.DeleteDocumentLock)
+				{
+					// A folder taken away meanwhile (its last document gone) lists nothing.
+					if (FoldersInfo.FindFolderInfo(PIDLManager.GetFullPath(pidlFQ, true)) == null)
+						return E_FAIL;
+					ppenumIDList = new EnumIDList(this, pidlFQ, grfFlags);
+				}
 			}
 			catch
 			{
