@@ -386,6 +386,7 @@ namespace LansaRel.Explorer.Tests
 					// The document's type folder of the space grouped by document type, as it is by default.
 					FolderInfo space = FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace);
 					EPeer peer = EPeers.GetPeer(space.PeerIdx);
+					int schemaIdx = space.ViewBySchemaIdx, propIdx = space.ViewByPropIdx;
 					space.SetViewBy(peer.FILESchemaIdx, peer.FILEExtensionIdx);
 					space.IsUpdate = false;
 					// Next through every step; the recipients step gets one address.
@@ -414,6 +415,8 @@ namespace LansaRel.Explorer.Tests
 							((Button)next[0]).PerformClick();
 						return true;
 					});
+					space.SetViewBy(schemaIdx, propIdx);
+					space.IsUpdate = false;
 				}
 			});
 			using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + ExplorerFixture.Database + ";"))
