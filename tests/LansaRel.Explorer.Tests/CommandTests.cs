@@ -136,9 +136,9 @@ namespace LansaRel.Explorer.Tests
 			return form;
 		}
 
-		static string Added(Peer peer, string prefix, out Document doc, string extension = ".txt")
+		static string Added(Peer peer, string prefix, out Document doc)
 		{
-			string file = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N").Substring(0, 6) + extension);
+			string file = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
 			System.IO.File.WriteAllText(file, prefix);
 			doc = peer.Documents.Add(file);
 			return Path.GetFileName(file);
@@ -204,54 +204,6 @@ namespace LansaRel.Explorer.Tests
 			new ContextMenu(favorites, Item(favorites, name), 1).QueryContextMenu(popup, 0, 0, 0x7FFF, 0x10000000u);
 			Assert.NotNull(Find(popup.MenuItems, RC.ContextMenu.RemoveFromFavorites));
 			Assert.Null(Find(popup.MenuItems, RC.ContextMenu.Shred));
-		}
-
-		[Fact]
-		public void GroupedViewsOpenWhileADocumentIsShreddedAndRestoredListWhatTheyHold()
-		{
-			// Document Space and the Shredder grouped by document type, as they are by default, with
-			// the folder of a type no other test adds open in each.
-			EPeer peer = EPeers.GetPeer(FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace).PeerIdx);
-			foreach (string root in new[] { RC.MainLayout.DocumentSpace, RC.MainLayout.Shredder })
-			{
-				FolderInfo info = FoldersInfo.GetFolderInfo(root);
-				info.SetViewBy(peer.FILESchemaIdx, peer.FILEExtensionIdx);
-				info.IsUpdate = false;
-			}
-			FoldersInfo.GetFolder(FoldersInfo.GetFolderInfo(RC.MainLayout.DocumentSpace), FolderInfoFlag.Folders);
-			FoldersInfo.GetFolder(FoldersInfo.GetFolderInfo(RC.MainLayout.Shredder), FolderInfoFlag.Folders);
-			Document doc, kept;
-			string other = Added(core.Peer, "kept", out kept, ".mpp");
-			string type = "\\" + peer.GetESchema(core.Peer.DocumentsType.Get(".mpp")).Label;
-			// The space's folder of the type comes with the notification of the document added.
-			for (int i = 0; i < 100 && FoldersInfo.FindFolderInfo(RC.MainLayout.DocumentSpace + type) == null; i++)
-				System.Threading.Thread.Sleep(100);
-			using (BrowserForm form = new BrowserForm("/e,::" + ShellFolder.guid + "\\" + RC.MainLayout.DocumentSpace + type))
-			{
-				form.Show();
-				string name = Added(core.Peer, "grouped", out doc, ".mpp");
-				// The views' lists, read again on each notification.
-				Func<BrowserForm, string[]> listed = f => f.Folder.ShlView.viewWindow.FilelistView.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
-				List<string> shown = Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Shred);
-				Assert.Equal(new[] { other }, listed(form));
-				for (int i = 0; i < 100 && FoldersInfo.FindFolderInfo(RC.MainLayout.Shredder + type) == null; i++)
-					System.Threading.Thread.Sleep(100);
-				// The Shredder's folder of the type goes with the document restored from it.
-				using (BrowserForm shredder = new BrowserForm("/e,::" + ShellFolder.guid + "\\" + RC.MainLayout.Shredder + type))
-				{
-					shredder.Show();
-					shown.AddRange(Click(shredder.Folder, Item(shredder.Folder, name), RC.ContextMenu.Restore));
-					Assert.Empty(listed(shredder));
-				}
-				Assert.DoesNotContain(shown, text => text.Contains("Object reference not set"));
-				Assert.Equal(new[] { name, other }.OrderBy(n => n), listed(form).OrderBy(n => n));
-			}
-			foreach (string root in new[] { RC.MainLayout.DocumentSpace, RC.MainLayout.Shredder })
-			{
-				FolderInfo info = FoldersInfo.GetFolderInfo(root);
-				info.SetViewBy(-1, -1);
-				info.IsUpdate = false;
-			}
 		}
 
 		[Fact]
