@@ -325,6 +325,38 @@ namespace LansaRel.Explorer.Tests
 			}
 		}
 
+		// Answers the publishing wizard: Next through every step (the recipients step gets one
+		// address), each step shown first given to act, and Cancel where it stops after publishing
+		// or where act returns true.
+		static Func<Form, bool> Wizard(Func<Control, bool> act = null)
+		{
+			bool published = false;
+			return delegate(Form wizard)
+			{
+				Control[] next = wizard.Controls.Find("next", true);
+				if (next.Length == 0)
+					return false;
+				// After publishing (Step7) the wizard is left by Cancel where it stops.
+				foreach (Control step in wizard.Controls.Find("panelStep", true)[0].Controls)
+					if (step.Visible && (step.Name == "Step7" || step.GetType().Name == "Step7"))
+						published = true;
+					else if (step.Visible && published && !next[0].Enabled || step.Visible && published && step.GetType().Name == "Step1" || step.Visible && act != null && act(step))
+					{
+						((Button)wizard.Controls.Find("cancel", true)[0]).PerformClick();
+						return true;
+					}
+				Control[] users = wizard.Controls.Find("comboUsers", true);
+				if (users.Length == 1 && users[0].Visible && ((ListView)wizard.Controls.Find("listViewUsers", true)[0]).Items.Count == 0)
+				{
+					users[0].Text = "reader@example.com";
+					((Button)wizard.Controls.Find("btnAdd", true)[0]).PerformClick();
+				}
+				if (next[0].Enabled)
+					((Button)next[0]).PerformClick();
+				return true;
+			};
+		}
+
 		[Fact]
 		public void ThePublishingWizardPublishesADocument()
 		{
@@ -341,32 +373,7 @@ namespace LansaRel.Explorer.Tests
 					int schemaIdx = space.ViewBySchemaIdx, propIdx = space.ViewByPropIdx;
 					space.SetViewBy(peer.FILESchemaIdx, peer.FILEExtensionIdx);
 					space.IsUpdate = false;
-					// Next through every step; the recipients step gets one address.
-					bool published = false;
-					Click(form.Folder, Item(form.Folder, peer.GetESchema(core.Peer.DocumentsType.Get(".txt")).Label), RC.ContextMenu.Publish, delegate(Form wizard)
-					{
-						Control[] next = wizard.Controls.Find("next", true);
-						if (next.Length == 0)
-							return false;
-						// After publishing (Step7) the wizard is left by Cancel where it stops.
-						foreach (Control step in wizard.Controls.Find("panelStep", true)[0].Controls)
-							if (step.Visible && (step.Name == "Step7" || step.GetType().Name == "Step7"))
-								published = true;
-							else if (step.Visible && published && !next[0].Enabled || step.Visible && published && step.GetType().Name == "Step1")
-							{
-								((Button)wizard.Controls.Find("cancel", true)[0]).PerformClick();
-								return true;
-							}
-						Control[] users = wizard.Controls.Find("comboUsers", true);
-						if (users.Length == 1 && users[0].Visible && ((ListView)wizard.Controls.Find("listViewUsers", true)[0]).Items.Count == 0)
-						{
-							users[0].Text = "reader@example.com";
-							((Button)wizard.Controls.Find("btnAdd", true)[0]).PerformClick();
-						}
-						if (next[0].Enabled)
-							((Button)next[0]).PerformClick();
-						return true;
-					});
+					Click(form.Folder, Item(form.Folder, peer.GetESchema(core.Peer.DocumentsType.Get(".txt")).Label), RC.ContextMenu.Publish, Wizard());
 					space.SetViewBy(schemaIdx, propIdx);
 					space.IsUpdate = false;
 				}
@@ -381,6 +388,40 @@ namespace LansaRel.Explorer.Tests
 			// The recipient's mail, with the list's link, reached the SMTP server.
 			Assert.Contains(Directory.GetFiles(Path.Combine(mail, "new")), file =>
 				System.IO.File.ReadAllText(file).Contains("To: reader@example.com") && System.IO.File.ReadAllText(file).Contains("Default.aspx?pl="));
+		}
+
+		[Fact]
+		public void AManualPasswordTypedInTheWizardIsMailedToTheRecipient()
+		{
+			Document doc;
+			string name = Added(core.Peer, "manual", out doc);
+			string mail = Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6));
+			Publishing(mail, delegate
+			{
+				using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+					Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Publish, Wizard(delegate(Control step)
+					{
+						if (step.GetType().Name != "Step4")
+							return false;
+						DataGridView grid = (DataGridView)step.Controls.Find("gviewPassword", true)[0];
+						// The type list's last choice.
+						object manual = ((DataGridViewComboBoxColumn)grid.Columns[2]).Items[2];
+						// Step 4 shown again after Next: the wizard did not go on.
+						if (manual.Equals(grid.Rows[0].Cells[2].Value))
+							return true;
+						// Restricted, Manual picked as the recipient's type (which opens the password
+						// cell), the password typed and the cell left.
+						((RadioButton)step.Controls.Find("radioResticted", true)[0]).Checked = true;
+						grid.Rows[0].Cells[2].Value = manual;
+						TextBox box = grid.EditingControl as TextBox;
+						if (box != null)
+							box.Text = "Typed45";
+						grid.EndEdit();
+						return false;
+					}));
+			});
+			Assert.Contains(Directory.GetFiles(Path.Combine(mail, "new")), file =>
+				System.IO.File.ReadAllText(file).Contains("To: reader@example.com") && System.IO.File.ReadAllText(file).Contains("Password: Typed45"));
 		}
 
 		[Fact]

@@ -164,7 +164,6 @@ namespace LansaRel.Explorer.PublishWizard
 			// 
 			this.gchPassword.HeaderText = "Password";
 			this.gchPassword.Name = "gchPassword";
-			this.gchPassword.ReadOnly = true;
 			this.gchPassword.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
 			this.gchPassword.Width = 125;
 			// 
@@ -208,7 +207,10 @@ namespace LansaRel.Explorer.PublishWizard
 			pass = (passType==RC.PublishWizard.ManualPassword) ? new string('*', user.Password.Length) : "********";internalChange = true;gviewPassword.Rows.Add(new object[]{img, user.Email, passType, pass});
 				// Tag keeps user.ID; every handler passes it back to PublishList.ExternalUsers to
 				// reach the user.
-				gviewPassword.Rows[gviewPassword.Rows.Count-1].Tag = user.ID;internalChange = false;
+				gviewPassword.Rows[gviewPassword.Rows.Count-1].Tag = user.ID;
+				// Each password cell is read-only but a manual one: a read-only column would keep every
+				// cell from editing under Mono, whatever the cell says.
+				gviewPassword.Rows[gviewPassword.Rows.Count-1].Cells[3].ReadOnly = passType != RC.PublishWizard.ManualPassword;internalChange = false;
 			}radioResticted.Checked = PublishList.IsSecure;
 		}
 
