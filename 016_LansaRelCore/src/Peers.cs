@@ -653,6 +653,8 @@ namespace LansaRel.Core
             PublishingService.PublishList plo = Converter.ConvertPublishList(publishList);
             try
             {
+                plo.FSServer = peer.Name;
+                plo.FSUser = peer.Actor.Name;
                 foreach (PublishingService.PublishDocument pd in plo.Documents)
                 {
                     Document doc = peer.Documents.Get(pd.DocID);

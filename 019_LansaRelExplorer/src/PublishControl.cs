@@ -311,7 +311,7 @@ namespace LansaRel.Explorer
         PubDoc pd = (PubDoc)((object[])row.Items)[0];
         PublishList pl = (PublishList)plhash[pd.PublishList.ID];
         if(pl == null)
-          plhash[pd.PublishList.ID] = pl = new PublishList(pd.PublishList.ID, null, pd.PublishList.IsSecure);
+          plhash[pd.PublishList.ID] = pl = new PublishList(pd.PublishList.ID, pd.PublishList.Name, pd.PublishList.IsSecure);
         
         if(isContact)
         {
