@@ -209,6 +209,9 @@ namespace LansaRel.Explorer
 					newPubDoc.DID = pd.DID;
 					newPubLst.Documents.Add(newPubDoc);
 					parent.ePeer.Peer.PublishServer.Republish(newPubLst);
+					// Republish stores the document anew, under a new ID: the lists are read again, as
+					// when the page opens; they come in the same order, so the list view still matches.
+					GetPublishList();
 					
 				} finally {
 					Cursor = Cursors.Default;

@@ -451,6 +451,56 @@ namespace LansaRel.Explorer.Tests
 			});
 		}
 
+		[Fact]
+		public void StopPublishRightAfterRepublishInThePropertiesStopsTheRepublishedDocument()
+		{
+			Document doc;
+			string name = Added(core.Peer, "republish", out doc);
+			string list = "List " + Guid.NewGuid().ToString("N").Substring(0, 6);
+			string mail = Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6));
+			Publishing(mail, delegate
+			{
+				// A restricted list with one recipient (ID 1 in the list).
+				PublishList publishList = new PublishList(0, list, true);
+				publishList.ExternalUsers.Add("reader@example.com");
+				PublishDocument document = new PublishDocument(doc.ID, name, 0, 0);
+				document.ExternalUserAccesses.Add(new ExternalUserAccess(1, (int)PublishList.ePermission.View, "for your information"));
+				publishList.Documents.Add(document);
+				core.Peer.PublishServer.Publish(publishList);
+				// The document's Publish page, Republish and then Stop Publish (each confirmed), OK.
+				bool picked = false;
+				using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+					Click(form.Folder, Item(form.Folder, name), RC.ContextMenu.Properties, delegate(Form sheet)
+					{
+						foreach (TabControl pages in sheet.Controls.Find("tabControlProperties", true))
+						{
+							if (!picked)
+							{
+								pages.SelectedIndex = 0;
+								pages.SelectedTab = pages.TabPages["tabPagePublish"];
+								return picked = true;
+							}
+							Control republish = sheet.Controls.Find("btnRepublish", true)[0];
+							if (!republish.Enabled)
+								return true;
+							((Button)republish).PerformClick();
+							((Button)sheet.Controls.Find("btnStopPublish", true)[0]).PerformClick();
+						}
+						return false;
+					});
+			});
+			using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + ExplorerFixture.Database + ";"))
+			{
+				cnn.Open();
+				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("Select Count(*) From PublishListDocument, PublishDocument Where PublishDocument.ID = PublishListDocument.PLDID And PublishDocument.DID = @did", cnn);
+				cmd.Parameters.AddWithValue("@did", doc.ID);
+				Assert.Equal(0, Convert.ToInt32(cmd.ExecuteScalar()));
+			}
+			// The republish mail names the list and its publisher.
+			Assert.Contains(Directory.GetFiles(Path.Combine(mail, "new")), file =>
+				System.IO.File.ReadAllText(file).Contains("Subject: Republished documents: " + list) && System.IO.File.ReadAllText(file).Contains(core.Peer.Actor.Name + " of "));
+		}
+
 		static IEnumerable<Control> Descendants(Control control)
 		{
 			return control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Descendants(child)));
