@@ -80,6 +80,7 @@ namespace LansaRel.Explorer
 		private ImageList largeImages = new ImageList();
 		private Hashtable imageIndexes = new Hashtable();
 		private bool searchDone = false;
+		private bool clearing, fillAgain;
 		/// <summary>
 		/// The list's look for each FOLDERSETTINGS.ViewMode, FVM_ICON (1) to FVM_DETAILS (4); the
 		/// view commands ViewLarge to ViewDetail (FCIDM_SHVIEW_BIGICON...) follow the same order.
@@ -238,6 +239,13 @@ namespace LansaRel.Explorer
 		/// </summary>
 		public void FillList()
 		{
+			// Under Mono, clearing the list while a name is edited ends the edit and runs the posted
+			// messages, this refresh among them: it runs once the clear is done.
+			if (clearing)
+			{
+				fillAgain = true;
+				return;
+			}
 			if (searchControl != null && !searchDone)
 			{
 				SetSearchListViewText(eSearchListViewText.EnterCriteria);
@@ -279,9 +287,19 @@ namespace LansaRel.Explorer
 
 		private void ClearItems()
 		{
+			ArrayList pidls = new ArrayList();
 			foreach (ListViewItem item in FilelistView.Items)
-				PIDLManager.Delete((IntPtr)item.Tag);
+				pidls.Add(item.Tag);
+			clearing = true;
 			FilelistView.Items.Clear();
+			clearing = false;
+			foreach (IntPtr pidl in pidls)
+				PIDLManager.Delete(pidl);
+			if (fillAgain)
+			{
+				fillAgain = false;
+				BeginInvoke(new MethodInvoker(FillList));
+			}
 		}
 
 		private void SetColumns()

@@ -478,6 +478,31 @@ namespace LansaRel.Explorer.Tests
 			Assert.Equal(name, core.Peer.Documents.Get(doc.ID).Name);
 		}
 
+		[Fact]
+		public void ARefreshWhileANameIsEditedKeepsTheViewAndListsTheChange()
+		{
+			Document doc;
+			string name = Added(core.Peer, "edited", out doc);
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+			{
+				ViewWindow view = form.Folder.ShlView.viewWindow;
+				view.FilelistView.Items.Cast<ListViewItem>().Single(item => item.Text == name).Selected = true;
+				Key(view.FilelistView, Keys.F2);
+				string added = Added(core.Peer, "edited", out doc);
+				// Two notifications' refreshes, posted from the notifier's thread.
+				System.Threading.Thread notifier = new System.Threading.Thread(() =>
+				{
+					view.UpdateViewItems(SHCNE.UPDATEITEM, null, doc, IntPtr.Zero);
+					view.UpdateViewItems(SHCNE.UPDATEITEM, null, doc, IntPtr.Zero);
+				});
+				notifier.Start();
+				notifier.Join();
+				for (int i = 0; i < 20; i++, System.Threading.Thread.Sleep(50))
+					Application.DoEvents();
+				Assert.Contains(view.FilelistView.Items.Cast<ListViewItem>(), item => item.Text == added && PIDLManager.GetPIDLData((IntPtr)item.Tag).Name == added);
+			}
+		}
+
 		static void Key(Control control, Keys key)
 		{
 			control.GetType().GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
