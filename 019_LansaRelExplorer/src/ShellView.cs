@@ -353,7 +353,11 @@ namespace LansaRel.Explorer
 				EPeers.InitLocalPeer();
 			}
 
-			viewWindow = new ViewWindow(sfFolder);
+			IntPtr pWnd;
+			IOleWindow oleWindow = (IOleWindow)Marshal.GetObjectForIUnknown(psb);
+			oleWindow.GetWindow(out pWnd);
+
+			viewWindow = new ViewWindow(sfFolder, Control.FromHandle(pWnd));
 
 			viewWindow.FillList();
 			Global.SearchString = "";
@@ -367,10 +371,6 @@ namespace LansaRel.Explorer
 			System.Drawing.Point pt = new System.Drawing.Point(prcView.left, prcView.top);
 
 			viewWindow.Location = pt;
-
-			IntPtr pWnd;
-			IOleWindow oleWindow = (IOleWindow)Marshal.GetObjectForIUnknown(psb);
-			oleWindow.GetWindow(out pWnd);
 
 			User32.SetParent(viewWindow.Handle, pWnd);
 

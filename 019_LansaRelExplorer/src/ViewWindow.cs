@@ -86,7 +86,7 @@ namespace LansaRel.Explorer
 		/// </summary>
 		private static readonly View[] viewModes = { View.Details, View.LargeIcon, View.SmallIcon, View.List, View.Details };
 
-		public ViewWindow(ShellFolder folder)
+		public ViewWindow(ShellFolder folder, Control browser)
 		{
 			sfFolder = folder;
 
@@ -161,6 +161,11 @@ namespace LansaRel.Explorer
 				Controls.Add(viewbyBar);
 			}
 
+			// The browser's window, when it is a control of this process (null for the shell's),
+			// takes the form before the form's window is made: under Mono a form given a parent
+			// later gets all its windows made anew, which loses the keyboard focus and leaves the
+			// children's first windows inside the new ones.
+			Parent = browser;
 			CreateHandle();
 		}
 

@@ -478,6 +478,24 @@ namespace LansaRel.Explorer.Tests
 			Assert.Equal(name, core.Peer.Documents.Get(doc.ID).Name);
 		}
 
+		[Fact]
+		public void AClickOnTheRetrievalBarOfAViewBrowsedToTakesTheKeys()
+		{
+			using (BrowserForm form = Open(""))
+			{
+				// Opened as a double click opens it, through the browser.
+				((IShellBrowser)form).BrowseObject(Item(form.Folder, RC.MainLayout.DocumentSpace)[0], 0x1000);
+				Application.DoEvents();
+				// A click on the bar's text box (WM_LBUTTONDOWN and WM_LBUTTONUP at 5,5, as Mono
+				// passes them to it) gives it the keyboard focus, so what is typed goes there.
+				Control box = Descendants(form.Folder.ShlView.viewWindow).Single(c => c.Name == "textBoxViewby");
+				foreach (int msg in new[] { 0x201, 0x202 })
+					typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+						.Invoke(box, new object[] { Message.Create(box.Handle, msg, (IntPtr)(0x202 - msg), (IntPtr)0x50005) });
+				Assert.True(box.Focused);
+			}
+		}
+
 		static void Key(Control control, Keys key)
 		{
 			control.GetType().GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
