@@ -98,9 +98,10 @@ namespace LansaRel.Explorer
 		{
 			InitializeComponent();
             textBoxViewby.BringToFront();
-            // Mono makes the bar's windows anew when the view is put in its browser, each over the
-            // last, so the history combo hid the text box; once all are made, the bar's
-            // WM_SHOWWINDOW stacks them by their order again, the text box on top as on Windows.
+            // Mono makes the bar's windows anew when the view is put in its browser again (the
+            // common dialog's UpdateControls), each over the last, so the history combo hid the
+            // text box; once all are made, the bar's WM_SHOWWINDOW stacks them by their order
+            // again, the text box on top as on Windows.
             HandleCreated += delegate { BeginInvoke(new MethodInvoker(delegate { Message m = Message.Create(Handle, 0x18, (IntPtr)1, IntPtr.Zero); WndProc(ref m); })); };
 
 			this.toolBarButtonClose.ToolTipText = RC.Labels.Close;

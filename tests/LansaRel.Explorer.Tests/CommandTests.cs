@@ -357,6 +357,18 @@ namespace LansaRel.Explorer.Tests
 			};
 		}
 
+		// The count that the query gives for the document in the tests' database.
+		static int Count(string sql, int did)
+		{
+			using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + ExplorerFixture.Database + ";"))
+			{
+				cnn.Open();
+				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sql, cnn);
+				cmd.Parameters.AddWithValue("@did", did);
+				return Convert.ToInt32(cmd.ExecuteScalar());
+			}
+		}
+
 		[Fact]
 		public void ThePublishingWizardPublishesADocument()
 		{
@@ -378,13 +390,7 @@ namespace LansaRel.Explorer.Tests
 					space.IsUpdate = false;
 				}
 			});
-			using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + ExplorerFixture.Database + ";"))
-			{
-				cnn.Open();
-				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("Select Count(*) From PublishDocument Where DID = @did", cnn);
-				cmd.Parameters.AddWithValue("@did", doc.ID);
-				Assert.Equal(1, Convert.ToInt32(cmd.ExecuteScalar()));
-			}
+			Assert.Equal(1, Count("Select Count(*) From PublishDocument Where DID = @did", doc.ID));
 			// The recipient's mail, with the list's link, reached the SMTP server.
 			Assert.Contains(Directory.GetFiles(Path.Combine(mail, "new")), file =>
 				System.IO.File.ReadAllText(file).Contains("To: reader@example.com") && System.IO.File.ReadAllText(file).Contains("Default.aspx?pl="));
@@ -489,13 +495,7 @@ namespace LansaRel.Explorer.Tests
 						return false;
 					});
 			});
-			using (System.Data.SqlClient.SqlConnection cnn = new System.Data.SqlClient.SqlConnection("Data Source=" + CoreFixture.Server + ";User ID=sa;Password=LansaRel;Initial Catalog=" + ExplorerFixture.Database + ";"))
-			{
-				cnn.Open();
-				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("Select Count(*) From PublishListDocument, PublishDocument Where PublishDocument.ID = PublishListDocument.PLDID And PublishDocument.DID = @did", cnn);
-				cmd.Parameters.AddWithValue("@did", doc.ID);
-				Assert.Equal(0, Convert.ToInt32(cmd.ExecuteScalar()));
-			}
+			Assert.Equal(0, Count("Select Count(*) From PublishListDocument, PublishDocument Where PublishDocument.ID = PublishListDocument.PLDID And PublishDocument.DID = @did", doc.ID));
 			// The republish mail names the list and its publisher.
 			Assert.Contains(Directory.GetFiles(Path.Combine(mail, "new")), file =>
 				System.IO.File.ReadAllText(file).Contains("Subject: Republished documents: " + list) && System.IO.File.ReadAllText(file).Contains(core.Peer.Actor.Name + " of "));
