@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections;
 using System.ComponentModel;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using LansaRel.Controls.Utility;
 using LansaRel.Win32.User;
@@ -32,6 +33,7 @@ namespace LansaRel.Controls
 		private Font fontTahoma, fontTahomaBold;
 		private Color colorActiveCaption2;
 		private ArrayList categoriesInfo;
+		private ArrayList monoScrollBars = new ArrayList();
 		private int rowHeight;
 		private int rowWidth;
 		private ColumnHeader columnHeaderName;
@@ -197,6 +199,24 @@ namespace LansaRel.Controls
 			DoubleClick += new EventHandler(ListDoubleClick);
 			GotFocus += new EventHandler(ListGotFocus);
 			Leave += new EventHandler(ListLeave);
+			// Mono scrolls the rows with scroll bars of its own, child windows that send the list no
+			// WM_PAINT (Windows has no such fields), so each of their moves places the overlays as a
+			// paint does (which needs the top item, none under Mono while the rows are scrolled sideways).
+			foreach (string bar in new string[] { "v_scroll", "h_scroll" })
+			{
+				ScrollBar scrollBar = typeof(ListView).GetField(bar, BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(this) as ScrollBar;
+				if (scrollBar != null)
+				{
+					monoScrollBars.Add(scrollBar);
+					scrollBar.ValueChanged += delegate
+					{
+						Message m = new Message();
+						if (TopItem != null)
+							OnPaint(ref m);
+						StackChildrenOverItems();
+					};
+				}
+			}
 
 			columnHeaderName.Text = "Property";
 			columnHeaderName.Width = 140;
@@ -493,11 +513,28 @@ namespace LansaRel.Controls
 			}
 			ctrl.Show();
 			ctrl.BringToFront();
-			// Mono stacks a shown or raised child under the list's own item area, a child window
-			// there; the list's WM_SHOWWINDOW stacks its children over it, as Windows draws them.
+			StackChildrenOverItems();
+			ctrl.Focus();
+		}
+
+		// Mono stacks a shown or raised child under the list's own item area, a child window
+		// there; the list's WM_SHOWWINDOW stacks its children over it, as Windows draws them, and
+		// Mono's scroll bars go back over the children, as Windows draws its own outside them.
+		private void StackChildrenOverItems()
+		{
 			Message m = Message.Create(Handle, 0x18, (IntPtr)1, IntPtr.Zero);
 			base.WndProc(ref m);
-			ctrl.Focus();
+			foreach (ScrollBar scrollBar in monoScrollBars)
+				typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("SetZOrder", BindingFlags.NonPublic | BindingFlags.Static)
+					.Invoke(null, new object[] { scrollBar.Handle, IntPtr.Zero, true, false });
+		}
+
+		// Mono shows the item area over the overlays when the list is shown with its parent.
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			if (Visible)
+				StackChildrenOverItems();
 		}
 
 		private void ListKeyPress(object sender, KeyPressEventArgs e) 
@@ -1167,10 +1204,13 @@ namespace LansaRel.Controls
 			Items.Insert(pos, lvItem);
 			// RowWidth and RowHeight read row 0, so they can only be measured after the insert
 			// above has added a row.
-			// Mono lays out no row between BeginUpdate and EndUpdate, so it is measured with one.
+			// Mono lays out no row between BeginUpdate and EndUpdate, so it is measured with one,
+			// and a row that its last layout does not hold is laid out before its top is read.
 			if (RowHeight == 0) { EndUpdate(); BeginUpdate(); }
 			ctrl.Size = new Size(RowWidth, RowHeight);
-			int top = GetItemRect(Items.Count - 1).Top;
+			int top;
+			try { top = GetItemRect(Items.Count - 1).Top; }
+			catch (IndexOutOfRangeException) { EndUpdate(); BeginUpdate(); top = GetItemRect(Items.Count - 1).Top; }
 
 			if (rowType == RowType.TitleLine) 
 			{

@@ -192,6 +192,30 @@ namespace LansaRel.ComDlg32.Tests
 		}
 
 		[Fact]
+		public void TheSaveDialogsClassificationShowsEveryGroupUnderItsTitleAlsoScrolled()
+		{
+			string[] titles = null;
+			int misplaced = -1;
+			Show(new SaveDocumentDialog { DocumentName = "memo.doc" }, d =>
+			{
+				Helpers.LookIn(d, LansaRel.Explorer.RC.MainLayout.DocumentSpace);
+				PropertyListView list = (PropertyListView)((Control)Helpers.DialogField(d, "classificationControl")).Controls[0];
+				// Scrolled to the last row, each title overlay still sits on its own row.
+				list.EnsureVisible(list.Items.Count - 1);
+				ListViewItem[] rows = list.Items.Cast<ListViewItem>().Where(row => ((PropertyListView.Item)row.Tag).RowType == PropertyListView.RowType.TitleLine).ToArray();
+				titles = rows.Select(row => ((Control)((PropertyListView.Item)row.Tag).Tag).Text.Trim()).ToArray();
+				misplaced = rows.Count(row => ((Control)((PropertyListView.Item)row.Tag).Tag).Top != list.GetItemRect(row.Index).Top);
+				((Button)Helpers.DialogField(d, "buttonCancel")).PerformClick();
+			});
+			// A title for each document class that has properties, Word among them.
+			string[] groups = EPeers.GetPeer(FoldersInfo.GetFolderInfo(LansaRel.Explorer.RC.MainLayout.DocumentSpace).PeerIdx).Schemas.Cast<ESchema>()
+				.Where(schema => schema.Schema.Type == eSchemaType.Application && schema.Properties.Count > 0).Select(schema => schema.Label).ToArray();
+			Assert.True(groups.Length > 2);
+			Assert.Equal(groups.OrderBy(label => label), titles.OrderBy(label => label));
+			Assert.Equal(0, misplaced);
+		}
+
+		[Fact]
 		public void TheFinalizeDialogGivesTheCommentTheDocumentIsFinalizedWith()
 		{
 			Document doc = core.Peer.Documents.Add(Helpers.NewFile("final"));

@@ -458,6 +458,24 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void ThePublishersListsAreReadAfterAPublicListsLastDocumentIsStopped()
+		{
+			Document doc;
+			string name = Added(core.Peer, "stopped", out doc);
+			string list = "List " + Guid.NewGuid().ToString("N").Substring(0, 6);
+			Publishing(Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6)), delegate
+			{
+				PublishList publishList = new PublishList(0, list, false);
+				PublishDocument document = new PublishDocument(doc.ID, name, 0, 0);
+				document.ExternalUserAccesses.Everyone.Permission = (int)PublishList.ePermission.View;
+				publishList.Documents.Add(document);
+				core.Peer.PublishServer.Publish(publishList);
+				core.Peer.PublishServer.StopPublish(core.Peer.PublishServer.SearchPublishList(doc.ID).Single(pl => pl.Name == list));
+				Assert.DoesNotContain(core.Peer.PublishServer.SearchPublishList(core.Peer.Actor.Name), pl => pl.Name == list);
+			});
+		}
+
+		[Fact]
 		public void StopPublishRightAfterRepublishInThePropertiesStopsTheRepublishedDocument()
 		{
 			Document doc;

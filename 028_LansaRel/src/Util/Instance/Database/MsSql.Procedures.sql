@@ -206,8 +206,10 @@ CREATE FUNCTION InsertPLUser(plid int, euid int, password varchar) RETURNS void 
 	INSERT INTO PublishListUser (PLID, EUID, Password) VALUES ($1, $2, $3)
 $$
 /
+-- A public list is read through its documents' Everyone rows, so it goes with its last document.
 CREATE FUNCTION StopPublish(plid int, pldid int, euid int) RETURNS void LANGUAGE sql AS $$
-	DELETE FROM PublishListDocument WHERE PLID = $1 AND PLDID = $2 AND EUID = $3
+	DELETE FROM PublishListDocument WHERE PLID = $1 AND PLDID = $2 AND EUID = $3;
+	DELETE FROM PublishList WHERE ID = $1 AND NOT IsSecure AND NOT EXISTS (SELECT 1 FROM PublishListDocument WHERE PLID = $1)
 $$
 /
 CREATE FUNCTION GetPublishList(fsserver varchar, plid int) RETURNS TABLE (ID int, Name varchar, FSServer varchar, FSUser varchar, IsSecure boolean, Url varchar, PublishDate timestamp) LANGUAGE sql STABLE AS $$
