@@ -369,6 +369,16 @@ namespace LansaRel.Explorer.Tests
 			}
 		}
 
+		// Publishes the document to a new public list of that name: Everyone may view it.
+		static void Publish(Peer peer, Document doc, string name, string list)
+		{
+			PublishList publishList = new PublishList(0, list, false);
+			PublishDocument document = new PublishDocument(doc.ID, name, 0, 0);
+			document.ExternalUserAccesses.Everyone.Permission = (int)PublishList.ePermission.View;
+			publishList.Documents.Add(document);
+			peer.PublishServer.Publish(publishList);
+		}
+
 		[Fact]
 		public void ThePublishingWizardPublishesADocument()
 		{
@@ -438,11 +448,7 @@ namespace LansaRel.Explorer.Tests
 			string list = "List " + Guid.NewGuid().ToString("N").Substring(0, 6);
 			Publishing(Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6)), delegate
 			{
-				PublishList publishList = new PublishList(0, list, false);
-				PublishDocument document = new PublishDocument(doc.ID, name, 0, 0);
-				document.ExternalUserAccesses.Everyone.Permission = (int)PublishList.ePermission.View;
-				publishList.Documents.Add(document);
-				core.Peer.PublishServer.Publish(publishList);
+				Publish(core.Peer, doc, name, list);
 				Answered(delegate
 				{
 					// The publisher's folder is listed in Published.
@@ -465,11 +471,7 @@ namespace LansaRel.Explorer.Tests
 			string list = "List " + Guid.NewGuid().ToString("N").Substring(0, 6);
 			Publishing(Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6)), delegate
 			{
-				PublishList publishList = new PublishList(0, list, false);
-				PublishDocument document = new PublishDocument(doc.ID, name, 0, 0);
-				document.ExternalUserAccesses.Everyone.Permission = (int)PublishList.ePermission.View;
-				publishList.Documents.Add(document);
-				core.Peer.PublishServer.Publish(publishList);
+				Publish(core.Peer, doc, name, list);
 				core.Peer.PublishServer.StopPublish(core.Peer.PublishServer.SearchPublishList(doc.ID).Single(pl => pl.Name == list));
 				Assert.DoesNotContain(core.Peer.PublishServer.SearchPublishList(core.Peer.Actor.Name), pl => pl.Name == list);
 			});
