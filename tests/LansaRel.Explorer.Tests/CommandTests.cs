@@ -574,6 +574,11 @@ namespace LansaRel.Explorer.Tests
 				ListView list = form.Folder.ShlView.viewWindow.FilelistView;
 				foreach (string to in new[] { "renamed" + name, "again" + name })
 				{
+					// The refreshes that the notifier posts for the document added or renamed before
+					// are run first, as a message loop would: one still queued when Enter is pressed
+					// lists the folder again before the new name is set, which ends the edit unrenamed.
+					for (int i = 0; i < 20; i++, System.Threading.Thread.Sleep(50))
+						Application.DoEvents();
 					// F2 on the selected document, the new name typed into its label and Enter.
 					list.Items.Cast<ListViewItem>().Single(item => item.Text == name).Selected = true;
 					Key(list, Keys.F2);
