@@ -1524,21 +1524,31 @@ namespace LansaRel.CustomActions
 
 
 
+        // Windows refuses a class that is not registered with a COMException (REGDB_E_CLASSNOTREG).
+        // Mono, which has no COM activation, aborts the process in CreateInstance instead, so the
+        // registration is looked up first.
+        private static Type RegisteredClass(string clsid)
+        {
+            using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + clsid))
+                if (key == null) throw new COMException(null, unchecked((int)0x80040154));
+            return Type.GetTypeFromCLSID(new Guid(clsid));
+        }
+
         private INetFwMgr NetFwV4Mgr()
         {
-            Type progID = Type.GetTypeFromCLSID(new Guid("{304CE942-6E39-40D8-943A-B913C40C9CD4}"));
+            Type progID = RegisteredClass("{304CE942-6E39-40D8-943A-B913C40C9CD4}");
             return Activator.CreateInstance(progID) as INetFwMgr;
         }
 
         private INetFwOpenPort NetFwV4OpenPort()
         {
-            Type progID = Type.GetTypeFromCLSID(new Guid("{0CA545C6-37AD-4A6C-BF92-9F7610067EF5}"));
+            Type progID = RegisteredClass("{0CA545C6-37AD-4A6C-BF92-9F7610067EF5}");
             return Activator.CreateInstance(progID) as INetFwOpenPort;
         }
 
         private INetFwAuthorizedApplication NetFwV4AuthorizedApplication()
         {
-            Type progID = Type.GetTypeFromCLSID(new Guid("{EC9846B3-2762-4A6B-A214-6ACB603462D2}"));
+            Type progID = RegisteredClass("{EC9846B3-2762-4A6B-A214-6ACB603462D2}");
             return Activator.CreateInstance(progID) as INetFwAuthorizedApplication;
         }
 
