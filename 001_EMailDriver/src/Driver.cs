@@ -132,7 +132,7 @@ namespace EMailDriver
 							//body is encountered
 							break;
 						}
-						else if (ln.IndexOf(":") > 0 && !ln.StartsWith("\t"))
+						else if (ln.IndexOf(":") > 0 && !ln.StartsWith("\t") && !ln.StartsWith(" "))
 						{
 							//add previous property value pair to hashtable
 							if ((prop.Length > 0) && !properties.Contains(prop.Replace("-","_"))) 

@@ -24,9 +24,11 @@ namespace LansaRel.Tests
         [Fact]
         public void EMailReadsHeaders()
         {
-            string path = Write("m.eml", "From: \"Ann\" <ann@example.com>\r\nTo: bob@example.com\r\nSubject: RE: Report\r\nMessage-ID: <1@x>\r\n\r\nbody\r\n");
+            string path = Write("m.eml", "From: \"Ann\" <ann@example.com>\r\nTo: bob@example.com,\r\n \"Sales: Team\" <team@example.com>\r\nSubject: RE: Report\r\nMessage-ID: <1@x>\r\n\r\nbody\r\n");
             var d = new EMailDriver.Driver(path);
             Assert.Equal("Ann [ann@example.com]", d.GetProperty("From"));
+            // A folded line is part of the header above it, also where it holds a colon.
+            Assert.EndsWith("Sales: Team [team@example.com]", d.GetProperty("To"));
             Assert.Equal("RE: Report", d.GetProperty("Subject"));
             Assert.Equal("<1@x>", d.GetProperty("Message_ID"));
             Assert.Equal("Report", d.GetProperty("Thread"));

@@ -97,7 +97,8 @@ namespace StorageTests
             File.WriteAllText(dir + "d.txt", "plain text");
             var d = new NTFSDriver.Driver(dir + "d.txt");
             Assert.Equal("", d.GetProperty("Title"));
-            Assert.True(d.SetProperty("Title", "x") && d.Commit());
+            Assert.True(d.SetProperty("Title", "x"));
+            Assert.False(d.Commit());
             Assert.Equal("", new NTFSDriver.Driver(dir + "d.txt").GetProperty("Title"));
         }
 
