@@ -111,7 +111,7 @@ namespace MSProject
 				Int32 cookie;
 				// Count is read once, before the loop. That holds only because the loop breaks
 				// right after RemoveAt, which shifts the later items down.
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					// Helpers for other events hold null in this field, so the null test skips
@@ -176,7 +176,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeAssignmentNew2Delegate != null && aEventSinkHelper.m_ProjectBeforeAssignmentNew2Delegate.Equals( OldDelegate ))
@@ -228,7 +228,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeResourceNew2Delegate != null && aEventSinkHelper.m_ProjectBeforeResourceNew2Delegate.Equals( OldDelegate ))
@@ -280,7 +280,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeTaskNew2Delegate != null && aEventSinkHelper.m_ProjectBeforeTaskNew2Delegate.Equals( OldDelegate ))
@@ -332,7 +332,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeAssignmentChange2Delegate != null && aEventSinkHelper.m_ProjectBeforeAssignmentChange2Delegate.Equals( OldDelegate ))
@@ -383,7 +383,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeResourceChange2Delegate != null && aEventSinkHelper.m_ProjectBeforeResourceChange2Delegate.Equals( OldDelegate ))
@@ -435,7 +435,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeTaskChange2Delegate != null && aEventSinkHelper.m_ProjectBeforeTaskChange2Delegate.Equals( OldDelegate ))
@@ -486,7 +486,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeAssignmentDelete2Delegate != null && aEventSinkHelper.m_ProjectBeforeAssignmentDelete2Delegate.Equals( OldDelegate ))
@@ -537,7 +537,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeResourceDelete2Delegate != null && aEventSinkHelper.m_ProjectBeforeResourceDelete2Delegate.Equals( OldDelegate ))
@@ -588,7 +588,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeTaskDelete2Delegate != null && aEventSinkHelper.m_ProjectBeforeTaskDelete2Delegate.Equals( OldDelegate ))
@@ -640,7 +640,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeSave2Delegate != null && aEventSinkHelper.m_ProjectBeforeSave2Delegate.Equals( OldDelegate ))
@@ -691,7 +691,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforePrint2Delegate != null && aEventSinkHelper.m_ProjectBeforePrint2Delegate.Equals( OldDelegate ))
@@ -742,7 +742,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeClose2Delegate != null && aEventSinkHelper.m_ProjectBeforeClose2Delegate.Equals( OldDelegate ))
@@ -793,7 +793,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeClearBaselineDelegate != null && aEventSinkHelper.m_ProjectBeforeClearBaselineDelegate.Equals( OldDelegate ))
@@ -843,7 +843,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeSaveBaselineDelegate != null && aEventSinkHelper.m_ProjectBeforeSaveBaselineDelegate.Equals( OldDelegate ))
@@ -895,7 +895,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectAssignmentNewDelegate != null && aEventSinkHelper.m_ProjectAssignmentNewDelegate.Equals( OldDelegate ))
@@ -945,7 +945,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectResourceNewDelegate != null && aEventSinkHelper.m_ProjectResourceNewDelegate.Equals( OldDelegate ))
@@ -996,7 +996,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectTaskNewDelegate != null && aEventSinkHelper.m_ProjectTaskNewDelegate.Equals( OldDelegate ))
@@ -1046,7 +1046,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectAfterSaveDelegate != null && aEventSinkHelper.m_ProjectAfterSaveDelegate.Equals( OldDelegate ))
@@ -1097,7 +1097,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_LoadWebPageDelegate != null && aEventSinkHelper.m_LoadWebPageDelegate.Equals( OldDelegate ))
@@ -1147,7 +1147,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WorkpaneDisplayChangeDelegate != null && aEventSinkHelper.m_WorkpaneDisplayChangeDelegate.Equals( OldDelegate ))
@@ -1198,7 +1198,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WindowSidepaneTaskChangeDelegate != null && aEventSinkHelper.m_WindowSidepaneTaskChangeDelegate.Equals( OldDelegate ))
@@ -1248,7 +1248,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WindowSidepaneDisplayChangeDelegate != null && aEventSinkHelper.m_WindowSidepaneDisplayChangeDelegate.Equals( OldDelegate ))
@@ -1298,7 +1298,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WindowDeactivateDelegate != null && aEventSinkHelper.m_WindowDeactivateDelegate.Equals( OldDelegate ))
@@ -1348,7 +1348,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WindowActivateDelegate != null && aEventSinkHelper.m_WindowActivateDelegate.Equals( OldDelegate ))
@@ -1400,7 +1400,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WindowViewChangeDelegate != null && aEventSinkHelper.m_WindowViewChangeDelegate.Equals( OldDelegate ))
@@ -1450,7 +1450,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WindowBeforeViewChangeDelegate != null && aEventSinkHelper.m_WindowBeforeViewChangeDelegate.Equals( OldDelegate ))
@@ -1501,7 +1501,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WindowSelectionChangeDelegate != null && aEventSinkHelper.m_WindowSelectionChangeDelegate.Equals( OldDelegate ))
@@ -1551,7 +1551,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_WindowGoalAreaChangeDelegate != null && aEventSinkHelper.m_WindowGoalAreaChangeDelegate.Equals( OldDelegate ))
@@ -1602,7 +1602,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectCalculateDelegate != null && aEventSinkHelper.m_ProjectCalculateDelegate.Equals( OldDelegate ))
@@ -1653,7 +1653,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeSaveDelegate != null && aEventSinkHelper.m_ProjectBeforeSaveDelegate.Equals( OldDelegate ))
@@ -1703,7 +1703,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforePrintDelegate != null && aEventSinkHelper.m_ProjectBeforePrintDelegate.Equals( OldDelegate ))
@@ -1753,7 +1753,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeCloseDelegate != null && aEventSinkHelper.m_ProjectBeforeCloseDelegate.Equals( OldDelegate ))
@@ -1804,7 +1804,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeAssignmentNewDelegate != null && aEventSinkHelper.m_ProjectBeforeAssignmentNewDelegate.Equals( OldDelegate ))
@@ -1854,7 +1854,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeResourceNewDelegate != null && aEventSinkHelper.m_ProjectBeforeResourceNewDelegate.Equals( OldDelegate ))
@@ -1905,7 +1905,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeTaskNewDelegate != null && aEventSinkHelper.m_ProjectBeforeTaskNewDelegate.Equals( OldDelegate ))
@@ -1955,7 +1955,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeAssignmentChangeDelegate != null && aEventSinkHelper.m_ProjectBeforeAssignmentChangeDelegate.Equals( OldDelegate ))
@@ -2006,7 +2006,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeResourceChangeDelegate != null && aEventSinkHelper.m_ProjectBeforeResourceChangeDelegate.Equals( OldDelegate ))
@@ -2057,7 +2057,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeTaskChangeDelegate != null && aEventSinkHelper.m_ProjectBeforeTaskChangeDelegate.Equals( OldDelegate ))
@@ -2107,7 +2107,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeAssignmentDeleteDelegate != null && aEventSinkHelper.m_ProjectBeforeAssignmentDeleteDelegate.Equals( OldDelegate ))
@@ -2157,7 +2157,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeResourceDeleteDelegate != null && aEventSinkHelper.m_ProjectBeforeResourceDeleteDelegate.Equals( OldDelegate ))
@@ -2207,7 +2207,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_ProjectBeforeTaskDeleteDelegate != null && aEventSinkHelper.m_ProjectBeforeTaskDeleteDelegate.Equals( OldDelegate ))
@@ -2259,7 +2259,7 @@ namespace MSProject
 			lock( this )
 			{
 				Int32 cookie;
-				for ( Int32 index = 0 , Count = m_aEventSinkHelpers.Count ; index < Count ; ++ index )
+				for ( Int32 index = 0 , Count = ( m_aEventSinkHelpers == null ) ? 0 : m_aEventSinkHelpers.Count ; index < Count ; ++ index )
 				{
 					_EProjectApp2_SinkHelper aEventSinkHelper = (_EProjectApp2_SinkHelper) m_aEventSinkHelpers[ index ];
 					if ( aEventSinkHelper.m_NewProjectDelegate != null && aEventSinkHelper.m_NewProjectDelegate.Equals( OldDelegate ))
