@@ -24,7 +24,7 @@ namespace OSDriver
 				// ticks since 1601 UTC.
 				properties.Add("CreationTime", file.CreationTime.ToFileTime().ToString());
 				properties.Add("LastWriteTime", file.LastWriteTime.ToFileTime().ToString());
-				properties.Add("LastAccessTime", DateTime.Now.ToFileTime().ToString());
+				properties.Add("LastAccessTime", file.LastAccessTime.ToFileTime().ToString());
 				properties.Add("Attributes", file.Attributes.ToString());
 				return;
 			}
