@@ -77,7 +77,9 @@ namespace LansaRel
 			{
 				// This copies the bitmap through a GDI handle, so the caller may dispose the
 				// original. The value must not be null.
-				this.closeBitmap = Bitmap.FromHbitmap(value.GetHbitmap());
+				IntPtr hBmp = value.GetHbitmap();
+				this.closeBitmap = Bitmap.FromHbitmap(hBmp);
+				Win32.Gdi.API.DeleteObject(hBmp);
 			}
 		}
 
@@ -91,7 +93,9 @@ namespace LansaRel
                 // The lock is static, so it is shared by all notifiers.
                 lock(setBmpLock)
                 {
-                    this.backGroundBitmap = Bitmap.FromHbitmap(value.GetHbitmap());
+                    IntPtr hBmp = value.GetHbitmap();
+                    this.backGroundBitmap = Bitmap.FromHbitmap(hBmp);
+                    Win32.Gdi.API.DeleteObject(hBmp);
                     this.backBmpHeight	  = this.backGroundBitmap.Height;
                 }
 			}
