@@ -766,9 +766,9 @@ namespace LansaRel.Acrobat
             {
                 // Waits in 500 ms steps while documents are still open. Each check finds
                 // checked-out documents and raises the limit by one per document. The loop ends
-                // once the limit reaches 120, so the wait lasts at most about 60 seconds of
-                // polling.
-                for (int endWait = 60, waitingCount = 0; waitingCount < endWait && endWait < 120; ++waitingCount)
+                // once the count reaches the limit or 120, so the wait lasts at most about 60
+                // seconds of polling.
+                for (int endWait = 60, waitingCount = 0; waitingCount < endWait && waitingCount < 120; ++waitingCount)
                 {
                     if (Global.OpenDocs.Count == 0)
                         return;
