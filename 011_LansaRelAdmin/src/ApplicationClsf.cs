@@ -194,8 +194,8 @@ namespace LansaRel.Admin
 					// The wizard list shows extensions without the dot, so one is prepended to
 					// match the keys used elsewhere.
 					if(sp.lstvExtns.Items.Count > 0)ext = "."+sp.lstvExtns.Items[0].Text;
-					// A new extension reuses the item's current image slot and overwrites its
-					// icons there.
+					// A new extension takes the next free image slot, so icons in slots shared
+					// with other rows stay intact.
 					if(!ImgIdxs.Contains(ext))
 					{
                         // ImgIdxs does not contain ext on this branch, so iInfo is null here and
@@ -210,12 +210,15 @@ namespace LansaRel.Admin
 						}
 
 						Shell.API.SHGetFileInfo(ext,(int)Shell.FILE_FLAGS.FILE_ATTRIBUTE_NORMAL,ref fileInfo,Marshal.SizeOf(fileInfo),(uint)Shell.SHGFI.SMALLICON|(uint)Shell.SHGFI.LARGEICON);
+						nImageIndex = GlbImageIdx;
 						imgListResult.ImageListSetIcon(fileInfo.hIcon,nImageIndex);
 						IntPtr lIcon = fileInfo.hIcon;
                     
 						Shell.API.SHGetFileInfo(ext,(int)Shell.FILE_FLAGS.FILE_ATTRIBUTE_NORMAL,ref fileInfo,Marshal.SizeOf(fileInfo),(uint)Shell.SHGFI.SMALLICON|(uint)Shell.SHGFI.SHELLICONSIZE);
 						imgListResult.ImageListSetIcon(fileInfo.hIcon,nImageIndex | 0x20000000);
 						ImgIdxs[ext] = new IconsInfo(lIcon,fileInfo.hIcon,nImageIndex);
+						rItem.ImageIndex = nImageIndex;
+						GlbImageIdx++;
 					}
 					else
 						rItem.ImageIndex = (int)((IconsInfo)ImgIdxs[ext]).index;
