@@ -517,9 +517,9 @@ namespace LansaRel.Admin
                     HeaderIndx.Add(i, 3);
                 else if (column == RC.Labels.NetworkPeer)
                     HeaderIndx.Add(i, 4);
-                else if (column == RC.Labels.Time)
+                else if (column == RC.Labels.Date)
                     HeaderIndx.Add(i, 5);
-                else if (column == RC.Labels.Comment)
+                else if (column == RC.Labels.Time)
                     HeaderIndx.Add(i, 6);
                 else if (column == RC.Labels.From)
                     HeaderIndx.Add(i, 7);
