@@ -315,9 +315,10 @@ namespace LansaRel.Admin
             {
                 // Entries past index 5 are the auto types. They are mapped back to their base type
                 // so the index matches eSchemaPropSpecType again. Changing the index fires
-                // CmbType_SelectedIndexChanged, which restores the read-only choice saved in Tag
-                // before that choice is read below.
+                // CmbType_SelectedIndexChanged, so the choice saved in Tag is dropped first and
+                // the forced read-only setting is kept when it is read below.
                 prop.IsAuto = CmbType.SelectedIndex > 5 ? true : false;
+                txtReadonlyFlag.Tag = null;
                 if( CmbType.Text.Trim() == RC.Labels.AutoNumber )
                     CmbType.SelectedIndex = 1;
                 if( CmbType.Text.Trim() == RC.Labels.AutoYear )
@@ -423,7 +424,8 @@ namespace LansaRel.Admin
             {
                 if( txtReadonlyFlag.Tag != null )
                 {
-                    txtReadonlyFlag.SelectedIndex = (int) txtReadonlyFlag.Tag;
+                    if( (int) txtReadonlyFlag.Tag >= 0 )
+                        txtReadonlyFlag.SelectedIndex = (int) txtReadonlyFlag.Tag;
                     txtReadonlyFlag.Tag = null;
                 }
                 txtReadonlyFlag.Enabled = true;
