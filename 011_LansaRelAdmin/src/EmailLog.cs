@@ -107,6 +107,7 @@ namespace LansaRel.Admin
 
 		private void OnOpen(string fileName)
 		{
+			bool fromDialog = fileName == null;
 			if(fileName == null)
 			{
 				#region Open a Dialog & Get the file name
@@ -120,9 +121,10 @@ namespace LansaRel.Admin
 
 			if(fileName != null)
 			{
-				StreamReader file = new StreamReader(fileName);
+				StreamReader file = null;
 				try
 				{
+					file = new StreamReader(fileName);
 					#region read all rows
                     
 					DateTime dateTime = System.DateTime.Now;
@@ -158,11 +160,14 @@ namespace LansaRel.Admin
 						throw new Exception(RC.Messages.InvalidInputLogFile);
 					#endregion make index of headers
                     
-					// The list is cleared again after the header is accepted. When FillList loads
-					// several Outlook*.log files, each file therefore replaces the rows of the one
-					// before, and only the last readable file stays on screen.
-					Component.resultItems.Clear();
-					resultData.DeleteAllRsltItems();
+					// A file chosen in the Open dialog replaces the list once its header is
+					// accepted. When FillList loads several Outlook*.log files, their rows are
+					// added together.
+					if(fromDialog)
+					{
+						Component.resultItems.Clear();
+						resultData.DeleteAllRsltItems();
+					}
 
 					#region Read Other line
 					while ((line = file.ReadLine()) != null)
@@ -254,7 +259,8 @@ namespace LansaRel.Admin
 				{
 					MessageBox.Show(exp.Message, RC.MainLayout.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
-				file.Close();
+				if(file != null)
+					file.Close();
 			}
 		}
 
