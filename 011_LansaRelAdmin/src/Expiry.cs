@@ -301,7 +301,7 @@ namespace LansaRel.Admin
 							break;
 
 						case OperationMode.All:
-							string tmp = "Select ?A1 From * Where (?X, <EDMS:Deleted>, ?A1) And ?A1='2' Using EDMS for <http://www.lansarel.com/schemas/EDMS#>";
+							string tmp = "Select ?A1 From * Where (?X, <EDMS:ExpiryDate>, ?A1) And ?A1<L'" + DateTime.Now.ToFileTime().ToString() + "' Using EDMS for <http://www.lansarel.com/schemas/EDMS#>";
 							string fileName2 = System.IO.Path.GetTempFileName();
 							TextWriter file2 = File.CreateText(fileName2);
 							file2.WriteLine(tmp);
