@@ -48,6 +48,15 @@ namespace LansaRel.Admin
 					// any other date.
 					case MyTypes.LongDateForTime:
 					{
+						if (((long)this.Value==-1) && ((long)X.Value == -1))
+							return -2;
+
+						if ((long)this.Value == -1)
+							return -1;
+
+						if ((long)X.Value == -1)
+							return 1;
+
 						DateTime X1 = DateTime.FromFileTime((long)Value);
 						DateTime X2 = DateTime.FromFileTime((long)X.Value);
 						TimeSpan T1 = X1.TimeOfDay;
