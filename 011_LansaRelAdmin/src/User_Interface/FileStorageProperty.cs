@@ -512,7 +512,7 @@ namespace LansaRel.Admin.User_Interface
 					
 					if (pathChanged || accountChanged)
 					{
-						if (!accountChanged || PrepareFolder(path != null ? path : textBoxPath.Text, username, password, true))
+						if (PrepareFolder(path != null ? path : textBoxPath.Text, username, password, true))
 						{
 							if (pathChanged)
 							{
