@@ -99,7 +99,14 @@ namespace LansaRel.Admin.User_Interface
 				{
 					try
 					{
-						this.CheckAccountConnection((string)pickupFolder.Key, (string)pickupFolder.Value);
+						try
+						{
+							this.CheckAccountConnection((string)pickupFolder.Key, (string)pickupFolder.Value);
+						}
+						catch (Exception ce)
+						{
+							MessageBox.Show(ce.Message, RC.MainLayout.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						}
 						this.pickupFoldersInfo.Add(new PickupFolderInfo(new Util.PickupFolder(GlobalDefinitions.currentInstanceName, pickupFolder.Key.ToString(), (string)pickupFolder.Value), pickupFolder.Key.ToString(), false));
 						this.comboBoxFolder.Items.Add(pickupFolder.Key.ToString());
 					}
@@ -550,8 +557,14 @@ namespace LansaRel.Admin.User_Interface
 							pickupFolder = ((PickupFolderInfo) this.pickupFoldersInfo[this.oldSelection]).PickupFolder;
 							if (this.accountChanged)
 							{
+								string password = this.textBoxPassword.Text;
+								if (this.textBoxPassword.Text == "********" && pickupFolder.Account != null && pickupFolder.Account != "")
+								{
+									string[] oldAccount = Cryptography.Decrypt(pickupFolder.Account, key).Split('\n');
+									password = oldAccount.Length < 2 ? "" : oldAccount[1];
+								}
 								pickupFolder.Account = this.radioButtonLocal.Checked ? null :
-									Cryptography.Encrypt (this.textBoxUserName.Text + '\n' + this.textBoxPassword.Text, key);
+									Cryptography.Encrypt (this.textBoxUserName.Text + '\n' + password, key);
 							}
 							pickupFolder.Metadata = this.GetRdfXmlFromListView();
 							pickupFolder.WipeMetadata = this.checkBoxWipe.Checked;
