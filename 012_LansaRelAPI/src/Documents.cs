@@ -79,8 +79,8 @@ namespace LansaRel.API
             {
                 // contains may be null and is passed through for the full-text part of the search.
                 DataTable dt = peer.Metadata.Search(rdql, contains);
-                // Sized to every row, but rows with a zero ID are skipped, so trailing slots stay
-                // null whenever such rows are returned.
+                // Sized to every row; rows with a zero ID are skipped and the array is trimmed
+                // to the rows kept before it is returned.
                 Document[] docs = new Document[dt.Rows.Count];
                 // Columns are looked up by full schema URN plus property name, not by the short
                 // ids used in the select.
@@ -104,6 +104,8 @@ namespace LansaRel.API
                             (Document.eStatus)Convert.ToInt32(r[idxStatus]), (Document.eDelete)Convert.ToInt32(r[idxDeleted]),
                             r[idxVersion].ToString(), Convert.ToInt32(r[idxVersionCount]), DateTime.FromFileTime(Convert.ToInt64(r[idxExpiryDate])), Convert.ToBoolean(r.IsNull(idxTemplate) ? "false" : r[idxTemplate]));
                 }
+                if (ri < docs.Length)
+                    Array.Resize(ref docs, ri);
                 return docs;
             }
             catch (Exception e)

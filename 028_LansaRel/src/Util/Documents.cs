@@ -203,12 +203,16 @@ namespace LansaRel.Util{
 							if (newDoc==null){
 								string tmp=string.Format("{0}\\{1}",System.IO.Path.GetTempPath(),GetFileDocName(version));
 								File.Copy(string.Format("{0}\\{1}",srcPath,version),tmp,true);
-								newDoc=destPeer.Documents.Add(tmp,metadata);
+								try{
+									newDoc=destPeer.Documents.Add(tmp,metadata);
+								}
+								finally{
+									File.Delete(tmp);
+								}
 								try{
 									newDoc.ExpiryDate=DateTime.FromFileTime(long.Parse(metadata.GetObject((int)metadata.Subjects[0],"http://www.lansarel.com/schemas/EDMS#ExpiryDate")));
 								}
 								catch{}
-								File.Delete(tmp);
 							}
 							else{
 								newDoc.CheckOut();
