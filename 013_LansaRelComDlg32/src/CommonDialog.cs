@@ -630,6 +630,7 @@ namespace LansaRel.ComDlg32
 
 			updateClassificationTimer = new System.Timers.Timer(500);
 			updateClassificationTimer.Enabled = false;
+			updateClassificationTimer.SynchronizingObject = backWindowControl;
 			updateClassificationTimer.Elapsed += new System.Timers.ElapsedEventHandler(UpdateClassification);
 
 			timerAnimate = new System.Timers.Timer(500);
@@ -752,6 +753,7 @@ namespace LansaRel.ComDlg32
 				Win32.Shell.API.ExtractIconEx(System.Windows.Forms.Application.ExecutablePath,0,icons,largeicons,1);
 				this.Icon = Icon.FromHandle(largeicons[0]);
 				Win32.User.API.DestroyIcon(largeicons[0]);
+				Win32.User.API.DestroyIcon(icons[0]);
 			}
 			catch {}
 
