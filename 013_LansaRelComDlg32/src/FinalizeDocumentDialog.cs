@@ -47,6 +47,7 @@ namespace LansaRel.ComDlg32 {
 		/// </summary>
 		private bool expiryChanged;
 		private PdfExportInfo pei;
+		private int optionsHeight;
 
 		/// <summary>
 		/// Target of the PDF copy. SelectedPidl stays IntPtr.Zero until a location is picked in the
@@ -68,6 +69,7 @@ namespace LansaRel.ComDlg32 {
 
 		public FinalizeDocumentDialog() {
 			InitializeComponent();
+			optionsHeight = groupBoxOptions.Height;
 		}
 
 		/// <summary>
@@ -108,6 +110,7 @@ namespace LansaRel.ComDlg32 {
 				expiryControl.Enabled = false;
 			}
 			//
+			groupBoxOptions.Height = optionsHeight;
 			if( !showExport2Pdf ) {
 				checkBoxExport2Pdf.Visible = buttonBrowse.Visible = false;
 				checkBoxExpiry.Top = expiryControl.Top = checkBoxExport2Pdf.Top;
@@ -257,7 +260,7 @@ namespace LansaRel.ComDlg32 {
 		}
 
 		private void checkBoxExpiry_CheckedChanged( object sender, System.EventArgs e ) {
-			expiryControl.Enabled = checkBoxExpiry.Checked;
+			expiryControl.Enabled = checkBoxExpiry.Checked && HasPrivilage( ePrivilege.ChangeExpiryDate );
 		}
 
 		private void expiryControl_OnExpiryDateChanged() {
