@@ -22,6 +22,7 @@ namespace LansaRel.Controls
 			// MaxFrame is the frame count and CurFrame wraps to 0 on reaching it, so 4 frames
 			// cycle 0, 1, 2, 3.
 			MaxFrame = animatedImage.GetFrameCount(FrameDimension.Time);
+			CurFrame = 0;
 			Width = animatedImage.Width;
 			Height = animatedImage.Height;
 			// The handler only invalidates; the frame itself is chosen in OnPaint.
@@ -32,6 +33,7 @@ namespace LansaRel.Controls
 		{
 			animatedImage = new Bitmap(stream);
 			MaxFrame = animatedImage.GetFrameCount(FrameDimension.Time);
+			CurFrame = 0;
 			Width = animatedImage.Width;
 			Height = animatedImage.Height;
 			ImageAnimator.Animate (animatedImage, new EventHandler (OnFrameChanged));
