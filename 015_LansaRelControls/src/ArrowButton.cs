@@ -157,9 +157,9 @@ namespace LansaRel.Controls
 					r.bottom = Height;
 					LansaRel.Win32.UxTheme.API.DrawThemeBackground(hThemeScrollbar, hdc, 
 						2,//SBP_ARROWBTN
-						state == (ButtonState.Checked)? 2://HOT
+						(int)ArrowButtonType*4 + (state == (ButtonState.Checked)? 2://HOT
 						state == (ButtonState.Pushed) ? 3://PUSHED
-						1,//NORMAL
+						1),//NORMAL
 						ref r, ref r);
 					// The HDC must be released before gr draws the border and arrow.
 					gr.ReleaseHdc(hdc);
