@@ -381,7 +381,14 @@ namespace LansaRel.Controls
 
 		public void Clear()
 		{
+			Control[] rows = new Control[this.Items.Controls.Count];
+			this.Items.Controls.CopyTo(rows, 0);
 			this.Items.Controls.Clear();
+
+			foreach(Control row in rows)
+				row.Dispose();
+
+			this.special = 0;
 		}
 
 		/// <summary>
