@@ -89,7 +89,10 @@ namespace LansaRel.Controls
 			for (i = 0; i < celt; i++)
 			{
 				if (itemIndex >= historyItems.Count)
+				{
+					pceltFetched = i;
 					return 1;
+				}
 				rgelt[i] = Marshal.StringToCoTaskMemUni(historyItems[itemIndex].ToString ());
 				itemIndex ++;
 			}
