@@ -120,7 +120,11 @@ namespace LansaRel.Controls
             {
                 changed = false;
                 if (value)
+                {
+                    internalChange = true;
                     textBoxExpiry.Text = MultipleValueText;
+                    internalChange = false;
+                }
             }
         }
 
@@ -145,14 +149,18 @@ namespace LansaRel.Controls
                 changed = false;
                 if (value.Date == DateTime.MaxValue.Date)
                 {
+                    internalChange = true;
                     NeverExpired = true;
+                    internalChange = false;
                 }
                 else
                 {
                     // Clamped to MinExpiryDate through file times. A value earlier than the
                     // file-time range makes ToFileTime throw.
                     expiryDate = DateTime.FromFileTime(Math.Max(value.ToFileTime(), MinExpiryDate.ToFileTime()));
+                    internalChange = true;
                     textBoxExpiry.Text = expiryDate.ToShortDateString();
+                    internalChange = false;
                 }
             }
         }
@@ -321,6 +329,7 @@ namespace LansaRel.Controls
                     ControlPaint.DrawBorder3D(g, 0, 0, this.Width, 20, Border3DStyle.Sunken);
                     ControlPaint.DrawComboButton(g, this.Width - 19, 2, 17, 16, state);
                 }
+                g.Dispose();
             }
         }
 
