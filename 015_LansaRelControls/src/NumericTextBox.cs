@@ -44,7 +44,7 @@ namespace LansaRel.Controls
                         if (s != "")
                         {
                             long l = Int64.Parse(s);
-                            if ((l < MinValue) || (l > MaxValue))
+                            if (l > MaxValue)
                             {
                                 // Out-of-range values share the catch with parse failures, so any
                                 // rejection just swallows the key.
