@@ -107,8 +107,16 @@ namespace LansaRel.Controls.Outlook
 
 			public void RemoveAt(int index)
 			{
-				items.RemoveAt(index);
 				pane.OnItemRemoved(index);
+				items.RemoveAt(index);
+				for(int count=index;count<items.Count;count++)
+				{
+					((Item)items[count]).Index = count;
+				}
+				if(pane.selectedIndex > index)
+				{
+					pane.selectedIndex--;
+				}
 			}
 
 			internal ArrayList GetList()
