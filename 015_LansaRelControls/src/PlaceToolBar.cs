@@ -300,16 +300,18 @@ namespace LansaRel.Controls
 							case CDDS_PREPAINT:
 								// Asking for per-item notifications is what leads to the
 								// CDDS_ITEMPREPAINT stage below.
+								g.Dispose();
 								m.Result = (IntPtr)CDRF_NOTIFYITEMDRAW;
 								return;
 							case CDDS_ITEMPREPAINT:
 								Bitmap bmp = null;
+								Graphics gp = null;
 								try
 								{
 									// Each button is drawn off-screen and then copied in one step,
 									// so the native toolbar never paints over the result.
 									bmp = new Bitmap(rcCtrl.Width, rcCtrl.Height);
-									Graphics gp = Graphics.FromImage(bmp);
+									gp = Graphics.FromImage(bmp);
 									gp.FillRectangle(SystemBrushes.Control, 0, 0, rcCtrl.Width, rcCtrl.Height);
 									ToolBarButton btn = toolBar.Buttons[(int)nmcd.nmcd.dwItemSpec];
 									Rectangle borderRc = new Rectangle(0, 0, rcCtrl.Width - 1, rcCtrl.Height - 1);
@@ -359,11 +361,18 @@ namespace LansaRel.Controls
 								catch
 								{
 								}
+								finally
+								{
+									if (gp != null) gp.Dispose();
+									if (bmp != null) bmp.Dispose();
+									g.Dispose();
+								}
 								// The default drawing is skipped even if painting above threw an
 								// exception. In that case the item is left unpainted.
 								m.Result = (IntPtr)CDRF_SKIPDEFAULT;
 								return;
 							default:
+								g.Dispose();
 								m.Result = (IntPtr)CDRF_DODEFAULT;
 								break;
 						}					
