@@ -452,7 +452,7 @@ namespace LansaRel.Controls
 					dateTimeItem.Size = new Size(width - 3, height);
 					try
 					{
-						DateTime tm = DateTime.FromFileTime(Convert.ToInt64(val));
+						DateTime tm = DateTime.FromFileTime(Convert.ToInt64(propItem.Value));
 						dateTimeItem.Value = tm;
 					}
 					catch
@@ -584,7 +584,6 @@ namespace LansaRel.Controls
 			{
 				if(!Char.IsControl(e.KeyChar) && !Char.IsDigit(e.KeyChar)) 
 				{
-					comboBoxItem.Text = comboBoxItem.Text.Remove(comboBoxItem.Text.Length-1, 1);
 					e.Handled = true;
 				} 
 				else if(Char.IsDigit(e.KeyChar)) 
@@ -1265,7 +1264,7 @@ namespace LansaRel.Controls
 				lvItem.Selected = true;
 				int x = API.GetScrollPos(Handle, 0);
 				Item item = (Item)lvItem.Tag;
-				if (item.RowType == RowType.Item && !item.ReadOnly && (!checkPos || ptMouse.X > Left + Columns[0].Width - x)) {
+				if (item.RowType == RowType.Item && !item.ReadOnly && (!checkPos || ptMouse.X > Columns[0].Width - x)) {
 					ShowControlOverItem(new KeyEventArgs(Keys.F2));
 				}
 			}
@@ -1361,7 +1360,7 @@ namespace LansaRel.Controls
 					// the two codes tested below clear the cached row width. Every separator and
 					// title overlay is then resized to the new width.
 					case 0x4E: //WM_NOTIFY:
-						int code = Marshal.ReadInt32(m.LParam, 8);
+						int code = Marshal.ReadInt32(m.LParam, IntPtr.Size * 2);
 						if(code==-327 || code==-307) 
 						{
 							rowWidth = 0;
