@@ -317,6 +317,9 @@ namespace LansaRel.Controls
 		{
 			base.OnHandleCreated (e);
 
+			// a recreated handle has a new header control
+			hHeader = IntPtr.Zero;
+
 			// make our changes now when the header is created
 			this.SetHeader();
 		}
@@ -569,10 +572,11 @@ namespace LansaRel.Controls
 		/// </summary>
 		public void UpdateSortColumn()
 		{
-			if (this.headerHook != null)
+			if (this.headerHook != null && this.sortcol != -1)
 			{
 				this.SetSortColumn(this.sortcol, this.sortorder);
-				this.Comparer.UpdateSortedComparer(this.sortcol, ((RowSorterHelper) this.HeaderInfo[this.sortcol]).Format, this.sortorder);
+				if (this.Comparer != null)
+					this.Comparer.UpdateSortedComparer(this.sortcol, ((RowSorterHelper) this.HeaderInfo[this.sortcol]).Format, this.sortorder);
 			}
 		}
 
