@@ -98,7 +98,7 @@ namespace LansaRel.Controls {
 					// The highlight covers only the measured text width after the indent and icon,
 					// not the whole row.
 					Rectangle r=new Rectangle(bounds.Left+itemIndent+itemIndex, bounds.Top, (int)size.Width , bounds.Height);
-					ea.Graphics.FillRectangle(SystemBrushes.FromSystemColor(ea.BackColor), r);
+					using(SolidBrush backBrush=new SolidBrush(ea.BackColor)) ea.Graphics.FillRectangle(backBrush, r);
 					if((ea.State&DrawItemState.Focus)!=0) {
 						System.Windows.Forms.ControlPaint.DrawFocusRectangle(ea.Graphics, r);
 					}
