@@ -703,7 +703,7 @@ namespace LansaRel.Core {
 			
 			// The recording peer is updated as well only when it is not the source, which was
 			// already handled above.
-			if (act.SourcePeerName != peer.Name) {
+			if (act.PeerName != act.SourcePeerName) {
 				try{
 					act.Action = eAction.Send;
 					Self.Activities.CollaborationDeActive(act);
