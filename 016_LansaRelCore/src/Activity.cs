@@ -179,7 +179,7 @@ namespace LansaRel.Core
 						case "DEACTTIME": DeActTime = DateTime.FromFileTime(Convert.ToInt64(dr[i])); break;
 						case "DIDTEMP": DIDTemp = Convert.ToInt32(dr[i]); break;
 						case "DID": DocID = Convert.ToInt32(dr[i]); break;
-						case "DOCSIZE": DocSize = Convert.ToInt32(dr[i]); break;
+						case "DOCSIZE": DocSize = Convert.ToInt64(dr[i]); break;
 						case "ISACTIVE": IsActive = Convert.ToBoolean(dr[i]); break;
 						case "ACRID": ActorID = dr[i] as System.String; break;
 						case "ACTORNAME": ActorName = dr[i] as System.String; break;
