@@ -84,7 +84,7 @@ namespace LansaRel.Core
                 }
                 // Upper-cased on every read; the cache keeps the name exactly as the API returned
                 // it.
-                return _joinedDomain.ToUpper();
+                return (_joinedDomain ?? System.Environment.MachineName).ToUpper();
             }
         }
 
@@ -199,11 +199,10 @@ namespace LansaRel.Core
                 {
                     usernameDomain = sDomain + "\\" + strUsername;
                 }
-                userBSTR = Marshal.StringToBSTR(usernameDomain);
-
                 // first get local Groups
                 do
                 {
+                    userBSTR = Marshal.StringToBSTR(usernameDomain);
                     lpBuff = IntPtr.Zero;
                     dwStatus = API.NetUserGetLocalGroups(IntPtr.Zero, userBSTR, flags, dwLevel, ref lpBuff, bufSize, ref entriesread, ref totalEntries);
                     // If the query at the current level is refused, it is retried once at level 0.
@@ -215,6 +214,7 @@ namespace LansaRel.Core
                     }
                     // Un allocation BSTR
                     Marshal.FreeBSTR(userBSTR);
+                    userBSTR = IntPtr.Zero;
                     // exit check
                     if (dwStatus != NERR.ERROR_MORE_DATA && dwStatus != NERR.NERR_Success) break;
                     if (lpBuff != IntPtr.Zero)
@@ -251,7 +251,9 @@ namespace LansaRel.Core
                         lpBuff = IntPtr.Zero;
                         dwStatus = API.NetUserGetGroups(netDC, userBSTR, flags, ref lpBuff, bufSize, ref entriesread, ref totalEntries);
                         Marshal.FreeBSTR(userBSTR);
+                        userBSTR = IntPtr.Zero;
                         Marshal.FreeBSTR(netDC);
+                        netDC = IntPtr.Zero;
                         if (lpBuff != IntPtr.Zero)
                         {
                             int dwTotalCount = Marshal.SizeOf(typeof(LOCALGROUP_USERS_INFO_0));
@@ -339,13 +341,13 @@ namespace LansaRel.Core
                 }
                 _GROUP_INFO_2 grpInfo = new _GROUP_INFO_2();
                 int dwTotalCount = Marshal.SizeOf(grpInfo.GetType());
-                int offsetBuf, i;
+                long offsetBuf; int i;
 
                 // Both loops run over totalEntries. The size argument is uint.MaxValue, so the
                 // function allocates enough room for all entries in a single buffer.
                 for (i = 0; i < (int)totalEntries; i++)
                 {
-                    offsetBuf = buffer.ToInt32() + i * dwTotalCount;
+                    offsetBuf = buffer.ToInt64() + i * dwTotalCount;
                     grpInfo = (_GROUP_INFO_2)Marshal.PtrToStructure(new IntPtr(offsetBuf), typeof(_GROUP_INFO_2));
                     // add name
                     buf = Marshal.PtrToStringAuto(grpInfo.grpi3_name);
@@ -369,7 +371,7 @@ namespace LansaRel.Core
                 dwTotalCount = Marshal.SizeOf(lclGrp.GetType());
                 for (i = 0; i < (int)totalEntries; i++)
                 {
-                    offsetBuf = buffer.ToInt32() + i * dwTotalCount;
+                    offsetBuf = buffer.ToInt64() + i * dwTotalCount;
                     lclGrp = (LOCALGROUP_INFO_1)Marshal.PtrToStructure(new IntPtr(offsetBuf), typeof(LOCALGROUP_INFO_1));
                     // add name
                     buf = Marshal.PtrToStringAuto(lclGrp.lpszGroupName);
@@ -452,7 +454,7 @@ namespace LansaRel.Core
                     for (int i = 0; i < entriesread; i++)
                     {
                         iBuff[i] = (LansaRel.Win32.Net.USER_INFO_1)Marshal.PtrToStructure(tmpBuff, typeof(LansaRel.Win32.Net.USER_INFO_1));
-                        tmpBuff = (IntPtr)((int)tmpBuff + Marshal.SizeOf(typeof(LansaRel.Win32.Net.USER_INFO_1)));
+                        tmpBuff = new IntPtr(tmpBuff.ToInt64() + Marshal.SizeOf(typeof(LansaRel.Win32.Net.USER_INFO_1)));
                         
                         const int UF_ACCOUNTDISABLE = 0x0002; // The user's account is disabled.
                         if ((iBuff[i].usri1_flags & UF_ACCOUNTDISABLE) == 0)
