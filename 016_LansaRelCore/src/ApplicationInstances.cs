@@ -113,8 +113,8 @@ namespace LansaRel.Core
 			return Process.GetProcessById(processInformations.dwProcessId);
 		}
 		/// <summary>
-		/// Returns the base port for the type, bumped once for each instance that already uses the
-		/// current candidate, in the order Enum() lists them. For example, with instances on 8182
+		/// Returns the base port for the type, bumped until no listed instance uses the candidate.
+		/// For example, with instances on 8182
 		/// and then 8183, storage gets 8184. PickupFolder has no base and stays 0, and any failure
 		/// also returns 0.
 		/// </summary>
@@ -131,6 +131,7 @@ namespace LansaRel.Core
 				}
 
 				int portInUse = 0;
+				List<int> portsInUse = new List<int>();
 				foreach (string instance in ApplicationInstances.Enum())
 				{
 					Configuration c = new Configuration(instance);
@@ -141,9 +142,11 @@ namespace LansaRel.Core
 						case eServiceType.Web: portInUse = c.WebServerPort; break;
 					}
 
-					if (port == portInUse) 
-						port++;
+					portsInUse.Add(portInUse);
 				}
+
+				while (portsInUse.Contains(port))
+					port++;
 
 				return port;
 			}
