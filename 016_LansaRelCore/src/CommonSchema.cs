@@ -176,7 +176,8 @@ namespace LansaRel.Core
             {
                 // For all properties, each string is a ';'-separated list of "key&value" pairs;
                 // its first segment is used as the cache key. Segments without '&' are skipped.
-                // Only the last group's list is returned.
+                // The lists of all groups are returned together.
+                ArrayList all = new ArrayList();
                 foreach (string s in sa)
                 {
                     temp = new ArrayList();
@@ -193,7 +194,9 @@ namespace LansaRel.Core
                         this.SetCache(s.Split(';')[0], temp);
                     }
                     catch { }
+                    all.AddRange(temp);
                 }
+                temp = all;
 
             }
             else
