@@ -669,6 +669,8 @@ namespace LansaRel.Core
 			}
 			else
 			{
+				if (cxFile == null)
+					Initialize();
 				cxFile[key] = value.ToString();
 				cxFile.Save();
 			}
@@ -683,6 +685,8 @@ namespace LansaRel.Core
 			if (peer == null)
 				throw new LansaRelException(RC.Messages.MustbeAdmin, null);
 			CheckRole_Privilege(peer);
+			if (webServerCxFile == null)
+				InitializeWebServer();
 			webServerCxFile[key] = value.ToString();
 			webServerCxFile.Save();
 			InitializeWebServer();
