@@ -1584,6 +1584,7 @@ namespace LansaRel.Core
 			{
 				try
 				{
+					CheckPermission(ePermission.WriteMetadata);
 					// An actor cannot raise a document above their own access level.
 					if (peer.Actor.AccessLevel < al)
 						throw new DocumentException(this, string.Format(RC.Messages.LessAccessLevel, peer.Actor.FullName, peer.AccessLevels.GetName(al)));
@@ -2516,6 +2517,7 @@ namespace LansaRel.Core
 		public int Open(bool calledFromRemote, bool isManualReturn)
 		{
 			int remoteActId = 0;
+			int peerActId = 0;
 			if (peer.IsRemote)
 			{
 				remoteActId = Web_Open();
@@ -2529,7 +2531,7 @@ namespace LansaRel.Core
 					
 					CheckPermission(ePermission.ReadData);
 					CheckPermission(ePermission.ReadMetadata);
-					remoteActId = peer.Activities.Add(eAction.Open, this);
+					remoteActId = peerActId = peer.Activities.Add(eAction.Open, this);
 
 					// A non-default instance also records the open on the local peer and links the
 					// two through DIDTemp. The local activity ID is what the caller gets back.
@@ -2581,7 +2583,9 @@ namespace LansaRel.Core
 				catch(Exception e)
 				{
 					// The activity row added above is removed when the open fails.
-					peer.Activities.Remove(remoteActId);
+					peer.Activities.Remove(peerActId);
+					if (remoteActId != peerActId)
+						Peers.LocalPeer.Activities.Remove(remoteActId);
 					HandleFail(eAction.Open, eAudit.ReadData, e);
 				}
 				HandleSuccess(eAction.Open, eAudit.ReadData);
@@ -2607,7 +2611,7 @@ namespace LansaRel.Core
 				catch(Exception exp)
 				{
 					ExceptionWrapper.HandleWebException(peer, this, exp);
-					this.Web_Open();
+					return this.Web_Open();
 				}
 				localActId = Peers.LocalPeer.Activities.Add(eAction.Open, this);
 				Peers.LocalPeer.Activities.Update(localActId, "DIDTemp = " + remoteActId);
@@ -2965,10 +2969,10 @@ namespace LansaRel.Core
 			
 			cmdStr = string.Format("SELECT Success, Fail FROM {0} WHERE DID={1} AND ACRID IN ({2})", LansaRel.Core.DBTable.DocumentAudit, id, ids);
 			dbCommand.ExecQuery(cmdStr, out rows);
-			if (rows.Length > 0)
+			for (int i=0; i<rows.Length; i++)
 			{
-				auditSuccess |= Convert.ToInt32(rows[0][0]);
-				auditFailure |= Convert.ToInt32(rows[0][1]);
+				auditSuccess |= Convert.ToInt32(rows[i][0]);
+				auditFailure |= Convert.ToInt32(rows[i][1]);
 			}
 		}
 
