@@ -405,7 +405,7 @@ namespace LansaRel.Core
 			}
 			catch (Exception ex)
 			{
-				if (activity.DIDTemp == 0)
+				if (activity != null && activity.DIDTemp == 0)
 					// Log this Action
 					ActivityLog.Add(this.peer, eAction.Fetch, activity, ex);
 				throw ex;
