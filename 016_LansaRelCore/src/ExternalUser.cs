@@ -211,8 +211,8 @@ namespace LansaRel.Core
                 ExternalUserAccess eua = this[euId];
                 if (eua == null)
                 {
-                    // Setting an unknown id adds the given object as is; its EUID is not forced to
-                    // euId.
+                    // Setting an unknown id adds the given object with its EUID set to euId.
+                    value.EUID = euId;
                     Add(value);
                 }
                 else
