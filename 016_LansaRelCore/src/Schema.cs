@@ -79,9 +79,9 @@ namespace LansaRel.Core
 		        // The result is cast with "as", so XML whose root is not a PropSpec gives null and
 		        // the next line throws NullReferenceException.
 		        PropSpec en = xs.Deserialize( reader) as Schema.PropSpec;
-                // Fields are copied one by one; Source is not among them and keeps its default
-                // after deserializing.
+                // Fields are copied one by one.
                 this.Comment = en.Comment;
+                this.Source = en.Source;
                 this.id = en.ID;
                 this.IsReadonly = en.IsReadonly;
                 this.IsMandatory = en.IsMandatory;
@@ -550,8 +550,8 @@ namespace LansaRel.Core
 			Property_Elem e = new Property_Elem(prop);
 			if (OldID != e.ID)
 			{
-				this.sc_reader.Properties.Remove(OldID);
 				this.sc_reader.Properties.Add(e.ID, e);
+				this.sc_reader.Properties.Remove(OldID);
 			}
 			else
 			{
