@@ -76,12 +76,12 @@ namespace LansaRel.Core
 				switch (ace.Type)
 				{
 					case AceType.AccessAllowedAceType:
-						// Plain assignment, not OR, so a later allow ACE for the same SID replaces
+						// Combined with OR, so a later allow ACE for the same SID adds to
 						// an earlier one. The same applies to deny.
-						desc.Allowed = MatchAccess(ace.AccessType);
+						desc.Allowed |= MatchAccess(ace.AccessType);
 						break;
 					case AceType.AccessDeniedAceType:
-						desc.Denied = MatchAccess(ace.AccessType);
+						desc.Denied |= MatchAccess(ace.AccessType);
 						break;
 				}
 			}
