@@ -206,7 +206,7 @@ namespace LansaRel.CustomActions
 
                     // An empty StorageDIR parameter leaves only the appended "\", which here means
                     // the default folder under the target directory.
-                    if (StoragePath == "\\")
+                    if (StoragePath == null || StoragePath == "\\")
                         StoragePath = lansarel.TargetDir + "Document Storage\\";
 
                     if (catalogpath == "\\")
