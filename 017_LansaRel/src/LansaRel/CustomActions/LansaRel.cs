@@ -63,7 +63,7 @@ namespace LansaRel.CustomActions
 		[DllImport("user32",EntryPoint="InvalidateRect")]
 		extern static bool InvalidateRect(
 			int hWnd,              
-			System.Drawing.Rectangle rect, 
+			ref System.Drawing.Rectangle rect, 
 			bool EraseBG               
 			);
 
@@ -135,7 +135,7 @@ namespace LansaRel.CustomActions
 				System.Drawing.Rectangle rect=System.Drawing.Rectangle.Empty;
 				int hWnd=GetDesktopWindow();
 				GetWindowRect(hWnd,ref rect);
-				InvalidateRect(hWnd,rect,true);
+				InvalidateRect(hWnd,ref rect,true);
 			}
 			catch{}
 		}
