@@ -70,7 +70,7 @@ namespace LansaRel.Events
 		{
 			switch( evnt )
 			{
-				// Every case follows the same pattern. First Target is touched, then BeginInvoke
+				// Every case follows the same pattern. First Target, when present, is touched, then BeginInvoke
 				// is called, and on any exception the handler is removed from the sender's event.
 				// Adding a new event needs a matching case, or the default branch drops it
 				// silently.
@@ -78,10 +78,9 @@ namespace LansaRel.Events
 					PeerStatusChangedEventHandler pscEvent = ( PeerStatusChangedEventHandler ) handler;
 					try
 					{
-						// Throws NullReferenceException when Target is null, for example for a
-						// static method. That sends the handler to the catch block, so such
-						// handlers get unsubscribed instead of called.
-						pscEvent.Target.ToString();
+						// Target is null for a static method, which has no instance to touch,
+						// so the touch is skipped and such handlers are called like any other.
+						if ( pscEvent.Target != null ) pscEvent.Target.ToString();
 						// BeginInvoke queues the call to the thread pool and returns at once.
 						// Exceptions thrown by the subscriber itself surface only through
 						// EndInvoke, which is never called, so they do not trigger removal here.
@@ -101,7 +100,7 @@ namespace LansaRel.Events
 					PeerSettingsChangedEventHandler psefEvent = ( PeerSettingsChangedEventHandler ) handler;
 					try
 					{
-						psefEvent.Target.ToString();
+						if ( psefEvent.Target != null ) psefEvent.Target.ToString();
 						psefEvent.BeginInvoke( sender , ( PeerSettingsChangedEventArgs ) args , null , null);
 					}
 					catch
@@ -116,7 +115,7 @@ namespace LansaRel.Events
 					ActorPrivilegeChangedEventHandler accpfEvent =  ( ActorPrivilegeChangedEventHandler ) handler;
 					try
 					{
-						accpfEvent.Target.ToString();
+						if ( accpfEvent.Target != null ) accpfEvent.Target.ToString();
 						accpfEvent.BeginInvoke( sender , ( ActorPrivilegeChangedEventArgs ) args , null , null);
 					}
 					catch
@@ -129,7 +128,7 @@ namespace LansaRel.Events
 					AccessLevelChangedEventHandler accfEvent =  ( AccessLevelChangedEventHandler ) handler;
 					try
 					{
-						accfEvent.Target.ToString();
+						if ( accfEvent.Target != null ) accfEvent.Target.ToString();
 						accfEvent.BeginInvoke( sender , ( AccessLevelChangedEventArgs ) args , null , null );
 					}
 					catch
@@ -144,7 +143,7 @@ namespace LansaRel.Events
 					AccessLevelActorChangedEventHandler accfaEvent =  ( AccessLevelActorChangedEventHandler ) handler;
 					try
 					{
-						accfaEvent.Target.ToString();
+						if ( accfaEvent.Target != null ) accfaEvent.Target.ToString();
 						accfaEvent.BeginInvoke( sender, ( AccessLevelActorChangedEventArgs ) args , null , null );
 					}
 					catch
@@ -159,7 +158,7 @@ namespace LansaRel.Events
 					DocumentMetadataChangedEventHandler docMetaEvent = ( DocumentMetadataChangedEventHandler ) handler;
 					try
 					{
-						docMetaEvent.Target.ToString();
+						if ( docMetaEvent.Target != null ) docMetaEvent.Target.ToString();
 						docMetaEvent.BeginInvoke( sender , ( DocumentMetadataChangedEventArgs ) args , null , null );
 					}
 					catch
@@ -172,7 +171,7 @@ namespace LansaRel.Events
 					DocumentRenamedEventHandler rnEvent =  ( DocumentRenamedEventHandler ) handler;
 					try
 					{
-						rnEvent.Target.ToString();
+						if ( rnEvent.Target != null ) rnEvent.Target.ToString();
 						rnEvent.BeginInvoke( sender , ( DocumentRenamedEventArgs ) args , null , null );
 					}
 					catch
@@ -185,7 +184,7 @@ namespace LansaRel.Events
 					DocumentAddedEventHandler docAddEvent = ( DocumentAddedEventHandler ) handler;
 					try
 					{
-						docAddEvent.Target.ToString();
+						if ( docAddEvent.Target != null ) docAddEvent.Target.ToString();
 						docAddEvent.BeginInvoke( sender , ( DocumentAddedEventArgs ) args , null , null );
 					}
 					catch
@@ -198,7 +197,7 @@ namespace LansaRel.Events
 					DocumentStatusChangedEventHandler docStatEvent = ( DocumentStatusChangedEventHandler ) handler;
 					try
 					{
-						docStatEvent.Target.ToString();
+						if ( docStatEvent.Target != null ) docStatEvent.Target.ToString();
 						docStatEvent.BeginInvoke( sender , ( DocumentStatusChangedEventArgs ) args , null , null );
 					}
 					catch
@@ -212,7 +211,7 @@ namespace LansaRel.Events
 					DocumentOpenedEventHandler docOpenEvent = ( DocumentOpenedEventHandler ) handler;
 					try
 					{
-						docOpenEvent.Target.ToString();
+						if ( docOpenEvent.Target != null ) docOpenEvent.Target.ToString();
 						docOpenEvent.BeginInvoke( sender , ( DocumentOpenedEventArgs ) args , null , null );
 					}
 					catch
@@ -225,7 +224,7 @@ namespace LansaRel.Events
 					DocumentReturnedEventHandler retEvent =  ( DocumentReturnedEventHandler ) handler;
 					try
 					{
-						retEvent.Target.ToString();
+						if ( retEvent.Target != null ) retEvent.Target.ToString();
 						retEvent.BeginInvoke( sender , ( DocumentReturnedEventArgs ) args , null , null );
 					}
 					catch
@@ -238,7 +237,7 @@ namespace LansaRel.Events
 					DocumentDeletedChangedEventHandler delEvent =  ( DocumentDeletedChangedEventHandler ) handler;
 					try
 					{
-						delEvent.Target.ToString();
+						if ( delEvent.Target != null ) delEvent.Target.ToString();
 						delEvent.BeginInvoke( sender , ( DocumentDeletedChangedEventArgs ) args , null , null );
 					}
 					catch
@@ -251,7 +250,7 @@ namespace LansaRel.Events
 					DocumentVersionCountChangedEventHandler vcEvent =  ( DocumentVersionCountChangedEventHandler ) handler;
 					try
 					{
-						vcEvent.Target.ToString();
+						if ( vcEvent.Target != null ) vcEvent.Target.ToString();
 						vcEvent.BeginInvoke( sender , ( DocumentVersionCountChangedEventArgs ) args , null , null);
 					}
 					catch
@@ -264,7 +263,7 @@ namespace LansaRel.Events
 					DocumentExpiryDateChangedEventHandler expiryEvent =  ( DocumentExpiryDateChangedEventHandler ) handler;
 					try
 					{
-						expiryEvent.Target.ToString();
+						if ( expiryEvent.Target != null ) expiryEvent.Target.ToString();
 						expiryEvent.BeginInvoke( sender , ( DocumentExpiryDateChangedEventArgs ) args , null , null );
 					}
 					catch
@@ -277,7 +276,7 @@ namespace LansaRel.Events
 					DocumentAccessLevelChangedEventHandler accessEvent =  ( DocumentAccessLevelChangedEventHandler ) handler;
 					try
 					{
-						accessEvent.Target.ToString();
+						if ( accessEvent.Target != null ) accessEvent.Target.ToString();
 						accessEvent.BeginInvoke( sender , ( DocumentAccessLevelChangedEventArgs ) args , null , null);
 					}
 					catch
@@ -291,7 +290,7 @@ namespace LansaRel.Events
                     SchemaAddedEventHandler schemaAddedEvent =  ( SchemaAddedEventHandler ) handler;
                     try
                     {
-                        schemaAddedEvent.Target.ToString();
+                        if ( schemaAddedEvent.Target != null ) schemaAddedEvent.Target.ToString();
                         schemaAddedEvent.BeginInvoke( sender , ( SchemaAddedEventArgs ) args , null , null);
                     }
                     catch
@@ -304,7 +303,7 @@ namespace LansaRel.Events
                     SchemaRemovedEventHandler schemaRemovedEvent =  ( SchemaRemovedEventHandler ) handler;
                     try
                     {
-                        schemaRemovedEvent.Target.ToString();
+                        if ( schemaRemovedEvent.Target != null ) schemaRemovedEvent.Target.ToString();
                         schemaRemovedEvent.BeginInvoke( sender , ( SchemaRemovedEventArgs ) args , null , null);
                     }
                     catch
@@ -317,7 +316,7 @@ namespace LansaRel.Events
                     SchemaUpdatedEventHandler schemaUpdatedEvent =  ( SchemaUpdatedEventHandler ) handler;
                     try
                     {
-                        schemaUpdatedEvent.Target.ToString();
+                        if ( schemaUpdatedEvent.Target != null ) schemaUpdatedEvent.Target.ToString();
                         schemaUpdatedEvent.BeginInvoke( sender , ( SchemaUpdatedEventArgs ) args , null , null);
                     }
                     catch
@@ -332,7 +331,7 @@ namespace LansaRel.Events
                     CollaborationReceivedEventHandler collaborationReceivedEvent =  ( CollaborationReceivedEventHandler ) handler;
                     try
                     {
-                        collaborationReceivedEvent.Target.ToString();
+                        if ( collaborationReceivedEvent.Target != null ) collaborationReceivedEvent.Target.ToString();
                         collaborationReceivedEvent.BeginInvoke( sender , ( CollaborationReceivedEventArgs ) args , null , null);
                     }
                     catch
@@ -345,7 +344,7 @@ namespace LansaRel.Events
                     CollaborationReceivedDeActiveEventHandler collaborationReceivedDeActiveEvent =  ( CollaborationReceivedDeActiveEventHandler ) handler;
                     try
                     {
-                        collaborationReceivedDeActiveEvent.Target.ToString();
+                        if ( collaborationReceivedDeActiveEvent.Target != null ) collaborationReceivedDeActiveEvent.Target.ToString();
                         collaborationReceivedDeActiveEvent.BeginInvoke( sender , ( CollaborationReceivedDeActiveEventArgs ) args , null , null);
                     }
                     catch
@@ -358,7 +357,7 @@ namespace LansaRel.Events
                     CollaborationSentEventHandler collaborationSentEvent =  ( CollaborationSentEventHandler ) handler;
                     try
                     {
-                        collaborationSentEvent.Target.ToString();
+                        if ( collaborationSentEvent.Target != null ) collaborationSentEvent.Target.ToString();
                         collaborationSentEvent.BeginInvoke( sender , ( CollaborationSentEventArgs ) args , null , null);
                     }
                     catch
@@ -371,7 +370,7 @@ namespace LansaRel.Events
                     CollaborationSentDeActiveEventHandler collaborationSentDeActiveEvent =  ( CollaborationSentDeActiveEventHandler ) handler;
                     try
                     {
-                        collaborationSentDeActiveEvent.Target.ToString();
+                        if ( collaborationSentDeActiveEvent.Target != null ) collaborationSentDeActiveEvent.Target.ToString();
                         collaborationSentDeActiveEvent.BeginInvoke( sender , ( CollaborationSentDeActiveEventArgs ) args , null , null);
                     }
                     catch
@@ -387,7 +386,7 @@ namespace LansaRel.Events
 					SpaceSecurityChangedEventHandler spaceSecurityEvent = (SpaceSecurityChangedEventHandler) handler;
 					try
 					{
-						spaceSecurityEvent.Target.ToString();
+						if ( spaceSecurityEvent.Target != null ) spaceSecurityEvent.Target.ToString();
 						spaceSecurityEvent.BeginInvoke( sender , (SpaceSecurityChangedEventArgs) args , null , null );
 					}
 					catch
@@ -400,7 +399,7 @@ namespace LansaRel.Events
 					AssociatedDocumentTypeChangedEventHandler associatedTypeEvent = (AssociatedDocumentTypeChangedEventHandler) handler;
 					try
 					{
-						associatedTypeEvent.Target.ToString();
+						if ( associatedTypeEvent.Target != null ) associatedTypeEvent.Target.ToString();
 						associatedTypeEvent.BeginInvoke( sender , (AssociatedDocumentTypeChangedEventArgs) args , null , null );
 					}
 					catch
@@ -413,7 +412,7 @@ namespace LansaRel.Events
 					AssociatedDriverChangedEventHandler associatedDriverEvent = (AssociatedDriverChangedEventHandler) handler;
 					try
 					{
-						associatedDriverEvent.Target.ToString();
+						if ( associatedDriverEvent.Target != null ) associatedDriverEvent.Target.ToString();
 						associatedDriverEvent.BeginInvoke( sender , (AssociatedDriverChangedEventArgs) args , null , null );
 					}
 					catch
