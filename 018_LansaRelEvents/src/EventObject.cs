@@ -1073,6 +1073,16 @@ namespace LansaRel.Events
                             Convert.ToString(parameters[2])
                             );
                         break;
+                    // Parameters are [0] document id, [1] from, [2] to, [3] reserved.
+                    case Event.DocumentMetadataChanged:
+                        eventObject.OnDocumentMetadataChanged
+                            (
+                            Convert.ToInt32(parameters[0]),
+                            Convert.ToString(parameters[1]),
+                            Convert.ToString(parameters[2]),
+                            Convert.ToString(parameters[3])
+                            );
+                        break;
                     // Parameters are [0] document id, [1] old name, [2] new name, [3] reserved.
                     case Event.DocumentRenamed:
                         eventObject.OnDocumentRenamed
