@@ -83,21 +83,24 @@ namespace LansaRel.Events
         private event PeerStatusChangedEventHandler PeerStatusChangedEvent;
         /// <summary>
         /// The local subscriber is stored first, then a forwarding handler is attached on the
-        /// remote object. eventObject must already be set, which means Connect has run, or adding a
-        /// subscriber fails.
+        /// remote object for the first subscriber. Before Connect has run the forwarder is left for
+        /// Connect to attach.
         /// </summary>
         public event PeerStatusChangedEventHandler PeerStatusChanged
         {
             add {
+                    bool attach = this.PeerStatusChangedEvent == null;
                     this.PeerStatusChangedEvent += value;
-                    this.eventObject.PeerStatusChanged += new PeerStatusChangedEventHandler(this.PeerStatusChangedEventHandler);
+                    if (attach && this.eventObject != null)
+                        this.eventObject.PeerStatusChanged += new PeerStatusChangedEventHandler(this.PeerStatusChangedEventHandler);
             }
-            // Removal detaches the forwarding delegate from the remote object before removing the
-            // local subscriber. Delegates built from the same target and method compare equal, so
-            // this removes one matching forwarder.
+            // Removal removes the local subscriber and detaches the forwarding delegate from the
+            // remote object once no local subscriber remains. Delegates built from the same target
+            // and method compare equal, so this removes one matching forwarder.
             remove {
-                this.eventObject.PeerStatusChanged -= new PeerStatusChangedEventHandler(this.PeerStatusChangedEventHandler);
                 this.PeerStatusChangedEvent -= value;
+                if (this.PeerStatusChangedEvent == null && this.eventObject != null)
+                    this.eventObject.PeerStatusChanged -= new PeerStatusChangedEventHandler(this.PeerStatusChangedEventHandler);
             }
         }
 
@@ -109,13 +112,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.PeerSettingsChangedEvent == null;
                 this.PeerSettingsChangedEvent += value;
-                this.eventObject.PeerSettingsChanged += new PeerSettingsChangedEventHandler(this.PeerSettingsChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.PeerSettingsChanged += new PeerSettingsChangedEventHandler(this.PeerSettingsChangedEventHandler);
             }
             remove
             {
-                this.eventObject.PeerSettingsChanged -= new PeerSettingsChangedEventHandler(this.PeerSettingsChangedEventHandler);
                 this.PeerSettingsChangedEvent -= value;
+                if (this.PeerSettingsChangedEvent == null && this.eventObject != null)
+                    this.eventObject.PeerSettingsChanged -= new PeerSettingsChangedEventHandler(this.PeerSettingsChangedEventHandler);
             }
         }
 
@@ -127,13 +133,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.SpaceSecurityChangedEvent == null;
                 this.SpaceSecurityChangedEvent += value;
-                this.eventObject.SpaceSecurityChanged += new SpaceSecurityChangedEventHandler(this.SpaceSecurityChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.SpaceSecurityChanged += new SpaceSecurityChangedEventHandler(this.SpaceSecurityChangedEventHandler);
             }
             remove
             {
-                this.eventObject.SpaceSecurityChanged -= new SpaceSecurityChangedEventHandler(this.SpaceSecurityChangedEventHandler);
                 this.SpaceSecurityChangedEvent -= value;
+                if (this.SpaceSecurityChangedEvent == null && this.eventObject != null)
+                    this.eventObject.SpaceSecurityChanged -= new SpaceSecurityChangedEventHandler(this.SpaceSecurityChangedEventHandler);
             }
         }
 
@@ -145,13 +154,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.AssociatedDocumentTypeChangedEvent == null;
                 this.AssociatedDocumentTypeChangedEvent += value;
-                this.eventObject.AssociatedDocumentTypeChanged += new AssociatedDocumentTypeChangedEventHandler(this.AssociatedDocumentTypeChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.AssociatedDocumentTypeChanged += new AssociatedDocumentTypeChangedEventHandler(this.AssociatedDocumentTypeChangedEventHandler);
             }
             remove
             {
-                this.eventObject.AssociatedDocumentTypeChanged -= new AssociatedDocumentTypeChangedEventHandler(this.AssociatedDocumentTypeChangedEventHandler);
                 this.AssociatedDocumentTypeChangedEvent -= value;
+                if (this.AssociatedDocumentTypeChangedEvent == null && this.eventObject != null)
+                    this.eventObject.AssociatedDocumentTypeChanged -= new AssociatedDocumentTypeChangedEventHandler(this.AssociatedDocumentTypeChangedEventHandler);
             }
         }
 
@@ -163,13 +175,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.AssociatedDriverChangedEvent == null;
                 this.AssociatedDriverChangedEvent += value;
-                this.eventObject.AssociatedDriverChanged += new AssociatedDriverChangedEventHandler(this.AssociatedDriverChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.AssociatedDriverChanged += new AssociatedDriverChangedEventHandler(this.AssociatedDriverChangedEventHandler);
             }
             remove
             {
-                this.eventObject.AssociatedDriverChanged -= new AssociatedDriverChangedEventHandler(this.AssociatedDriverChangedEventHandler);
                 this.AssociatedDriverChangedEvent -= value;
+                if (this.AssociatedDriverChangedEvent == null && this.eventObject != null)
+                    this.eventObject.AssociatedDriverChanged -= new AssociatedDriverChangedEventHandler(this.AssociatedDriverChangedEventHandler);
             }
         }
 
@@ -181,13 +196,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.ActorPrivilegeChangedEvent == null;
                 this.ActorPrivilegeChangedEvent += value;
-                this.eventObject.ActorPrivilegeChanged += new ActorPrivilegeChangedEventHandler(ActorPrivilegeChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.ActorPrivilegeChanged += new ActorPrivilegeChangedEventHandler(ActorPrivilegeChangedEventHandler);
             }
             remove
             {
-                this.eventObject.ActorPrivilegeChanged -= new ActorPrivilegeChangedEventHandler(ActorPrivilegeChangedEventHandler);
                 this.ActorPrivilegeChangedEvent -= value;
+                if (this.ActorPrivilegeChangedEvent == null && this.eventObject != null)
+                    this.eventObject.ActorPrivilegeChanged -= new ActorPrivilegeChangedEventHandler(ActorPrivilegeChangedEventHandler);
             }
         }
         
@@ -199,13 +217,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.AccessLevelChangedEvent == null;
                 this.AccessLevelChangedEvent += value;
-                this.eventObject.AccessLevelChanged += new AccessLevelChangedEventHandler(this.AccessLevelChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.AccessLevelChanged += new AccessLevelChangedEventHandler(this.AccessLevelChangedEventHandler);
             }
             remove
             {
-                this.eventObject.AccessLevelChanged -= new AccessLevelChangedEventHandler(this.AccessLevelChangedEventHandler);
                 this.AccessLevelChangedEvent -= value;
+                if (this.AccessLevelChangedEvent == null && this.eventObject != null)
+                    this.eventObject.AccessLevelChanged -= new AccessLevelChangedEventHandler(this.AccessLevelChangedEventHandler);
             }
         }
 
@@ -217,13 +238,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.AccessLevelActorChangedEvent == null;
                 this.AccessLevelActorChangedEvent += value;
-                this.eventObject.AccessLevelActorChanged += new AccessLevelActorChangedEventHandler(this.AccessLevelActorChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.AccessLevelActorChanged += new AccessLevelActorChangedEventHandler(this.AccessLevelActorChangedEventHandler);
             }
             remove
             {
-                this.eventObject.AccessLevelActorChanged -= new AccessLevelActorChangedEventHandler(this.AccessLevelActorChangedEventHandler);
                 this.AccessLevelActorChangedEvent -= value;
+                if (this.AccessLevelActorChangedEvent == null && this.eventObject != null)
+                    this.eventObject.AccessLevelActorChanged -= new AccessLevelActorChangedEventHandler(this.AccessLevelActorChangedEventHandler);
             }
         }
 
@@ -235,13 +259,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentMetadataChangedEvent == null;
                 this.DocumentMetadataChangedEvent += value;
-                this.eventObject.DocumentMetadataChanged += new DocumentMetadataChangedEventHandler(this.DocumentMetadataChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentMetadataChanged += new DocumentMetadataChangedEventHandler(this.DocumentMetadataChangedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentMetadataChanged -= new DocumentMetadataChangedEventHandler(this.DocumentMetadataChangedEventHandler);
                 this.DocumentMetadataChangedEvent -= value;
+                if (this.DocumentMetadataChangedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentMetadataChanged -= new DocumentMetadataChangedEventHandler(this.DocumentMetadataChangedEventHandler);
             }
         }
 
@@ -253,13 +280,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentRenamedEvent == null;
                 this.DocumentRenamedEvent += value;
-                this.eventObject.DocumentRenamed += new DocumentRenamedEventHandler(this.DocumentRenamedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentRenamed += new DocumentRenamedEventHandler(this.DocumentRenamedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentRenamed -= new DocumentRenamedEventHandler(this.DocumentRenamedEventHandler);
                 this.DocumentRenamedEvent -= value;
+                if (this.DocumentRenamedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentRenamed -= new DocumentRenamedEventHandler(this.DocumentRenamedEventHandler);
             }
         }
 
@@ -271,13 +301,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentAddedEvent == null;
                 this.DocumentAddedEvent += value;
-                this.eventObject.DocumentAdded += new DocumentAddedEventHandler(this.DocumentAddedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentAdded += new DocumentAddedEventHandler(this.DocumentAddedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentAdded -= new DocumentAddedEventHandler(this.DocumentAddedEventHandler);
                 this.DocumentAddedEvent -= value;
+                if (this.DocumentAddedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentAdded -= new DocumentAddedEventHandler(this.DocumentAddedEventHandler);
             }
         }
 
@@ -289,13 +322,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentStatusChangedEvent == null;
                 this.DocumentStatusChangedEvent += value;
-                this.eventObject.DocumentStatusChanged += new DocumentStatusChangedEventHandler(this.DocumentStatusChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentStatusChanged += new DocumentStatusChangedEventHandler(this.DocumentStatusChangedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentStatusChanged -= new DocumentStatusChangedEventHandler(this.DocumentStatusChangedEventHandler);
                 this.DocumentStatusChangedEvent -= value;
+                if (this.DocumentStatusChangedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentStatusChanged -= new DocumentStatusChangedEventHandler(this.DocumentStatusChangedEventHandler);
             }
         }
 
@@ -307,13 +343,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentVersionCountChangedEvent == null;
                 this.DocumentVersionCountChangedEvent += value;
-                this.eventObject.DocumentVersionCountChanged += new DocumentVersionCountChangedEventHandler(this.DocumentVersionCountChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentVersionCountChanged += new DocumentVersionCountChangedEventHandler(this.DocumentVersionCountChangedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentVersionCountChanged -= new DocumentVersionCountChangedEventHandler(this.DocumentVersionCountChangedEventHandler);
                 this.DocumentVersionCountChangedEvent -= value;
+                if (this.DocumentVersionCountChangedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentVersionCountChanged -= new DocumentVersionCountChangedEventHandler(this.DocumentVersionCountChangedEventHandler);
             }
         }
 
@@ -325,13 +364,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentDeletedChangedEvent == null;
                 this.DocumentDeletedChangedEvent += value;
-                this.eventObject.DocumentDeletedChanged += new DocumentDeletedChangedEventHandler(this.DocumentDeletedChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentDeletedChanged += new DocumentDeletedChangedEventHandler(this.DocumentDeletedChangedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentDeletedChanged -= new DocumentDeletedChangedEventHandler(this.DocumentDeletedChangedEventHandler);
                 this.DocumentDeletedChangedEvent -= value;
+                if (this.DocumentDeletedChangedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentDeletedChanged -= new DocumentDeletedChangedEventHandler(this.DocumentDeletedChangedEventHandler);
             }
         }
 
@@ -343,14 +385,17 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentOpenedEvent == null;
                 this.DocumentOpenedEvent += value;
-                this.eventObject.DocumentOpened += new DocumentOpenedEventHandler(this.DocumentOpenedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentOpened += new DocumentOpenedEventHandler(this.DocumentOpenedEventHandler);
             }
 
             remove
             {
-                this.eventObject.DocumentOpened -= new DocumentOpenedEventHandler(this.DocumentOpenedEventHandler);
                 this.DocumentOpenedEvent -= value;
+                if (this.DocumentOpenedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentOpened -= new DocumentOpenedEventHandler(this.DocumentOpenedEventHandler);
             }
         }
 
@@ -362,13 +407,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentReturnedEvent == null;
                 this.DocumentReturnedEvent += value;
-                this.eventObject.DocumentReturned += new DocumentReturnedEventHandler(this.DocumentReturnedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentReturned += new DocumentReturnedEventHandler(this.DocumentReturnedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentReturned -= new DocumentReturnedEventHandler(this.DocumentReturnedEventHandler);
                 this.DocumentReturnedEvent -= value;
+                if (this.DocumentReturnedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentReturned -= new DocumentReturnedEventHandler(this.DocumentReturnedEventHandler);
             }
         }
 
@@ -380,13 +428,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentExpiryDateChangedEvent == null;
                 this.DocumentExpiryDateChangedEvent += value;
-                this.eventObject.DocumentExpiryDateChanged += new DocumentExpiryDateChangedEventHandler(this.DocumentExpiryDateChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentExpiryDateChanged += new DocumentExpiryDateChangedEventHandler(this.DocumentExpiryDateChangedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentExpiryDateChanged -= new DocumentExpiryDateChangedEventHandler(this.DocumentExpiryDateChangedEventHandler);
                 this.DocumentExpiryDateChangedEvent -= value;
+                if (this.DocumentExpiryDateChangedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentExpiryDateChanged -= new DocumentExpiryDateChangedEventHandler(this.DocumentExpiryDateChangedEventHandler);
             }
         }
 
@@ -398,13 +449,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.DocumentAccessLevelChangedEvent == null;
                 this.DocumentAccessLevelChangedEvent += value;
-                this.eventObject.DocumentAccessLevelChanged += new DocumentAccessLevelChangedEventHandler(this.DocumentAccessLevelChangedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.DocumentAccessLevelChanged += new DocumentAccessLevelChangedEventHandler(this.DocumentAccessLevelChangedEventHandler);
             }
             remove
             {
-                this.eventObject.DocumentAccessLevelChanged -= new DocumentAccessLevelChangedEventHandler(this.DocumentAccessLevelChangedEventHandler);
                 this.DocumentAccessLevelChangedEvent -= value;
+                if (this.DocumentAccessLevelChangedEvent == null && this.eventObject != null)
+                    this.eventObject.DocumentAccessLevelChanged -= new DocumentAccessLevelChangedEventHandler(this.DocumentAccessLevelChangedEventHandler);
             }
         }
 
@@ -416,13 +470,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.CollaborationReceivedEvent == null;
                 this.CollaborationReceivedEvent += value;
-                this.eventObject.CollaborationReceived += new CollaborationReceivedEventHandler(this.CollaborationReceivedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.CollaborationReceived += new CollaborationReceivedEventHandler(this.CollaborationReceivedEventHandler);
             }
             remove
             {
-                this.eventObject.CollaborationReceived -= new CollaborationReceivedEventHandler(this.CollaborationReceivedEventHandler);
                 this.CollaborationReceivedEvent -= value;
+                if (this.CollaborationReceivedEvent == null && this.eventObject != null)
+                    this.eventObject.CollaborationReceived -= new CollaborationReceivedEventHandler(this.CollaborationReceivedEventHandler);
             }
         }
 
@@ -434,13 +491,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.CollaborationReceivedDeActiveEvent == null;
                 this.CollaborationReceivedDeActiveEvent += value;
-                this.eventObject.CollaborationReceivedDeActive += new CollaborationReceivedDeActiveEventHandler(this.CollaborationReceivedDeActiveEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.CollaborationReceivedDeActive += new CollaborationReceivedDeActiveEventHandler(this.CollaborationReceivedDeActiveEventHandler);
             }
             remove
             {
-                this.eventObject.CollaborationReceivedDeActive -= new CollaborationReceivedDeActiveEventHandler(this.CollaborationReceivedDeActiveEventHandler);
                 this.CollaborationReceivedDeActiveEvent -= value;
+                if (this.CollaborationReceivedDeActiveEvent == null && this.eventObject != null)
+                    this.eventObject.CollaborationReceivedDeActive -= new CollaborationReceivedDeActiveEventHandler(this.CollaborationReceivedDeActiveEventHandler);
             }
         }
 
@@ -452,13 +512,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.CollaborationSentEvent == null;
                 this.CollaborationSentEvent += value;
-                this.eventObject.CollaborationSent += new CollaborationSentEventHandler(this.CollaborationSentEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.CollaborationSent += new CollaborationSentEventHandler(this.CollaborationSentEventHandler);
             }
             remove
             {
-                this.eventObject.CollaborationSent -= new CollaborationSentEventHandler(this.CollaborationSentEventHandler);
                 this.CollaborationSentEvent -= value;
+                if (this.CollaborationSentEvent == null && this.eventObject != null)
+                    this.eventObject.CollaborationSent -= new CollaborationSentEventHandler(this.CollaborationSentEventHandler);
             }
         }
 
@@ -470,13 +533,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.CollaborationSentDeActiveEvent == null;
                 this.CollaborationSentDeActiveEvent += value;
-                this.eventObject.CollaborationSentDeActive += new CollaborationSentDeActiveEventHandler(this.CollaborationSentDeActiveEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.CollaborationSentDeActive += new CollaborationSentDeActiveEventHandler(this.CollaborationSentDeActiveEventHandler);
             }
             remove
             {
-                this.eventObject.CollaborationSentDeActive -= new CollaborationSentDeActiveEventHandler(this.CollaborationSentDeActiveEventHandler);
                 this.CollaborationSentDeActiveEvent -= value;
+                if (this.CollaborationSentDeActiveEvent == null && this.eventObject != null)
+                    this.eventObject.CollaborationSentDeActive -= new CollaborationSentDeActiveEventHandler(this.CollaborationSentDeActiveEventHandler);
             }
         }
 
@@ -488,13 +554,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.SchemaAddedEvent == null;
                 this.SchemaAddedEvent += value;
-                this.eventObject.SchemaAdded += new SchemaAddedEventHandler(this.SchemaAddedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.SchemaAdded += new SchemaAddedEventHandler(this.SchemaAddedEventHandler);
             }
             remove
             {
-                this.eventObject.SchemaAdded -= new SchemaAddedEventHandler(this.SchemaAddedEventHandler);
                 this.SchemaAddedEvent -= value;
+                if (this.SchemaAddedEvent == null && this.eventObject != null)
+                    this.eventObject.SchemaAdded -= new SchemaAddedEventHandler(this.SchemaAddedEventHandler);
             }
         }
 
@@ -506,13 +575,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.SchemaRemovedEvent == null;
                 this.SchemaRemovedEvent += value;
-                this.eventObject.SchemaRemoved += new SchemaRemovedEventHandler(this.SchemaRemovedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.SchemaRemoved += new SchemaRemovedEventHandler(this.SchemaRemovedEventHandler);
             }
             remove
             {
-                this.eventObject.SchemaRemoved -= new SchemaRemovedEventHandler(this.SchemaRemovedEventHandler);
                 this.SchemaRemovedEvent -= value;
+                if (this.SchemaRemovedEvent == null && this.eventObject != null)
+                    this.eventObject.SchemaRemoved -= new SchemaRemovedEventHandler(this.SchemaRemovedEventHandler);
             }
         }
 
@@ -524,13 +596,16 @@ namespace LansaRel.Events
         {
             add
             {
+                bool attach = this.SchemaUpdatedEvent == null;
                 this.SchemaUpdatedEvent += value;
-                this.eventObject.SchemaUpdated += new SchemaUpdatedEventHandler(this.SchemaUpdatedEventHandler);
+                if (attach && this.eventObject != null)
+                    this.eventObject.SchemaUpdated += new SchemaUpdatedEventHandler(this.SchemaUpdatedEventHandler);
             }
             remove
             {
-                this.eventObject.SchemaUpdated -= new SchemaUpdatedEventHandler(this.SchemaUpdatedEventHandler);
                 this.SchemaUpdatedEvent -= value;
+                if (this.SchemaUpdatedEvent == null && this.eventObject != null)
+                    this.eventObject.SchemaUpdated -= new SchemaUpdatedEventHandler(this.SchemaUpdatedEventHandler);
             }
         }
 
@@ -637,8 +712,7 @@ namespace LansaRel.Events
                 this.eventObject = (EventObject) Activator.GetObject(typeof(EventObject), string.Format("tcp://{0}:{1}/LansaRelEvents", this.server, this.port));
                 // The stored activation time is the baseline the timer compares against to detect
                 // a server restart.
-                this.activationTime = this.eventObject.ActivationTime;
-                this.connected = true;
+                long newActivationTime = this.eventObject.ActivationTime;
                 // Events with no local subscribers are skipped. The server then has nothing to
                 // call back for them.
                 if (assign)
@@ -718,6 +792,8 @@ namespace LansaRel.Events
                     if (this.SchemaUpdatedEvent != null)
                         eventObject.SchemaUpdated += new SchemaUpdatedEventHandler(SchemaUpdatedEventHandler);
                 }
+                this.activationTime = newActivationTime;
+                this.connected = true;
                 connected = true;
             }
             catch{}

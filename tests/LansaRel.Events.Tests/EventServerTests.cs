@@ -56,11 +56,14 @@ namespace LansaRel.Tests
             ChannelServices.RegisterChannel(new TcpChannel(props, null, serverProvider), false);
             try
             {
+                // One handler is added before Connect, one after: each hears the event once.
                 EventServer subscriber = new EventServer();
+                int early = 0, late = 0;
+                subscriber.DocumentAdded += (s, e) => Interlocked.Increment(ref early);
                 Assert.True(subscriber.Connect("127.0.0.1", port));
                 DocumentAddedEventArgs received = null;
                 ManualResetEvent done = new ManualResetEvent(false);
-                subscriber.DocumentAdded += (s, e) => { received = e; done.Set(); };
+                subscriber.DocumentAdded += (s, e) => { received = e; Interlocked.Increment(ref late); done.Set(); };
 
                 EventServer raiser = new EventServer();
                 Assert.True(raiser.Connect("127.0.0.1", port));
@@ -68,6 +71,9 @@ namespace LansaRel.Tests
 
                 Assert.True(done.WaitOne(10000));
                 Assert.Equal(42, received.DocId);
+                Thread.Sleep(500);
+                Assert.Equal(1, early);
+                Assert.Equal(1, late);
             }
             finally
             {
