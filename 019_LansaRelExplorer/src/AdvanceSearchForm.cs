@@ -1049,8 +1049,8 @@ namespace LansaRel.Explorer
                 comboBoxDate.Items.Add(RC.SearchDialog.Modified);
                 comboBoxDate.Items.Add(RC.SearchDialog.Created);
                 comboBoxDate.Items.Add(RC.SearchDialog.Accessed);
-                comboBoxDate.SelectedIndex = searchData.DateType;
             }
+            comboBoxDate.SelectedIndex = searchData.DateType;
             // The limits are set before the saved values are written below, so those values are
             // checked against them.
             numericUpDownMonth.Minimum = 1;
@@ -1268,6 +1268,8 @@ namespace LansaRel.Explorer
             srchData.PeerIdx = this.searchData.PeerIdx;
 
             //General Sheet
+            if (!IsGeneralFill)
+                InitGeneralTab();
             srchData.Name = textBoxName.Text;
             srchData.Contain = textBoxContain.Text;
 
@@ -1280,6 +1282,8 @@ namespace LansaRel.Explorer
             srchData.MainFolderFlag = searchData.MainFolderFlag;
 
             //Tab LansaRel Sheet
+            if (!IsLansaRelFill)
+                InitLansaRelTab();
             srchData.CriteriaItems.Clear();
             // A disabled list holds only the placeholder string, so Enabled is what marks "no
             // criteria". Walking Items while it is disabled would try to cast that string to
@@ -1293,6 +1297,8 @@ namespace LansaRel.Explorer
             }
 
             //Tab More Sheet
+            if (!IsMoreFill)
+                InitMoreTab();
             srchData.HasDateCriteria = checkBoxDate.Checked;
             srchData.DateType = comboBoxDate.SelectedIndex;
             // Only the fields of the chosen date mode are written. The others keep whatever
