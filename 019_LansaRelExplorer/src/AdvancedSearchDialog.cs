@@ -222,9 +222,9 @@ namespace LansaRel.Explorer
 							{
 								// Goes back to the Monday of the previous week. On Wednesday
 								// (DayOfWeek 3) this steps back 9 days to the Monday before last.
-								// On Sunday (0) it steps back 6 days, which lands on the Monday of
-								// the current Sunday's week.
-								DateTime dtStart = Now.AddDays(-((int)Now.DayOfWeek + 6));
+								// On Sunday (0) it steps back 13 days, to the Monday of the week
+								// before.
+								DateTime dtStart = Now.AddDays(-(((int)Now.DayOfWeek + 6) % 7 + 7));
 								dtStart = new DateTime(dtStart.Year, dtStart.Month, dtStart.Day);
 								
 								// The week runs from Monday 00:00:00 to Sunday 23:59:59, seven
@@ -251,8 +251,8 @@ namespace LansaRel.Explorer
 							case 7:	// next week
 							{
 								// Moves forward to next Monday: on Wednesday (3) that is 5 days
-								// ahead, and on Sunday (0) it is 8 days ahead.
-								DateTime dtStart = Now.AddDays((8 - (int)Now.DayOfWeek));
+								// ahead, and on Sunday (0) it is 1 day ahead.
+								DateTime dtStart = Now.AddDays((7 - ((int)Now.DayOfWeek + 6) % 7));
 								dtStart = new DateTime(dtStart.Year, dtStart.Month, dtStart.Day);
 								
 								DateTime dtEOF = dtStart.AddDays(7).AddSeconds(-1);
@@ -304,9 +304,8 @@ namespace LansaRel.Explorer
 							case 6:	// this week
 							{
 								// Goes back to Monday of this week: on Wednesday (3) that is 2
-								// days back. On Sunday (0) it moves one day forward, to the next
-								// day.
-								DateTime dtStart = Now.AddDays(-((int)Now.DayOfWeek - 1));
+								// days back. On Sunday (0) it is 6 days back.
+								DateTime dtStart = Now.AddDays(-(((int)Now.DayOfWeek + 6) % 7));
 								dtStart = new DateTime(dtStart.Year, dtStart.Month, dtStart.Day);
 								DateTime dtEOF = dtStart.AddDays(7).AddSeconds(-1);
 								
@@ -709,6 +708,7 @@ namespace LansaRel.Explorer
 								if (eSchema != null)
 								{
 									propIdx = eSchema.GetPropIdx(dr["PropID"].ToString());
+									if (propIdx == -1) continue;
 
 									Schema.PropSpec prop = (Schema.PropSpec)eSchema.Properties[propIdx];
 									object fromObj = null, toObj = null;
