@@ -20,6 +20,7 @@ namespace LansaRel.Explorer {
 		public  bool			Canceled  = false;
 		public  Peer			peer;
 		private System.Windows.Forms.Timer timer;
+		private string			errorMessage = null;
 
 		public ConnectToPeer(string displayName) {
 			InitializeComponent();
@@ -46,18 +47,23 @@ namespace LansaRel.Explorer {
 			} catch(Exception e) {
 				// An abort from closing early, or a cancel, skips the add-anyway prompt.
 				if( e.GetType() != typeof(ThreadAbortException) && !Canceled) {
-					if(MessageBox.Show(this, e.Message + "\r\n" + RC.AddPeerDialog.ForceAddPeerConfirm,
-									   RC.MainLayout.LansaRel, MessageBoxButtons.YesNo,
-									   MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
-						Completed = true;
-					}
+					errorMessage = e.Message;
 				}
 			}
 		}
 
 		private void OnTimer(object sender, EventArgs e) {
-			if(!threadGetPeer.IsAlive)
+			if(!threadGetPeer.IsAlive) {
+				timer.Stop();
+				if(errorMessage != null && !Canceled) {
+					if(MessageBox.Show(this, errorMessage + "\r\n" + RC.AddPeerDialog.ForceAddPeerConfirm,
+									   RC.MainLayout.LansaRel, MessageBoxButtons.YesNo,
+									   MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
+						Completed = true;
+					}
+				}
 				Close();
+			}
 		}
 
 		protected override void Dispose( bool disposing ) {
