@@ -652,17 +652,26 @@ namespace LansaRel.Explorer
 			{
 				case 4: //GCS_VERBW
 					// The verb name is turned into bytes and then widened from ASCII to UTF-16 for
-					// GCS_VERBW. cch is not checked, so pszName has to be large enough for the
-					// whole name, and no terminator is added here.
+					// GCS_VERBW. At most cch-1 characters are copied and a terminator follows them.
 					byte[] buffer = Utility.String.ToByteArray(MenuItemID.Get(idcmd));
 					byte[] intBuffer = Encoding.Convert(Encoding.ASCII, Encoding.Unicode, buffer, 0, buffer.Length);
-					Marshal.Copy(intBuffer, 0, pszName, (int)intBuffer.Length);
+					int byteCount = Math.Min(intBuffer.Length, (cch - 1) * 2);
+					if(byteCount >= 0)
+					{
+						Marshal.Copy(intBuffer, 0, pszName, byteCount);
+						Marshal.WriteInt16(pszName, byteCount, 0);
+					}
 					break;
 				
 				case 0: //GCS_VERBA
 					byte[] buffer2 = Utility.String.ToByteArray(MenuItemID.Get(idcmd));
 					// Copy the ansi string pointer values in to the COM unsigned char * 
-					Marshal.Copy(buffer2, 0, pszName, (int)buffer2.Length);
+					int ansiCount = Math.Min(buffer2.Length, cch - 1);
+					if(ansiCount >= 0)
+					{
+						Marshal.Copy(buffer2, 0, pszName, ansiCount);
+						Marshal.WriteByte(pszName, ansiCount, 0);
+					}
 					break;
 			}
 
@@ -710,14 +719,13 @@ namespace LansaRel.Explorer
 					}
 				
 				// A verb with nonzero high 16 bits is a pointer to an ANSI verb string; otherwise
-				// it is the command offset itself. An unknown string leaves iCmd unchanged from
-				// the last call.
+				// it is the command offset itself. An unknown string runs no command.
 				if((ici.verb & 0xFFFF0000L) != 0)
 					try
 					{
 						iCmd = MenuItemID.Get(Marshal.PtrToStringAnsi((IntPtr)ici.verb));
 					}
-					catch{}
+					catch{ return uRet; }
 				else
 					iCmd = (int)ici.verb;
 
