@@ -218,8 +218,7 @@ namespace LansaRel.Explorer
 									else
 									{
 										ExceptionWrapper.Show(e, prgs, RC.Exceptions.Add);
-										if(this.extPrgs != null)
-											prgs.End();
+										prgs.End();
 										break;
 									}
 								}
