@@ -29,12 +29,12 @@ namespace LansaRel.Explorer {
 			ContextMenu cm = new ContextMenu();
 			CMINVOKECOMMANDINFO ici = new CMINVOKECOMMANDINFO();
 
-			// Only fMask, hWnd and verb are copied from the shell's structure, read at fixed
-			// offsets 4, 8 and 12 after the size field.
+			// Only fMask, hWnd and verb are copied from the shell's structure, read at
+			// offsets 4, 8 and 8 plus the pointer size after the size field.
 			ici.cbSize = (uint)Marshal.SizeOf(ici);
 			ici.fMask = (uint)Marshal.ReadInt32(lptici, 4);
 			ici.hWnd = Marshal.ReadIntPtr(lptici, 8);
-			ici.verb = Marshal.ReadInt32(lptici, 12);
+			ici.verb = Marshal.ReadInt32(lptici, 8 + IntPtr.Size);
 
 			return cm.InvokeCommand(ref ici);
 		}
