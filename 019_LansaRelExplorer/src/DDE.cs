@@ -146,8 +146,8 @@ namespace LansaRel.Explorer
 				UInt16 atomTopic = LansaRel.Win32.Kernel.API.GlobalAddAtom(pszTopic);
 
 				// Get the atoms from the LParam
-				UInt16 requestedAtomAppName = (UInt16) ((((int)m.LParam ) & 0xffff));
-				UInt16 requestedAtomTopic = (UInt16) ((((int)m.LParam ) >> 16));
+				UInt16 requestedAtomAppName = (UInt16) ((m.LParam.ToInt64() ) & 0xffff);
+				UInt16 requestedAtomTopic = (UInt16) ((m.LParam.ToInt64() >> 16) & 0xffff);
 
 				// If the atoms are not equal, exit
 				if ((atomAppName != requestedAtomAppName) ||
@@ -156,7 +156,10 @@ namespace LansaRel.Explorer
 
 				// Else, create an lparam with the atoms and send
 				// a WM_DDE_ACK message to the client
-				IntPtr remoteAtoms = LansaRel.Win32.User.API.PackDDElParam(  LansaRel.Win32.Const.WM_DDE_ACK,(System.IntPtr) atomAppName, (System.IntPtr) atomTopic);
+				// The reply atoms are added once more; the client deletes them on receipt.
+				UInt16 ackAtomAppName = LansaRel.Win32.Kernel.API.GlobalAddAtom(pszAppName);
+				UInt16 ackAtomTopic = LansaRel.Win32.Kernel.API.GlobalAddAtom(pszTopic);
+				IntPtr remoteAtoms = (IntPtr) unchecked((int)((uint)ackAtomAppName | ((uint)ackAtomTopic << 16)));
 				// The ack is sent rather than posted, so the client has it before its own initiate
 				// call returns.
 				LansaRel.Win32.User.API.SendMessage(m.WParam, Win32.Const.WM_DDE_ACK, m_Window.Handle,remoteAtoms);
@@ -164,8 +167,8 @@ namespace LansaRel.Explorer
 				//Free the atoms in the client and free atoms in the ansi pointers
 				LansaRel.Win32.Kernel.API.GlobalDeleteAtom(atomAppName);
 				LansaRel.Win32.Kernel.API.GlobalDeleteAtom(atomTopic);
-				Marshal.FreeCoTaskMem(pszAppName);
-				Marshal.FreeCoTaskMem(pszTopic);
+				Marshal.FreeHGlobal(pszAppName);
+				Marshal.FreeHGlobal(pszTopic);
 
 				// Initiation was successful
 				this.isInitiated = true;
@@ -221,8 +224,8 @@ namespace LansaRel.Explorer
 			if (m.Msg == LansaRel.Win32.Const.WM_DDE_ACK)
 			{
 				// Seperate the atoms from the l-param
-				int atomApp = (int) m.LParam;
-				int atomTopic = (int) m.LParam;	// Defined for completeness, but not required
+				int atomApp = unchecked((int) m.LParam.ToInt64());
+				int atomTopic = unchecked((int) m.LParam.ToInt64());	// Defined for completeness, but not required
 
 				// Set flag
 				this.remoteDDEserver = m.WParam;
@@ -373,8 +376,8 @@ namespace LansaRel.Explorer
 				// Enumerations are over, free the memory for atoms since we don't need them
 				LansaRel.Win32.Kernel.API.GlobalDeleteAtom(this.atom1);
 				LansaRel.Win32.Kernel.API.GlobalDeleteAtom(this.atom2);
-				Marshal.FreeCoTaskMem(pszAppName);
-				Marshal.FreeCoTaskMem(pszTopic);
+				Marshal.FreeHGlobal(pszAppName);
+				Marshal.FreeHGlobal(pszTopic);
 				IntPtr gMemLocal,gMemLock,gMem2;
 				if (this.isRemoteDDERunning == true)
 				{
@@ -401,7 +404,7 @@ namespace LansaRel.Explorer
 
 					// Post a message to the dde server, with a pointer to our magical ddeCommand
 					LansaRel.Win32.User.API.PostMessage(this.remoteDDEserver,Win32.Const.WM_DDE_EXECUTE,m_Window.Handle,gMemLocal);
-					Marshal.FreeCoTaskMem( gMem2) ;LansaRel.Win32.Kernel.API.GlobalFree( gMemLocal) ;
+					Marshal.FreeHGlobal( gMem2) ;LansaRel.Win32.Kernel.API.GlobalFree( gMemLocal) ;
 					
 					// Our ddeCommand has been executed, so terminate conversation with
 					// the dde server.
