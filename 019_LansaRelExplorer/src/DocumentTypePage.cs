@@ -121,7 +121,7 @@ namespace LansaRel.Explorer
 
 			Shell.SHFILEINFO fi = new Shell.SHFILEINFO();
 			Shell.API.SHGetFileInfo(".dll", Shell.API.FILE_ATTRIBUTE_NORMAL, ref fi, Marshal.SizeOf(fi.GetType()), Shell.API.SHGFI_SMALLICON | Shell.API.SHGFI_ICON | Shell.API.SHGFI_USEFILEATTRIBUTES);
-			dllIcon = Icon.FromHandle(fi.hIcon);
+			dllIcon = (Icon)Icon.FromHandle(fi.hIcon).Clone();
 			LansaRel.Win32.User.API.DestroyIcon(fi.hIcon);
 		}
 		
@@ -322,7 +322,7 @@ namespace LansaRel.Explorer
 				extList.Add(
 
 	
-					("." + item.Text));
+					("." + item.Text).ToUpper());
 			}
 
 			using(NewDocumentType nd = new NewDocumentType(this.ePeer, extList))
@@ -335,22 +335,21 @@ namespace LansaRel.Explorer
 					Shell.API.SHGetFileInfo( newExt, Shell.API.FILE_ATTRIBUTE_NORMAL, ref fi, Marshal.SizeOf(fi.GetType()), Shell.API.SHGFI_SMALLICON | Shell.API.SHGFI_SYSICONINDEX | Shell.API.SHGFI_USEFILEATTRIBUTES);
 
 					ListViewItem item = null;
-					// Items added from this dialog have uppercased text, and extList is built from
-					// item text with a dot prefix. The match therefore relies on the list text
-					// being uppercase.
-					if (extList.Contains(newExt.ToUpper()))
+					// Items added from this dialog have uppercased text, while items read from the
+					// store keep their stored case, so the match ignores case.
+					// For example, ".xml" gives "XML", compared case-insensitively with the item
+					// text.
+					string test = newExt.Remove(0, 1).ToUpper();
+					for(int i=0; i<listViewDocTypes.Items.Count; i++)
 					{
-						// For example, ".xml" gives "XML", compared case-sensitively with the item
-						// text.
-						string test = newExt.Remove(0, 1).ToUpper();
-						for(int i=0; i<listViewDocTypes.Items.Count; i++)
+						if (String.Compare(listViewDocTypes.Items[i].Text, test, true) == 0)
 						{
-							if (String.Compare(listViewDocTypes.Items[i].Text, test) == 0)
-							{
-								item = listViewDocTypes.Items[i];
-								break;
-							}
+							item = listViewDocTypes.Items[i];
+							break;
 						}
+					}
+					if (item != null)
+					{
 						if (String.Compare(item.SubItems[1].Text, nd.AssociatedSchemaLabel) != 0)
 						{
 							item.SubItems[1].Text = nd.AssociatedSchemaLabel;
@@ -529,6 +528,8 @@ namespace LansaRel.Explorer
 				{
 					this.ePeer.Peer.DocumentsType.SetDriver(documentType, (string)typeDriverMap[documentType]);
 				}
+				removedList.Clear();
+				changedDriverList.Clear();
 			}
 			// Only a true value notifies the parent or window, so clearing it here raises no
 			// change notice.
