@@ -397,6 +397,8 @@ namespace LansaRel.Explorer
 			bool disableViewBy = (newESchema == null || !newESchema.Enable || 
 				(newESchema.Type == eSchemaType.None && newESchema.ViewByOrder == -1));
 
+			bool viewedByOld = oldESchema != null && fInfo.ViewBySchemaIdx == oldESchema.Index;
+
 			if(newESchema == null || !newESchema.Enable) 
 			{
 				// When a schema goes away, stored indices above it shift down by one to match
@@ -411,7 +413,7 @@ namespace LansaRel.Explorer
 				}
 			}
 
-			if(oldESchema != null && fInfo.ViewBySchemaIdx == oldESchema.Index) 
+			if(viewedByOld) 
 			{
 				if(disableViewBy)
 				{
