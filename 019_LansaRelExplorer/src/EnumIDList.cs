@@ -225,10 +225,11 @@ namespace LansaRel.Explorer
 			int i;
 			for( i=0; i < celt; i++)
 			{
-				// Running out of items returns S_FALSE with pceltFetched left at 0, even when some
-				// entries of rgelt were already filled.
+				// Running out of items returns S_FALSE with pceltFetched set to the number of
+				// entries of rgelt already filled.
 				if( index >= itemList.Count)
 				{
+					pceltFetched = i;
 					return (uint)HRESULT.S_FALSE;
 				}
 				nint pidl = (nint)itemList[index];
