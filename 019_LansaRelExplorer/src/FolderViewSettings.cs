@@ -214,7 +214,7 @@ namespace LansaRel.Explorer
 						{
 							//Always use previous setting even in Common dialog.
 							if(Global.ShellSetting.RememberFolderViewSetting)
-								viewBySchemaProp = (string)GetPathSetting(Type.ViewBy, FolderPath);
+								viewBySchemaProp = Convert.ToString(GetPathSetting(Type.ViewBy, FolderPath));
 						}
 					}
 					catch{}
