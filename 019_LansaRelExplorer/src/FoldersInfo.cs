@@ -707,7 +707,7 @@ namespace LansaRel.Explorer
 
 									if (Global.SearchString != "")
 									{
-										viewByQuery.AddStatement(peer.EDMSSchemaIdx, peer.EDMSVersionCountPropIdx, Global.SearchString.Trim(new char[1]{'\''}), RDQLCond.Like);
+										viewByQuery.AddStatement(peer.FILESchemaIdx, peer.FILENamePropIdx, Global.SearchString.Trim(new char[1]{'\''}), RDQLCond.Like);
 									}
 
 									viewRdf = peer.Peer.Documents.Search(viewByQuery.Query, contains);
@@ -778,7 +778,7 @@ namespace LansaRel.Explorer
 										
 									int docSizeIdx = actDataTable.GetPredicateIdx("http://www.lansarel.com/schemas/Activity#DocSize");
 									foreach(System.Data.DataRow dr in actDataTable.DataTable.Rows)
-										folder.DocsSize += Convert.ToInt32(dr[docSizeIdx]);
+										folder.DocsSize += Convert.ToInt64(dr[docSizeIdx]);
 									break;
 								default:
 									RDQL sizeQuery = new RDQL(rdql);
