@@ -527,6 +527,7 @@ namespace LansaRel.Explorer
 				Icon icon = Icon.FromHandle(ppWidth[0]);
 				this.iconBoxOpenWith.Icon = new Icon(icon, icon.Width, icon.Height);
 				User.API.DestroyIcon(ppWidth[0]);
+				User.API.DestroyIcon(ppVal[0]);
 
 				// query for friendly name
 				Pcchout = 127;
@@ -648,6 +649,7 @@ namespace LansaRel.Explorer
 					textBoxFileName.Focus();
 					return false;
 				}
+				nameChanged = false;
 			}
 	        
 			if(expiryChanged == true)
