@@ -214,7 +214,7 @@ namespace LansaRel.Explorer
 					osName.ForeColor = Color.Gray;
 				}
 
-				if(HintItems.Contains(parent.fInfo.PeerIdx, eSchema.ID, prop.ID) || node == osName)
+				if(HintItems.Contains(parent != null ? parent.fInfo.PeerIdx : 0, eSchema.ID, prop.ID) || node == osName)
 				{
 					node.Checked = true;
 					childCount++;
@@ -322,7 +322,8 @@ namespace LansaRel.Explorer
 			if(Changed)
 			{
 				// Clears the saved list for this repository, then stores only the checked fields.
-				HintItems.Init(parent.fInfo.PeerIdx);
+				int peerIdx = parent != null ? parent.fInfo.PeerIdx : 0;
+				HintItems.Init(peerIdx);
 				string schemaId;
 				foreach(TreeNode node in treeViewHint.Nodes)
 				{
@@ -332,12 +333,12 @@ namespace LansaRel.Explorer
 						foreach(TreeNode child in node.Nodes)
 						{
 							if(child.Checked)
-								HintItems.Add(parent.fInfo.PeerIdx, schemaId, child.Tag.ToString());
+								HintItems.Add(peerIdx, schemaId, child.Tag.ToString());
 						}
 					}
 				}
 
-				HintItems.Flush(parent.fInfo.PeerIdx);
+				HintItems.Flush(peerIdx);
 			}
 			Changed = false;
 			return true;
