@@ -260,6 +260,7 @@ namespace LansaRel.Explorer{
 				catch(Exception ex)	{
 					MessageBox.Show(ex.Message,RC.MainLayout.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Stop);
 					cancelClose = true;
+					return;
 				}
 			}
 			ePeer.Peer.DocumentsType.Set(extension, associatedSchemaID );
