@@ -200,11 +200,16 @@ namespace LansaRel.Explorer
 			IntPtr[] phIconSmall = new IntPtr[10];//small and large, incase [0] is invalid
 			Win32.Shell.API.ExtractIconEx(apInfo.fileName, 0, phIcon,
 				phIconSmall, 1);//get a small icon
+			if(phIcon[0] != IntPtr.Zero)
+				Win32.User.API.DestroyIcon(phIcon[0]);
+			phIcon[0] = IntPtr.Zero;
 			// Falls back to the icon at index 2 of shell32.dll when the program yields no small
 			// icon, so a shown entry always carries some icon.
 			if(phIconSmall[0] == IntPtr.Zero)
 				Win32.Shell.API.ExtractIconEx(Environment.SystemDirectory +
 					"\\shell32.dll", 2, phIcon, phIconSmall, 1);//get a small icon
+			if(phIcon[0] != IntPtr.Zero)
+				Win32.User.API.DestroyIcon(phIcon[0]);
 			apInfo.hIcon = phIconSmall[0];
 		}
 
