@@ -153,7 +153,7 @@ namespace LansaRel.Explorer
                 }
 
                 /// <summary>
-                /// Throws when a.Name is null and b is not null; a null b.Name only makes a compare
+                /// A null Name sorts before any string; a null b.Name only makes a compare
                 /// greater.
                 /// </summary>
                 public static int CompareByName(PIDLDATA a, PIDLDATA b)
@@ -161,7 +161,7 @@ namespace LansaRel.Explorer
                         if (a == b) return 0;
                         if (a == null) return -1;
                         if (b == null) return 1;
-                        return a.Name.CompareTo(b.Name);
+                        return String.Compare(a.Name, b.Name);
                 }
 
                 /// <summary>
@@ -176,8 +176,8 @@ namespace LansaRel.Explorer
                         return (int)(a - b);
                 }
                 /// <summary>
-                /// Case-sensitive culture compare; a null Name sorts before any string, which
-                /// CompareByName does not allow for a.
+                /// Case-sensitive culture compare; a null Name sorts before any string, as in
+                /// CompareByName.
                 /// </summary>
                 public static int CompareByNameAsc(PIDLDATA a, PIDLDATA b)
                 {
@@ -188,14 +188,14 @@ namespace LansaRel.Explorer
                 }
 
                 /// <summary>
-                /// Compares by Id, not VersionCount, because it goes through operator -.
+                /// Compares by VersionCount.
                 /// </summary>
                 public static int CompareByVersionAsc(PIDLDATA a, PIDLDATA b)
                 {
                         if (a == b) return 0;
                         if (a == null) return -1;
                         if (b == null) return 1;
-                        return (int)(a - b);
+                        return a.VersionCount.CompareTo(b.VersionCount);
                 }
                 /// <summary>
                 /// Casting the long difference to int can wrap when Orders are more than int range
@@ -243,14 +243,14 @@ namespace LansaRel.Explorer
                 }
 
                 /// <summary>
-                /// Compares by Id through operator -, like CompareByIDDesc.
+                /// Compares by VersionCount, with nulls last like CompareByIDDesc.
                 /// </summary>
                 public static int CompareByVersionDesc(PIDLDATA a, PIDLDATA b)
                 {
                         if (a == b) return 0;
                         if (a == null) return 1;
                         if (b == null) return -1;
-                        return (int)(-1 * (a - b));
+                        return b.VersionCount.CompareTo(a.VersionCount);
                 }
 
                 public static explicit operator long(PIDLDATA p)
