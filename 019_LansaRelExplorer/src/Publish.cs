@@ -198,9 +198,13 @@ namespace LansaRel.Explorer
 						if (rect.Width > 0)
 						{
 							string text = eu.Email + ";";
-							Font f = new Font(AutoPreviewFont, eu.ViewDate == DateTime.MinValue ? FontStyle.Italic : FontStyle.Regular);
-							GdiPlusEx.DrawString(gs.Graphics, text, f, textBrush, rect, GdiPlusEx.TextSplitting.SingleLineEllipsis, GdiPlusEx.Ampersands.Display);
-							SizeF sf = gs.Graphics.MeasureString(text, f);
+							SizeF sf;
+							using (Font pf = AutoPreviewFont)
+							using (Font f = new Font(pf, eu.ViewDate == DateTime.MinValue ? FontStyle.Italic : FontStyle.Regular))
+							{
+								GdiPlusEx.DrawString(gs.Graphics, text, f, textBrush, rect, GdiPlusEx.TextSplitting.SingleLineEllipsis, GdiPlusEx.Ampersands.Display);
+								sf = gs.Graphics.MeasureString(text, f);
+							}
 
 							rect = new Rectangle(rect.X + Convert.ToInt32(sf.Width) - 7, rect.Y, rect.Width - Convert.ToInt32(sf.Width) + 7, rect.Height);
 						}
@@ -220,6 +224,7 @@ namespace LansaRel.Explorer
 						 this.Host.FocusedSection == this.ListSection && IsSelected ?
 						 SystemColors.HighlightText : SystemColors.WindowText, fillRect,
 						 GdiPlusEx.TextSplitting.SingleLineEllipsis, GdiPlusEx.Ampersands.Display);
+					boldFont.Dispose();
 
 					// The date and lock icon are pulled left by the scrollbar width when it is
 					// visible so they are not hidden under it.
@@ -240,7 +245,9 @@ namespace LansaRel.Explorer
 
 					if (pd.PublishList.IsSecure)
 					{
-						gs.Graphics.DrawImage(Bitmap.FromStream(Assembly.GetExecutingAssembly().GetManifestResourceStream("LansaRel.Explorer.Res.Lock.ico")), titleRectangle.Right - 16 - vscrollWidth, titleRectangle.Top);
+						using (Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream("LansaRel.Explorer.Res.Lock.ico"))
+						using (Image img = Bitmap.FromStream(s))
+							gs.Graphics.DrawImage(img, titleRectangle.Right - 16 - vscrollWidth, titleRectangle.Top);
 					}
 				}
 				catch { }
