@@ -412,9 +412,9 @@ namespace LansaRel.Explorer
       // On the 15th this is the last day of the previous month at midnight.
       DateTime startThisMonth = today.AddDays(-today.Day);
 
-      // Measured from midnight today, so a time later today gives a negative count and falls in
+      // Measured in whole days from midnight today, so any time today gives zero and falls in
       // Today.
-      double differenceDays = today.Subtract(theDate).TotalDays;
+      double differenceDays = today.Subtract(theDate.Date).TotalDays;
 
       if (differenceDays < 1)
         return "Today";
