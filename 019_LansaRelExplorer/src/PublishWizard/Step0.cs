@@ -145,6 +145,7 @@ namespace LansaRel.Explorer.PublishWizard {
 		}
 
 		private void GetExternalUsers() {
+			Wizard.ExternalUsers.Clear();
 			foreach (ExternalUser user in Wizard.Peer.PublishServer.ExternalUsers) {
 				Wizard.ExternalUsers.Add(user.Email);
 			}
