@@ -228,11 +228,11 @@ namespace LansaRel.Explorer.PublishWizard {
 			// 
 			// gchView
 			// 
-			this.gchView.FalseValue = "";
+			this.gchView.FalseValue = false;
 			this.gchView.HeaderText = "View";
 			this.gchView.Name = "gchView";
 			this.gchView.Resizable = System.Windows.Forms.DataGridViewTriState.False;
-			this.gchView.TrueValue = "";
+			this.gchView.TrueValue = true;
 			this.gchView.Width = 35;
 			// 
 			// gchReview
