@@ -99,9 +99,11 @@ namespace LansaRel.Explorer.PublishWizard
 			}if (doRaisedExp != null) {MessageBox.Show(doRaisedExp.Message, RC.PublishWizard.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				// On failure the wizard restarts at Step1.
 				Wizard.MoveTo("Step1");
+				Wizard.NextEnabled = Wizard.BackEnabled = Wizard.CancelEnabled = true;
 			}else {NextStep = "Step8";
+				Wizard.NextEnabled = Wizard.BackEnabled = Wizard.CancelEnabled = true;
 				Wizard.MoveNext();
-			}Wizard.NextEnabled = Wizard.BackEnabled = Wizard.CancelEnabled = true;
+			}
 		}
 
 		private delegate bool IMEADelegate(InstanceManagingEventArgs e);
