@@ -499,7 +499,8 @@ namespace LansaRel.Explorer
 				else viewWindow.SetSearchListViewText(eSearchListViewText.Searching);
 				
 				Searching = true;
-				UpdateSearchData();
+				if (InvokeRequired) Invoke(new MethodInvoker(UpdateSearchData));
+				else UpdateSearchData();
 				// remember the value
 				MainFolderFlag = searchData.MainFolderFlag;
 
