@@ -154,14 +154,19 @@ namespace LansaRel.Explorer
 					}
 				}
 				// The storage medium and the data object are released only when no exception was
-				// thrown earlier in the block.
+				// thrown earlier in the block. A data object that the host made in managed code holds
+				// no COM reference to release.
 				LansaRel.Win32.Ole.API.ReleaseStgMedium(ref stgm);
-				Marshal.ReleaseComObject(obj);
+				if (Marshal.IsComObject(obj)) Marshal.ReleaseComObject(obj);
 			}
-			catch
+			catch (Exception e)
 			{
+				Cursor.Current = Cursors.Default;
+				MessageBox.Show(e.Message, RC.MainLayout.LansaRel,
+					MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return ResultCode.E_FAIL;
 			}
-			// Drop always reports S_OK, because any failure above is swallowed by the empty catch.
+			// Drop reports S_OK unless a failure above was shown to the user and E_FAIL returned.
 			return (uint)0;
 		}
 
