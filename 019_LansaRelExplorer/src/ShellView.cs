@@ -310,6 +310,7 @@ namespace LansaRel.Explorer
 				{
 					// The browser's menu is detached before the handle is destroyed.
 					API.SetMenuSB(shellBrowser, IntPtr.Zero, 0, IntPtr.Zero);
+					API.RemoveMenusSB(shellBrowser, hMenu);
 					User32.DestroyMenu(hMenu);
 					hMenu = IntPtr.Zero;
 				}
