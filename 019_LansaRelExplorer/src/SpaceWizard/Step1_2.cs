@@ -149,7 +149,7 @@ namespace LansaRel.Explorer.SpaceWizard
                 // EnumPeers runs on a thread-pool thread, and Done is called when it finishes.
                 // This catch covers only starting the call, not anything thrown inside EnumPeers.
                 MethodInvoker enumPeers = new MethodInvoker(EnumPeers);
-                enumPeers.BeginInvoke(new AsyncCallback(Done), null);
+                enumPeers.BeginInvoke(new AsyncCallback(Done), enumPeers);
             }
             catch (Exception exc)
             {
@@ -186,6 +186,14 @@ namespace LansaRel.Explorer.SpaceWizard
                 return;
             }
             API.SendMessage(progressBar1.Handle, API.PBM_SETMARQUEE, (IntPtr)0, (IntPtr)0);
+            try
+            {
+                ((MethodInvoker)result.AsyncState).EndInvoke(result);
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show(exc.Message, RC.SpaceWizard.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             NextStep = "Step2_2";
             Wizard.MoveNext();
         }
