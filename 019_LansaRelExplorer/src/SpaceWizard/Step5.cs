@@ -99,6 +99,7 @@ namespace LansaRel.Explorer.SpaceWizard
             // Cancel stays disabled while Do runs; Done enables it again.
             Wizard.CancelEnabled = false;
             labelDescription.Text = string.Format(RC.SpaceWizard.Step5.Description,((Wizard)Wizard).SpaceName);
+            progressBar1.Value = 0;
             // Clears any error from an earlier run, because Done decides success by this field
             // alone.
             doRaisedExp = null;
