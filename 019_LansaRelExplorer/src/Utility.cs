@@ -72,7 +72,8 @@ namespace LansaRel.Explorer
 			// Looks first under the extension's default ProgID (ext\ProgID\ShellNew), then
 			// directly under the extension's ShellNew key. A missing extension key throws here,
 			// and a missing ShellNew key throws when it is closed.
-			Microsoft.Win32.RegistryKey createNewKey = fExtKey.OpenSubKey(fExtKey.GetValue("").ToString() + "\\ShellNew");
+			object progId = fExtKey.GetValue("");
+			Microsoft.Win32.RegistryKey createNewKey = (progId == null) ? null : fExtKey.OpenSubKey(progId.ToString() + "\\ShellNew");
 			if(createNewKey == null)
 				createNewKey = fExtKey.OpenSubKey("ShellNew");
 			fExtKey.Close();
