@@ -280,7 +280,8 @@ namespace LansaRel.Explorer
 				if (buttonRemove.Enabled)
 					this.contextMenuVersions.MenuItems.Add(buttonRemove.Text, new EventHandler(OnContextMenuVersion)); 
 
-				Rectangle rect = listViewVersions.GetItemRect(listViewVersions.FocusedItem.Index);
+				ListViewItem anchor = (listViewVersions.FocusedItem != null) ? listViewVersions.FocusedItem : listViewVersions.SelectedItems[0];
+				Rectangle rect = listViewVersions.GetItemRect(anchor.Index);
 				this.contextMenuVersions.Show(listViewVersions, new Point(rect.X + 10, rect.Y + 10));
 				return;
 			}
