@@ -754,7 +754,7 @@ namespace LansaRel.Explorer
             if (lastAction.InValue)
             {
                 int valueFrom = GetItemValuePartPos(lastAction.FromItem) + 1;
-                int valueTo = GetItemValuePartPos(lastAction.FromItem + 1);
+                int valueTo = lastAction.FromItem + 1 < pathItems.Count ? GetItemPos(lastAction.FromItem + 1) - 1 : viewbyPath.Length;
                 string text = viewbyPath.Substring(valueFrom, valueTo - valueFrom);
                 ((Item)pathItems[lastAction.FromItem]).InvalidValue = true;
                 ((Item)pathItems[lastAction.FromItem]).PropValue = text;
@@ -1132,7 +1132,7 @@ namespace LansaRel.Explorer
                             }
                         }
                         else if (!curListBox.Visible &&
-                                 ((int)e.KeyCode == searchSeparatorChar || (int)e.KeyCode == partSeparatorChar))
+                                 (int)e.KeyCode == searchSeparatorChar)
                         {
                             int fromItem = GetItemAt(textBox.SelectionStart);
                             if (fromItem == pathItems.Count - 1)
@@ -1761,7 +1761,7 @@ namespace LansaRel.Explorer
 				else return result;
 			}
 			ArrayList values = new ArrayList();
-            if (filter != "" &&
+            if (all && filter != "" &&
                 cachedValues.Contains(queryStr + '@' + filter[0].ToString()))
             {
                 if (filter.Length > 1)
