@@ -77,6 +77,8 @@ namespace LansaRel.FileStorage.Setting
 				{
 					idxSrv.Stop();
 				}
+				try
+				{
 				//create catalog
 				if(!idxSrv.IsCatalogExist(catalogName))
 				{
@@ -103,10 +105,14 @@ namespace LansaRel.FileStorage.Setting
 					idxSrv.AddDirectory(catalogName,catalogPath,storagePath,userName,password);				
 				}
 
-				if(running)
+				}
+				finally
 				{
-					//Start up index service and works fine
-					idxSrv.Start();
+					if(running)
+					{
+						//Start up index service and works fine
+						idxSrv.Start();
+					}
 				}
 			}
 			catch
@@ -125,6 +131,8 @@ namespace LansaRel.FileStorage.Setting
 				{
 					idxSrv.Stop();
 				}
+				try
+				{
 
 				// The directory is removed explicitly only under Windows Search, before the
 				// catalog itself is dropped.
@@ -140,10 +148,14 @@ namespace LansaRel.FileStorage.Setting
 				catch
 				{}
 
-				if(running)
+				}
+				finally
 				{
-					//Start up index service and works fine
-					idxSrv.Start();
+					if(running)
+					{
+						//Start up index service and works fine
+						idxSrv.Start();
+					}
 				}              
                             
 			}
