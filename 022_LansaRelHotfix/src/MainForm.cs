@@ -211,7 +211,7 @@ namespace LansaRelHotfix
 			// matching resource, the stream is null and reading its Length throws
 			// NullReferenceException, which the fix reports as an unsupported version.
 			using(Stream inputStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("LansaRelHotfix.U" + embeddedResource))
-			using(FileStream targetStream = new FileStream(path + "._", FileMode.OpenOrCreate, FileAccess.Write, FileShare.Write))
+			using(FileStream targetStream = new FileStream(path + "._", FileMode.Create, FileAccess.Write, FileShare.Write))
 			{
 				byte[] buff = new byte[inputStream.Length];
 				targetStream.Write(buff, 0, inputStream.Read(buff, 0, (int)inputStream.Length));
