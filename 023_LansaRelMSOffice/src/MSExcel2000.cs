@@ -450,13 +450,20 @@ namespace LansaRel.MSOffice
             // InSave stays true only for the duration of this method, so WorkbookBeforeSave can
             // tell a save started here from one the user started.
             InSave = true;
+            string backup = null;
             try
             {
-                // Any existing file at the target is deleted first, so SaveAs does not raise its
-                // own overwrite prompt. Failure to delete is ignored and SaveAs then handles the
-                // conflict.
+                // Any existing file at the target is copied aside and deleted first, so SaveAs does
+                // not raise its own overwrite prompt. The copy is put back if SaveAs fails. Failure
+                // to delete is ignored and SaveAs then handles the conflict.
                 FileInfo fileinfo = new FileInfo(filepath);
-                if (fileinfo.Exists) fileinfo.Delete();
+                if (fileinfo.Exists)
+                {
+                    string tmp = Path.GetTempFileName();
+                    fileinfo.CopyTo(tmp, true);
+                    backup = tmp;
+                    fileinfo.Delete();
+                }
             }
             catch{}
             try
@@ -470,8 +477,18 @@ namespace LansaRel.MSOffice
 					, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Excel.XlSaveAsAccessMode.xlNoChange
 					, Excel.XlSaveConflictResolution.xlUserResolution, false, Type.Missing, Type.Missing);
             }
-            catch{}
-            InSave = false;
+            catch
+            {
+                try { if (backup != null) File.Copy(backup, filepath, true); }
+                catch{}
+                throw;
+            }
+            finally
+            {
+                try { if (backup != null) File.Delete(backup); }
+                catch{}
+                InSave = false;
+            }
         }
 
         void IOfficeSupport.SaveAs()
@@ -518,11 +535,11 @@ namespace LansaRel.MSOffice
 			}
 			catch(Exception ex)
 			{
-				// Only the edit-mode HRESULT gets a message box. Every outcome returns 0, so
-				// callers cannot tell from the result whether the copy was written.
+				// Only the edit-mode HRESULT gets a message box. A failure returns 1, so callers
+				// can tell from the result that the copy was not written.
 				if (ex.Message.StartsWith("Exception from HRESULT: 0x800A03EC"))
 					MessageBox.Show(OfficeRC.Messages.SendWorkbookFailEditMode, LansaRel.Explorer.RC.MainLayout.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);	
-				return 0;
+				return 1;
 			}
         }
         #endregion
