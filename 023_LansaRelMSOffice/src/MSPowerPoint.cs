@@ -292,11 +292,11 @@ namespace LansaRel.MSOffice
 							SaveTypesList.Add(
 								new SaveTypeInfo(FormatId,dlg.Filters.Item(i+1).Description+"|"+ext));
 
-							// Each Open XML type gets a macro-enabled twin with id 25. The 'x' in
+							// Each Open XML type gets a macro-enabled twin whose id follows its own. The 'x' in
 							// the extension becomes 'm', for example "*.pptx" becomes "*.pptm".
 							if((ext=="*.pptx") || (ext=="*.potx") || (ext=="*.ppsx"))
 								SaveTypesList.Add(
-									new SaveTypeInfo(25,dlg.Filters.Item(i+1).Description.Replace("PowerPoint","PowerPoint Macro-Enabled")+"|"+ext.Replace('x','m')));
+									new SaveTypeInfo(FormatId+1,dlg.Filters.Item(i+1).Description.Replace("PowerPoint","PowerPoint Macro-Enabled")+"|"+ext.Replace('x','m')));
 						}
 					};
 
@@ -506,7 +506,7 @@ namespace LansaRel.MSOffice
 		void IOfficeSupport.SaveDocumentInLocation(string filepath,int typeIdx)
 		{
 			// Flags this save so PresentationBeforeSave does not show the stored-version prompt
-			// for it. Because the catch swallows every error, the flag is always reset afterwards.
+			// for it. The flag is reset afterwards, and also before an error is passed on to the caller.
 			InSave=true;
 			try
 			{
@@ -523,6 +523,8 @@ namespace LansaRel.MSOffice
 			}
 			catch
 			{
+				InSave=false;
+				throw;
 			}
 			InSave=false;
 		}
