@@ -440,8 +440,8 @@ namespace LansaRel.MSOffice
 		void IOfficeSupport.SaveDocumentInLocation(string filepath, int typeIdx)
 		{
 			// This flag must be raised before SaveAs so that PresentationBeforeSave lets this save
-			// through; it is cleared again after the call even if SaveAs throws, because the catch
-			// swallows the error.
+			// through; it is cleared again after the call, and also before the error is passed on
+			// to the caller if SaveAs throws.
 			this.InSave = true;
 
 			try 
@@ -453,7 +453,11 @@ namespace LansaRel.MSOffice
 					type = (PowerPoint.PpSaveAsFileType)((SaveTypeInfo)SaveTypesList[typeIdx]).FormatId;
 				applicationObject.ActivePresentation.SaveAs(filepath, type, Office.MsoTriState.msoFalse);
 			}
-			catch {}
+			catch
+			{
+				this.InSave = false;
+				throw;
+			}
 
 			this.InSave = false;
 		}
