@@ -400,8 +400,8 @@ namespace LansaRel.MSOffice
 
 		void IOfficeSupport.SaveDocumentInLocation(string filepath, int typeIdx)
 		{
-			// InSave stays true only while SaveAs runs. Because the catch swallows every failure,
-			// the reset below always runs.
+			// InSave stays true only while SaveAs runs. It is reset on failure too, and the
+			// failure is passed on to the caller.
 			InSave = true;
 			try
 			{
@@ -426,7 +426,11 @@ namespace LansaRel.MSOffice
 							 System.Reflection.Missing.Value,System.Reflection.Missing.Value,
 							 System.Reflection.Missing.Value);
 			}
-			catch{}
+			catch
+			{
+				InSave = false;
+				throw;
+			}
 			InSave = false;
 		}
 
@@ -498,7 +502,7 @@ namespace LansaRel.MSOffice
 			{
 				// Returns the button collection matching the tag across all bars. Each button's
 				// Parameter is then compared, and the first match is returned.
-				object controlCollection = commandBars.GetType().InvokeMember("FindControl", BindingFlags.InvokeMethod, null, commandBars, 
+				object controlCollection = commandBars.GetType().InvokeMember("FindControls", BindingFlags.InvokeMethod, null, commandBars, 
 					new object[] {Microsoft.Office.Core.MsoControlType.msoControlButton,Type.Missing,tag,true});
 
 				if(controlCollection != null)
@@ -520,7 +524,7 @@ namespace LansaRel.MSOffice
 		{
 			object commandBars = this.applicationObject.GetType().InvokeMember("CommandBars",(BindingFlags.GetProperty),null,this.applicationObject,new object[]{});						
 			// Passing false for visible includes hidden controls in the search.
-			return commandBars.GetType().InvokeMember("FindControl", BindingFlags.InvokeMethod, null, commandBars, 
+			return commandBars.GetType().InvokeMember("FindControls", BindingFlags.InvokeMethod, null, commandBars, 
 				new object[] {Microsoft.Office.Core.MsoControlType.msoControlButton,Type.Missing,tag,false});
 		}
 
