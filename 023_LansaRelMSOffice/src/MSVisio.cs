@@ -226,7 +226,7 @@ namespace LansaRel.MSOffice
 				// The list is built lazily on first use. SaveAsFormatIdx and
 				// SaveDocumentInLocation index into it, so this getter has to run before them.
 				// Until then SaveAsFormatIdx falls to 0 through its catch, and a typeIdx other
-				// than -1 throws and is swallowed.
+				// than -1 throws.
 				if (SaveTypesList == null)
 				{
 					SaveTypesList = new ArrayList();
@@ -419,7 +419,7 @@ namespace LansaRel.MSOffice
 
 		void IOfficeSupport.SaveDocumentInLocation(string filepath,int typeIdx)
 		{
-			// InSave stays true only for the duration of the save. It is reset after the catch, so
+			// InSave stays true only for the duration of the save. It is reset in the finally block, so
 			// an error during the save does not leave it set.
 			InSave = true;
 			
@@ -441,9 +441,10 @@ namespace LansaRel.MSOffice
 					this.applicationObject.ActiveDocument.SaveAsEx(filepath, (short)VisOpenSaveArgs.visSaveAsWS);
 				} 
 			}
-			catch{}
-
-			InSave = false;
+			finally
+			{
+				InSave = false;
+			}
 		}
 
 		void IOfficeSupport.SaveAs()
