@@ -721,6 +721,8 @@ namespace LansaRel.MSOffice
 			}
 			catch 
 			{
+				InSave = false;
+				throw;
 			}
 			InSave = false;
 		}
@@ -854,11 +856,13 @@ namespace LansaRel.MSOffice
 				
 				object oFalse = false;
 				object oTempFilePath = filepath;
+				bool copySaved = false;
 				try
 				{
 					newDocument.SaveAs(ref oTempFilePath, ref optMissing, ref optMissing, ref optMissing, ref oFalse,ref optMissing,
 						ref optMissing, ref optMissing, ref optMissing, ref optMissing, 
 						ref optMissing, ref optMissing, ref optMissing, ref optMissing, ref optMissing, ref optMissing);
+					copySaved = true;
 				}
 				catch
 				{
@@ -868,7 +872,7 @@ namespace LansaRel.MSOffice
 				newDocument.Close(ref closeWithoutSave, ref optMissing, ref optMissing);
 				newDocument = null;
 				oldDoc = null;
-				return 0;
+				return copySaved ? 0 : 1;
 			}
 			catch
 			{
