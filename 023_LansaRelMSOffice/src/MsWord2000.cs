@@ -599,7 +599,11 @@ namespace LansaRel.MSOffice
 					applicationObject.Options.SavePropertiesPrompt = true;
 				}
 			}
-			catch{}
+			catch
+			{
+				InSave = false;
+				throw;
+			}
 			// InSave lets DocumentBeforeSave skip the version prompt for saves made by this
 			// method.
 			InSave = false;
@@ -718,17 +722,19 @@ namespace LansaRel.MSOffice
 				fTo.ActiveWindow.View.Type = fFrom.ActiveWindow.View.Type;
 				object isIO = false;
 				object name = filepath;
+				bool iCopied = false;
 				try
 				{
 					fTo.SaveAs(ref name, ref missing, ref missing, ref missing, ref isIO, ref missing, 
 									ref missing, ref missing, ref missing, ref missing, ref missing);
+					iCopied = true;
 				}
 				catch{}
 				object isNeedSave = WdSaveOptions.wdDoNotSaveChanges;
 				fTo.Close(ref isNeedSave, ref missing, ref missing);
 				fTo = null;
 				fFrom = null;
-				return 0;
+				return iCopied ? 0 : 1;
 			}
 			catch
 			{
