@@ -477,7 +477,7 @@ namespace LansaRel.MSOutlook
 				
 				// Outlook collections are 1-based. The loop also stops as soon as the progress
 				// dialog is closed.
-				for (int mailitemi=1; (mailitemi<=count) && dialog.IsActive; mailitemi++)
+				for (int mailitemi=count; (mailitemi>=1) && dialog.IsActive; mailitemi--)
 				{
 					bool ismail = false;
 
@@ -495,7 +495,12 @@ namespace LansaRel.MSOutlook
 						string subject = (string) cmailitem.GetType().InvokeMember("Subject", System.Reflection.BindingFlags.GetProperty, null, cmailitem, null);
 						dialog.Current = subject;
 
-						string mailtimestring = ((DateTime) cmailitem.GetType().InvokeMember("ReceivedTime", System.Reflection.BindingFlags.GetProperty, null, cmailitem, null)).ToString();						
+						string mailtimestring = "";
+						try
+						{
+							mailtimestring = ((DateTime) cmailitem.GetType().InvokeMember("ReceivedTime", System.Reflection.BindingFlags.GetProperty, null, cmailitem, null)).ToString();
+						}
+						catch {}
 						string messageId = (string) mailitem.get_Fields(0x1035001E);
 						string description = String.Format(RC.Log.MessageDescription, new object[]{subject, mailitem.SenderEmailAddress, mailitem.To, mailtimestring, foldername, messageId});
 
@@ -529,11 +534,12 @@ namespace LansaRel.MSOutlook
 										{
 											mailitem.SaveAs(filepath, OlSaveAsType.olMSG);
 										}
-										catch {}
+										catch { spacesuccess = false; }
 									}
 									else
 									{
 										filepath = "";
+										spacesuccess = false;
 									}
 								}
 
@@ -597,7 +603,7 @@ namespace LansaRel.MSOutlook
 												if (IsInsideFolder(attpath, tempfolder))
 													((IAttachment)((IAttachments)mailitem.Attachments).get__Item(k)).SaveAsFile(attpath);
 											}
-											catch {}
+											catch { spacesuccess = false; }
 										}
 									}
 
