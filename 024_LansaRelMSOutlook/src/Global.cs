@@ -71,7 +71,7 @@ namespace LansaRel.MSOutlook
 			for(int i=0;i<str.Length;i++)
 			{
 				char ch=Convert.ToChar(str[i]);
-				int asciiCode=Convert.ToInt16(ch);
+				int asciiCode=Convert.ToInt32(ch);
 				if(((asciiCode>=32&&asciiCode<128)&&(invaildFileNameString.IndexOf(ch)<0)||(asciiCode>=128)))
 				{
 					result+=str[i];
