@@ -659,7 +659,8 @@ namespace LansaRel.MSOutlook
                                 // nothing is saved and no prompt is shown.
                                 if (!Options.Get(eOption.ManualExtract))
                                 {
-                                    if (ConfirmForm.Display(strMsg) == DialogResult.Yes)
+                                    m_bInclude = ConfirmForm.Display(strMsg) == DialogResult.Yes;
+                                    if (m_bInclude)
                                     {
                                         LansaRel.Core.Actors.Enum(null, LansaRel.Core.eActorType.User);
                                         foreach (int k in htFileIndex.Keys)
@@ -717,8 +718,8 @@ namespace LansaRel.MSOutlook
                 {
                     MailStatus mailStatus = new MailStatus(1);
                     mailStatus.Init(objEMail);
-                    // The mail is marked even when the user declined the prompt, because
-                    // m_bInclude is set as soon as a matching attachment exists.
+                    // The mail is marked when a matching attachment exists, unless the user
+                    // declined the prompt.
                     mailStatus.SetMailProp(2);
                     if (!Options.Get(eOption.ManualExtract))
                     {
