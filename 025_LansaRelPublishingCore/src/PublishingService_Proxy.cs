@@ -407,9 +407,11 @@ namespace LansaRel.Publishing.Core
             }
             else
             {
-                DataRow dr0 = dt4.Rows[0];
-                PublishDocument pd2 = pl1.Documents[(int)plDocIndex[pl1.ID.ToString() + ':' + (int)dr0["PLDID"]]];
-                pd2.EveryoneAccess = DataRowToExternalUserAccess(dr0);
+                foreach (DataRow dr0 in dt4.Rows)
+                {
+                    PublishDocument pd2 = pl1.Documents[(int)plDocIndex[pl1.ID.ToString() + ':' + (int)dr0["PLDID"]]];
+                    pd2.EveryoneAccess = DataRowToExternalUserAccess(dr0);
+                }
             }
         }
         
@@ -522,9 +524,11 @@ namespace LansaRel.Publishing.Core
             }
             else
             {
-                DataRow dr0 = dt3.Rows[0];
-                PublishDocument pd = pl.Documents[(int)docIndex[(int)dr0["PLDID"]]];
-                pd.EveryoneAccess = DataRowToExternalUserAccess(dr0);
+                foreach (DataRow dr0 in dt3.Rows)
+                {
+                    PublishDocument pd = pl.Documents[(int)docIndex[(int)dr0["PLDID"]]];
+                    pd.EveryoneAccess = DataRowToExternalUserAccess(dr0);
+                }
             }
         }
         con.Close();

@@ -369,13 +369,16 @@ namespace LansaRel.Explorer.Tests
 			}
 		}
 
-		// Publishes the document to a new public list of that name: Everyone may view it.
-		static void Publish(Peer peer, Document doc, string name, string list)
+		// Publishes the documents to a new public list of that name: Everyone may view them.
+		static void Publish(Peer peer, string list, params Document[] docs)
 		{
 			PublishList publishList = new PublishList(0, list, false);
-			PublishDocument document = new PublishDocument(doc.ID, name, 0, 0);
-			document.ExternalUserAccesses.Everyone.Permission = (int)PublishList.ePermission.View;
-			publishList.Documents.Add(document);
+			foreach (Document doc in docs)
+			{
+				PublishDocument document = new PublishDocument(doc.ID, doc.Name, 0, 0);
+				document.ExternalUserAccesses.Everyone.Permission = (int)PublishList.ePermission.View;
+				publishList.Documents.Add(document);
+			}
 			peer.PublishServer.Publish(publishList);
 		}
 
@@ -443,12 +446,16 @@ namespace LansaRel.Explorer.Tests
 		[Fact]
 		public void ThePublishersFolderListsAPublishedList()
 		{
-			Document doc;
+			Document doc, other;
 			string name = Added(core.Peer, "listed", out doc);
+			Added(core.Peer, "other", out other);
 			string list = "List " + Guid.NewGuid().ToString("N").Substring(0, 6);
 			Publishing(Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6)), delegate
 			{
-				Publish(core.Peer, doc, name, list);
+				Publish(core.Peer, list, doc, other);
+				// Each document of the public list is read with the access that it was published with.
+				Assert.All(core.Peer.PublishServer.SearchPublishList(core.Peer.Actor.Name).Single(pl => pl.Name == list).Documents.Cast<PublishDocument>(),
+					document => Assert.Equal((int)PublishList.ePermission.View, document.ExternalUserAccesses.Everyone.Permission));
 				Answered(delegate
 				{
 					// The publisher's folder is listed in Published.
@@ -467,11 +474,11 @@ namespace LansaRel.Explorer.Tests
 		public void ThePublishersListsAreReadAfterAPublicListsLastDocumentIsStopped()
 		{
 			Document doc;
-			string name = Added(core.Peer, "stopped", out doc);
+			Added(core.Peer, "stopped", out doc);
 			string list = "List " + Guid.NewGuid().ToString("N").Substring(0, 6);
 			Publishing(Path.Combine(Path.GetTempPath(), "mail" + Guid.NewGuid().ToString("N").Substring(0, 6)), delegate
 			{
-				Publish(core.Peer, doc, name, list);
+				Publish(core.Peer, list, doc);
 				core.Peer.PublishServer.StopPublish(core.Peer.PublishServer.SearchPublishList(doc.ID).Single(pl => pl.Name == list));
 				Assert.DoesNotContain(core.Peer.PublishServer.SearchPublishList(core.Peer.Actor.Name), pl => pl.Name == list);
 			});
