@@ -252,7 +252,7 @@ namespace LansaRel.Rdf
     public void RemoveStatement(int subject, int predicateIdx)
     {
       DataRow dataRow = GetObjects(subject);
-      if (predicateIdx > 0 && predicateIdx < dataTable.Columns.Count)
+      if (dataRow != null && predicateIdx > 0 && predicateIdx < dataTable.Columns.Count)
         dataRow[predicateIdx] = null;
     }
 
@@ -294,7 +294,7 @@ namespace LansaRel.Rdf
           // from this table's.
           subject = newSubject == -1 ? (int)dataRow[0] : newSubject;
           for (col = 1; col < rdf.dataTable.Columns.Count; col++)
-            if (dataRow[col] != null)
+            if (dataRow[col] != null && dataRow[col] != DBNull.Value)
               SetStatement(subject, rdf.predicates[col] as string, dataRow[col].ToString());
         }
       }
@@ -349,6 +349,8 @@ namespace LansaRel.Rdf
           for (row = 0; row < dataTable.Rows.Count; row++)
           {
             dataRow = dataTable.Rows[row];
+            if (dataRow.RowState == DataRowState.Deleted)
+              continue;
 
             w.WriteStartElement(RdfSyntax.Description, RdfSyntax.URI);
             w.WriteAttributeString(RdfSyntax.About, RdfSyntax.URI, dataRow[0].ToString());
