@@ -75,7 +75,7 @@ namespace LansaRel.Record
 
 					if (Digest(description) != Digest(value)) 
 					{
-						object temp = value;
+						object temp = description;
 						this.size			 = value.Length;
 						description	 = value;
 						ChangeItem(this, (eCategory)eFactCategory.Modified, temp);
