@@ -92,11 +92,11 @@ namespace LansaRel.Record
 		/// <returns></returns>
 		public int Add (Fact fact)
 		{
-			// The change handler is attached before the duplicate check, so a rejected fact stays
-			// subscribed.
-			fact.ItemChanged+=new BaseEntry.ItemChangeEventHandler (fact_ItemChanged);
+			// The change handler is attached after the duplicate check, and only once per fact.
 			// Names are compared without regard to case.
 			if (this[fact.name] != null) throw new LansaRelRecordException(RC.Messages.DuplicateFact,null);
+			fact.ItemChanged-=new BaseEntry.ItemChangeEventHandler (fact_ItemChanged);
+			fact.ItemChanged+=new BaseEntry.ItemChangeEventHandler (fact_ItemChanged);
 			int addResult;
 			addResult = items.Add(fact);
 			ItemAddBase(fact);
