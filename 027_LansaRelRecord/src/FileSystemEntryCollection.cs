@@ -385,6 +385,7 @@ namespace LansaRel.Record
 					path += "/";
 				}
 				
+				reminFolder = false;
 				// Decrementing i after a removal keeps the loop from skipping the next item.
 				for(int i = 0;i < items.Count;++i)
 				{
@@ -452,8 +453,9 @@ namespace LansaRel.Record
 			foreach(FileFact fileSystem in items)
 			{
 				// Unlike the checks in Add, this prefix test is case-sensitive, and the path
-				// itself is excluded.
-				if(fileSystem.Id.StartsWith(path) && temp != fileSystem.id)
+				// itself, or for a folder everything under it, is excluded.
+				if(fileSystem.Id.StartsWith(path) && temp != fileSystem.id &&
+					!(temp.EndsWith("/") && fileSystem.Id.ToLower().StartsWith(temp.ToLower())))
 				{
 					found = true;
 					break;
