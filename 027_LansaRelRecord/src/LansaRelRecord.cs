@@ -89,6 +89,7 @@ namespace LansaRel.Record
 				this.metadata = new StatementCollection();
 
 				this.history = new HistoryItemCollection();
+				this.historyBin = new HistoryItemCollection();
 
 				this.disposal = new DisposalData();
 
@@ -683,6 +684,19 @@ namespace LansaRel.Record
 				{
 					if(desFilePath != null && desFilePath.Length > 0)
 					{
+						// The source archive is copied to the destination first, because the save
+						// reads it back from filePath.
+						if(!fileIsNew && filePath.Length == 0)
+						{
+							using(FileStream copy = File.Create(desFilePath))
+							{
+								StreamCopy(streamBuffer, copy);
+							}
+						}
+						else if(!fileIsNew && string.Compare(Path.GetFullPath(filePath), Path.GetFullPath(desFilePath), true) != 0)
+						{
+							File.Copy(filePath, desFilePath, true);
+						}
 						filePath = desFilePath;							
 					}
 					Save(archive);
@@ -761,7 +775,7 @@ namespace LansaRel.Record
 									throw new Exception(RC.Messages.FileInvalid);
 									//</error>
 								}
-								if(changed3)
+								if(changed3 && !preview)
 								{
 									break;
 								}
@@ -790,7 +804,7 @@ namespace LansaRel.Record
 									//</error>
 								}
 
-								if(changed2 )
+								if(changed2 && !preview)
 								{
 									break;
 								}
@@ -1326,11 +1340,10 @@ namespace LansaRel.Record
 			{
 				// close output stream
 				oStream.Close();
-				// On failure the partly written temp archive is moved over filePath.
-				if(filePath.Length != 0)
+				// On failure the partly written temp archive is discarded and filePath is left as it was.
+				if(tempPath != null && File.Exists(tempPath))
 				{
-					File.Delete(filePath);
-					File.Move(tempPath, filePath);
+					File.Delete(tempPath);
 				}
 				// RefreshData clears exported-file tracking and deletes the temp folder, whether
 				// or not the write succeeded.
@@ -1343,9 +1356,9 @@ namespace LansaRel.Record
 		#region MakeFile()
 		private void MakeFile()
 		{
-			// Save(Stream) called directly leaves tempPath null, so File.Move would fail on this
-			// path. Only Save(string) sets tempPath.
-			if(filePath.Length != 0)
+			// Save(Stream) called directly leaves tempPath null, and the file at filePath is then
+			// left as it is. Only Save(string) sets tempPath.
+			if(filePath.Length != 0 && tempPath != null)
 			{
 				if(File.Exists(filePath))
 				{
@@ -1357,11 +1370,10 @@ namespace LansaRel.Record
 			else 
 			{
 				// For a record loaded from a stream, the new archive is copied back into the
-				// buffered stream. The cast needs that stream to be a FileStream. Bytes past the
-				// new length are not truncated.
+				// buffered stream. Bytes past the new length are not truncated.
 				if(tempPath != null)
 				{
-					FileStream fs = (FileStream) streamBuffer;
+					Stream fs = streamBuffer;
 					using(FileStream fs2 = new FileStream(tempPath, FileMode.Open))
 					{
 						byte[] buffer = new byte[2048];

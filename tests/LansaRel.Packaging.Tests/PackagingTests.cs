@@ -154,7 +154,14 @@ namespace LansaRel.Tests
             LansaRelRecord.FileDetailes file = loaded.GetContentFile("docs/a.txt");
             Assert.Equal("file content", new StreamReader(file.stream).ReadToEnd());
             Assert.True(loaded.History.Count > 0);
+            // Saved as a new file, the loaded record takes its contents along.
+            string copy = Path.Combine(dir, "copy.fsrc");
+            loaded.Save(copy);
             loaded.Close();
+            LansaRelRecord again = new LansaRelRecord();
+            again.Load(copy);
+            Assert.Equal("file content", new StreamReader(again.GetContentFile("docs/a.txt").stream).ReadToEnd());
+            again.Close();
         }
 
         [Fact]
