@@ -62,6 +62,13 @@ namespace LansaRel.Record.XML
             {
                 Statement property = new Statement();
                 property = result["LansaRelRecord", node.LocalName];
+                if (property == null)
+                {
+                    property = new Statement();
+                    property.schemaId = "LansaRelRecord";
+                    property.propertyId = node.LocalName;
+                    result.Add(property);
+                }
                 
                 property.Value = node.InnerText;
                 property.category = Statement.eStatementCategory.None;
