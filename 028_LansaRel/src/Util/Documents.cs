@@ -123,8 +123,9 @@ namespace LansaRel.Util{
 					}
 
 					foreach (LansaRel.Core.Version srcVersion in versions){
+						string tmp=null;
 						try{
-							string tmp=string.Format("{0}\\{1}",System.IO.Path.GetTempPath(),srcDoc.Name);
+							tmp=string.Format("{0}\\{1}",System.IO.Path.GetTempPath(),srcDoc.Name);
 							srcVersion.File.CopyTo(tmp);
 							if (newDoc==null){
 								newDoc=destPeer.Documents.Add(tmp,metadata);
@@ -137,10 +138,17 @@ namespace LansaRel.Util{
 							if (srcVersion.IsMajor){
 								newDoc.Finalize("");
 							}
-							System.IO.File.Delete(tmp);
 						}
 						catch(Exception E){
 							RC.Log(E);
+						}
+						finally{
+							if (tmp!=null){
+								try{
+									System.IO.File.Delete(tmp);
+								}
+								catch{}
+							}
 						}
 					}
 				}
