@@ -373,6 +373,20 @@ namespace LansaRel.Util.Instance
 			return value != null;
 		}
 
+		private static bool LoginExists(string connectionStr, string loginName)
+		{
+			OleDbConnection cnn = new OleDbConnection(connectionStr);
+			OleDbCommand cmd = new OleDbCommand(
+				"select * from master.dbo.syslogins where name = ?", cnn);
+			cmd.Parameters.AddWithValue("name", loginName);
+
+			cnn.Open();
+			object value = cmd.ExecuteScalar();
+			cnn.Close();
+
+			return value != null;
+		}
+
 		private static bool AddUser(string connectionStr, string loginName, string password)
 		{
 			// Drop if user exists
@@ -389,14 +403,17 @@ namespace LansaRel.Util.Instance
 			try
 			{
 				// A failing sp_droplogin is also what happens when no such login exists, so a name
-				// that was never used also returns false.
+				// that was never used carries on to be created.
 				parameters = new OleDbParameter[1];
 				parameters[0] = new OleDbParameter("loginame", loginName);
 				ExecuteProcedure(connectionStr, "sp_droplogin", parameters);
 			}
 			catch
 			{
-				return false;
+				if (LoginExists(connectionStr, loginName))
+				{
+					return false;
+				}
 			}
 
 			// Login
@@ -641,6 +658,11 @@ namespace LansaRel.Util.Instance
 					}
 				}
 
+				// Oracle - Change connection string
+				connectionString = Configuration.SetConnectionStringValue(connectionString, "User ID", newUser);
+				// Everything after this point runs as the new Oracle user.
+				connectionString = Configuration.SetConnectionStringValue(connectionString, "Password", newPass);
+
 				// Oracle - Drop all sequences and tables
 				try
 				{
@@ -649,11 +671,6 @@ namespace LansaRel.Util.Instance
 				catch
 				{
 				}
-
-				// Oracle - Change connection string
-				connectionString = Configuration.SetConnectionStringValue(connectionString, "User ID", newUser);
-				// Everything after this point runs as the new Oracle user.
-				connectionString = Configuration.SetConnectionStringValue(connectionString, "Password", newPass);
 			}
 
 			// Create Procedures
