@@ -18,7 +18,7 @@ namespace LansaRel.WebServer
 
 			auth = auth.Trim();
 
-			if( auth.IndexOf( "Basic", 0 ) != 0 )
+			if( auth.Length < 6 || auth.IndexOf( "Basic", 0 ) != 0 )
 				return;
 
 			auth = auth.Substring( 6 );
