@@ -36,16 +36,17 @@ namespace LansaRel.WebServer
                     string[] nameValue = s.Split(new char[]{'='}, 2);
                     if(nameValue.Length == 2)
                     {
-                        key = nameValue[0];
+                        key = nameValue[0].Trim();
                         value = nameValue[1];
                     }
                     else
                     {
-                        key = s;
+                        key = s.Trim();
                         value = string.Empty;
                     }
 
-                    cookieMgr.Add( key, value );
+                    if( !cookieMgr.ContainsKey( key ) )
+                        cookieMgr.Add( key, value );
                 }
             }
 
