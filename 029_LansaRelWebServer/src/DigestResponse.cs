@@ -23,7 +23,7 @@ namespace LansaRel.WebServer
 
 			_rawString = auth;
 
-			if( auth.IndexOf( "Digest", 0 ) != 0 )
+			if( auth.Length < 7 || auth.IndexOf( "Digest", 0 ) != 0 )
 				return;
 
 			auth = auth.Substring( 7 );
@@ -33,6 +33,8 @@ namespace LansaRel.WebServer
 			foreach( string s in sTok )
 			{
 				string[] nv = s.Split( new char[]{ '=' }, 2 );
+				if( nv.Length < 2 )
+					continue;
 				string key = nv[0].Trim( new char[]{ ' ', '\"' } );
 				string value = nv[1].Trim( new char[]{ ' ', '\"' } );
 				responseInfo.Add( key, value );
@@ -44,7 +46,7 @@ namespace LansaRel.WebServer
 			string username = this[ "username" ];
 			string userpass = "PASSWORD_PLACEHOLDER";
 
-			if( !username.Equals("digestuser" ) )
+			if( username == null || !username.Equals("digestuser" ) )
 				return null;
 
             // A1
