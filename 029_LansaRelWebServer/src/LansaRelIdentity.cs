@@ -47,7 +47,7 @@ namespace LansaRel.WebServer
 			
 			if( password.Equals( "GUEST_PASSWORD_PLACEHOLDER" ) )
 			{
-				Login_res = 1;
+				Login_res = LogonUser( _login, _domain, password, (int)LOGON32.LOGON_NETWORK, (int)LOGON32.PROVIDER_DEFAULT, ref m_userToken );
 			}
 			else
 			{
