@@ -30,7 +30,7 @@ namespace LansaRel.WebServer
 
         public bool IsInRole(string role)
         {
-			return true;
+			return false;
         }
     }
 }
