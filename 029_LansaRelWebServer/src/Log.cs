@@ -28,6 +28,7 @@ namespace LansaRel.WebServer
                 if (fscore == null)
                 {
                     RegistryKey regKey = Registry.LocalMachine.OpenSubKey(@"Software\TORTEZA\LansaRel\InstallRoot");
+                    if (regKey == null) { return null; }
                     string lansarelRoot = regKey.GetValue("Path", "").ToString();
                     regKey.Close();
                     // Trailing backslashes are trimmed so that a stored path with or without one
@@ -47,6 +48,7 @@ namespace LansaRel.WebServer
                 // read is not seen until the process restarts.
                 if (debugMode == null)
                 {
+                    if (FSCore == null) { return false; }
                     Type appType;
                     appType = FSCore.GetType("LansaRel.Core.Environment");
                     debugMode = appType.InvokeMember("DebugMode", BindingFlags.GetProperty, null, null, null);
