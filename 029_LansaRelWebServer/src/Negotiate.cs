@@ -39,7 +39,7 @@ namespace LansaRel.WebServer
             if (auth == null || auth.Length == 0)
                 return null;
             auth = auth.Trim();
-            if (auth.IndexOf("Negotiate", 0) != 0)
+            if (auth.Length <= "Negotiate".Length || auth.IndexOf("Negotiate", 0) != 0)
                 return null;
             // Skips the scheme name plus one separator; "Negotiate abc=" gives "abc=".
             auth = auth.Substring("Negotiate".Length + 1);
@@ -86,6 +86,9 @@ namespace LansaRel.WebServer
             }
             //If not correctly padded, the authentication also failed.
             catch (FormatException)
+            {
+            }
+            catch (ArgumentNullException)
             {
             }
             catch (Exception e)
@@ -149,6 +152,8 @@ namespace LansaRel.WebServer
         /// </summary>
         public override LansaRelPrincipal Principal()
         {
+            if (this.responseInfo["name"] == null)
+                return null;
             LansaRelPrincipal p = new LansaRelPrincipal(
                 this.responseInfo["name"].ToString(), this._ClientToken
                 );
