@@ -128,7 +128,7 @@ namespace LansaRel.Win32.AdvApi
 		/// <summary>
 		/// The wShowWindow member contains additional information.
 		/// </summary>
-		UseShowWindow = 0x00000000,
+		UseShowWindow = 0x00000001,
 		/// <summary>
 		/// The dwXSize and dwYSize members contain additional information.
 		/// </summary>
