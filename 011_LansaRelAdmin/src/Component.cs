@@ -265,7 +265,7 @@ namespace LansaRel.Admin
 			return S_FALSE;
 		}
 
-		public int GetWatermarks(IDataObject lpIDataObject, IntPtr lphWatermark, IntPtr lphHeader, ref bool bStretch)
+		public int GetWatermarks(IDataObject lpIDataObject, IntPtr lphWatermark, IntPtr lphHeader, IntPtr lphPalette, ref bool bStretch)
 		{
 			return S_FALSE;
 		}

@@ -704,7 +704,7 @@ namespace Mmc
 			Expand(scopeItems[(int)hItem]);
 		}
 
-		public void AddExtension(ref SCOPEDATAITEM hitem, IntPtr clsid)
+		public void AddExtension(uint hitem, IntPtr clsid)
 		{
 		}
 

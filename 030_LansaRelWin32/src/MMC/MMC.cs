@@ -118,7 +118,7 @@ namespace LansaRel.Win32.MMC
 		/// BOOL.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.PreserveSig)]
-		int GetWatermarks(IDataObject lpIDataObject, IntPtr lphWatermark, IntPtr lphHeader, ref bool bStretch);
+		int GetWatermarks(IDataObject lpIDataObject, IntPtr lphWatermark, IntPtr lphHeader, IntPtr lphPalette, ref bool bStretch);
 	}
 
 	/// <summary>
@@ -240,7 +240,7 @@ namespace LansaRel.Win32.MMC
 		/// <summary>
 		/// Adds a namespace extension to the specified item.
 		/// </summary>
-		void AddExtension(ref SCOPEDATAITEM hitem, System.IntPtr clsid);
+		void AddExtension(System.UInt32 hitem, System.IntPtr clsid);
 	}
 	
 	/// <summary>
@@ -255,6 +255,7 @@ namespace LansaRel.Win32.MMC
 	[ComImport, Guid("43136EB6-D36C-11CF-ADBC-00AA00A80033"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	interface IContextMenuProvider : IContextMenuCallback
 	{
+		new int AddItem(ref CONTEXTMENUITEM pItem);
 		uint EmptyMenuList();
 		uint AddPrimaryExtensionItems([MarshalAs(UnmanagedType.Interface)] object lpUnknown, IDataObject lpDataObject);
 		uint AddThirdPartyExtensionItems(IDataObject lpDataObject);
