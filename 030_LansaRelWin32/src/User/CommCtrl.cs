@@ -240,7 +240,7 @@ namespace LansaRel.Win32.User {
     /// </summary>
     public struct NMHDR {
         public nint hwndFrom;
-        public int idFrom;
+        public nint idFrom;
         public int code;
     }
 
