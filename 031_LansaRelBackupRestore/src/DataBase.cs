@@ -173,8 +173,8 @@ namespace LansaRel.BackupRestore
 
 				cmd.Parameters.Add("@SourcePeer", OleDbType.VarWChar, 255);
 				cmd.Parameters.Add("@DestinationPeer", OleDbType.VarWChar, 255);
-				cmd.Parameters[0].Value = MachineName;
-				cmd.Parameters[1].Value = System.Environment.MachineName;
+				cmd.Parameters[0].Value = System.Environment.MachineName;
+				cmd.Parameters[1].Value = MachineName;
 				cmd.CommandTimeout = MAX_TIMEOUT;
 				cmd.Connection.Open();
 				cmd.ExecuteNonQuery();
@@ -243,7 +243,7 @@ namespace LansaRel.BackupRestore
 							   + "fetch next from DocumentsTypeDriver_cursor into @_driver "
 							   + "while @@fetch_status = 0 "
 							   + "begin "
-							   + "set @idx = CharIndex('', Reverse(@_driver))-1 "
+							   + "set @idx = CharIndex('\\', Reverse(@_driver))-1 "
 							   + "if (@idx=-1) "
 							   + "set @idx = len(@_driver)-@idx "
 							   + "update DocumentsTypeDriver set Driver = right(@_driver, @idx) "
