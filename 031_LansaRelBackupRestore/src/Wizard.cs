@@ -215,7 +215,7 @@ namespace LansaRel.BackupRestore
                         foreach (string file in files)
                         {
                             int iuse = file.LastIndexOf(".");
-                            iuse = System.Convert.ToInt32(file.Substring(iuse + 1));
+                            if (!int.TryParse(file.Substring(iuse + 1), out iuse)) continue;
                             if (iuse > num) num = iuse;
                         }
                         Global.sPackagedFile += pattern + (num + 1);
@@ -267,7 +267,7 @@ namespace LansaRel.BackupRestore
         
         private static void BackupRestore( string[] args )
         {
-            // Any exception ends the console run without output.
+            // Any exception ends the console run with its message and a failure exit code.
             try
             {
                 if (ExtractArg(args) == false)
@@ -291,8 +291,10 @@ namespace LansaRel.BackupRestore
                     Global.BR.Restore();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Console.WriteLine(ex.Message);
+                Environment.ExitCode = 1;
             }
 
         }

@@ -119,11 +119,13 @@ namespace LansaRel.Recovery.Tests
 			File.WriteAllText(a + "Storage/catalog.wci/00010002.ci", "catalog");
 			string b = Tree("console-b", false);
 			Directory.CreateDirectory(tmp + "console-pkg");
+			// A copy of a package made today, named on past its number, is passed over.
+			string package = tmp + "console-pkg/backup." + DateTime.Now.ToString("yyyy-MM-dd") + ".1";
+			File.WriteAllText(package + ".copy", "");
 
 			InstallRoot(a);
 			Run("/backup", "/out", Win(tmp + "console-pkg/"), "/ignoredb");
-			string package = Assert.Single(Directory.GetFiles(tmp + "console-pkg"));
-			Assert.Equal("backup." + DateTime.Now.ToString("yyyy-MM-dd") + ".1", Path.GetFileName(package));
+			Assert.True(File.Exists(package));
 
 			InstallRoot(b);
 			Run("/restore", "/in", Win(package), "/ignoredb");
