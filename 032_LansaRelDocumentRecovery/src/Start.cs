@@ -26,10 +26,10 @@ namespace LansaRel.DocumentRecovery
 				if(args.Length>0)
 				{
 					// Expected order is peer name, selector switch, selector value, then optional
-					// source and version; args[1] and args[2] are read unconditionally, so one or
-					// two arguments throw IndexOutOfRangeException.
+					// source and version; the selector switch is only read when its value is
+					// also present.
 					GlobalDefinition.PeerDisplayName = args[0];
-					switch(args[1])
+					switch(args.Length>2 ? args[1] : null)
 					{
 						case "/DocID":
 							GlobalDefinition.docIDs.Add(args[2]);
