@@ -315,6 +315,8 @@ namespace LansaRel.DocumentRecovery.Wizard
 			// The peer lookup runs off the UI thread so the wizard moves on at once. The thread is
 			// not marked background, so it keeps the process alive until it finishes. Its result
 			// reaches GlobalDefinition.ePeer under lockVar.
+			if( comboBoxSpace.SelectedItem != null )
+				comboBoxSpace_SelectionChangeCommitted( comboBoxSpace, EventArgs.Empty );
 			Thread peerThread = new Thread(new ThreadStart(this.GetPeer));
 			peerThread.Start();
 			base.OnNext ();
