@@ -787,7 +787,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			string namePath = destinationPart + '\\' + name + end;
 			if ((maxPathLength - namePath.Length) < 18)
 			{
-				name = name.Replace( name.Substring(name.Length - (namePath.Length - 242)), "_");
+				name = name.Replace( name.Substring(name.Length - (namePath.Length - (maxPathLength - 18))), "_");
 				truncated = true;
 			}
 			// As elsewhere, a numbered suffix starting at " (2)" avoids reusing an existing
