@@ -31,7 +31,7 @@ namespace LansaRel
 						propsStorage["name"] = "FileStorage";
 						propsStorage["port"] = setup.FileStoragePort;
 						BinaryServerFormatterSinkProvider binServer = new BinaryServerFormatterSinkProvider();
-						binServer.TypeFilterLevel = TypeFilterLevel.Full;
+						binServer.TypeFilterLevel = TypeFilterLevel.Low;
 						ChannelServices.RegisterChannel(new TcpChannel(propsStorage, null, binServer), false);
 						RemotingServices.Marshal(new FileStorage.FileStorage(), "FileStorage");
 
