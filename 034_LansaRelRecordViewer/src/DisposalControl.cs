@@ -100,7 +100,8 @@ namespace LansaRel.Record.Viewer
                 TreeNode root = treeView1.Nodes["0"];
                 Info i = (Info)item;
                 TreeNode node = FindNode(i.Name);
-                node.Remove();
+                if (node != root)
+                    node.Remove();
             }
             catch (Exception exp)
             {
@@ -119,7 +120,10 @@ namespace LansaRel.Record.Viewer
 
 			FillList();
 
-			// Every call adds these three handlers again.
+			// Handlers from an earlier call are removed before these three are added.
+			Parent.lansaRelRecord.Infos.ItemAdded	   -= new Record.Updateable.ItemAddEventHandler(Infos_ItemAdded);
+			Parent.lansaRelRecord.Infos.ItemChanged  -= new Record.Updateable.ItemChangeEventHandler(Infos_ItemChanged);
+			Parent.lansaRelRecord.Infos.ItemRemoved  -= new Record.Updateable.ItemRemoveEventHandler(Infos_ItemRemoved);
 			Parent.lansaRelRecord.Infos.ItemAdded	   += new Record.Updateable.ItemAddEventHandler(Infos_ItemAdded);
 			Parent.lansaRelRecord.Infos.ItemChanged  += new Record.Updateable.ItemChangeEventHandler(Infos_ItemChanged);
 			Parent.lansaRelRecord.Infos.ItemRemoved  += new Record.Updateable.ItemRemoveEventHandler(Infos_ItemRemoved);
@@ -312,6 +316,12 @@ namespace LansaRel.Record.Viewer
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                Parent.lansaRelRecord.Infos.ItemAdded   -= new Record.Updateable.ItemAddEventHandler(Infos_ItemAdded);
+                Parent.lansaRelRecord.Infos.ItemChanged -= new Record.Updateable.ItemChangeEventHandler(Infos_ItemChanged);
+                Parent.lansaRelRecord.Infos.ItemRemoved -= new Record.Updateable.ItemRemoveEventHandler(Infos_ItemRemoved);
             }
             base.Dispose(disposing);
         }
