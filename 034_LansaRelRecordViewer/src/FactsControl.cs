@@ -125,6 +125,7 @@ namespace LansaRel.Record.Viewer {
 				// current folder and replaces only the leaf name with the edited label.
 				Fact fact = Parent.lansaRelRecord.Facts[viewWindow.SelectedItems[0].Tag as string];
 				Parent.lansaRelRecord.Facts.RenameFact(fact, GetRootPath(fact.Name), e.Label);
+				viewWindow.SelectedItems[0].Tag = fact.Name;
 			}
 			catch(Exception er) {
 				// On failure the old label is restored, and the edit is reopened so the user can
@@ -247,11 +248,13 @@ namespace LansaRel.Record.Viewer {
 
 		private void factView_Saved(object sender, System.EventArgs args) {
 			Dialogs.FactView fv = sender as Dialogs.FactView;
+			string fullName;
 			// A null Tag marks a dialog opened by Create. Open sets Tag to the fact's full name.
 			if(fv.Tag == null) { // new 
 				Fact newFact = new Fact(fv.FactName, fv.FactDescription, new StatementCollection());
 				Parent.lansaRelRecord.Facts.Add(newFact);
 				fv.FactFolder = GetRootPath(newFact.Name);
+				fullName = newFact.Name;
 			}
 			else { // edit
 				Fact oldFact = Parent.lansaRelRecord.Facts[fv.Tag as string];
@@ -261,11 +264,12 @@ namespace LansaRel.Record.Viewer {
 					Parent.lansaRelRecord.Facts.RenameFact(oldFact, fv.FactFolder, fv.FactName);
 				}
 				oldFact.Description = fv.FactDescription; //set new desciption
+				fullName = oldFact.Name;
 			}
-			FillList(fv.FactName);
+			FillList(fullName);
 			// Once Tag is set, a second save from the same dialog takes the edit branch instead of
 			// adding the fact again.
-			fv.Tag = fv.FactName;
+			fv.Tag = fullName;
 		}
 
 		private void factView_OnValidation(string name) {
