@@ -291,7 +291,7 @@ public class LansaRelRecordView : UserControl
             string prompt = (FilePath == null || FilePath.Length == 0) ? RC.Messages.SaveNewPrompt : 
                 string.Format(RC.Messages.SavePrompt, Path.GetFileName(FilePath));
 
-            // With cancelAble false only Yes or No is offered, so the user cannot stop the close.
+            // With cancelAble false only Yes or No is offered; a cancelled or refused save still stops the close.
             DialogResult dlgRes = MessageBox.Show(prompt, RC.MainLayout.RecordViewer, cancelAble ? MessageBoxButtons.YesNoCancel :
                 MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (dlgRes == DialogResult.Cancel)
@@ -301,6 +301,10 @@ public class LansaRelRecordView : UserControl
             else if (dlgRes == DialogResult.Yes)
             {
                 Save();
+                if (IsChanged)
+                {
+                    return false;
+                }
             }
         }
 
