@@ -148,7 +148,20 @@ namespace LansaRel.Record.Viewer
 			if (stm == null)
 				stm = statementCollection["UserDefined", viewWindow.SelectedItems[0].Text];
 
-			stm.Value = viewWindow.SelectedItems[0].SubItems[1].Text;
+			if (stm == null)
+			{
+				foreach(Statement s in statementCollection)
+				{
+					if(s.PropertyId == viewWindow.SelectedItems[0].Text)
+					{
+						stm = s;
+						break;
+					}
+				}
+			}
+
+			if (stm != null)
+				stm.Value = viewWindow.SelectedItems[0].SubItems[1].Text;
 		}
 
 		void viewWindow_KeyDown(object sender, KeyEventArgs e)
