@@ -86,7 +86,7 @@ namespace LansaRel.Record.Viewer {
 				
 				// notification msg
 				case WM_NOTIFY :
-					Int32 nm = Marshal.ReadInt32(msg.LParam, 8);
+					Int32 nm = Marshal.ReadInt32(msg.LParam, IntPtr.Size * 2);
 					// Focus gained: restore position
 					if (nm == NM_SETFOCUS) {
 						this.AutoScrollPosition = new Point(0, yPos);
