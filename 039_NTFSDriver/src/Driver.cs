@@ -108,6 +108,7 @@ namespace NTFSDriver {
         public bool Commit() {
             try {
                 string key;
+                bool allWritten = true;
                 // Only the flag table is written during this loop, so the key enumeration of the
                 // properties table stays valid.
                 for(IEnumerator iterator = properties.Keys.GetEnumerator(); iterator.MoveNext(); )
@@ -116,9 +117,13 @@ namespace NTFSDriver {
                     // The flag is cleared only when the write succeeds, so a value that fails to
                     // write is tried again on the next Commit.
                     if (key != null && (bool)propertiesChangedFlag[key])
-                        propertiesChangedFlag[key] = !fp.SetProperty(key.Replace("_", " "), (string)properties[key]);
+                    {
+                        bool written = fp.SetProperty(key.Replace("_", " "), (string)properties[key]);
+                        propertiesChangedFlag[key] = !written;
+                        allWritten = allWritten && written;
+                    }
                 }
-                return true;
+                return allWritten;
             }
             catch {
                 return false;
