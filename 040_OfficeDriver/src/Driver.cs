@@ -121,15 +121,20 @@ namespace OfficeDriver
 			try
 			{
 				IDictionaryEnumerator myEnumerator = properties.GetEnumerator();
+				bool allSaved = true;
 				while (myEnumerator.MoveNext())
 				{
 					string key = (string) myEnumerator.Key;
 					if(key != null)
 						if((bool) propertiesChangedFlag[key])
+						{
 							propertiesChangedFlag[key] = !fp.SetProperty(key.Replace("_", " "), (string) properties[key]);
+							if((bool) propertiesChangedFlag[key])
+								allSaved = false;
+						}
 				}
 		
-				return(true);
+				return(allSaved);
 			}
 			catch
 			{
