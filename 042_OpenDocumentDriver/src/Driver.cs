@@ -84,8 +84,8 @@ namespace OpenDocumentDriver {
 						}
 					}else if (node.Name == "meta:user-defined"){
 						// User-defined fields are keyed by the value of their first attribute, and
-						// that key is not lowercased.
-						getProps[node.Attributes[0].FirstChild.Value]=node.InnerText;
+						// that key is lowercased to match GetProperty.
+						getProps[node.Attributes[0].FirstChild.Value.ToLower()]=node.InnerText;
 					}else{
 						// Keys are lowercased because GetProperty lowercases its argument before
 						// the lookup.
@@ -217,7 +217,8 @@ namespace OpenDocumentDriver {
 
 
 				//write zipfile
-				using (ZipOutputStream zasm = new ZipOutputStream(File.Open(filePath, FileMode.Create))) {
+				string tempPath = Path.GetTempFileName();
+				using (ZipOutputStream zasm = new ZipOutputStream(File.Open(tempPath, FileMode.Create))) {
 
 					foreach(InfoEntry entry in infoEntries){
 						//info meta file is uncompressed
@@ -233,6 +234,8 @@ namespace OpenDocumentDriver {
 					}
 					zasm.Finish();
 				}
+				File.Copy(tempPath, filePath, true);
+				File.Delete(tempPath);
 
 				return true;
 			}catch{};
