@@ -147,6 +147,7 @@ namespace FileSepherSetup
 		private string GetGlobalID(string name)
 		{
 			string dname=System.Environment.UserDomainName;
+			bool isUpn = false;
 			int pos = name.IndexOf(@"\");
 			if(pos == -1)
 			{
@@ -156,6 +157,7 @@ namespace FileSepherSetup
 				{
 					int pos1 = name.IndexOf("@");
 					dname = name.Substring(pos1+1,name.Length -pos1 - 1);
+					isUpn = true;
 				}
 				else
 				{
@@ -202,7 +204,7 @@ namespace FileSepherSetup
 				}
                 else
 				{
-					if(dname.ToLower() != domainName.ToString().ToLower())
+					if(!isUpn && dname.ToLower() != domainName.ToString().ToLower())
 					{
                         throw new Exception(RC.PathNetworkPassword.InvalidAccount);
 					}
