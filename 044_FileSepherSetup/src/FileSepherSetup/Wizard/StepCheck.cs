@@ -146,8 +146,9 @@ namespace FileSepherSetup.Wizard
             else
             {
                 LoadCode();
-                // The checks run in the background, and Prepared is called from the worker when
-                // they finish.
+                // The handle is created here on the UI thread so the worker can post Prepared back
+                // to it when the checks finish.
+                IntPtr uihandle = this.Handle;
                 workerthread = new Thread(checker.Work);
                 workerthread.Start();
             }
@@ -569,6 +570,7 @@ namespace FileSepherSetup.Wizard
                 // An exit code of -1 stops setup without a message.
                 if (checkertemp.Code == -1)
                 {
+                    RemoveSturtUp();
                     return false;
                 }
                 else
@@ -1005,9 +1007,8 @@ namespace FileSepherSetup.Wizard
                 }
             }
 
-            // Prepared runs on this worker thread, not the UI thread, and sets control text from
-            // here.
-            parent.Prepared();
+            // Prepared sets control text, so it is posted to the UI thread that owns the page.
+            parent.BeginInvoke(new MethodInvoker(parent.Prepared));
         }
 
         /// <summary>
