@@ -470,7 +470,9 @@ namespace FileSepherSetup.Wizard
 			{
 				Cursor.Current = Cursors.WaitCursor;
 				comboBoxSQLServer.Items.Clear();
-				comboBoxSQLServer.Items.AddRange(EnumSQLServers());
+				string[] servers = EnumSQLServers();
+				if (servers != null)
+					comboBoxSQLServer.Items.AddRange(servers);
 				comboBoxSQLServer.Items.AddRange(EnumMSDEInstances());
 				Cursor.Current = Cursors.Default;
 			}
