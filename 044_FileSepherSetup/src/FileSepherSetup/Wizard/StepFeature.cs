@@ -171,6 +171,7 @@ namespace FileSepherSetup.Wizard
                 else 
                 {                    
                     page_step_check.PreviousStep = "StepFeature";
+                    this.NextStep = "StepCheck";
                 }
             }
             else if(!CheckBoxLansaRel.Checked)//Ignore Check Page
