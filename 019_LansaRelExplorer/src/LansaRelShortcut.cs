@@ -342,7 +342,8 @@ namespace LansaRel.Explorer
 			{
 				case GCS_HELPTEXTA:
 					byte[] bytes = Utility.String.ToByteArray(m);
-					Marshal.Copy(bytes, 0, pszName, bytes.Length);
+					int n = Math.Min(bytes.Length, cch - 1);
+					if(n >= 0) { Marshal.Copy(bytes, 0, pszName, n); Marshal.WriteByte(pszName, n, 0); }
 					break;
 
 				case GCS_HELPTEXTW:
@@ -350,7 +351,8 @@ namespace LansaRel.Explorer
 					// The wide variant re-encodes the ASCII bytes as UTF-16, two bytes per
 					// character.
 					byte[] target = System.Text.Encoding.Convert(System.Text.Encoding.ASCII, System.Text.Encoding.Unicode, source, 0, source.Length);
-					Marshal.Copy(target, 0, pszName, target.Length);
+					int w = Math.Min(target.Length, (cch - 1) * 2);
+					if(w >= 0) { Marshal.Copy(target, 0, pszName, w); Marshal.WriteInt16(pszName, w, 0); }
 					break;
 			}
 
