@@ -362,7 +362,8 @@ namespace LansaRel.MSOffice
 			string dir = Path.GetTempPath() + Guid.NewGuid().ToString();
 			Directory.CreateDirectory(dir);
 			string path = dir + "\\" + name;
-			support.SaveDocumentInLocation(path, filterIndex);
+			try { support.SaveDocumentInLocation(path, filterIndex); }
+			catch(Exception e) { MessageBox.Show(e.Message, LansaRel.Explorer.RC.MainLayout.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return null; }
 			return path;
 		}
 
