@@ -161,7 +161,7 @@ namespace LansaRel.MSOutlook {
                     try {
                       sMail.Attachments[i].SaveAsFile(sAttachPath + "\\" +
                         Global.ConvertSpecCharToRealChar(sMail.Attachments[i].FileName));
-                    } catch { }
+                    } catch { bResult = false; }
                   }
                 } else if (sMailPath.Length == 0) {
                   // The temp .msg is named after the subject, so any old file with that name is
@@ -172,7 +172,7 @@ namespace LansaRel.MSOutlook {
                   } catch { }
                   try {
                     sMail.SaveAs(sMailPath, (int)Microsoft.Office.Interop.Outlook.OlSaveAsType.olMSG);
-                  } catch { }
+                  } catch { bResult = false; }
                 }
                 #endregion 대상 파일 생성
                 #region 대상 파일이 존재하면 Space에 등록
