@@ -81,6 +81,7 @@ namespace LansaRel.Record
 
 			// The handler is subscribed before the item is added, so later edits reach the
 			// collection history.
+			info.ItemChanged -= new BaseEntry.ItemChangeEventHandler(info_ItemChanged);
 			info.ItemChanged += new BaseEntry.ItemChangeEventHandler(info_ItemChanged);
 
 			int result = items.Add(info);
