@@ -10,13 +10,13 @@ namespace EMailDriver
 		private Hashtable properties;
 		public string DecodeProperty(string encValue) 
 		{
-			string org = "";
-			string param1="=?utf-8?b?";
+			string decoded = "";
+			string utf8Base64Prefix="=?utf-8?b?";
 			try
 			{
-				if (encValue.Trim().ToLower().StartsWith(param1))
+				if (encValue.Trim().ToLower().StartsWith(utf8Base64Prefix))
 				{
-					encValue = encValue.Remove(0,param1.Length);
+					encValue = encValue.Remove(0,utf8Base64Prefix.Length);
 					int index = encValue.IndexOf('?');
 					if (index != -1) 
 					{
@@ -27,14 +27,14 @@ namespace EMailDriver
 					// longer than its bytes, so this buffer cannot overflow.
 					char[] dst = new char[encValue.Length];
 					int count = Encoding.UTF8.GetDecoder().GetChars(buf,0,buf.Length,dst,0);
-					org = new string(dst, 0, count);
+					decoded = new string(dst, 0, count);
 				}
 				else
-					org = encValue;
+					decoded = encValue;
 			}
 			catch 
 			{}
-			return org;
+			return decoded;
 		}
 
 		private string DateTime2LString(string value)

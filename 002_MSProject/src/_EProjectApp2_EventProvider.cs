@@ -57,7 +57,7 @@ namespace MSProject
 			// m_ConnectionPoint and the list then stay null, and the next add_ tries the lookup
 			// again.
 			m_ConnectionPointContainer.FindConnectionPoint( ref MSProject_UI , out pCP );
-			m_ConnectionPoint = (UCOMIConnectionPoint) pCP;
+			m_ConnectionPoint = pCP;
 			// The list is created only after a successful lookup, so a failed lookup leaves no
 			// empty list behind.
 			m_aEventSinkHelpers = new ArrayList( );

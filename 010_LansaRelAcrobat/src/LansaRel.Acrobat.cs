@@ -42,7 +42,7 @@ namespace LansaRel.Acrobat
         [DispId(10)]
         void ShowLansaRelOnWeb();
         [DispId(11)]
-        string GetRCText(string className, string fieldNalue);
+        string GetRCText(string className, string fieldName);
         [DispId(12)]
         bool LansaRelFinalizeConfirm(String path);
     }

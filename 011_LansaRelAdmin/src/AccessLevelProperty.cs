@@ -107,7 +107,7 @@ namespace LansaRel.Admin
 		private System.Windows.Forms.Button btnHelp;
 		private System.Windows.Forms.Button btnOK;
         private System.Windows.Forms.TabControl tabControl;
-        private System.Windows.Forms.TabPage tabPageGeneal;
+        private System.Windows.Forms.TabPage tabPageGeneral;
         private System.Windows.Forms.Button buttonRemoveUser;
         private System.Windows.Forms.Button buttonAddUser;
         private IconBox iconBox1;
@@ -207,7 +207,7 @@ namespace LansaRel.Admin
 
 		private void LoadRC()
 		{
-			this.tabPageGeneal.Text = RC.Security_AccessLevelPropertiesDialog.General;
+			this.tabPageGeneral.Text = RC.Security_AccessLevelPropertiesDialog.General;
 			this.tabPageAccessLevel.Text = RC.Security_AccessLevelPropertiesDialog.AccessLevelsHierarchy;
 
 			this.labelName.Text = RC.Security_AccessLevelPropertiesDialog.Name;
@@ -283,7 +283,7 @@ namespace LansaRel.Admin
 		{
             this.components = new System.ComponentModel.Container();
             this.tabControl = new System.Windows.Forms.TabControl();
-            this.tabPageGeneal = new System.Windows.Forms.TabPage();
+            this.tabPageGeneral = new System.Windows.Forms.TabPage();
             this.labelActors = new System.Windows.Forms.Label();
             this.listViewUsers = new System.Windows.Forms.ListView();
             this.chName = new System.Windows.Forms.ColumnHeader();
@@ -305,13 +305,13 @@ namespace LansaRel.Admin
             this.btnHelp = new System.Windows.Forms.Button();
             this.btnOK = new System.Windows.Forms.Button();
             this.tabControl.SuspendLayout();
-            this.tabPageGeneal.SuspendLayout();
+            this.tabPageGeneral.SuspendLayout();
             this.tabPageAccessLevel.SuspendLayout();
             this.SuspendLayout();
             // 
             // tabControl
             // 
-            this.tabControl.Controls.Add(this.tabPageGeneal);
+            this.tabControl.Controls.Add(this.tabPageGeneral);
             this.tabControl.Location = new System.Drawing.Point(6, 7);
             this.tabControl.Name = "tabControl";
             this.tabControl.SelectedIndex = 0;
@@ -319,22 +319,22 @@ namespace LansaRel.Admin
             this.tabControl.TabIndex = 0;
             this.tabControl.Enter += new System.EventHandler(this.tabControl_Enter);
             // 
-            // tabPageGeneal
+            // tabPageGeneral
             // 
-            this.tabPageGeneal.Controls.Add(this.labelActors);
-            this.tabPageGeneal.Controls.Add(this.listViewUsers);
-            this.tabPageGeneal.Controls.Add(this.textBoxDesc);
-            this.tabPageGeneal.Controls.Add(this.labelDesc);
-            this.tabPageGeneal.Controls.Add(this.textBoxName);
-            this.tabPageGeneal.Controls.Add(this.labelName);
-            this.tabPageGeneal.Controls.Add(this.iconBox1);
-            this.tabPageGeneal.Controls.Add(this.buttonRemoveUser);
-            this.tabPageGeneal.Controls.Add(this.buttonAddUser);
-            this.tabPageGeneal.Location = new System.Drawing.Point(4, 22);
-            this.tabPageGeneal.Name = "tabPageGeneal";
-            this.tabPageGeneal.Size = new System.Drawing.Size(344, 319);
-            this.tabPageGeneal.TabIndex = 0;
-            this.tabPageGeneal.Text = "General";
+            this.tabPageGeneral.Controls.Add(this.labelActors);
+            this.tabPageGeneral.Controls.Add(this.listViewUsers);
+            this.tabPageGeneral.Controls.Add(this.textBoxDesc);
+            this.tabPageGeneral.Controls.Add(this.labelDesc);
+            this.tabPageGeneral.Controls.Add(this.textBoxName);
+            this.tabPageGeneral.Controls.Add(this.labelName);
+            this.tabPageGeneral.Controls.Add(this.iconBox1);
+            this.tabPageGeneral.Controls.Add(this.buttonRemoveUser);
+            this.tabPageGeneral.Controls.Add(this.buttonAddUser);
+            this.tabPageGeneral.Location = new System.Drawing.Point(4, 22);
+            this.tabPageGeneral.Name = "tabPageGeneal";
+            this.tabPageGeneral.Size = new System.Drawing.Size(344, 319);
+            this.tabPageGeneral.TabIndex = 0;
+            this.tabPageGeneral.Text = "General";
             // 
             // labelActors
             // 
@@ -540,7 +540,7 @@ namespace LansaRel.Admin
             this.Text = "AccessLevelProperty";
             this.Load += new System.EventHandler(this.AccessLevelProperty_Load);
             this.tabControl.ResumeLayout(false);
-            this.tabPageGeneal.ResumeLayout(false);
+            this.tabPageGeneral.ResumeLayout(false);
             this.tabPageAccessLevel.ResumeLayout(false);
             this.ResumeLayout(false);
 

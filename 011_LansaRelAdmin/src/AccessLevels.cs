@@ -31,7 +31,7 @@ namespace LansaRel.Admin
             imgListResult.ImageListSetIcon(new Icon(icon16,16,16).Handle,0);
 
             // LansaRel icon must be the last image in the list
-            imgListResult.ImageListSetIcon(icon16.Handle, 1 << 29);
+            imgListResult.ImageListSetIcon(icon16.Handle, ILSIF_LEAVE.SMALL_ICON);
             base.AddImage();
         }
 
@@ -47,9 +47,9 @@ namespace LansaRel.Admin
                 // the error is shown.
                 string pIP = GlobalDefinitions.peerInfo.Peer.IP; // to generate an error in case of connection failure
 
-                headerCtrl2.InsertColumn(0, RC.Labels.Name, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 150);
-                headerCtrl2.InsertColumn(1, RC.Labels.LevelNumber, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 80);
-                headerCtrl2.InsertColumn(2, RC.Labels.Description, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 430);
+                headerCtrl2.InsertColumn(0, RC.Labels.Name, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 150);
+                headerCtrl2.InsertColumn(1, RC.Labels.LevelNumber, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 80);
+                headerCtrl2.InsertColumn(2, RC.Labels.Description, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 430);
                 LansaRel.Admin.Component.resultItems.Clear();
 
                 int counter = 0;
@@ -152,9 +152,9 @@ namespace LansaRel.Admin
         public override void QueryVerb(ResultItem item)
         {
             base.QueryVerb(item);
-            consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_RENAME, (uint)(int)(MMC_BUTTON_STATE.ENABLED), 1);
-            consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_DELETE, (uint)(int)(MMC_BUTTON_STATE.ENABLED), 1);
-            consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_REFRESH, (uint)(int)(MMC_BUTTON_STATE.ENABLED), 1);
+            consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_RENAME, (uint)MMC_BUTTON_STATE.ENABLED, 1);
+            consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_DELETE, (uint)MMC_BUTTON_STATE.ENABLED, 1);
+            consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_REFRESH, (uint)MMC_BUTTON_STATE.ENABLED, 1);
         }
 
         public override void AddMenuItems(IDataObject piDataObject, IContextMenuCallback piCallback, int pInsertionAllowed, bool multiSel)

@@ -37,7 +37,7 @@ namespace LansaRel.Admin
             imgListResult.ImageListSetIcon(new Icon(icon16,16,16).Handle,0);
 
             // LansaRel icon must be the last image in the list
-            imgListResult.ImageListSetIcon(icon16.Handle, 1 << 29);
+            imgListResult.ImageListSetIcon(icon16.Handle, ILSIF_LEAVE.SMALL_ICON);
             base.AddImage();
         }
 
@@ -47,13 +47,13 @@ namespace LansaRel.Admin
             
             // insert columns
             ColumnCount = 0;
-            headerCtrl2.InsertColumn((int)ColumnCount++, RC.Labels.Source, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 150);
-            headerCtrl2.InsertColumn((int)ColumnCount++, RC.Labels.Version, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 50);
-            headerCtrl2.InsertColumn((int)ColumnCount++, RC.Labels.Category, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 90);
-            headerCtrl2.InsertColumn((int)ColumnCount++, RC.Labels.User, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 80);
-            headerCtrl2.InsertColumn((int)ColumnCount++, RC.Labels.Date, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 70);
-            headerCtrl2.InsertColumn((int)ColumnCount++, RC.Labels.Time, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 80);
-            headerCtrl2.InsertColumn((int)ColumnCount++, RC.Labels.Type, (int)LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 70);
+            headerCtrl2.InsertColumn(ColumnCount++, RC.Labels.Source, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 150);
+            headerCtrl2.InsertColumn(ColumnCount++, RC.Labels.Version, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 50);
+            headerCtrl2.InsertColumn(ColumnCount++, RC.Labels.Category, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 90);
+            headerCtrl2.InsertColumn(ColumnCount++, RC.Labels.User, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 80);
+            headerCtrl2.InsertColumn(ColumnCount++, RC.Labels.Date, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 70);
+            headerCtrl2.InsertColumn(ColumnCount++, RC.Labels.Time, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 80);
+            headerCtrl2.InsertColumn(ColumnCount++, RC.Labels.Type, LansaRel.Win32.RESULTDATAITEM_I.COL_SUBITEMS, 70);
             this.FillList();
 
             Cursor.Current = Cursors.Default;
@@ -153,7 +153,7 @@ namespace LansaRel.Admin
         public override void QueryVerb(ResultItem item)
         {
             base.QueryVerb(item);
-            consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_REFRESH, (uint)(int)(MMC_BUTTON_STATE.ENABLED), 1);
+            consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_REFRESH, (uint)MMC_BUTTON_STATE.ENABLED, 1);
         }
 
         public override void Command(int cmd, IDataObject ido, bool selected)
@@ -255,8 +255,8 @@ namespace LansaRel.Admin
             save.Filter = "Text (Tab delimited) (*.txt)|*.txt|CSV (Comma delimited) (*.csv)|*.csv";
             if (save.ShowDialog() == DialogResult.OK)
             {
-                string savingMeans = save.FileName;
-                StreamWriter sr = new StreamWriter(savingMeans);
+                string fileName = save.FileName;
+                StreamWriter writer = new StreamWriter(fileName);
 
                 // write header for activity log file
                 string s = string.Empty;
@@ -270,7 +270,7 @@ namespace LansaRel.Admin
                 }
 
                 s = s.Trim();
-                sr.WriteLine(s);
+                writer.WriteLine(s);
 
                 ResultItem rdItem;
                 foreach (int key in LansaRel.Admin.Component.resultItems.Keys)
@@ -290,9 +290,9 @@ namespace LansaRel.Admin
 
                         s += rdItem.Columns[j];
                     }
-                    sr.WriteLine(s);
+                    writer.WriteLine(s);
                 }
-                sr.Close();
+                writer.Close();
                 return true;
             }
             return false;

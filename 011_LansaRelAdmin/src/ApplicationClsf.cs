@@ -67,7 +67,7 @@ namespace LansaRel.Admin
 			Shell.API.SHGetFileInfo(ext,(int)Shell.FILE_FLAGS.FILE_ATTRIBUTE_NORMAL,ref fileInfo,Marshal.SizeOf(fileInfo),(uint)nFlags);
 			// The 0x20000000 bit is added to the index when setting the second, shell-sized small
 			// icon, so both icons share one index GlbImageIdx.
-			imgListResult.ImageListSetIcon(fileInfo.hIcon,GlbImageIdx|0x20000000);
+			imgListResult.ImageListSetIcon(fileInfo.hIcon,GlbImageIdx|ILSIF_LEAVE.SMALL_ICON);
 			ImgIdxs[ext]	= new IconsInfo(lIcon,fileInfo.hIcon,GlbImageIdx);
 			GlbImageIdx++;
 
@@ -92,7 +92,7 @@ namespace LansaRel.Admin
 						lIcon = fileInfo.hIcon;
                     
 						Shell.API.SHGetFileInfo(ext,(int)Shell.FILE_FLAGS.FILE_ATTRIBUTE_NORMAL,ref fileInfo,Marshal.SizeOf(fileInfo),(uint)Shell.SHGFI.SMALLICON|(uint)Shell.SHGFI.SHELLICONSIZE);
-						imgListResult.ImageListSetIcon(fileInfo.hIcon,GlbImageIdx | 0x20000000);
+						imgListResult.ImageListSetIcon(fileInfo.hIcon,GlbImageIdx | ILSIF_LEAVE.SMALL_ICON);
 						ImgIdxs[ext] = new IconsInfo(lIcon,fileInfo.hIcon,GlbImageIdx);
 						GlbImageIdx++;
 					}
@@ -215,7 +215,7 @@ namespace LansaRel.Admin
 						IntPtr lIcon = fileInfo.hIcon;
                     
 						Shell.API.SHGetFileInfo(ext,(int)Shell.FILE_FLAGS.FILE_ATTRIBUTE_NORMAL,ref fileInfo,Marshal.SizeOf(fileInfo),(uint)Shell.SHGFI.SMALLICON|(uint)Shell.SHGFI.SHELLICONSIZE);
-						imgListResult.ImageListSetIcon(fileInfo.hIcon,nImageIndex | 0x20000000);
+						imgListResult.ImageListSetIcon(fileInfo.hIcon,nImageIndex | ILSIF_LEAVE.SMALL_ICON);
 						ImgIdxs[ext] = new IconsInfo(lIcon,fileInfo.hIcon,nImageIndex);
 						rItem.ImageIndex = nImageIndex;
 						GlbImageIdx++;
@@ -352,7 +352,7 @@ namespace LansaRel.Admin
 						IntPtr lIcon = fileInfo.hIcon;
                     
 						Shell.API.SHGetFileInfo(ext,(int)Shell.FILE_FLAGS.FILE_ATTRIBUTE_NORMAL,ref fileInfo,Marshal.SizeOf(fileInfo),(uint)Shell.SHGFI.SMALLICON|(uint)Shell.SHGFI.SHELLICONSIZE);
-						iimage.ImageListSetIcon(fileInfo.hIcon,GlbImageIdx | 0x20000000);
+						iimage.ImageListSetIcon(fileInfo.hIcon,GlbImageIdx | ILSIF_LEAVE.SMALL_ICON);
 
 						ImgIdxs[ext] = new IconsInfo(lIcon,fileInfo.hIcon,GlbImageIdx);
 						

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Forms;
 
 
-using ATL =  LansaRel.Explorer;
 using Util = LansaRel.Util;
 using LansaRel.Win32.MMC;
 
@@ -385,7 +384,7 @@ namespace LansaRel.Admin
 			// An index of -1 with the focused state asks the console for the first focused row, so
 			// the step starts from the row the console has focused.
 			item.nIndex     = -1;
-			item.nState	    = (uint)Constants.RDI_STATE.RDIS_FOCUSED;
+			item.nState	    = Constants.RDI_STATE.RDIS_FOCUSED;
 			results.GetNextItem(ref item);
 
 			int iIndex;
@@ -408,7 +407,7 @@ namespace LansaRel.Admin
 
 			// The focus-visible style is set before moving focus so the list scrolls the newly
 			// focused row into view.
-			results.ModifyViewStyle((int)Constants.MMC_RESULT_VIEW_STYLE.MMC_ENSUREFOCUSVISIBLE, 0);
+			results.ModifyViewStyle(Constants.MMC_RESULT_VIEW_STYLE.MMC_ENSUREFOCUSVISIBLE, 0);
 			results.ModifyItemState(iIndex, 0, (uint)(Constants.RDI_STATE.RDIS_FOCUSED|Constants.RDI_STATE.RDIS_SELECTED), 0);
 
 			// The focused row is read back instead of using iIndex, because its lParam, not its
@@ -416,7 +415,7 @@ namespace LansaRel.Admin
 			item = new RESULTDATAITEM();
 			item.mask		= (uint)(Constants.RDI_FLAGS.RDI_STATE|Constants.RDI_FLAGS.RDI_INDEX);
 			item.nIndex     = -1;
-			item.nState	    = (uint)Constants.RDI_STATE.RDIS_FOCUSED;
+			item.nState	    = Constants.RDI_STATE.RDIS_FOCUSED;
 			results.GetNextItem(ref item);
 
 			// The column-to-field mapping must stay the same as in the constructor and in
@@ -441,7 +440,7 @@ namespace LansaRel.Admin
 			RESULTDATAITEM item = new RESULTDATAITEM();
 			item.mask		= (uint)(Constants.RDI_FLAGS.RDI_STATE|Constants.RDI_FLAGS.RDI_INDEX);
 			item.nIndex     = -1;
-			item.nState	    = (uint)Constants.RDI_STATE.RDIS_FOCUSED;
+			item.nState	    = Constants.RDI_STATE.RDIS_FOCUSED;
 			results.GetNextItem(ref item);
 
 			int iIndex;
@@ -460,7 +459,7 @@ namespace LansaRel.Admin
 					return;
 			}
 
-			results.ModifyViewStyle((int)Constants.MMC_RESULT_VIEW_STYLE.MMC_ENSUREFOCUSVISIBLE, 0);
+			results.ModifyViewStyle(Constants.MMC_RESULT_VIEW_STYLE.MMC_ENSUREFOCUSVISIBLE, 0);
 			results.ModifyItemState(iIndex, 0, (uint)(Constants.RDI_STATE.RDIS_FOCUSED|Constants.RDI_STATE.RDIS_SELECTED), 0);
 
 			// The row is read back after the move so that the lParam of the row now focused picks
@@ -468,7 +467,7 @@ namespace LansaRel.Admin
 			item = new RESULTDATAITEM();
 			item.mask		= (uint)(Constants.RDI_FLAGS.RDI_STATE|Constants.RDI_FLAGS.RDI_INDEX);
 			item.nIndex     = -1;
-			item.nState	    = (uint)Constants.RDI_STATE.RDIS_FOCUSED;
+			item.nState	    = Constants.RDI_STATE.RDIS_FOCUSED;
 			results.GetNextItem(ref item);
 
 			ResultItem resItem = (ResultItem)Component.resultItems[item.lParam];

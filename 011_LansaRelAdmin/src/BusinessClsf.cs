@@ -25,12 +25,12 @@ namespace LansaRel.Admin
 			imgListResult.ImageListSetIcon(new Icon(icon1, 16, 16).Handle, 1);
 			// The same two images are also registered under large-image indexes; small index 1 is
 			// for enabled schemas and 2 for disabled ones, matching ImageIndex below.
-			imgListResult.ImageListSetIcon(icon1.Handle, 0x20000001);
+			imgListResult.ImageListSetIcon(icon1.Handle, ILSIF_LEAVE.SMALL_ICON | 1);
             
 			Icon icon2 = new Icon(Core.Environment.Path.Icon + "BusinessSchemaDisable.ico");
 			this.imgListResult.ImageListSetIcon(new Icon(icon2, 16, 16).Handle, 2);
 
-			imgListResult.ImageListSetIcon(icon2.Handle, 0x20000002);
+			imgListResult.ImageListSetIcon(icon2.Handle, ILSIF_LEAVE.SMALL_ICON | 2);
 			
 			base.AddImage();
 		}
@@ -269,7 +269,7 @@ namespace LansaRel.Admin
 		private void InsertItem(Schema schema)
 		{
 			RESULTDATAITEM rdata = new RESULTDATAITEM();
-			rdata.mask = (uint)RDI.STR |(uint)RDI.PARAM;
+			rdata.mask = RDI.STR |RDI.PARAM;
 			// The text is supplied through a callback, so the column strings come from
 			// item.Columns rather than being copied to the console.
 			rdata.str = (IntPtr)MMCConstants.MMC_TEXTCALLBACK;

@@ -35,15 +35,15 @@ namespace LansaRel.Admin
 			// the large one under an index with bit 29 set, and the rows refer to the low indexes
 			// 1 to 3.
 			imgListResult.ImageListSetIcon(new  System.Drawing.Icon(tmpIcon, 16, 16).Handle , 1 );
-			imgListResult.ImageListSetIcon(tmpIcon.Handle ,536870913);
+			imgListResult.ImageListSetIcon(tmpIcon.Handle ,ILSIF_LEAVE.SMALL_ICON | 1);
 
 			tmpIcon = new System.Drawing.Icon(LansaRel.Core.Environment.Path.Icon + @"CommonSchemaDisable.ico");
 			imgListResult.ImageListSetIcon(new  System.Drawing.Icon(tmpIcon, 16, 16).Handle , 2 );
-			imgListResult.ImageListSetIcon(tmpIcon.Handle ,536870914);
+			imgListResult.ImageListSetIcon(tmpIcon.Handle ,ILSIF_LEAVE.SMALL_ICON | 2);
 
 			tmpIcon = new System.Drawing.Icon(LansaRel.Core.Environment.Path.Icon + @"CommonMapping.ico");
 			imgListResult.ImageListSetIcon(new  System.Drawing.Icon(tmpIcon, 16, 16).Handle , 3 );
-			imgListResult.ImageListSetIcon(tmpIcon.Handle ,536870915);
+			imgListResult.ImageListSetIcon(tmpIcon.Handle ,ILSIF_LEAVE.SMALL_ICON | 3);
 
 
 			base.AddImage ();

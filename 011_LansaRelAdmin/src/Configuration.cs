@@ -52,7 +52,7 @@ namespace LansaRel.Admin
 			imgListResult.ImageListSetIcon(new Icon(icon, 16, 16).Handle, 1);
 
 			//	Large
-			imgListResult.ImageListSetIcon(icon.Handle, 536870913);
+			imgListResult.ImageListSetIcon(icon.Handle, ILSIF_LEAVE.SMALL_ICON | 1);
 			
 			base.AddImage();
 		}
@@ -275,7 +275,7 @@ namespace LansaRel.Admin
 		{
 			base.QueryVerb(item);
 
-			consVerb.SetVerbState((uint)MMC_CONSOLE.MMC_VERB_REFRESH, (uint)ConstsMMC.ENABLED, 1);
+			consVerb.SetVerbState(MMC_CONSOLE.MMC_VERB_REFRESH, ConstsMMC.ENABLED, 1);
 		}
 
 		public override void AddMenuItems(LansaRel.Win32.Shell.IDataObject piDataObject, IContextMenuCallback piCallback, 

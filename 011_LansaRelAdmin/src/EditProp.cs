@@ -354,14 +354,14 @@ namespace LansaRel.Admin
                     Enumerator en = schema.EnumProps();
                     while( en.MoveNext() )
                     {
-                        Schema.PropSpec prointroc = schema.GetProp( en.Current.ToString() );
+                        Schema.PropSpec existingProp = schema.GetProp( en.Current.ToString() );
                         // A new field goes one past the highest order found. For example, existing
                         // ViewByOrder values 0, 3 and 2 with a new value of 0 give 4. With no
                         // existing fields the values are kept.
-                        if( prointroc.ViewByOrder >= prop.ViewByOrder )
-                            prop.ViewByOrder = prointroc.ViewByOrder + 1;
-                        if( prointroc.DisplayOrder >= prop.DisplayOrder )
-                            prop.DisplayOrder = prointroc.DisplayOrder + 1;
+                        if( existingProp.ViewByOrder >= prop.ViewByOrder )
+                            prop.ViewByOrder = existingProp.ViewByOrder + 1;
+                        if( existingProp.DisplayOrder >= prop.DisplayOrder )
+                            prop.DisplayOrder = existingProp.DisplayOrder + 1;
                     }
                     schema.AddProp( prop );
                 }
@@ -371,11 +371,11 @@ namespace LansaRel.Admin
                     if( schema.ID != "Common" && schema.Type != eSchemaType.Internal && schema.Type != eSchemaType.System )
                         while( en.MoveNext() )
                         {
-                            Schema.PropSpec prointroc = schema.GetProp( en.Current.ToString() );
+                            Schema.PropSpec existingProp = schema.GetProp( en.Current.ToString() );
                             // Merging is offered only when the label really changed, ignoring
                             // case, and matches another field's label, also ignoring case.
                             if( string.Compare( oldName, prop.Label, true ) != 0 &&
-                                string.Compare( prointroc.Label, prop.Label, true ) == 0 )
+                                string.Compare( existingProp.Label, prop.Label, true ) == 0 )
                             {
                                 // Declining ends the search, and the rename is saved as typed
                                 // through EditProp.

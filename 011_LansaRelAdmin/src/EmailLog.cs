@@ -47,7 +47,7 @@ namespace LansaRel.Admin
 			if(icon_s.Handle == IntPtr.Zero)
 				return;
 			imgListResult.ImageListSetIcon(new Icon(icon_s,16 , 16).Handle, 0);
-			imgListResult.ImageListSetIcon(icon_s.Handle, 0x20000000);
+			imgListResult.ImageListSetIcon(icon_s.Handle, ILSIF_LEAVE.SMALL_ICON);
 			base.AddImage();
 		}
         
@@ -227,7 +227,7 @@ namespace LansaRel.Admin
 						{
 							#region new result item by new data
 							RESULTDATAITEM itmNew = new RESULTDATAITEM();
-							itmNew.mask = (uint) (RDI.STR | RDI.PARAM);
+							itmNew.mask = RDI.STR | RDI.PARAM;
 							itmNew.str = new IntPtr(MMCLIB.LPSTR_TEXTCALLBACK);
 							itmNew.nCol = 0;
 							itmNew.lParam = 0;
@@ -320,7 +320,7 @@ namespace LansaRel.Admin
 		public override void QueryVerb(ResultItem item)
 		{
 			base.QueryVerb(item);
-			consVerb.SetVerbState(0x8006, 1, 1);
+			consVerb.SetVerbState((uint)MMC_VERB.REFRESH, (uint)MMC_BUTTON_STATE.ENABLED, 1);
 		}
 
 		public override void Command(int cmd, IDataObject ido, bool selected)

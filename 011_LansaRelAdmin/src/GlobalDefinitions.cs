@@ -66,7 +66,7 @@ namespace LansaRel.Admin
 					API.SHGetFileInfo(ext, API.FILE_ATTRIBUTE_NORMAL, ref shInfo, Marshal.SizeOf(shInfo), API.SHGFI_TYPENAME | API.SHGFI_ICON | API.SHGFI_USEFILEATTRIBUTES);
 					// The large icon is put at the same index with this flag set, so both sizes
 					// share one index.
-					ImgListResult.ImageListSetIcon(shInfo.hIcon, iIndex | 0x20000000);
+					ImgListResult.ImageListSetIcon(shInfo.hIcon, iIndex | LansaRel.Win32.MMC.ILSIF_LEAVE.SMALL_ICON);
 					this.shImageList[ext] = new IconsInfo(smallIcon, shInfo.hIcon, iIndex);
 					
 					((IconsInfo)this.shImageList[ext]).FileTypeNmae = ("" == shInfo.szTypeName) ? (ext.TrimStart('.').ToUpper() + ' ' + RC.Labels.File) : shInfo.szTypeName;

@@ -121,7 +121,7 @@ namespace LansaRel.Admin
 
                 hasPrivilege = true;
                 console.QueryConsoleVerb(out consVerb);
-                consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_REFRESH, (uint)(int)(MMC_BUTTON_STATE.ENABLED), 1);
+                consVerb.SetVerbState((uint)MMC_VERB.MMC_VERB_REFRESH, (uint)MMC_BUTTON_STATE.ENABLED, 1);
                 try
                 {
                     // Failing to set the status text must not be taken as a missing privilege, so

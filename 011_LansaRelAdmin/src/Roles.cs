@@ -82,7 +82,7 @@ namespace LansaRel.Admin
 				return;
 
 			imgListResult.ImageListSetIcon(new Icon(mmcIcon, 16, 16).Handle,0);
-			imgListResult.ImageListSetIcon(mmcIcon.Handle,0x20000000);
+			imgListResult.ImageListSetIcon(mmcIcon.Handle,ILSIF_LEAVE.SMALL_ICON);
 			base.AddImage();
 
 		}
@@ -128,7 +128,7 @@ namespace LansaRel.Admin
 		void InsertItem(ePrivilege prvg)
 		{
 			RESULTDATAITEM rDataItem = new RESULTDATAITEM();
-			rDataItem.mask = (uint)(RDI.STR|RDI.PARAM);
+			rDataItem.mask = RDI.STR|RDI.PARAM;
 			rDataItem.str = (IntPtr)(MMCC.STR_CALLBACK);
 			rDataItem.nCol = 0;
 			rDataItem.lParam = 0;

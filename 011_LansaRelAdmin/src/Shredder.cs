@@ -520,8 +520,8 @@ namespace LansaRel.Admin
 		{
 			base.QueryVerb (item);
 			// Verb ids 32771 and 32774 are enabled for every item.
-			consVerb.SetVerbState(32771, (uint)MMC_BUTTON_STATE.ENABLED, 1);
-			consVerb.SetVerbState(32774, (uint)MMC_BUTTON_STATE.ENABLED, 1);
+			consVerb.SetVerbState((uint)MMC_VERB.DELETE, (uint)MMC_BUTTON_STATE.ENABLED, 1);
+			consVerb.SetVerbState((uint)MMC_VERB.REFRESH, (uint)MMC_BUTTON_STATE.ENABLED, 1);
 		}
 		#endregion
 

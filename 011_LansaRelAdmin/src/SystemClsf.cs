@@ -28,7 +28,7 @@ namespace LansaRel.Admin
 			try
 			{
 				this.imgListResult.ImageListSetIcon(new Icon(ico, new Size(16,16)).Handle, 0);
-				this.imgListResult.ImageListSetIcon(ico.Handle, 0x20000000);
+				this.imgListResult.ImageListSetIcon(ico.Handle, ILSIF_LEAVE.SMALL_ICON);
 			}
 			catch{}
 			base.AddImage ();
@@ -117,7 +117,7 @@ namespace LansaRel.Admin
 		public override void QueryVerb(ResultItem item)
 		{
 			base.QueryVerb (item);
-			consVerb.SetVerbState(32774, (uint)MMC_BUTTON_STATE.ENABLED, 1);
+			consVerb.SetVerbState((uint)MMC_VERB.REFRESH, (uint)MMC_BUTTON_STATE.ENABLED, 1);
 		}
 		#endregion
 

@@ -17,7 +17,7 @@ namespace LansaRel.Admin
 		private System.Windows.Forms.Button Help;
 		private System.Windows.Forms.Button Cancel;
 		private System.Windows.Forms.Button Ok;
-		private System.Windows.Forms.TabPage GenareltabPage;
+		private System.Windows.Forms.TabPage GeneraltabPage;
 		private LansaRel.Controls.IconBox iconBox1;
 		private System.ComponentModel.Container components;
 		private System.Windows.Forms.GroupBox groupBox1;
@@ -69,7 +69,7 @@ namespace LansaRel.Admin
 			this.btnBrowseUser.Text	  = RC.Labels.BrowseDot;
 			this.lblAccessLevel.Text	 = RC.Labels.AccessLevel + ":";
 			
-			this.GenareltabPage.Text     = RC.Labels.General;						
+			this.GeneraltabPage.Text     = RC.Labels.General;						
 
 			this.Cancel.Text			 = RC.Labels.Cancel;
 			this.Ok.Text			     = RC.Labels.OK;
@@ -84,7 +84,7 @@ namespace LansaRel.Admin
 		private void InitializeComponent()
 		{
 			this.tabControl = new System.Windows.Forms.TabControl();
-			this.GenareltabPage = new System.Windows.Forms.TabPage();
+			this.GeneraltabPage = new System.Windows.Forms.TabPage();
 			this.lblAllow = new System.Windows.Forms.Label();
 			this.lblDeny = new System.Windows.Forms.Label();
 			this.checkedListBox = new LansaRel.Controls.CheckedListBoxPNEx();
@@ -100,12 +100,12 @@ namespace LansaRel.Admin
 			this.Cancel = new System.Windows.Forms.Button();
 			this.Ok = new System.Windows.Forms.Button();
 			this.tabControl.SuspendLayout();
-			this.GenareltabPage.SuspendLayout();
+			this.GeneraltabPage.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// tabControl
 			// 
-			this.tabControl.Controls.Add(this.GenareltabPage);
+			this.tabControl.Controls.Add(this.GeneraltabPage);
 			this.tabControl.Location = new System.Drawing.Point(6, 7);
 			this.tabControl.Name = "tabControl";
 			this.tabControl.SelectedIndex = 0;
@@ -113,24 +113,24 @@ namespace LansaRel.Admin
 			this.tabControl.TabIndex = 0;
 			this.tabControl.Enter += new System.EventHandler(this.tabControl_Enter);
 			// 
-			// GenareltabPage
+			// GeneraltabPage
 			// 
-			this.GenareltabPage.Controls.Add(this.lblAllow);
-			this.GenareltabPage.Controls.Add(this.lblDeny);
-			this.GenareltabPage.Controls.Add(this.checkedListBox);
-			this.GenareltabPage.Controls.Add(this.txtAccessLevel);
-			this.GenareltabPage.Controls.Add(this.lblAccessLevel);
-			this.GenareltabPage.Controls.Add(this.btnBrowseUser);
-			this.GenareltabPage.Controls.Add(this.txtName);
-			this.GenareltabPage.Controls.Add(this.lblRoleMembership);
-			this.GenareltabPage.Controls.Add(this.groupBox1);
-			this.GenareltabPage.Controls.Add(this.lblName);
-			this.GenareltabPage.Controls.Add(this.iconBox1);
-			this.GenareltabPage.Location = new System.Drawing.Point(4, 22);
-			this.GenareltabPage.Name = "GenareltabPage";
-			this.GenareltabPage.Size = new System.Drawing.Size(396, 330);
-			this.GenareltabPage.TabIndex = 0;
-			this.GenareltabPage.Text = "GenareltabPage";
+			this.GeneraltabPage.Controls.Add(this.lblAllow);
+			this.GeneraltabPage.Controls.Add(this.lblDeny);
+			this.GeneraltabPage.Controls.Add(this.checkedListBox);
+			this.GeneraltabPage.Controls.Add(this.txtAccessLevel);
+			this.GeneraltabPage.Controls.Add(this.lblAccessLevel);
+			this.GeneraltabPage.Controls.Add(this.btnBrowseUser);
+			this.GeneraltabPage.Controls.Add(this.txtName);
+			this.GeneraltabPage.Controls.Add(this.lblRoleMembership);
+			this.GeneraltabPage.Controls.Add(this.groupBox1);
+			this.GeneraltabPage.Controls.Add(this.lblName);
+			this.GeneraltabPage.Controls.Add(this.iconBox1);
+			this.GeneraltabPage.Location = new System.Drawing.Point(4, 22);
+			this.GeneraltabPage.Name = "GenareltabPage";
+			this.GeneraltabPage.Size = new System.Drawing.Size(396, 330);
+			this.GeneraltabPage.TabIndex = 0;
+			this.GeneraltabPage.Text = "GenareltabPage";
 			// 
 			// lblAllow
 			// 
@@ -269,7 +269,7 @@ namespace LansaRel.Admin
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Load += new System.EventHandler(this.LoginProp_Load);
 			this.tabControl.ResumeLayout(false);
-			this.GenareltabPage.ResumeLayout(false);
+			this.GeneraltabPage.ResumeLayout(false);
 			this.ResumeLayout(false);
 
 		}

@@ -68,8 +68,8 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 	public	bool	Filled {
 		get {		
 			foreach (ListViewItem item in listViewProperty.Items) {
-				PropertyListView.Item	itembject = item.Tag as PropertyListView.Item;
-				if (itembject.RowType == PropertyListView.RowType.Item && itembject.Mandatory) {
+				PropertyListView.Item	itemObject = item.Tag as PropertyListView.Item;
+				if (itemObject.RowType == PropertyListView.RowType.Item && itemObject.Mandatory) {
 					string	val = listViewProperty.GetItemValue(item);
 					if (val == null || val == "") return false;
 				}
@@ -90,12 +90,12 @@ internal class ClassificationControl : System.Windows.Forms.UserControl {
 				classification = new LansaRel.Rdf.RDF();
 
 				foreach (ListViewItem item in listViewProperty.Items) {
-					PropertyListView.Item	itembject = item.Tag as PropertyListView.Item;
-					if (itembject.RowType == PropertyListView.RowType.Item && !itembject.ReadOnly && itembject.Tag != null) {
+					PropertyListView.Item	itemObject = item.Tag as PropertyListView.Item;
+					if (itemObject.RowType == PropertyListView.RowType.Item && !itemObject.ReadOnly && itemObject.Tag != null) {
 						string	val = listViewProperty.GetItemValue(item);
 						if (val != null && val != "") {
 							try {
-								string[]	temp = itembject.Tag.ToString().Split(':');
+								string[]	temp = itemObject.Tag.ToString().Split(':');
 								ESchema		eschema = ePeer.GetESchema(temp[0]);
 								LansaRel.Core.Schema.PropSpec	prop = eschema.GetProp(temp[1]);
 								// Access levels are stored by index, not by the name shown in the

@@ -26,11 +26,10 @@ namespace LansaRel.ComDlg32
 		public FileTypeItem(string fileType)
 		{
 			string[] names;
-			string type = fileType;
 
 			// The entry must hold a '|' (name|extensions); without one, names[1] throws. Text
 			// after a second '|' is ignored.
-			names = type.Split(new Char[] { '|' });
+			names = fileType.Split(new Char[] { '|' });
 
 			TypeName = names[0];
 			extsText = names[1];

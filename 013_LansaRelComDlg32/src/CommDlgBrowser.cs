@@ -34,7 +34,7 @@ namespace LansaRel.ComDlg32 {
 
 		uint IShellBrowser.EnableModelessSB(bool fEnable) {
 			// 0x80004001 is E_NOTIMPL, so the view treats this request as declined.
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		/// <summary>
@@ -48,25 +48,25 @@ namespace LansaRel.ComDlg32 {
 
 		uint IShellBrowser.GetViewStateStream(uint grfMode, out IntPtr ppStrm) {
 			ppStrm = IntPtr.Zero;
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		uint IShellBrowser.InsertMenusSB(IntPtr hmenuShared, out OLEMENUGROUPWIDTHS lpMenuWidths) {
 			lpMenuWidths = new OLEMENUGROUPWIDTHS();
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		uint IShellBrowser.OnViewWindowActive(IntPtr ppshv) {
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		uint IShellBrowser.QueryActiveShellView(out IntPtr ppshv) {
 			ppshv = IntPtr.Zero;
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		uint IShellBrowser.RemoveMenusSB(IntPtr hmenuShared) {
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		/// <summary>
@@ -77,30 +77,30 @@ namespace LansaRel.ComDlg32 {
 		uint IShellBrowser.SendControlMsg(uint id, uint uMsg, IntPtr wParam, IntPtr lParam, out IntPtr pret) {
 			pret = IntPtr.Zero;
 			switch (id) {
-				case 2:
+				case FCW.TOOLBAR:
 					if (wParam.ToInt32() == 42) {
-						commDlg.EnableToolbarButton(7, lParam != IntPtr.Zero);
+						commDlg.EnableToolbarButton(CommonDialog.ButtonViewbyIndex, lParam != IntPtr.Zero);
 					} else if (wParam.ToInt32() == 40) {
-						commDlg.EnableToolbarButton(4, lParam != IntPtr.Zero);
+						commDlg.EnableToolbarButton(CommonDialog.ButtonNewFolderIndex, lParam != IntPtr.Zero);
                     } else if (wParam.ToInt32() == 52) {
-                        // 1025 is TB_ENABLEBUTTON and 1027 is TB_CHECKBUTTON; any other message
+                        // 1025 is TB_ENABLEBUTTON and 1027 is TB_PRESSBUTTON; any other message
                         // for this command is ignored.
                         if (uMsg == 1025U) {
-                            commDlg.EnableToolbarButton(5, lParam != IntPtr.Zero);
+                            commDlg.EnableToolbarButton(CommonDialog.ButtonShowGhostFolderIndex, lParam != IntPtr.Zero);
                         } else if (uMsg == 1027U) {
-					        commDlg.PressToolbarButton(5, lParam != IntPtr.Zero);
+					        commDlg.PressToolbarButton(CommonDialog.ButtonShowGhostFolderIndex, lParam != IntPtr.Zero);
 						}
 					} else if (wParam.ToInt32() == 53) {
 						if (uMsg == 1025U) {
-							commDlg.EnableToolbarButton(6, lParam != IntPtr.Zero);
+							commDlg.EnableToolbarButton(CommonDialog.ButtonShowFilesIndex, lParam != IntPtr.Zero);
 						} else if (uMsg == 1027U) {
-							commDlg.PressToolbarButton(6, lParam != IntPtr.Zero);
+							commDlg.PressToolbarButton(CommonDialog.ButtonShowFilesIndex, lParam != IntPtr.Zero);
 						}
 					} else if (wParam.ToInt32() == 45) {
 						if (uMsg == 1025U) {
-							commDlg.EnableToolbarButton(3, lParam != IntPtr.Zero);
+							commDlg.EnableToolbarButton(CommonDialog.ButtonRetrievalIndex, lParam != IntPtr.Zero);
 						} else if (uMsg == 1027U) {
-							commDlg.PressToolbarButton(3, lParam != IntPtr.Zero);
+							commDlg.PressToolbarButton(CommonDialog.ButtonRetrievalIndex, lParam != IntPtr.Zero);
 						}
 					}
 
@@ -112,7 +112,7 @@ namespace LansaRel.ComDlg32 {
 		}
 
 		uint IShellBrowser.SetMenuSB(IntPtr hmenuShared, IntPtr holemenuReserved, IntPtr hwndActiveObject) {
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		/// <summary>
@@ -123,11 +123,11 @@ namespace LansaRel.ComDlg32 {
 		}
 
 		uint IShellBrowser.TranslateAcceleratorSB(IntPtr lpmsg, uint wID) {
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		uint IShellBrowser.SetStatusTextSB(IntPtr lpszStatusText) {
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 		#endregion
 
@@ -140,7 +140,7 @@ namespace LansaRel.ComDlg32 {
 		}
 
 		uint IOleWindow.ContextSensitiveHelp(bool fEnterMode) {
-			return 0x80004001U;
+			return E.NOTIMPL;
 		}
 
 		#endregion

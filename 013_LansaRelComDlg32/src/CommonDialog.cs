@@ -833,7 +833,7 @@ namespace LansaRel.ComDlg32
 			nint iUnknown;
 			IEnumIDList enumerator;
 			SHFILEINFO shfi = new SHFILEINFO();
-			int dummy;			//throw away
+			int fetched;
 			nint[] rgelt = new nint[1];
 			string partialPath = "";
 			string name = "";
@@ -857,8 +857,8 @@ namespace LansaRel.ComDlg32
 				out enumerator);
 			enumerator.Reset();
 			while ( (( enumerator != null) &&
-				(enumerator.Next(1 ,rgelt,out dummy) == S_OK ) &&
-				( dummy == 1)	))
+				(enumerator.Next(1 ,rgelt,out fetched) == S_OK ) &&
+				( fetched == 1)	))
 			{
 				isf.GetDisplayNameOf(rgelt[0], (uint)(SHGNO.SHGDN_INFOLDER | SHGNO.SHGDN_FOR_ADDRESSBAR) ,ref iname);
 				if( iname.uType == (uint) UNINAMEFLAG.STRRET_OLESTR)
@@ -912,9 +912,9 @@ namespace LansaRel.ComDlg32
 						// If it is a folder expand it
 						else if (pidldata.FolderFlag != FolderFlag.CommunityNetworkPlaces)
 						{
-							nint dummy2 = PIDLManager.Concatinate(pidlParent,rgelt[0]);
-							ExpandLookinComboBox(isfNext,dummy2,indent + 1, lastPath, position+1);
-							FreePIDL(dummy2);
+							nint pidlFQ = PIDLManager.Concatinate(pidlParent,rgelt[0]);
+							ExpandLookinComboBox(isfNext,pidlFQ,indent + 1, lastPath, position+1);
+							FreePIDL(pidlFQ);
 						}
 					}
 				}
@@ -935,7 +935,7 @@ namespace LansaRel.ComDlg32
 			nint iUnknown;
 			IEnumIDList enumerator;
 			SHFILEINFO shfi = new SHFILEINFO();
-			int dummy;			//throw away
+			int fetched;
 			nint[] rgelt = new nint[1];
 			string partialPath = "";
 			string name = "";
@@ -963,8 +963,8 @@ namespace LansaRel.ComDlg32
 
 				bool found = false;
 				while ( (( enumerator != null) &&
-					(enumerator.Next(1 ,rgelt,out dummy) == S_OK ) &&
-					( dummy == 1)	))
+					(enumerator.Next(1 ,rgelt,out fetched) == S_OK ) &&
+					( fetched == 1)	))
 				{
 					isf.GetDisplayNameOf(rgelt[0], (uint)(SHGNO.SHGDN_INFOLDER | SHGNO.SHGDN_FOR_ADDRESSBAR) ,ref iname);
 					if( iname.uType == (uint) UNINAMEFLAG.STRRET_OLESTR )
@@ -1024,9 +1024,9 @@ namespace LansaRel.ComDlg32
 							// If it is a folder expand it
 							else if (pidldata.FolderFlag != FolderFlag.CommunityNetworkPlaces)
 							{
-								nint dummy2 = PIDLManager.Concatinate(pidlParent,rgelt[0]);
-								AddItemToLayout(isfNext,dummy2,indent + 1, lastPath);
-								FreePIDL(dummy2);
+								nint pidlFQ = PIDLManager.Concatinate(pidlParent,rgelt[0]);
+								AddItemToLayout(isfNext,pidlFQ,indent + 1, lastPath);
+								FreePIDL(pidlFQ);
 							}
 						}
 					}
@@ -1038,9 +1038,9 @@ namespace LansaRel.ComDlg32
 					// enumerated twice.
 					if( pidldata.FolderFlag == FolderFlag.CommunityNetworkPlaces)
 					{
-						nint dummy2 = PIDLManager.Concatinate(pidlParent,rgelt[0]);
-						AddItemToLayout(isfNext,dummy2,indent + 1, lastPath);
-						FreePIDL(dummy2);
+						nint pidlFQ = PIDLManager.Concatinate(pidlParent,rgelt[0]);
+						AddItemToLayout(isfNext,pidlFQ,indent + 1, lastPath);
+						FreePIDL(pidlFQ);
 					}
 
 					FreePIDL(rgelt[0]);
@@ -1154,23 +1154,23 @@ namespace LansaRel.ComDlg32
 		private void OnViewModeChange(object sender, EventArgs e)
 		{
 			MenuItem menuItem = (MenuItem)sender;
-			int Ldown = 0;
+			int viewCommand = 0;
 			switch(menuItem.Index)
 			{
 				case 0:
-					Ldown = FCIDM_SHVIEW_BIGICON;
+					viewCommand = FCIDM_SHVIEW_BIGICON;
 					break;
 				case 1:
-					Ldown = FCIDM_SHVIEW_SMALLICON;
+					viewCommand = FCIDM_SHVIEW_SMALLICON;
 					break;
 				case 2:
-					Ldown = FCIDM_SHVIEW_LISTVIEW;
+					viewCommand = FCIDM_SHVIEW_LISTVIEW;
 					break;
 				case 3:
-					Ldown = FCIDM_SHVIEW_REPORTVIEW;
+					viewCommand = FCIDM_SHVIEW_REPORTVIEW;
 					break;
 			}
-			Win32.User.API.SendMessage(hwndFileView,WM_COMMAND,Ldown,0);
+			Win32.User.API.SendMessage(hwndFileView,WM_COMMAND,viewCommand,0);
 			UpdateViewModeMenu();
 		}
 
@@ -2608,13 +2608,13 @@ namespace LansaRel.ComDlg32
 			{
 				switch(pidldata.FolderFlag)
 				{
-					case 8:
-					case 11:
+					case FolderFlag.Shredder:
+					case FolderFlag.OutTray:
 						return S_FALSE;
 					case FolderFlag.CommunityNetworkPlaces:
 					case FolderFlag.QuarantineItem:
-					case 9:
-					case 16:
+					case FolderFlag.Intray:
+					case FolderFlag.Favorites:
 						if(!saveDialog)
 							return S_OK;
 						return S_FALSE;		// not shown in the save dialog

@@ -25,12 +25,12 @@ namespace LansaRel.Controls
 		/// </summary>
 		public AutoComplete(IntPtr hEdit, ArrayList values)
 		{
-			options = 0x23;
+			options = (uint)(ACO.AUTOSUGGEST | ACO.AUTOAPPEND | ACO.UPDOWNKEYDROPSLIST);
 			enumString = new EnumString(values);
-			Type tfd = typeof(ShellAutoComplete); // CLSID_AutoComplete {00BB2763-6A77-11D0-A535-00C04FD7D062}: no COM here, see stubs/AutoComplete
+			Type autoCompleteType = typeof(ShellAutoComplete); // CLSID_AutoComplete {00BB2763-6A77-11D0-A535-00C04FD7D062}: no COM here, see stubs/AutoComplete
 
 			iautoComplete2 = (LansaRel.Win32.Shell.IAutoComplete2)
-						Activator.CreateInstance(tfd);
+						Activator.CreateInstance(autoCompleteType);
 			// Options are set before Init so they are in effect once completion is attached.
 			iautoComplete2.SetOptions(Options);
 			iautoComplete2.Init(hEdit, enumString, null, null);
@@ -38,12 +38,12 @@ namespace LansaRel.Controls
 
 		public AutoComplete(IntPtr hEdit, String regKeyPath)
 		{
-			options = 0x23;
+			options = (uint)(ACO.AUTOSUGGEST | ACO.AUTOAPPEND | ACO.UPDOWNKEYDROPSLIST);
 			enumString = new EnumString(regKeyPath);
-			Type tfd = typeof(ShellAutoComplete); // CLSID_AutoComplete, as above
+			Type autoCompleteType = typeof(ShellAutoComplete); // CLSID_AutoComplete, as above
 
 			iautoComplete2 = (LansaRel.Win32.Shell.IAutoComplete2)
-				Activator.CreateInstance(tfd);
+				Activator.CreateInstance(autoCompleteType);
 			iautoComplete2.SetOptions(Options);
 			iautoComplete2.Init(hEdit, enumString, null, null);
 		}

@@ -248,8 +248,7 @@ namespace LansaRel.Controls
 			
 			protected override void WndProc(ref Message m)
 			{
-				int mid = m.Msg;
-				if (mid == WM_KEYDOWN)
+				if (m.Msg == WM_KEYDOWN)
 				{
 					if ((int)m.WParam == (int)Keys.Return)
 					{

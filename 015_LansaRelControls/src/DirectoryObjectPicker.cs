@@ -230,8 +230,8 @@ namespace LansaRel.Controls
             }
         }
 
-        DsObjectPicker objetcPicker;
-        IDsObjectPicker iObjetcPicker;
+        DsObjectPicker objectPicker;
+        IDsObjectPicker iObjectPicker;
 
         /// <summary>
         /// Cleared and refilled each time selections are processed, so it always holds only the
@@ -282,8 +282,8 @@ namespace LansaRel.Controls
 
         public DirectoryObjectPicker()
         {
-            objetcPicker = new DsObjectPicker();
-            iObjetcPicker = (IDsObjectPicker)objetcPicker;
+            objectPicker = new DsObjectPicker();
+            iObjectPicker = (IDsObjectPicker)objectPicker;
         }
 
         /// <summary>
@@ -343,7 +343,7 @@ namespace LansaRel.Controls
             dsopii.apwzAttributeNames = IntPtr.Zero;
             dsopii.flOptions = (UInt32)((multiSelect ? 1 : 0));
 
-            iObjetcPicker.Initialize(ref dsopii);
+            iObjectPicker.Initialize(ref dsopii);
 
             // Freed as soon as Initialize returns; the block is not kept for InvokeDialog.
             Marshal.FreeCoTaskMem(buffer);
@@ -359,7 +359,7 @@ namespace LansaRel.Controls
             IntPtr ptrData;
 
             Initialize();
-            iObjetcPicker.InvokeDialog(hwndParent, out ptrData);
+            iObjectPicker.InvokeDialog(hwndParent, out ptrData);
             if (ptrData != System.IntPtr.Zero)
             {
                 Win32.Shell.IDataObject pdo = (Win32.Shell.IDataObject)Marshal.GetObjectForIUnknown(ptrData);

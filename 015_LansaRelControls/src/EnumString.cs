@@ -118,7 +118,7 @@ namespace LansaRel.Controls
 		public uint Clone(out IEnumString ppenum)
 		{
 			ppenum = null;
-			return 0x8007000E;
+			return E.OUTOFMEMORY;
 		}
 	}
 }

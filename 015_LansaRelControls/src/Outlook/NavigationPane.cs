@@ -632,7 +632,7 @@ namespace LansaRel.Controls.Outlook
 
 		void OnNavigationPanOption(object sender, EventArgs args)
 		{
-			NaigationPaneOptions options = new NaigationPaneOptions();
+			NavigationPaneOptions options = new NavigationPaneOptions();
 			options.Items = this.Items.GetList();
 			if(options.ShowDialog() == DialogResult.OK)
 			{				

@@ -372,8 +372,8 @@ namespace LansaRel.Controls
 		{
 			// Demands unrestricted window access when the control loads and throws a
 			// SecurityException if the caller lacks it.
-			UIPermission y = new UIPermission( UIPermissionWindow.AllWindows );
-			y.Demand();
+			UIPermission permission = new UIPermission( UIPermissionWindow.AllWindows );
+			permission.Demand();
 		}
 		#endregion
 

@@ -10,12 +10,12 @@ namespace LansaRel.Controls.Outlook
 	/// visible, with Move Up and Move Down. Items takes the pane's list and, after OK, gives a new
 	/// list in the chosen order (the pane clears its own list before taking it back).
 	/// </summary>
-	internal class NaigationPaneOptions : Form
+	internal class NavigationPaneOptions : Form
 	{
 		private CheckedListBox list = new CheckedListBox();
 		private Button up = new Button(), down = new Button(), ok = new Button(), cancel = new Button();
 
-		public NaigationPaneOptions()
+		public NavigationPaneOptions()
 		{
 			Text = "Navigation Pane Options";
 			ClientSize = new Size(300, 220);
