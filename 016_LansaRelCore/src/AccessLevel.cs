@@ -22,7 +22,7 @@ namespace LansaRel.Core
 		public AccessLevel() {}
         internal AccessLevel(string xml)
         {
-            DeSerilize(xml);
+            DeSerialize(xml);
         }
 		public AccessLevel(int level, string name, string description)
 		{
@@ -43,7 +43,7 @@ namespace LansaRel.Core
 			return sb.ToString();
 		}
 
-        private void DeSerilize(string xml)
+        private void DeSerialize(string xml)
         {
             StringReader stringReader = new StringReader(xml);
             XmlTextReader xmlReader = new XmlTextReader(stringReader);

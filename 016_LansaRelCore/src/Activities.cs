@@ -233,17 +233,16 @@ namespace LansaRel.Core {
 
 		private Enumerator Web_EnumActivities(int docID)
 		{
-			string String;
+			string serXml;
 			
 			try {
-				String = peer.lansarelService.Activities_EnumActivities(docID);
+				serXml = peer.lansarelService.Activities_EnumActivities(docID);
 			} catch (Exception exp) {
 				ExceptionWrapper.HandleWebException(peer, exp);
 				return Web_EnumActivities(docID);
 			}
 			
-			Enumerator enumerator = new Enumerator(String);
-			return enumerator;
+			return new Enumerator(serXml);
 		}
 		#endregion
 		#region Clear History
@@ -401,17 +400,16 @@ namespace LansaRel.Core {
 		
 		private Activity Web_Get(int actvID)
 		{
-			string String;
+			string serXml;
 			
 			try {
-				String = peer.lansarelService.Activities_Get(actvID);
+				serXml = peer.lansarelService.Activities_Get(actvID);
 			} catch (Exception exp) {
 				ExceptionWrapper.HandleWebException(peer, exp);
 				return Web_Get(actvID);
 			}
 			
-			Activity activity = new Activity(peer, String);
-			return activity;
+			return new Activity(peer, serXml);
 		}
 		#endregion
 		#region Set Favorites
@@ -444,32 +442,30 @@ namespace LansaRel.Core {
 
 		private Activity Web_Get(eAction action, int docID, string version)
 		{
-			string String;
+			string serXml;
 			
 			try {
-				String = peer.lansarelService.Activities__Get((eAction)action, docID, version);
+				serXml = peer.lansarelService.Activities__Get(action, docID, version);
 			} catch (Exception exp) {
 				ExceptionWrapper.HandleWebException(peer, exp);
 				return Web_Get(action, docID, version);
 			}
 			
-			Activity activity = new Activity(peer, String);
-			return activity;
+			return new Activity(peer, serXml);
 		}
 
 		private Activity Web_Get(eAction action, int docIDTemp)
 		{
-			string String;
+			string serXml;
 			
 			try {
-				String = peer.lansarelService.Activities___Get((eAction)action, docIDTemp);
+				serXml = peer.lansarelService.Activities___Get(action, docIDTemp);
 			} catch (Exception exp) {
 				ExceptionWrapper.HandleWebException(peer, exp);
 				return Web_Get(action, docIDTemp);
 			}
 			
-			Activity activity = new Activity(peer, String);
-			return activity;
+			return new Activity(peer, serXml);
 		}
 		#endregion
 		#region SQL

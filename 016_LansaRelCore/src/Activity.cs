@@ -42,7 +42,7 @@ namespace LansaRel.Core
 
 		/// <summary>
 		/// Worked out from PeerName each time it is read. The setter discards its value, so the
-		/// assignment in DeSerilize has no effect. "_remote_" is returned as is, without an IP
+		/// assignment in DeSerialize has no effect. "_remote_" is returned as is, without an IP
 		/// lookup.
 		/// </summary>
 		public string ActorIP
@@ -130,7 +130,7 @@ namespace LansaRel.Core
 
 		internal Activity(Peer peer, string SerXml): this(peer)
 		{
-			DeSerilize(SerXml);
+			DeSerialize(SerXml);
 		}
 
 		internal Activity(Peer peer, string CollaborationID, eAction action):this(peer)
@@ -294,7 +294,7 @@ namespace LansaRel.Core
 
 		#region DeSerializing
 
-		internal void DeSerilize(string SerXml)
+		internal void DeSerialize(string SerXml)
 		{
 			NameTable nt = new NameTable();
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(nt);

@@ -437,9 +437,9 @@ namespace LansaRel.Core
                 strcomputer = Marshal.StringToBSTR(strComputer);
                 dwStatus = API.NetUserEnum(strcomputer, level, filter, ref pResumeHandle, prefredMaximumSize, ref entriesread, ref totalentries, ref res);
                 Marshal.FreeBSTR(strcomputer);
-                if (dwStatus != 0)
+                if (dwStatus != NERR.NERR_Success)
                 {
-                    if (dwStatus == 5)
+                    if (dwStatus == NERR.ERROR_ACCESS_DENIED)
                         throw new NetLogonException(RC.Messages.AccessIsDenied);
                     else
                         throw new LansaRelException(RC.Messages.CanNotListLanUsers);

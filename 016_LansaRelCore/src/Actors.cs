@@ -182,7 +182,7 @@ namespace LansaRel.Core
 			{
 				if(allow == (int)ePrivilege.Unknown)
 					return;
-				activityLogComment		= string.Format((int)allow == (int)ePrivilege.FullControl ? RC.Descriptions.RolesActorRemove: RC.Descriptions.RoleActorRemove, eEnums.Get((ePrivilege)allow));
+				activityLogComment		= string.Format(allow == (int)ePrivilege.FullControl ? RC.Descriptions.RolesActorRemove: RC.Descriptions.RoleActorRemove, eEnums.Get((ePrivilege)allow));
 			}
 			else
 			{

@@ -92,7 +92,7 @@ namespace LansaRel.Core
 			startInfo.lpDesktop = "";
 
 			Win32.AdvApi.ProcessInformation processInformations;
-			IntPtr result2 = IntPtr.Zero;
+			IntPtr hToken = IntPtr.Zero;
 			// The result of LogonUser is not checked; if logon fails the token stays IntPtr.Zero
 			// and CreateProcessAsUser fails, which returns null.
 			Win32.AdvApi.API.LogonUser(
@@ -101,12 +101,12 @@ namespace LansaRel.Core
 				password,
 				Win32.AdvApi.LogonType.LOGON32_LOGON_INTERACTIVE,
 				Win32.AdvApi.LogonProvider.LOGON32_PROVIDER_DEFAULT,
-				ref result2);
+				ref hToken);
 
 
-			bool result = Win32.AdvApi.API.CreateProcessAsUser(result2, application, commandLine, IntPtr.Zero, IntPtr.Zero, true, Win32.AdvApi.CreationFlags.CREATE_UNICODE_ENVIRONMENT | Win32.AdvApi.CreationFlags.NORMAL_PRIORITY_CLASS, IntPtr.Zero, null, ref startInfo, out processInformations);
+			bool result = Win32.AdvApi.API.CreateProcessAsUser(hToken, application, commandLine, IntPtr.Zero, IntPtr.Zero, true, Win32.AdvApi.CreationFlags.CREATE_UNICODE_ENVIRONMENT | Win32.AdvApi.CreationFlags.NORMAL_PRIORITY_CLASS, IntPtr.Zero, null, ref startInfo, out processInformations);
 
-			Win32.Kernel.API.CloseHandle(result2);
+			Win32.Kernel.API.CloseHandle(hToken);
 			if (!result)
 				return null;
 			// Null here tells Start to fall back to a network connection and a normal launch.

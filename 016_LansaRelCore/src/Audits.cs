@@ -53,17 +53,17 @@ namespace LansaRel.Core
 			serializedAudit.DocName			= DocName;
 			serializedAudit.IsSuccess		= IsSuccess;
 
-			StringBuilder Xml5				= new StringBuilder();
-			StringWriter writer5			= new StringWriter(Xml5);	
-			XmlTextWriter xmlWriter			= new XmlTextWriter(writer5);
+			StringBuilder sb				= new StringBuilder();
+			StringWriter sw			= new StringWriter(sb);	
+			XmlTextWriter xmlWriter			= new XmlTextWriter(sw);
 			XmlSerializer ser				= new XmlSerializer(typeof(SerializeAudit));
 	
 			ser.Serialize(xmlWriter,serializedAudit);
-			writer5.Close();
+			sw.Close();
 			xmlWriter.Close();
-			return Xml5.ToString();
+			return sb.ToString();
 		}
-		internal void DeSerilize(string SerXml)
+		internal void DeSerialize(string SerXml)
 		{
 			NameTable			nTable     = new NameTable();
 			XmlNamespaceManager nsmgr      = new XmlNamespaceManager(nTable);

@@ -716,7 +716,7 @@ namespace LansaRel.Core
 		}
 		internal Configuration(Peer peer, SerializeConfig serialize) : this(peer.Name) 
 		{ 
-			DeSerilizeClass(serialize);
+			DeSerializeClass(serialize);
 		}
 		#endregion
 
@@ -735,7 +735,7 @@ namespace LansaRel.Core
 			serialize.fileStoragePath = FileStoragePath;			
 			return serialize;
 		}
-		internal void DeSerilizeClass(SerializeConfig serialize)
+		internal void DeSerializeClass(SerializeConfig serialize)
 		{
 			eventPort = serialize.eventPort;
 			description = serialize.description == null ? "" : serialize.description;

@@ -533,7 +533,7 @@ namespace LansaRel.Core
 		public Document(Peer peer, string SerXml) : this(peer)
 		{
 			this.peer = peer;
-			DeSerilize(SerXml);
+			DeSerialize(SerXml);
 		}
 
 		/// <summary>
@@ -1138,7 +1138,7 @@ namespace LansaRel.Core
 		{
 			try
 			{
-				peer.lansarelService.Document_Delete(ID, (eDelete) flag, ignoreOpenException);
+				peer.lansarelService.Document_Delete(ID, flag, ignoreOpenException);
 			}
 			catch(Exception exp)
 			{
@@ -1881,7 +1881,7 @@ namespace LansaRel.Core
             {
                 ArrayList aux = new ArrayList();
                 foreach (string str in acl)
-                    aux.Add(SecurityDriver.SecurityDesc.DeSerilize(str));
+                    aux.Add(SecurityDriver.SecurityDesc.DeSerialize(str));
                 acl = aux;
             }
 
@@ -2323,7 +2323,7 @@ namespace LansaRel.Core
 			Array arr;
 			try
 			{
-				arr = peer.lansarelService.Document_EnumVersions(id, (eVersions) versions);
+				arr = peer.lansarelService.Document_EnumVersions(id, versions);
 			}
 			catch(Exception exp)
 			{
@@ -3040,7 +3040,7 @@ namespace LansaRel.Core
 			return sb.ToString();
 		}
 
-		internal void DeSerilize(string SerXml)
+		internal void DeSerialize(string SerXml)
 		{
 			System.Xml.NameTable nt = new NameTable();
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(nt);

@@ -30,7 +30,7 @@ namespace LansaRel.Core
 		internal Documents(Peer peer, string SerXml)
 		{
 			this.peer = peer;
-			DeSerilize(SerXml);
+			DeSerialize(SerXml);
 		}
 
 		#endregion
@@ -174,7 +174,7 @@ namespace LansaRel.Core
 				docXml = this.peer.lansarelService.Documents_Add(
 					fileGuid,
 					businessRDF.Xml,
-					(eAddDocumentOption)addOption
+					addOption
 					);
 			}
 			catch (Exception e)
@@ -352,7 +352,7 @@ namespace LansaRel.Core
 			return string.Empty;
 		}
 
-		internal void DeSerilize(string SerXml)
+		internal void DeSerialize(string SerXml)
 		{
 		}
 

@@ -39,7 +39,7 @@ namespace LansaRel.Core
 			{
 				try
 				{
-					DeSerilize(this.peer.lansarelService.Peer_DocumentsType());
+					DeSerialize(this.peer.lansarelService.Peer_DocumentsType());
 				}
 				catch (Exception e)
 				{
@@ -302,7 +302,7 @@ namespace LansaRel.Core
 			xtw.Close();
 			return sb.ToString();
 		}
-		internal void DeSerilize(string SerXml)
+		internal void DeSerialize(string SerXml)
 		{
 			NameTable nt = new NameTable();
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(nt);

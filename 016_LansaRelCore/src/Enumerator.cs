@@ -56,7 +56,7 @@ namespace LansaRel.Core
 		/// <param name="SerXml">Serlized Xml</param>
 		internal Enumerator(string SerXml)
 		{
-			DeSerilize(SerXml);
+			DeSerialize(SerXml);
 		}
 
 		/// <summary>
@@ -173,7 +173,7 @@ namespace LansaRel.Core
 		/// DeSerializes the XML to a Enumeration
 		/// </summary>
 		/// <param name="SerXml">Serilized XML to get the Enumeration</param>
-		internal void DeSerilize(string SerXml)
+		internal void DeSerialize(string SerXml)
 		{			
 			NameTable nt = new NameTable(); 
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(nt); 

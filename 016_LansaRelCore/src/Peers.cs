@@ -522,7 +522,7 @@ namespace LansaRel.Core
             }
         }
 
-        private string GetExpositoryMetadadata(Document doc)
+        private string GetExpositoryMetadata(Document doc)
         {
             List<Schema> schemas = new List<Schema>();
             Schema schema;
@@ -594,7 +594,7 @@ namespace LansaRel.Core
                 {
                     Document doc = peer.Documents.Get(pd.DocID);
                     pd.Content = doc.GetVersion(null).File.Get();
-                    pd.Metadata = GetExpositoryMetadadata(doc);
+                    pd.Metadata = GetExpositoryMetadata(doc);
                 }
                 result = publishService.Publish(plo);
             }
@@ -659,7 +659,7 @@ namespace LansaRel.Core
                 {
                     Document doc = peer.Documents.Get(pd.DocID);
                     pd.Content = doc.GetVersion(null).File.Get();
-                    pd.Metadata = GetExpositoryMetadadata(doc);
+                    pd.Metadata = GetExpositoryMetadata(doc);
                     pd.Name = doc.Name;
                     pd.Size = doc.Size;
                 }

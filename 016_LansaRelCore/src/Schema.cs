@@ -38,7 +38,7 @@ namespace LansaRel.Core
             /// </summary>
             public PropSpec(string SerXml)
             {
-                DeSerilize(SerXml);
+                DeSerialize(SerXml);
             }
 			/// <summary>
 			/// Serialize class PropSpec.
@@ -53,7 +53,7 @@ namespace LansaRel.Core
 				System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer( typeof( Schema.PropSpec ));
 				// The serializer writes only public fields and properties, so the internal id
 				// field is not written, and ID has no setter; an ID does not survive a
-				// Serialize/DeSerilize round trip.
+				// Serialize/DeSerialize round trip.
 				xs.Serialize( xwriter, this );
                 sw.Close();
                 // The writer is closed after the StringWriter it wraps; the text is already in sb,
@@ -63,9 +63,9 @@ namespace LansaRel.Core
 			}
 
 			/// <summary>
-			/// DeSerilize class PropSpec.
+			/// DeSerialize class PropSpec.
 			/// </summary>
-			internal void DeSerilize( string SerXml)
+			internal void DeSerialize( string SerXml)
 			{
                 NameTable nt = new NameTable();
                 XmlNamespaceManager nsManager = new XmlNamespaceManager(nt);
@@ -289,7 +289,7 @@ namespace LansaRel.Core
         }
 
 		/// <summary>
-		/// The schema XML is parsed only on first access. If parsing fails, DeSerilize swallows the
+		/// The schema XML is parsed only on first access. If parsing fails, DeSerialize swallows the
 		/// error and this returns null, so callers then fail with NullReferenceException.
 		/// </summary>
 		private SchemaXmlReader sc_reader
@@ -298,7 +298,7 @@ namespace LansaRel.Core
 			{
                 if (this._sc_reader == null)
                 {
-                    this.DeSerilize(schemaXml);
+                    this.DeSerialize(schemaXml);
                 }
                 return _sc_reader;
 			}
@@ -767,7 +767,7 @@ namespace LansaRel.Core
         /// <summary>
 		/// DeSerialize a schema object in XML format.
 		/// </summary>
-        internal void DeSerilize(string SerXml)
+        internal void DeSerialize(string SerXml)
         {
             // Any parse error is swallowed and _sc_reader may be left null or partly read.
             try

@@ -80,7 +80,7 @@ namespace LansaRel.Core
 		public Schemas( Peer peer, ArrayList serSchemas )
 		{
 			this.peer = peer;
-			this.DeSerilize(serSchemas.ToArray());
+			this.DeSerialize(serSchemas.ToArray());
 		}
 
 		private void Initialize( string id )
@@ -279,7 +279,7 @@ namespace LansaRel.Core
             try
             {
 
-                schema = this.peer.lansarelService.Schemas_Add((eSchemaType)type, label, description, urn, viewByOrdere, displayOrdere);
+                schema = this.peer.lansarelService.Schemas_Add(type, label, description, urn, viewByOrdere, displayOrdere);
             }
             catch (Exception e)
             {
@@ -631,7 +631,7 @@ namespace LansaRel.Core
 		/// Each string is parsed once to read its ID and again when the entry is Common, so it
 		/// becomes a CommonSchema.
 		/// </summary>
-		internal void DeSerilize(Array serializeSchema)
+		internal void DeSerialize(Array serializeSchema)
 		{
 			foreach ( string sc in serializeSchema )
 			{
@@ -639,7 +639,7 @@ namespace LansaRel.Core
 				if(schema.ID == "Common")
 					this.schemas[schema.ID] = new CommonSchema(this.peer,sc);
 				else
-					this.schemas[schema.ID] = (Schema)schema;
+					this.schemas[schema.ID] = schema;
 			}
 		}
 	}

@@ -12,7 +12,7 @@ namespace LansaRel.Core
 	{
 		/// <summary>
 		/// Allowed and Denied are permission masks built by MatchAccess. Serialize writes
-		/// "actor;allowed;denied", and DeSerilize expects exactly that form, so an ActorID
+		/// "actor;allowed;denied", and DeSerialize expects exactly that form, so an ActorID
 		/// containing ';' would not read back.
 		/// </summary>
 		public class SecurityDesc
@@ -38,10 +38,9 @@ namespace LansaRel.Core
 				return this.ActorID + ";" + this.Allowed + ";" + this.Denied;
 			}
 				
-			public static SecurityDesc DeSerilize(string xml)
+			public static SecurityDesc DeSerialize(string xml)
 			{
-				string strings = xml;
-				string[] actors = strings.Split(';');
+				string[] actors = xml.Split(';');
 
 				return new SecurityDesc(actors[0], Convert.ToInt32(actors[1]), Convert.ToInt32(actors[2]));
 			}

@@ -97,58 +97,58 @@ namespace LansaRel.Events
 				// Same pattern: PeerSettingsChangedEventArgs paired with
 				// PeerSettingsChangedEventHandler.
 				case Event.PeerSettingsChanged:
-					PeerSettingsChangedEventHandler psefEvent = ( PeerSettingsChangedEventHandler ) handler;
+					PeerSettingsChangedEventHandler peerSettingsEvent = ( PeerSettingsChangedEventHandler ) handler;
 					try
 					{
-						if ( psefEvent.Target != null ) psefEvent.Target.ToString();
-						psefEvent.BeginInvoke( sender , ( PeerSettingsChangedEventArgs ) args , null , null);
+						if ( peerSettingsEvent.Target != null ) peerSettingsEvent.Target.ToString();
+						peerSettingsEvent.BeginInvoke( sender , ( PeerSettingsChangedEventArgs ) args , null , null);
 					}
 					catch
 					{
-						( ( EventObject ) sender ).PeerSettingsChanged -= psefEvent;
+						( ( EventObject ) sender ).PeerSettingsChanged -= peerSettingsEvent;
 					}
 					break;
 				
 				// Same pattern. ActorPrivilegeChangedEventArgs carries both the old and new
 				// privilege values.
 				case Event.ActorPrivilegeChanged:
-					ActorPrivilegeChangedEventHandler accpfEvent =  ( ActorPrivilegeChangedEventHandler ) handler;
+					ActorPrivilegeChangedEventHandler actorPrivilegeEvent =  ( ActorPrivilegeChangedEventHandler ) handler;
 					try
 					{
-						if ( accpfEvent.Target != null ) accpfEvent.Target.ToString();
-						accpfEvent.BeginInvoke( sender , ( ActorPrivilegeChangedEventArgs ) args , null , null);
+						if ( actorPrivilegeEvent.Target != null ) actorPrivilegeEvent.Target.ToString();
+						actorPrivilegeEvent.BeginInvoke( sender , ( ActorPrivilegeChangedEventArgs ) args , null , null);
 					}
 					catch
 					{
-						( ( EventObject ) sender ).ActorPrivilegeChanged -= accpfEvent;
+						( ( EventObject ) sender ).ActorPrivilegeChanged -= actorPrivilegeEvent;
 					}
 					break;
 				
 				case Event.AccessLevelChanged:
-					AccessLevelChangedEventHandler accfEvent =  ( AccessLevelChangedEventHandler ) handler;
+					AccessLevelChangedEventHandler accessLevelEvent =  ( AccessLevelChangedEventHandler ) handler;
 					try
 					{
-						if ( accfEvent.Target != null ) accfEvent.Target.ToString();
-						accfEvent.BeginInvoke( sender , ( AccessLevelChangedEventArgs ) args , null , null );
+						if ( accessLevelEvent.Target != null ) accessLevelEvent.Target.ToString();
+						accessLevelEvent.BeginInvoke( sender , ( AccessLevelChangedEventArgs ) args , null , null );
 					}
 					catch
 					{
-						( ( EventObject ) sender ).AccessLevelChanged -= accfEvent;
+						( ( EventObject ) sender ).AccessLevelChanged -= accessLevelEvent;
 					}
 					break;
 				
 				// AccessLevelActorChanged is a different event from AccessLevelChanged, with its
 				// own args type. Keep the two cases distinct.
 				case Event.AccessLevelActorChanged:
-					AccessLevelActorChangedEventHandler accfaEvent =  ( AccessLevelActorChangedEventHandler ) handler;
+					AccessLevelActorChangedEventHandler accessLevelActorEvent =  ( AccessLevelActorChangedEventHandler ) handler;
 					try
 					{
-						if ( accfaEvent.Target != null ) accfaEvent.Target.ToString();
-						accfaEvent.BeginInvoke( sender, ( AccessLevelActorChangedEventArgs ) args , null , null );
+						if ( accessLevelActorEvent.Target != null ) accessLevelActorEvent.Target.ToString();
+						accessLevelActorEvent.BeginInvoke( sender, ( AccessLevelActorChangedEventArgs ) args , null , null );
 					}
 					catch
 					{
-						( ( EventObject ) sender ).AccessLevelActorChanged -= accfaEvent;
+						( ( EventObject ) sender ).AccessLevelActorChanged -= accessLevelActorEvent;
 					}
 					break;
 

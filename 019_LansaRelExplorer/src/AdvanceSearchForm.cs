@@ -906,11 +906,11 @@ namespace LansaRel.Explorer
                 if (searchData.MainFolderFlag == 0)
                 {
                     if (searchData.Peer.IsDefaultInstance)
-                        searchData.MainFolderFlag = 2;
+                        searchData.MainFolderFlag = FolderFlag.DocumentSpace;
                     else if (searchData.Peer.IsRemote)
-                        searchData.MainFolderFlag = 5;
+                        searchData.MainFolderFlag = FolderFlag.RemoteSpace;
                     else
-                        searchData.MainFolderFlag = 3;
+                        searchData.MainFolderFlag = FolderFlag.LocalSpace;
                 }
             }
             autoCompleteName = new AutoComplete(this.textBoxName.Handle,
@@ -1436,7 +1436,7 @@ namespace LansaRel.Explorer
             // The Tag of a location item is its folder flag. Flag 2 always maps to peer 0, a
             // peer-space item is looked up by its text, and otherwise the default peer is used,
             // but only when no peer was passed to Initialize.
-            if ((int)cboi.Tag == 2)
+            if ((int)cboi.Tag == FolderFlag.DocumentSpace)
                 idx = 0;
             else if (FolderFlag.IsPeerSpaceNoDocumentSpace((int)cboi.Tag))
                 idx = EPeers.FindPeer(cboi.Text);

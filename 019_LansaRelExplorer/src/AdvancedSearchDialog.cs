@@ -143,27 +143,27 @@ namespace LansaRel.Explorer
 								break;
 
 							case 0:		// equal
-								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, (string)cItem.Value.ToString(), RDQLCond.Equal);
+								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, cItem.Value.ToString(), RDQLCond.Equal);
 								break;
 
 							case 3:		// greate or equal to
-								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, (string)cItem.Value.ToString(), RDQLCond.GTE);
+								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, cItem.Value.ToString(), RDQLCond.GTE);
 								break;
 
 							case 2:		// less or equal to
-								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, (string)cItem.Value.ToString(), RDQLCond.LTE);
+								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, cItem.Value.ToString(), RDQLCond.LTE);
 								break;
 
 							case 5:		// less
-								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, (string)cItem.Value.ToString(), RDQLCond.LT);
+								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, cItem.Value.ToString(), RDQLCond.LT);
 								break;
 
 							case 4:		// greater
-								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, (string)cItem.Value.ToString(), RDQLCond.GT);
+								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, cItem.Value.ToString(), RDQLCond.GT);
 								break;
 
 							case 1:		// not equal
-								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, (string)cItem.Value.ToString(), RDQLCond.NotEqual);
+								rdql.AddStatement(cItem.SchemaIdx, cItem.PropIdx, cItem.Value.ToString(), RDQLCond.NotEqual);
 								break;
 						}
 

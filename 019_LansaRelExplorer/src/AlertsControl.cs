@@ -353,8 +353,8 @@ namespace LansaRel.Explorer
 				else
 				{
 					string app = Core.Environment.Path.Bin + "LansaRel.exe";
-					Process proceface = Process.Start(app, "BACKGROUND");
-					proceface.WaitForInputIdle(10000);
+					Process notifierProcess = Process.Start(app, "BACKGROUND");
+					notifierProcess.WaitForInputIdle(10000);
 				}
 				// Gives the notifier time to take or release its mutex before the state is checked
 				// again.

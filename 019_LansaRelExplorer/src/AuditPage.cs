@@ -12,7 +12,7 @@ namespace LansaRel.Explorer
 	/// Audit property page for the documents in parent.Documents. Edits are kept on each list
 	/// item's ActorInfs tag and written to every document only in Apply.
 	/// </summary>
-	internal class AuditPage : System.Windows.Forms.UserControl, IPropoertyPage
+	internal class AuditPage : System.Windows.Forms.UserControl, IPropertyPage
 	{
 		private System.Windows.Forms.CheckBox checkBoxInherit;
 		private System.Windows.Forms.Label lblActors;
@@ -603,7 +603,7 @@ namespace LansaRel.Explorer
 			}	
 		}
 
-		#region IPropoertyPage Members
+		#region IPropertyPage Members
 
 		/// <summary>
 		/// Equals the number of parent.progress increments in Apply: one per changed actor per

@@ -43,7 +43,7 @@ namespace LansaRel.Explorer
 			sei.lpVerb = GetShellExecuteVerb( "open" );
 
 			PIDLDATA pidlData;
-			pidlData = PIDLManager.GetPIDLData( PIDLManager.GetLastItem( sfParent.pidlFQ2 ) );
+			pidlData = PIDLManager.GetPIDLData( PIDLManager.GetLastItem( sfParent.pidlSourceFQ ) );
 			string from = (pidlData != null)? pidlData.Name : RC.MainLayout.LansaRel;
 			int RootFlag = (pidlData != null)? pidlData.FolderFlag : 0;
 			// A caller-supplied progress dialog (extPrgs) is reused and left open at the end; only
@@ -79,7 +79,7 @@ namespace LansaRel.Explorer
 				try{
 					// Explore and to-open only place the file in the workspace without running it,
 					// so the blocked and prompted extension lists are not checked for them.
-					if ( iCmd != Cv.CI_EXPLORE && iCmd != Cv.CI_TOOPEN )
+					if ( iCmd != OpenCommandID.CI_EXPLORE && iCmd != OpenCommandID.CI_TOOPEN )
 					{
 						// 禁則拡張子
 						if ( Global.SpecialExts.DisabledRun.Contains( Path.GetExtension( pidlData.Name ).ToUpper() ) ){
@@ -100,7 +100,7 @@ namespace LansaRel.Explorer
 					forSubView = ( pidlData.DocStatus == Status.Received );
 					// Activity-based roots other than the deleted-activity root do not resolve a
 					// peer here; the default branch needs fPeer, so it stays null on those roots.
-					if ( !FolderFlag.IsActivityIDBased(sfParent.RootFlag2) || forSubView || sfParent.RootFlag2 == FolderFlag.DeletedActivityTop){
+					if ( !FolderFlag.IsActivityIDBased(sfParent.SourceRootFlag) || forSubView || sfParent.SourceRootFlag == FolderFlag.DeletedActivityTop){
 						fPeer = EPeers.GetPeer(pidlData.PeerIdx).Peer;
 					}
 					Document doc = null;
@@ -110,7 +110,7 @@ namespace LansaRel.Explorer
 					if ( !p.IsActive ){
 						break;
 					}
-					int switchRoot = (forSubView)? FolderFlag.SubView : sfParent.RootFlag2;
+					int switchRoot = (forSubView)? FolderFlag.SubView : sfParent.SourceRootFlag;
 
 					switch (switchRoot)
 					{
@@ -153,7 +153,7 @@ namespace LansaRel.Explorer
 								// ローカルに開かれている
 								if ( openActId != 0 ){
 									if ( File.Exists( OpenDocInfo.GetLocalPath( doc.ID, openActId, doc.Name ) ) ){
-										if ( iCmd == Cv.CI_EXPLORE ){
+										if ( iCmd == OpenCommandID.CI_EXPLORE ){
 											dr = p.MessageBox( string.Format( RC.Messages.AlreadyInWorkspase, pidlData.Name ), RC.MainLayout.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Stop );
 											// Explore cannot reuse an existing workspace copy, so
 											// the notice is followed by a forced Abort.
@@ -169,10 +169,10 @@ namespace LansaRel.Explorer
 								// 自アクターでチェックアウトされているか、開かれていない
 								else if ( checkOutAct == null || checkOutAct.ActorID == fPeer.Actor.ID ){
 									isMine = true;
-									openActId = doc.Open( false, iCmd == Cv.CI_EMBED || iCmd == Cv.CI_PRINT );
+									openActId = doc.Open( false, iCmd == OpenCommandID.CI_EMBED || iCmd == OpenCommandID.CI_PRINT );
 									p.Inc();
 
-									if ( iCmd == Cv.CI_EXPLORE ){
+									if ( iCmd == OpenCommandID.CI_EXPLORE ){
 										// 非ドキュメントスペースからチェックアウトの場合に、ActIDを取り直して再設定
 										if ( checkOutAct == null ){
 											doc.CheckOut();
@@ -183,7 +183,7 @@ namespace LansaRel.Explorer
 								}
 								// 他アクターでチェックアウトされている
 								else {
-									if ( iCmd == Cv.CI_EXPLORE){
+									if ( iCmd == OpenCommandID.CI_EXPLORE){
 										p.MessageBox( string.Format( RC.Messages.AlreadyCheckedOut, pidlData.Name, checkOutAct.ActorName ), RC.MainLayout.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Stop );
 										dr = DialogResult.Abort;
 									} else if ( p.MessageBox( string.Format( RC.Messages.AlreadyCheckedOut, pidlData.Name, checkOutAct.ActorName ) + " " + RC.Messages.OpenReadOnlyCopyConfirm, RC.MainLayout.LansaRel, MessageBoxButtons.YesNo, MessageBoxIcon.Question ) == DialogResult.Yes ) {
@@ -220,12 +220,12 @@ namespace LansaRel.Explorer
 					wrl.Add( openActId );
 
 					// To-open only records the document against this process and starts nothing;
-					// the other commands launch it through StartDocProccessThread.
-					if ( iCmd == Cv.CI_TOOPEN ){
+					// the other commands launch it through StartDocProcessThread.
+					if ( iCmd == OpenCommandID.CI_TOOPEN ){
 						OpenDocInfo odi = new OpenDocInfo( doc, openAct, isMine, System.Diagnostics.Process.GetCurrentProcess().Id, System.Diagnostics.Process.GetCurrentProcess().ProcessName, true, originalDoc, false );
 						Global.OpenDocs.Add( odi );
 					} else {
-						new StartDocProccessThread(p, doc, openAct, PIDLManager.Concatinate( pidlFQ, pidls[i]), api, isMine, isMine, originalDoc, iCmd == Cv.CI_EMBED || iCmd == Cv.CI_PRINT);
+						new StartDocProcessThread(p, doc, openAct, PIDLManager.Concatinate( pidlFQ, pidls[i]), api, isMine, isMine, originalDoc, iCmd == OpenCommandID.CI_EMBED || iCmd == OpenCommandID.CI_PRINT);
 					}
 					++uRet;
 				
@@ -821,7 +821,7 @@ namespace LansaRel.Explorer
 					break;
 			}
 
-			int fromFlag = sfParent.RootFlag2;
+			int fromFlag = sfParent.SourceRootFlag;
 			// Selecting the shredder folder itself empties it: one folder entry whose contents are
 			// expanded below.
 			if ( pd.IsFolder && pd.FolderFlag == FolderFlag.DocumentShredder ){
@@ -836,7 +836,7 @@ namespace LansaRel.Explorer
 				ProgressDialog p = new ProgressDialog( progressTitle, 3, fromFlag, sendTo );
 				try
 				{
-					FolderInfo fInfo   = FoldersInfo.GetFolderInfo( sfParent.pidlFQ2 );
+					FolderInfo fInfo   = FoldersInfo.GetFolderInfo( sfParent.pidlSourceFQ );
 
 					Hashtable	sumByPidl = new Hashtable();
 					Hashtable	pidlByDocID = new Hashtable();
@@ -854,7 +854,7 @@ namespace LansaRel.Explorer
 						if ( pd.IsFolder ){
 							RDQL rdql = new RDQL( fInfo.PeerIdx );
 							rdql.AddStatement( ePeer.EDMSSchemaIdx, ePeer.EDMSDeletedPropIdx, RDQLStm.Select );
-							IntPtr pidl = PIDLManager.Concatinate( sfParent.pidlFQ2, pidls[i] );
+							IntPtr pidl = PIDLManager.Concatinate( sfParent.pidlSourceFQ, pidls[i] );
 							folderInfoByPidl[pidls[i]] = FoldersInfo.GetFolderInfo( pidl, rdql );
 							PIDLManager.Delete( pidl );
 

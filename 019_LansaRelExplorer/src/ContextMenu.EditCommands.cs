@@ -178,7 +178,7 @@ namespace LansaRel.Explorer
 				{
 					// With no items selected at root flag 0, the shell properties verb is run on
 					// the namespace's class id and no form is shown.
-					if ( sfParent.RootFlag == 0 )
+					if ( sfParent.RootFlag == FolderFlag.Root )
 					{
 						SHELLEXECUTEINFO	info			=	new SHELLEXECUTEINFO();
 
@@ -335,7 +335,7 @@ namespace LansaRel.Explorer
 				{
 					//	drop target folder
 
-					LansaRelDataFormat dformat	=	new LansaRelDataFormat( sfParent.pidlFQ2, pidls, LansaRelDataFormat.eType.None );
+					LansaRelDataFormat dformat	=	new LansaRelDataFormat( sfParent.pidlSourceFQ, pidls, LansaRelDataFormat.eType.None );
 
 					docs	=	AddDocs( dformat.DocumentDrop, dformat.ShellIDList, cut );
 				}
@@ -347,7 +347,7 @@ namespace LansaRel.Explorer
 					{
 						docs	=	AddFiles(parameter.Split('|'), cut, "");
 					}
-					else if ( Utility.ClipboardIsValid( fInfo.RootFlag == 6 ) )
+					else if ( Utility.ClipboardIsValid( fInfo.RootFlag == FolderFlag.Templates ) )
 					{
 						if ( Clipboard.GetDataObject().GetDataPresent(DataFormats.FileDrop) )
 						{

@@ -770,7 +770,7 @@ namespace LansaRel.Explorer
 					case MenuItemID.ViewDetail:
 						// The view applies its modes: the command goes to its window as WM_COMMAND,
 						// as the common dialog's Views menu sends it.
-						System.Windows.Forms.Message viewMode = System.Windows.Forms.Message.Create(sfParent.ShlView.viewWindow.Handle, 0x0111, (IntPtr)iCmd, IntPtr.Zero);
+						System.Windows.Forms.Message viewMode = System.Windows.Forms.Message.Create(sfParent.ShlView.viewWindow.Handle, (int)WM.WM_COMMAND, (IntPtr)iCmd, IntPtr.Zero);
 						sfParent.ShlView.viewWindow.WindowTarget.OnMessage(ref viewMode);
 						break;
 						

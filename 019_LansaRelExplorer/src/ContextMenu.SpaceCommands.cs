@@ -48,7 +48,7 @@ namespace LansaRel.Explorer {
 		}
 		
 		[ComRegisterFunction]
-		private static void RegisterServer(string srtr1) 
+		private static void RegisterServer(string registrationKey) 
 		{
             try
             {
@@ -68,7 +68,7 @@ namespace LansaRel.Explorer {
         }
 
 		[ComUnregisterFunction]
-		private static void UnregisterServer(string str1) 
+		private static void UnregisterServer(string registrationKey) 
 		{
 			try
 			{
@@ -123,7 +123,7 @@ namespace LansaRel.Explorer {
 					for(int i=0;i<count && pd.IsActive;i++)
 					{
 						PIDLDATA d = PIDLManager.GetPIDLData(pidls[i]);
-						if (d.IsFolder && d.FolderFlag == 14)
+						if (d.IsFolder && d.FolderFlag == FolderFlag.RealFolder)
 						{
 							RDQL rdql = new RDQL(fInfo.PeerIdx);
 							rdql.AddStatement(ep.EDMSSchemaIdx,ep.EDMSPathPropIdx,RDQLStm.Select);

@@ -692,12 +692,12 @@ namespace LansaRel.Explorer
 
 		void DoFavorites()
 		{
-			bool isRemove = sfParent.RootFlag2 == FolderFlag.Favorites;
+			bool isRemove = sfParent.SourceRootFlag == FolderFlag.Favorites;
 
 			if(isRemove && !ConfirmMessage(RC.Messages.RemoveFromFavoritesConfirm))
 				return;
 
-			FolderInfo parentFolderInfo = FoldersInfo.GetFolderInfo(sfParent.pidlFQ2);
+			FolderInfo parentFolderInfo = FoldersInfo.GetFolderInfo(sfParent.pidlSourceFQ);
 
 			ProgressDialog prgs = new ProgressDialog(count, 3, parentFolderInfo.Name,
 				isRemove ? fInfo.Name : RC.MainLayout.Favorites, parentFolderInfo.Flag,
@@ -768,12 +768,12 @@ namespace LansaRel.Explorer
 		void DoTemplates(bool ensureRemove)
 		{
 			// Inside the Templates folder the action always removes.
-			ensureRemove = ensureRemove || sfParent.RootFlag2 == FolderFlag.Templates;
+			ensureRemove = ensureRemove || sfParent.SourceRootFlag == FolderFlag.Templates;
 
 			if(ensureRemove && !ConfirmMessage(RC.Messages.RemoveFromTemplatesConfirm))
 				return;
 
-			FolderInfo parentFolderInfo = FoldersInfo.GetFolderInfo(sfParent.pidlFQ2);
+			FolderInfo parentFolderInfo = FoldersInfo.GetFolderInfo(sfParent.pidlSourceFQ);
 
 			ProgressDialog prgs = new ProgressDialog(count, 3, parentFolderInfo.Name,
 				ensureRemove ? fInfo.Name : RC.MainLayout.Templates, parentFolderInfo.Flag,

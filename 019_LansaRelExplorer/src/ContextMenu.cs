@@ -724,7 +724,7 @@ namespace LansaRel.Explorer
 			uint attr = SFGAO.HASPROPSHEET | SFGAO.DROPTARGET;
 			// The desktop root offers only a property sheet; other folders ask the parent for
 			// their attributes.
-			if (sfParent.RootFlag == 0)						// Desktop folder
+			if (sfParent.RootFlag == FolderFlag.Desktop)						// Desktop folder
 				attr = SFGAO.HASPROPSHEET;
 			else
 				isfParent.GetAttributesOf(1, new IntPtr[]{sfParent.pidlFQ}, ref attr);
@@ -846,7 +846,7 @@ namespace LansaRel.Explorer
 
 			// Document-type schemas are appended only on request and not for folder flag 15; the
 			// EDMS schema also needs an access level above zero.
-			if (includeDocumentType && fInfo.Flag != 15)
+			if (includeDocumentType && fInfo.Flag != FolderFlag.GhostFolder)
 			{
 				if (targetPeer.Peer.Actor.AccessLevel > 0)
 					schemaArry.Add(targetPeer.EDMSSchemaIdx);

@@ -47,7 +47,7 @@ namespace LansaRel.Explorer {
 
 		#region COM Registration Functions
 		[ComRegisterFunction]
-		private static void RegisterServer(String str1) {
+		private static void RegisterServer(String registrationKey) {
 			try {
 				// Registration only happens when the major version is 6; on any other version
 				// nothing is written and no error is reported.
@@ -62,7 +62,7 @@ namespace LansaRel.Explorer {
 		}
 
 		[ComUnregisterFunction]
-		private static void UnregisterServer(String str1) {
+		private static void UnregisterServer(String registrationKey) {
 			try {
 				// Removes the whole ContextMenuHandlers key for that class, including handlers
 				// other than this one.

@@ -14,7 +14,7 @@ namespace LansaRel.Explorer
 	using LansaRel.Controls;
 
 
-	public class DocumentTypePage : System.Windows.Forms.UserControl, IPropoertyPage
+	public class DocumentTypePage : System.Windows.Forms.UserControl, IPropertyPage
 	{
 		#region Parameters
 		private System.Windows.Forms.Label labelRegisterdDocType;

@@ -397,7 +397,7 @@ namespace LansaRel.Explorer
 		{	
 			// Gives the context menu the source pidl for the command. It is cleared after the try
 			// even when the command fails.
-			sfParent.pidlFQ2=this.srcPidlFQ;
+			sfParent.pidlSourceFQ=this.srcPidlFQ;
 			try
 			{
 				IntPtr[] allpidls=null;
@@ -526,7 +526,7 @@ namespace LansaRel.Explorer
 							break;
 						
 						case (int)CtrlType.TreeView:
-							switch(sfParent.RootFlag2)
+							switch(sfParent.SourceRootFlag)
 							{
 								case (int)FolderFlag.Trash:
 									commandInfo.verb=(int)PopupMenu.FOLDER_DROP;
@@ -544,7 +544,7 @@ namespace LansaRel.Explorer
 						case (int)CtrlType.CommonOrPersonalEtc:
 						case (int)CtrlType.Query:
 						case (int)CtrlType.Adhoc:
-							switch(sfParent.RootFlag2)
+							switch(sfParent.SourceRootFlag)
 							{
 								case (int)FolderFlag.Document:	
 									// Document and Email roots get their special verbs only in a
@@ -600,7 +600,7 @@ namespace LansaRel.Explorer
 				commandInfo.parameters=param;
 				contextMenu.InvokeCommand(ref commandInfo);
 			}catch{}
-			sfParent.pidlFQ2=srcPidlFQ=IntPtr.Zero;
+			sfParent.pidlSourceFQ=srcPidlFQ=IntPtr.Zero;
 			return 0;
 		}
 

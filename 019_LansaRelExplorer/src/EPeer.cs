@@ -456,8 +456,8 @@ namespace LansaRel.Explorer
 			{						
 				// For these flags a new grouping is picked from the parent instead of refreshing
 				// the current one.
-				if(fInfo.Flag == 13 || 
-					fInfo.Flag == 15) 
+				if(fInfo.Flag == FolderFlag.VirtualFolder || 
+					fInfo.Flag == FolderFlag.GhostFolder) 
 				{
 					ViewByItem item = FoldersInfo.FindNextViewByItem(fInfo.Parent, fInfo.Parent.IsViewedByDocType?fInfo.RealName:null);
 					fInfo.SetViewBy(item.SchemaIdx, item.PropIdx);
@@ -511,8 +511,8 @@ namespace LansaRel.Explorer
 				ShellFolder.NOTIFY_VIEWS(parentPidlFull, 
 					LansaRel.Win32.Shell.SHCNE.RENAMEFOLDER, 
 					pidlFolder, pidlFolderEx);
-				Shell.API.SHChangeNotify(0x20000, 
-					0x1000, 
+				Shell.API.SHChangeNotify((int)Shell.SHCNE.RENAMEFOLDER, 
+					(uint)Shell.SHCNF.FLUSH, 
 					pidlFull, 
 					pidlFullEx);
 

@@ -304,7 +304,7 @@ namespace LansaRel.Explorer {
 			for (int i = 1; i<(int) ePermission.Full; i *= 2)
 				checkedListBoxPrms.AddItem(
 					eEnums.Get((ePermission) i),
-					(int) i);
+					i);
 		}
 		private void buttonClearAll_Click(object sender, System.EventArgs e) {
 			allow = disAllow = 0;

@@ -135,7 +135,7 @@ namespace LansaRel.Explorer
 			{
 				// A folders-only enumeration of the top folder (Flag 0) sets up the local peer
 				// first.
-				if( ( flags & (uint)SHCONTF.NONFOLDERS ) == 0 && folder.Flag == 0)
+				if( ( flags & (uint)SHCONTF.NONFOLDERS ) == 0 && folder.Flag == FolderFlag.Root)
 				{
 					EPeers.InitLocalPeer();
 				}

@@ -49,7 +49,7 @@ namespace LansaRel.Explorer
 	/// </summary>
 	public delegate void ChangeApplied();
 
-    internal interface IPropoertyPage
+    internal interface IPropertyPage
     {
         void FillData();
         int GetApplyProgressCount();

@@ -15,7 +15,7 @@ namespace LansaRel.Explorer
 	/// <summary>
 	/// Page showing the document storage folder and letting permitted administrators move it.
 	/// </summary>
-	public class FileStoragePage : System.Windows.Forms.UserControl, IPropoertyPage
+	public class FileStoragePage : System.Windows.Forms.UserControl, IPropertyPage
 	{
 		#region member variables
 
@@ -109,7 +109,7 @@ namespace LansaRel.Explorer
 		{
 			if( LansaRel.Win32.Shell.API.PathIsNetworkPath(path) )
 			{
-				UserPassForm2 upf = new UserPassForm2(path, false, false);
+				NetworkPathUserPassForm upf = new NetworkPathUserPassForm(path, false, false);
 				if( upf.ShowDialog() != DialogResult.OK )
 					return false;
 				Utility.WNet.CheckUncPathWriteAccess(path, upf.UserName, upf.Password);

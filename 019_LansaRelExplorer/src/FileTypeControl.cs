@@ -66,7 +66,7 @@ namespace LansaRel.Explorer
 			listViewSpecialExts.Columns.Add(RC.FileTypeDialog.FileTypes, 200, HorizontalAlignment.Left);
 			
 			// set the small icon image list
-			LansaRel.Win32.User.API.SendMessage(listViewSpecialExts.Handle, (int)LansaRel.Win32.User.API.LVM_SETIMAGELIST, (int)ListImage.LVSIL_SMALL, ((IntPtr)Global.himlSmall).ToInt32());
+			LansaRel.Win32.User.API.SendMessage(listViewSpecialExts.Handle, LansaRel.Win32.User.API.LVM_SETIMAGELIST, ListImage.LVSIL_SMALL, Global.himlSmall.ToInt32());
 
 			labelSpecialExts.Text = RC.FileTypeDialog.SpecialExts;
 			buttonNew.Text = RC.Labels.New;

@@ -11,7 +11,7 @@ using Shell = LansaRel.Win32.Shell;
 
 namespace LansaRel.Explorer
 {
-	internal class FolderGeneralPage : UserControl, IPropoertyPage
+	internal class FolderGeneralPage : UserControl, IPropertyPage
 	{
 		private System.Windows.Forms.ListBox listBoxVirtualFolder;
 		private System.Windows.Forms.CheckedListBox listBoxPrivileges;
@@ -258,7 +258,7 @@ namespace LansaRel.Explorer
 				// Flag 14 allows 255 characters; other folders use the environment's property
 				// value limit.
 				textBoxName.MaxLength = (
-					parent.fInfo.Flag == 14 ? 
+					parent.fInfo.Flag == FolderFlag.RealFolder ? 
 					255 :
 					LansaRel.Core.Environment.MaxPropertyValueLength );
 			}
@@ -338,7 +338,7 @@ namespace LansaRel.Explorer
 				// edit.
 				parent.ApplyDisabled = nameChanged = false;
 
-				if(parent.fInfo.Flag == FolderFlag.Peer || parent.fInfo.Flag == 16)
+				if(parent.fInfo.Flag == FolderFlag.Peer || parent.fInfo.Flag == FolderFlag.Favorites)
 				{
 					labelLocation.Hide();
 					labelLocationValue.Hide();
@@ -367,7 +367,7 @@ namespace LansaRel.Explorer
 						parent.fInfo = FoldersInfo.GetFolder(
 							pidl, 
 							(FolderInfoFlag)(FolderInfoFlag.Counting | 
-							(parent.fInfo.Flag == 14 ? 
+							(parent.fInfo.Flag == FolderFlag.RealFolder ? 
 							FolderInfoFlag.IgnoreVFolders : 0)));
 						// The concatenated PIDL is only needed for the GetFolder call and is freed
 						// right after it.

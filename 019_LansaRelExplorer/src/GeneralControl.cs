@@ -309,7 +309,7 @@ namespace LansaRel.Explorer
 		{
 			// Ctrl+C or Ctrl+Insert (key codes 67 and 45 with Ctrl held) copies every panel line
 			// to the clipboard, and the key still passes to the base handler.
-			if( m.Msg == 0x100 ) // USER.WM_KEYDOWN
+			if( m.Msg == (int)WM.WM_KEYDOWN ) // USER.WM_KEYDOWN
 			{
 				if( m.WParam.ToInt32() == 67 || m.WParam.ToInt32() == 45 )
 				{

@@ -13,7 +13,7 @@ using System.Runtime.InteropServices;
 
 namespace LansaRel.Explorer
 {
-	internal class GeneralPage : System.Windows.Forms.UserControl, IPropoertyPage
+	internal class GeneralPage : System.Windows.Forms.UserControl, IPropertyPage
 	{
 		private System.Windows.Forms.Button buttonDocTypeChange;
 		private System.Windows.Forms.TextBox textBoxDocTypeValue;

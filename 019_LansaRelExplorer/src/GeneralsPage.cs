@@ -10,7 +10,7 @@ using Shell = LansaRel.Win32.Shell;
 
 namespace LansaRel.Explorer
 {
-	internal class GeneralsPage : System.Windows.Forms.UserControl, IPropoertyPage
+	internal class GeneralsPage : System.Windows.Forms.UserControl, IPropertyPage
 	{
 		#region --- Control Declaration --------------------
 		private System.Windows.Forms.TextBox textBoxSizes;
@@ -399,7 +399,7 @@ namespace LansaRel.Explorer
 			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
-		#region IPropoertyPage Members
+		#region IPropertyPage Members
 
 		public int GetApplyProgressCount()
 		{

@@ -356,10 +356,10 @@ namespace LansaRel.Explorer
 				{
 					// A cached value of 0 means "not yet read", so a setting that really reads
 					// back 0 is fetched again on every call until Refresh.
-					if(sfi == 0)
+					if(webViewState == 0)
 					{
-						LansaRel.Win32.Shell.API.SHGetSettings(out sfi, SSF_DOUBLECLICKINWEBVIEW);
-						doubleClickInWebView = ((sfi & DoubleClickInWebViewState) != 0);
+						LansaRel.Win32.Shell.API.SHGetSettings(out webViewState, SSF_DOUBLECLICKINWEBVIEW);
+						doubleClickInWebView = ((webViewState & DoubleClickInWebViewState) != 0);
 					}
 					return doubleClickInWebView;
 				}
@@ -370,10 +370,10 @@ namespace LansaRel.Explorer
 			{
 				get
 				{
-					if(sfi2 == 0)
+					if(extensionsState == 0)
 					{
-						LansaRel.Win32.Shell.API.SHGetSettings(out sfi2, (uint)LansaRel.Win32.Shell.Flags.SHELLSTATE_SHOWEXTENSIONS);
-						showExtensions = ((sfi2 & (uint)LansaRel.Win32.Shell.Flags.SHELLSTATE_SHOWEXTENSIONS) != 0);
+						LansaRel.Win32.Shell.API.SHGetSettings(out extensionsState, (uint)LansaRel.Win32.Shell.Flags.SHELLSTATE_SHOWEXTENSIONS);
+						showExtensions = ((extensionsState & (uint)LansaRel.Win32.Shell.Flags.SHELLSTATE_SHOWEXTENSIONS) != 0);
 					}
 					return showExtensions;
 				}
@@ -451,8 +451,8 @@ namespace LansaRel.Explorer
 				}
 			}
 
-			static uint sfi=0;
-			static uint sfi2=0;
+			static uint webViewState=0;
+			static uint extensionsState=0;
 
 			/// <summary>
 			/// Clears the cached shell and registry settings so the next access reads them again.
@@ -460,8 +460,8 @@ namespace LansaRel.Explorer
 			/// </summary>
 			public static void Refresh()
 			{
-				sfi = 0;
-				sfi2 = 0;
+				webViewState = 0;
+				extensionsState = 0;
 
 				remember = -1;
 				managePair = -1;
@@ -1570,8 +1570,8 @@ namespace LansaRel.Explorer
 						}
 						else
 						{
-							IntPtr hIcon2 = dis.hDC;
-							Win32.User.API.DrawIconEx(hIcon2, x,y,hIcon, MENU_ICON_SIZE, MENU_ICON_SIZE, 0,IntPtr.Zero, (int)Flags.DI_NORMAL);
+							IntPtr hDC = dis.hDC;
+							Win32.User.API.DrawIconEx(hDC, x,y,hIcon, MENU_ICON_SIZE, MENU_ICON_SIZE, 0,IntPtr.Zero, (int)Flags.DI_NORMAL);
 							Win32.User.API.DestroyIcon(hIcon);
 						}
 

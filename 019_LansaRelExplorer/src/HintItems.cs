@@ -595,7 +595,7 @@ namespace LansaRel.Explorer
 	/// process, which opens the file itself; Embed and Print open a copy for the caller to embed
 	/// or print.
 	/// </summary>
-	public class Cv
+	public class OpenCommandID
 	{
 		public const int CI_EXPLORE = MenuItemID.Explore;
 		public const int CI_TOOPEN = MenuItemID.OfficeOpen;

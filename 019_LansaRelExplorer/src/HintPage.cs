@@ -10,7 +10,7 @@ namespace LansaRel.Explorer
 	/// <summary>
 	/// Summary description for HintPage.
 	/// </summary>
-	public class HintPage: System.Windows.Forms.UserControl, IPropoertyPage
+	public class HintPage: System.Windows.Forms.UserControl, IPropertyPage
 	{
 		/// <summary>
 		/// State images of the tree's nodes.
@@ -305,7 +305,7 @@ namespace LansaRel.Explorer
 			Changed = true;
 		}
 
-		#region IPropoertyPage 멤버
+		#region IPropertyPage 멤버
 
 		public bool OnApply()
 		{

@@ -17,7 +17,7 @@ namespace LansaRel.Explorer
     /// Property page showing a document's action history; it is read-only, so Apply always succeeds
     /// and does nothing.
     /// </summary>
-    internal class HistoryPage : System.Windows.Forms.UserControl, IPropoertyPage
+    internal class HistoryPage : System.Windows.Forms.UserControl, IPropertyPage
     {
         private System.Windows.Forms.Label labelCurStatus;
         private System.Windows.Forms.Button buttonExport;

@@ -18,7 +18,7 @@ namespace LansaRel.Explorer
     /// Property page for incoming-item options: the unsafe-extension list plus the auto-reject and
     /// auto-fetch flags, which are stored only when Apply runs.
     /// </summary>
-    internal class IntrayOptionsPage : System.Windows.Forms.UserControl, IPropoertyPage
+    internal class IntrayOptionsPage : System.Windows.Forms.UserControl, IPropertyPage
     {
         private System.Windows.Forms.GroupBox groupBoxIntraySecurity;
         private System.Windows.Forms.CheckBox checkBoxAutoReject;

@@ -21,7 +21,7 @@ namespace LansaRel.Explorer
 	/// Property page that lists the metadata shared by all selected documents, grouped by schema,
 	/// and writes edited values back to every document.
 	/// </summary>
-	class LansaRelPage : System.Windows.Forms.UserControl, IPropoertyPage
+	class LansaRelPage : System.Windows.Forms.UserControl, IPropertyPage
 	{
 		public LansaRelPage(PropertiesForm parent): base()
 		{

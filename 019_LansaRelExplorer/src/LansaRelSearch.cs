@@ -40,7 +40,7 @@ namespace LansaRel.Explorer
 
 		#region COM+ Registration and Unregistration
 		[ComRegisterFunction]
-		static void RegisterServer(string srtr1)
+		static void RegisterServer(string registrationKey)
 		{
 			try
 			{
@@ -70,7 +70,7 @@ namespace LansaRel.Explorer
 		}
 
 		[ComUnregisterFunction]
-		static void UnregisterServer(string str1)
+		static void UnregisterServer(string registrationKey)
 		{
 			try
 			{

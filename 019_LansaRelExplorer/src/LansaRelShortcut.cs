@@ -591,7 +591,7 @@ namespace LansaRel.Explorer
 
 		#region COM+ Registration and Unregistration
 		[ComRegisterFunction]
-		static void RegisterServer(string str1)
+		static void RegisterServer(string registrationKey)
 		{
 			try
 			{
@@ -625,7 +625,7 @@ namespace LansaRel.Explorer
 		}
 
 		[ComUnregisterFunction]
-		static void UnregisterServer(string str1)
+		static void UnregisterServer(string registrationKey)
 		{
 			try
 			{

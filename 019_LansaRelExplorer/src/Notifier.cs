@@ -44,8 +44,8 @@ namespace LansaRel.Explorer
 				if( notification == SHCNE.CREATE )
 				{
                     ret &= !FolderFlag.IsAddAbleRoot( folderFlag ) || doc.Deleted == eDelete.NULL;
-                    ret &= folderFlag != 8 || doc.Deleted == eDelete.Logical;
-                    ret &= folderFlag != 6 || doc.IsTemplate;
+                    ret &= folderFlag != FolderFlag.Shredder || doc.Deleted == eDelete.Logical;
+                    ret &= folderFlag != FolderFlag.Templates || doc.IsTemplate;
 					// A null folder info skips the access-level check.
 					string foldersAL = fInfo == null? null : FoldersInfo.GetAccessLevel( fInfo );
                     ret &= foldersAL == null || foldersAL == doc.AccessLevel.ToString();
@@ -54,8 +54,8 @@ namespace LansaRel.Explorer
 				else if( notification == SHCNE.DELETE && fInfo != null )
 				{
 					ret &= !FolderFlag.IsPeerSpace( folderFlag ) || !( doc.Deleted == eDelete.NULL );
-					ret &= folderFlag != 8 || !( doc.Deleted == eDelete.Logical );
-					ret &= !( folderFlag == 6 && doc.Deleted == eDelete.NULL && doc.IsTemplate == true );
+					ret &= folderFlag != FolderFlag.Shredder || !( doc.Deleted == eDelete.Logical );
+					ret &= !( folderFlag == FolderFlag.Templates && doc.Deleted == eDelete.NULL && doc.IsTemplate == true );
 					string foldersAL = FoldersInfo.GetAccessLevel( fInfo );
 					ret |= foldersAL != null && foldersAL != doc.AccessLevel.ToString();
 					ret |= ( doc.ExpiryDate < DateTime.Now );
@@ -170,7 +170,7 @@ namespace LansaRel.Explorer
 
 					// For flags 9 and 11 the special folder is re-read and a shell change notify
 					// plus a rename in root-1 views is raised so its displayed count refreshes.
-					if( flag == 9 || flag == 11 )
+					if( flag == FolderFlag.Intray || flag == FolderFlag.OutTray )
 					{
 						nFInfo = FoldersInfo.GetSpecialFolder( flag, null );
 						pidlRecycled = ShellFolder.GetPidlFromFolderInfo( nFInfo );
@@ -180,10 +180,10 @@ namespace LansaRel.Explorer
 							pidlCurrReading = PIDLManager.CreateFolderPidl( nFInfo );
 							// The pidls made here are freed in this block after the notify calls.
 							IntPtr pidlmy = PIDLManager.Copy( pidlRecycled );
-							API.SHChangeNotify(0x20000,0x1000,pidlRecycled,pidlmy);
+							API.SHChangeNotify((int)SHCNE.RENAMEFOLDER,(uint)SHCNF.FLUSH,pidlRecycled,pidlmy);
 							PIDLManager.Delete( pidlmy );
 
-							if(view.sfFolder.RootFlag == 1 )
+							if(view.sfFolder.RootFlag == FolderFlag.Workspace )
 							{
 								ShellFolder.NOTIFY_VIEWS( IntPtr.Zero, SHCNE.RENAMEITEM, PIDLManager.GetLastItem( pidlRecycled ), pidlCurrReading);
 							}

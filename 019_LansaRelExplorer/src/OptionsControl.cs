@@ -73,7 +73,7 @@ namespace LansaRel.Explorer
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 			//Init ImageList
-			Win32.User.API.SendMessage(mainLayoutItems.Handle, 0x1003, 1, (int)Global.himlSmall);
+			Win32.User.API.SendMessage(mainLayoutItems.Handle, Win32.User.API.LVM_SETIMAGELIST, 1, (int)Global.himlSmall);
 			this.label1.Text = RC.OptionsDialog.MainLayoutSettings;
 			// Add items 
 			AddMainLayoutItem(RC.MainLayout.Workspace , 1);
@@ -261,20 +261,20 @@ namespace LansaRel.Explorer
 			ListViewItem item = mainLayoutItems.Items[e.Index];
 			// Unchecking the workspace unchecks every folder under it; checking any folder under
 			// it rechecks the workspace, so no child is shown without its parent.
-			if( (int)item.Tag == 1 && e.NewValue == CheckState.Unchecked)
+			if( (int)item.Tag == FolderFlag.Workspace && e.NewValue == CheckState.Unchecked)
 			{
 				foreach(ListViewItem only in mainLayoutItems.Items)
 				{
-					if(FolderFlag.IsUnderWorkSpace((int)only.Tag) && (int)only.Tag != 1)
+					if(FolderFlag.IsUnderWorkSpace((int)only.Tag) && (int)only.Tag != FolderFlag.Workspace)
 						only.Checked = false ;
 				}
 			}
 			else
-				if(FolderFlag.IsUnderWorkSpace((int)item.Tag) && ((int)item.Tag != 1) && e.NewValue == CheckState.Checked) 
+				if(FolderFlag.IsUnderWorkSpace((int)item.Tag) && ((int)item.Tag != FolderFlag.Workspace) && e.NewValue == CheckState.Checked) 
 			{
 				foreach(ListViewItem only in mainLayoutItems.Items)
 				{
-					if( (int)only.Tag == 1)
+					if( (int)only.Tag == FolderFlag.Workspace)
 						only.Checked = true;
 				}
 			}

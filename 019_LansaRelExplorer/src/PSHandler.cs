@@ -59,7 +59,7 @@ namespace LansaRel.Explorer
 
 		#region COM Registration
 		[ComRegisterFunction]
-		static void  RegisterServer(String srtr1)
+		static void  RegisterServer(String registrationKey)
 		{
 			try
 			{
@@ -77,7 +77,7 @@ namespace LansaRel.Explorer
 		}
 
 		[ComUnregisterFunction]
-		static void  UnregisterServer(String str1)
+		static void  UnregisterServer(String registrationKey)
 		{
 			try
 			{

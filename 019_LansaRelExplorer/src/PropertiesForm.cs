@@ -616,7 +616,7 @@ namespace LansaRel.Explorer
                 CancelButton = buttonCancel;
                 // Get the tab page the user selected.
                 TabPage tabPage = tabControlProperties.TabPages[tabControlProperties.SelectedIndex];
-                ((IPropoertyPage)tabPage.Controls[0]).FillData();
+                ((IPropertyPage)tabPage.Controls[0]).FillData();
             }
             catch (Exception ex)
             {
@@ -638,7 +638,7 @@ namespace LansaRel.Explorer
             {
                 try
                 {
-                    retVal = ((IPropoertyPage)tabPage.Controls[0]).Apply();
+                    retVal = ((IPropertyPage)tabPage.Controls[0]).Apply();
                     if (!retVal)
                         errorTabIndex = tabControlProperties.TabPages.IndexOf(tabPage);
                 }
@@ -668,7 +668,7 @@ namespace LansaRel.Explorer
                 int counts = 0;
                 foreach (TabPage tabPage in tabControlProperties.TabPages)
                 {
-                    counts += ((IPropoertyPage)tabPage.Controls[0]).GetApplyProgressCount();
+                    counts += ((IPropertyPage)tabPage.Controls[0]).GetApplyProgressCount();
                 }
                 // The local total must reach the field before progress is set to 0, because the
                 // setter reads the field.

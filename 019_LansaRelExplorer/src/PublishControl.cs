@@ -400,8 +400,7 @@ namespace LansaRel.Explorer
     {
       #region code
 
-      DateTime objDate = ((PubDoc)o).Date;
-      DateTime theDate = objDate;
+      DateTime theDate = ((PubDoc)o).Date;
 
       DateTime today = DateTime.Now.Date;
       //  DayOfWeek is an enumeration whose value

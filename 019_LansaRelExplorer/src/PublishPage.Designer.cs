@@ -11,7 +11,7 @@ namespace LansaRel.Explorer
 			this.chPublishedBy = new System.Windows.Forms.ColumnHeader();
 			this.chDate = new System.Windows.Forms.ColumnHeader();
 			this.lblPublishList = new System.Windows.Forms.Label();
-			this.gviewUserAccesses = new LansaRel.Explorer.PublishWizard.DataGridView2();
+			this.gviewUserAccesses = new LansaRel.Explorer.PublishWizard.SingleClickDataGridView();
 			this.chImage = new System.Windows.Forms.DataGridViewImageColumn();
 			this.chEmail = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.chView = new System.Windows.Forms.DataGridViewImageColumn();
@@ -207,7 +207,7 @@ namespace LansaRel.Explorer
 		private System.Windows.Forms.ListView listViewPublishList;
 		private System.Windows.Forms.ColumnHeader chName;
 		private System.Windows.Forms.ColumnHeader chPublishedBy;
-		private LansaRel.Explorer.PublishWizard.DataGridView2 gviewUserAccesses;
+		private LansaRel.Explorer.PublishWizard.SingleClickDataGridView gviewUserAccesses;
 		private System.Windows.Forms.Label lblMessage;
 		private System.Windows.Forms.Label lblPublishList;
 		private System.Windows.Forms.Button btnRepublish;

@@ -8,7 +8,7 @@ using LansaRel.Core;
 
 namespace LansaRel.Explorer
 {
-	partial class PublishPage : UserControl, IPropoertyPage
+	partial class PublishPage : UserControl, IPropertyPage
 	{
 		private PropertiesForm parent;
 		private bool Filled;

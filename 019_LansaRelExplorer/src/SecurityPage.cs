@@ -12,7 +12,7 @@ namespace LansaRel.Explorer
 	/// <summary>
 	/// Security page of the properties dialog.
 	/// </summary>
-	internal class SecurityPage : System.Windows.Forms.UserControl, IPropoertyPage
+	internal class SecurityPage : System.Windows.Forms.UserControl, IPropertyPage
 	{
 		#region class ActorInfs
 

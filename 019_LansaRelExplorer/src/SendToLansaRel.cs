@@ -29,13 +29,13 @@ namespace LansaRel.Explorer
 		// Return E_NOTIMPL because this method isn't implemented.
 		uint LansaRel.Win32.Shell.IPersistFile.GetClassID(ref Guid pClassID)
 		{
-			return (uint)0x80004001;
+			return E.NOTIMPL;
 		}
 
 		// Return E_NOTIMPL because this method isn't implemented.
 		uint LansaRel.Win32.Shell.IPersistFile.IsDirty()
 		{
-			return (uint)0x80004001;
+			return E.NOTIMPL;
 		}
 
 		// Accept the load request; nothing has to be read.
@@ -47,13 +47,13 @@ namespace LansaRel.Explorer
 		// Return E_NOTIMPL because this method isn't implemented.
 		uint LansaRel.Win32.Shell.IPersistFile.Save(IntPtr pszFileName, bool fRemember)
 		{
-			return (uint)0x80004001;
+			return E.NOTIMPL;
 		}
 
 		// Return E_NOTIMPL because this method isn't implemented.
 		uint LansaRel.Win32.Shell.IPersistFile.SaveCompleted(IntPtr pszFileName)
 		{
-			return (uint)0x80004001;
+			return E.NOTIMPL;
 		}
 
 		// Return E_NOTIMPL because this method isn't implemented. Applications
@@ -62,7 +62,7 @@ namespace LansaRel.Explorer
 		// associated file.
 		uint LansaRel.Win32.Shell.IPersistFile.GetCurFile(IntPtr ppszFileName)
 		{
-			return (uint)0x80004001;
+			return E.NOTIMPL;
 		}
 		#endregion
 
@@ -79,7 +79,7 @@ namespace LansaRel.Explorer
 		// Return E_NOTIMPL because this method is not implemented.
 		uint LansaRel.Win32.Shell.IDropTarget.DragOver(int grfKeyState, POINT pt, ref int pdwEffect)
 		{
-			return (uint)0x80004001;
+			return E.NOTIMPL;
 		}
 
 		// Return S_OK because this method doesn't have to do anything.
@@ -167,7 +167,7 @@ namespace LansaRel.Explorer
 				return ResultCode.E_FAIL;
 			}
 			// Drop reports S_OK unless a failure above was shown to the user and E_FAIL returned.
-			return (uint)0;
+			return ResultCode.S_OK;
 		}
 
 		/// <summary>
@@ -232,7 +232,7 @@ namespace LansaRel.Explorer
 		/// and registration stops at that point.
 		/// </summary>
 		[ComRegisterFunction()]
-		private static void RegisterServer(string srtr1)
+		private static void RegisterServer(string registrationKey)
 		{
 			try
 			{
@@ -290,7 +290,7 @@ namespace LansaRel.Explorer
 		}
 
 		[ComUnregisterFunction()]
-		private static void UnregisterServer(string str1)
+		private static void UnregisterServer(string registrationKey)
 		{
 			try
 			{

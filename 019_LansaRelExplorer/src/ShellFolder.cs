@@ -77,7 +77,7 @@ namespace LansaRel.Explorer
 		/// The folder the items of a command come from; the folder itself unless a drop set the
 		/// source folder.
 		/// </summary>
-		public IntPtr pidlFQ2 = IntPtr.Zero;
+		public IntPtr pidlSourceFQ = IntPtr.Zero;
 		public ShellView ShlView = null;
 		public bool IsDropTarget = false;
 
@@ -96,13 +96,13 @@ namespace LansaRel.Explorer
 		{
 			this.pidlFQ = PIDLManager.Copy(pidlFQ);
 			this.pidlRel = PIDLManager.Copy(pidlRel);
-			this.pidlFQ2 = this.pidlFQ;
+			this.pidlSourceFQ = this.pidlFQ;
 		}
 
 		~ShellFolder()
 		{
-			if (pidlFQ2 != pidlFQ && pidlFQ2 != IntPtr.Zero)
-				PIDLManager.Delete(pidlFQ2);
+			if (pidlSourceFQ != pidlFQ && pidlSourceFQ != IntPtr.Zero)
+				PIDLManager.Delete(pidlSourceFQ);
 			if (pidlFQ != IntPtr.Zero)
 				PIDLManager.Delete(pidlFQ);
 			if (pidlRel != IntPtr.Zero)
@@ -126,9 +126,9 @@ namespace LansaRel.Explorer
 			get { return GetRootFlag(pidlFQ); }
 		}
 
-		public int RootFlag2
+		public int SourceRootFlag
 		{
-			get { return GetRootFlag(pidlFQ2); }
+			get { return GetRootFlag(pidlSourceFQ); }
 		}
 
 		/// <summary>
@@ -527,12 +527,12 @@ namespace LansaRel.Explorer
 
 		public uint Initialize(IntPtr pidl)
 		{
-			if (pidlFQ2 != pidlFQ && pidlFQ2 != IntPtr.Zero)
-				PIDLManager.Delete(pidlFQ2);
+			if (pidlSourceFQ != pidlFQ && pidlSourceFQ != IntPtr.Zero)
+				PIDLManager.Delete(pidlSourceFQ);
 			if (pidlFQ != IntPtr.Zero)
 				PIDLManager.Delete(pidlFQ);
 			pidlFQ = PIDLManager.Copy(pidl);
-			pidlFQ2 = pidlFQ;
+			pidlSourceFQ = pidlFQ;
 			return S_OK;
 		}
 		#endregion

@@ -349,7 +349,7 @@ namespace LansaRel.Explorer
 				Marshal.AddRef(psb);
 			}
 
-			if (sfFolder.Flag == 0)
+			if (sfFolder.Flag == FolderFlag.Root)
 			{
 				EPeers.InitLocalPeer();
 			}
@@ -576,7 +576,7 @@ namespace LansaRel.Explorer
 				RC.MainLayout.Search,
 				RC.ContextMenu.ViewbyBar,
 				RC.ContextMenu.NewFolder,
-				sfFolder.RootFlag == 6 ? RC.ContextMenu.AddTemplates : RC.ContextMenu.AddDocuments,
+				sfFolder.RootFlag == FolderFlag.Templates ? RC.ContextMenu.AddTemplates : RC.ContextMenu.AddDocuments,
 				RC.ContextMenu.ShowGhostFolders,
 				RC.ContextMenu.ShowFiles,
 				RC.ContextMenu.ViewBy
@@ -624,7 +624,7 @@ namespace LansaRel.Explorer
 				viewWindow.CloseViewbyBar();
 			}
 
-			if (FolderFlag.IsAddAbleRoot(fInfo.RootFlag) || fInfo.Flag == 1)
+			if (FolderFlag.IsAddAbleRoot(fInfo.RootFlag) || fInfo.Flag == FolderFlag.Workspace)
 			{
 				viewWindow.CloseRecordView();
 			}
@@ -659,7 +659,7 @@ namespace LansaRel.Explorer
 				flagsGhostToolbarButton = (byte)((byte)TBSTATE.TBSTATE_ENABLED | flagsGhostButton);
 			}
 			else
-				if (fInfo.Flag == 13)
+				if (fInfo.Flag == FolderFlag.VirtualFolder)
 				{
 					// In this branch the pressed state is set without the enabled bit.
 					flagsGhostToolbarButton = flagsShowFilesButton;
@@ -675,7 +675,7 @@ namespace LansaRel.Explorer
 				flagsShowHideToolbarButton = (byte)((byte)TBSTATE.TBSTATE_ENABLED | flagsShowFilesButton);
 			}
 			else
-				if (fInfo.Flag == 13)
+				if (fInfo.Flag == FolderFlag.VirtualFolder)
 				{
 					flagsShowHideToolbarButton = flagsShowFilesButton;
 				}
@@ -685,7 +685,7 @@ namespace LansaRel.Explorer
 				}
 
 			byte flagsSearchButton;
-			if (fInfo.RootFlag == 7)
+			if (fInfo.RootFlag == FolderFlag.Search)
 				flagsSearchButton = (byte)(TBSTATE.TBSTATE_ENABLED | TBSTATE.TBSTATE_PRESSED);
 			else
 				if (!fInfo.IsSearchAble)
@@ -699,7 +699,7 @@ namespace LansaRel.Explorer
 				flagsViewByToolbarButton = (byte)TBSTATE.TBSTATE_ENABLED;
 
 			byte flagsViewByBarButton;
-			if (sfFolder.RootFlag == 8 || !fInfo.IsViewByAble)
+			if (sfFolder.RootFlag == FolderFlag.Shredder || !fInfo.IsViewByAble)
 				flagsViewByBarButton = 0; //Not ABLE
 			else
 				flagsViewByBarButton = (byte)TBSTATE.TBSTATE_ENABLED;
@@ -789,7 +789,7 @@ namespace LansaRel.Explorer
 
 			// Enable flags are 1 or 0, and a button is shown pressed only when it is also enabled.
 			int flagHist = fInfo.IsViewByAble ? 1 : 0;
-			int flagAppend = (sfFolder.RootFlag == 8 || !fInfo.IsViewByAble) ? 0 : 1;
+			int flagAppend = (sfFolder.RootFlag == FolderFlag.Shredder || !fInfo.IsViewByAble) ? 0 : 1;
 			int flagShowHide = fInfo.IsShowHideAble ? 1 : 0;
 			int flagGhost = fInfo.IsGhostAble ? 1 : 0;
 			bool ghostIndi = fInfo.GhostFolderState == -1 ? viewWindow.ShowGhostFolders : fInfo.GhostFolderState == 1;

@@ -98,9 +98,9 @@ namespace LansaRel.Explorer
 	/// <summary>
 	/// Asks for the user name and password to reach a network path with.
 	/// </summary>
-	public class UserPassForm2 : UserPassForm
+	public class NetworkPathUserPassForm : UserPassForm
 	{
-		public UserPassForm2(string path, bool showRememberPassword, bool rememberPassword)
+		public NetworkPathUserPassForm(string path, bool showRememberPassword, bool rememberPassword)
 		{
 			Text = RC.UserPassDialog.Title2;
 			labelDescription.Text = RC.UserPassDialog.Description2 + " " + path;

@@ -360,8 +360,7 @@ namespace LansaRel.Explorer
 						int i = 0;
 						foreach(byte b in bytes)
 							chars[i++] = (char)b;
-						string ret = new string(chars);
-						retValue = ret;
+						retValue = new string(chars);
 					}
 					catch{}
 				}

@@ -16,7 +16,7 @@ namespace LansaRel.Explorer
 	using Version = LansaRel.Core.Version;
 	//-----------------------------------------------
 
-	internal class VersionsPage : System.Windows.Forms.UserControl, IPropoertyPage
+	internal class VersionsPage : System.Windows.Forms.UserControl, IPropertyPage
 	{
 		private System.Windows.Forms.Button buttonExport;
 		private System.Windows.Forms.Button buttonRemove;
@@ -196,7 +196,7 @@ namespace LansaRel.Explorer
 		}
 		//-----------------------------------------------
 
-		#region IPropoertyPage Members
+		#region IPropertyPage Members
 
 		public void FillData()
 		{
@@ -448,7 +448,7 @@ namespace LansaRel.Explorer
 		}
 		//-----------------------------------------------
 
-		#region IPropoertyPage Members
+		#region IPropertyPage Members
 
 		public int GetApplyProgressCount()
 		{

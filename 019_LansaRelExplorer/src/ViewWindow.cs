@@ -377,8 +377,8 @@ namespace LansaRel.Explorer
 			{
 				SHFILEINFO small = new SHFILEINFO();
 				SHFILEINFO large = new SHFILEINFO();
-				LansaRel.Win32.Shell.API.SHGetFileInfo(ext, 0x80, ref small, Marshal.SizeOf(small), 0x100 | 0x10 | 0x1);
-				LansaRel.Win32.Shell.API.SHGetFileInfo(ext, 0x80, ref large, Marshal.SizeOf(large), 0x100 | 0x10);
+				LansaRel.Win32.Shell.API.SHGetFileInfo(ext, LansaRel.Win32.Shell.API.FILE_ATTRIBUTE_NORMAL, ref small, Marshal.SizeOf(small), LansaRel.Win32.Shell.API.SHGFI_ICON | LansaRel.Win32.Shell.API.SHGFI_USEFILEATTRIBUTES | LansaRel.Win32.Shell.API.SHGFI_SMALLICON);
+				LansaRel.Win32.Shell.API.SHGetFileInfo(ext, LansaRel.Win32.Shell.API.FILE_ATTRIBUTE_NORMAL, ref large, Marshal.SizeOf(large), LansaRel.Win32.Shell.API.SHGFI_ICON | LansaRel.Win32.Shell.API.SHGFI_USEFILEATTRIBUTES);
 				if (small.hIcon != IntPtr.Zero && large.hIcon != IntPtr.Zero)
 				{
 					smallImages.Images.Add(Icon.FromHandle(small.hIcon));

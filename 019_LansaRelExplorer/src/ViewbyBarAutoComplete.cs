@@ -308,11 +308,11 @@ namespace LansaRel.Explorer
 
 		private bool InShredder
 		{
-			get	{ return folderInfo.RootFlag == 8; }
+			get	{ return folderInfo.RootFlag == FolderFlag.Shredder; }
 		}
 		private bool InTemplates
 		{
-			get	{ return folderInfo.RootFlag == 6; }
+			get	{ return folderInfo.RootFlag == FolderFlag.Templates; }
 		}
         private bool hasPropertyValue
         {
@@ -1454,11 +1454,11 @@ namespace LansaRel.Explorer
             if (itemValuePos == -1) itemValuePos = GetItemPos(itemIndex + 1);
 			string itemText = viewbyPath.Substring(itPos, itemValuePos - itPos);
 			Item item = (Item)pathItems[itemIndex];
-			bool v2 = true;
+			bool isValid = true;
 			if (item.Invalid && item.SchemaIdx == -1 && item.Inverse) item.Invalid = false;
 			if (item.Invalid)
 			{
-				v2 = false;
+				isValid = false;
 				ArrayList o = GetViewbyCondition(itemIndex - 1);
 				GetPropertyList(o, "", true);
                 if (itemIndex == pathItems.Count - 1)
@@ -1472,10 +1472,10 @@ namespace LansaRel.Explorer
 					item.PropIdx = 	wanAndOnly.PropIdx;
 					item.Invalid = false;
                     item.Tag = wanAndOnly.Tag;
-					v2 = true;
+					isValid = true;
 				}
 			}
-			return v2;
+			return isValid;
 		}
 		/// <summary>
 		/// Raises OnSuccess only when the path validates or can be repaired, with enabled cleared
@@ -1788,7 +1788,7 @@ namespace LansaRel.Explorer
                         int sci = sc.Index;
                         int pri = sc.GetPropIdx(n);
                         string sh = ((PropSpec)sc.Properties[pri]).Label;
-                        string fu = sh + " (" + ((ESchema)sc).Label + ")";
+                        string fu = sh + " (" + sc.Label + ")";
                         Item it = new Item(sh, fu, sci, pri, "", false);
                         values.Add(it);
                     }

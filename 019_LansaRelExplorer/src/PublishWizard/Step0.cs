@@ -10,7 +10,7 @@ namespace LansaRel.Explorer.PublishWizard {
 	using System.Drawing;
 	using System.Reflection;
 
-	public class Step0 : BaseStep2 {
+	public class Step0 : PublishBaseStep {
 
 		private ProgressBar progressBar;
 		private Label lblWait;
@@ -128,7 +128,7 @@ namespace LansaRel.Explorer.PublishWizard {
 		/// </summary>
 		private void GetData() {
 			try {
-				FolderInfo folderInfo = FoldersInfo.GetFolderInfo(Wizard.sfParent.pidlFQ2);
+				FolderInfo folderInfo = FoldersInfo.GetFolderInfo(Wizard.sfParent.pidlSourceFQ);
 
 				EPeer peer = EPeers.GetPeer(folderInfo.PeerIdx);
 				Wizard.Peer = peer.Peer;
@@ -153,7 +153,7 @@ namespace LansaRel.Explorer.PublishWizard {
 
 		private void GetDocuments() {
 			Wizard.Documents.Clear();
-			Wizard.AddDocuments(Wizard.sfParent.pidlFQ2, Wizard.pidls);
+			Wizard.AddDocuments(Wizard.sfParent.pidlSourceFQ, Wizard.pidls);
 		}
 
 		/// <summary>

@@ -12,7 +12,7 @@ namespace LansaRel.Explorer.PublishWizard {
     /// it is not blank and matches no name in Wizard.Peer.PublishServer.PublishListNames, ignoring
     /// case.
     /// </summary>
-    public class Step1 : BaseStep2 {
+    public class Step1 : PublishBaseStep {
 
         private Label lblDescription;
 

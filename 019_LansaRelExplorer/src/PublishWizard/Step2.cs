@@ -24,7 +24,7 @@ namespace LansaRel.Explorer.PublishWizard {
     /// Wizard.Documents[i]. Every addition is followed by a full refill, and removal deletes the
     /// same index from both; RemoveDocument relies on this.
     /// </summary>
-    public class Step2 : BaseStep2 {
+    public class Step2 : PublishBaseStep {
 
         private Label lblDescription;
 

@@ -12,7 +12,7 @@ namespace LansaRel.Explorer.PublishWizard {
     /// typed in. Adding an address takes matching entries out of the combo. Removing one puts it
     /// back in the combo unless it is already there.
     /// </summary>
-    public class Step3 : BaseStep2 {
+    public class Step3 : PublishBaseStep {
 
         private Label lblDescription;
 

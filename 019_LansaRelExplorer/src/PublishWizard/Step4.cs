@@ -8,13 +8,13 @@ using LansaRel.Events;
 
 namespace LansaRel.Explorer.PublishWizard
 {
-	public class Step4 : BaseStep2
+	public class Step4 : PublishBaseStep
 	{
 		private Label lblDescription;
 		private RadioButton radioPublic;
 		private RadioButton radioResticted;
 		private Label lblPassword;
-		private DataGridView2 gviewPassword;
+		private SingleClickDataGridView gviewPassword;
 		private DataGridViewImageColumn gchImage;
 		private DataGridViewTextBoxColumn gchEmail;
 		private DataGridViewComboBoxColumn gchType;
@@ -50,7 +50,7 @@ namespace LansaRel.Explorer.PublishWizard
 			this.radioPublic = new RadioButton();
 			this.radioResticted = new RadioButton();
 			this.lblPassword = new Label();
-			this.gviewPassword = new DataGridView2();
+			this.gviewPassword = new SingleClickDataGridView();
 			this.gchImage = new DataGridViewImageColumn();
 			this.gchEmail = new DataGridViewTextBoxColumn();
 			this.gchType = new DataGridViewComboBoxColumn();

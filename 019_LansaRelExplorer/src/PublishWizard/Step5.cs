@@ -10,14 +10,14 @@ namespace LansaRel.Explorer.PublishWizard {
 	using LansaRel.Controls;
 	using LansaRel.Win32.Shell;
 
-	public class Step5 : BaseStep2 {
+	public class Step5 : PublishBaseStep {
 
 		private const int LVM_SETIMAGELIST = 0x1003;
 
 		private Label lblDescription;
 		private Label lblDocuments;
 		private Container components = null;
-		private DataGridView2 gviewUserAccesses;
+		private SingleClickDataGridView gviewUserAccesses;
 		private ListView listViewDocuments;
 		private ColumnHeader chName;
 		private ColumnHeader chSize;
@@ -79,7 +79,7 @@ namespace LansaRel.Explorer.PublishWizard {
 
 			// Gives the list view the shared small icon list, so the sfi.iIcon indexes set in
 			// ShowStep draw the right icons.
-			Win32.User.API.SendMessage(listViewDocuments.Handle, LVM_SETIMAGELIST, 1, ((IntPtr)Global.himlSmall).ToInt32());
+			Win32.User.API.SendMessage(listViewDocuments.Handle, LVM_SETIMAGELIST, 1, Global.himlSmall.ToInt32());
 		}
 
 		protected override void Dispose( bool disposing ) {
@@ -100,7 +100,7 @@ namespace LansaRel.Explorer.PublishWizard {
 			System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle1 = new System.Windows.Forms.DataGridViewCellStyle();
 			this.lblDescription = new System.Windows.Forms.Label();
 			this.lblDocuments = new System.Windows.Forms.Label();
-			this.gviewUserAccesses = new LansaRel.Explorer.PublishWizard.DataGridView2();
+			this.gviewUserAccesses = new LansaRel.Explorer.PublishWizard.SingleClickDataGridView();
 			this.listViewDocuments = new System.Windows.Forms.ListView();
 			this.chName = ((System.Windows.Forms.ColumnHeader)(new System.Windows.Forms.ColumnHeader()));
 			this.chType = new System.Windows.Forms.ColumnHeader();

@@ -7,7 +7,7 @@ using LansaRel.Events;
 
 namespace LansaRel.Explorer.PublishWizard
 {
-	public class Step6 : BaseStep2
+	public class Step6 : PublishBaseStep
 	{
 		private Label labelDescription;
 		private Label labelSummary;

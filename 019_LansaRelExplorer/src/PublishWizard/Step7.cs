@@ -8,7 +8,7 @@ using LansaRel.Util;
 
 namespace LansaRel.Explorer.PublishWizard
 {
-	public class Step7 : BaseStep2
+	public class Step7 : PublishBaseStep
 	{
 		private Label lblDescription;
 		private Label labelProgress;

@@ -7,7 +7,7 @@ using LansaRel.Events;
 
 namespace LansaRel.Explorer.PublishWizard
 {
-	public class Step8 : BaseStep2
+	public class Step8 : PublishBaseStep
 	{
 		private Label lblDescription;
 		private TextBox textBoxSummary;

@@ -139,7 +139,7 @@ namespace LansaRel.Explorer.PublishWizard
 		#region Wizard Methods
 		internal void AddDocuments(IntPtr pidlFQ, IntPtr[] pidls)
 		{
-			FolderInfo parent = FoldersInfo.GetFolderInfo(this.sfParent.pidlFQ2);
+			FolderInfo parent = FoldersInfo.GetFolderInfo(this.sfParent.pidlSourceFQ);
 			EPeer ePeer = EPeers.GetPeer(parent.PeerIdx);
 
 			for(int i=0; i<pidls.Length; i++)

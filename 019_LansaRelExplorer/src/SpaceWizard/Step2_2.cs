@@ -45,7 +45,7 @@ namespace LansaRel.Explorer.SpaceWizard
             textBoxAnotherSpace.MaxLength = 255;
 
             // Small image list
-            User.API.SendMessage(listViewServers.Handle, (int)LansaRel.Win32.User.Declarations.Message.LVM_SETIMAGELIST, (int)1, ((IntPtr)Global.himlSmall).ToInt32());
+            User.API.SendMessage(listViewServers.Handle, LansaRel.Win32.User.Declarations.Message.LVM_SETIMAGELIST, 1, Global.himlSmall.ToInt32());
         }
 
         protected override void Dispose( bool disposing )

@@ -1335,7 +1335,7 @@ namespace LansaRel.CustomActions
                     {
                         outlookAddin.SetValue("FriendlyName", "LansaRel.Outlook");
                         outlookAddin.SetValue("Description", "LansaRel Outlook Addin");
-                        outlookAddin.SetValue("LoadBehavior", (int)3);
+                        outlookAddin.SetValue("LoadBehavior", 3);
                         outlookAddin.Close();
                     }
                     #endregion
@@ -1371,7 +1371,7 @@ namespace LansaRel.CustomActions
                         {
                             OfficeAddIn.SetValue("FriendlyName", "LansaRel.Office");
                             OfficeAddIn.SetValue("Description", "LansaRel Office Addin");
-                            OfficeAddIn.SetValue("LoadBehavior", (int)3);
+                            OfficeAddIn.SetValue("LoadBehavior", 3);
                             OfficeAddIn.Close();
                         }
 
@@ -1498,16 +1498,16 @@ namespace LansaRel.CustomActions
             // new Version throws on a string that is not a version, and that exception is not
             // caught here.
             Version currentVersion = new Version(OldVersion);
-            Version FFF = new Version("2.2.134");
+            Version rolesFixVersion = new Version("2.2.134");
 
             try
             {
-                if (currentVersion < FFF)
+                if (currentVersion < rolesFixVersion)
                 {
-                    DataSet ds3 = new DataSet();
-                    ds3.ReadXml(installpath + @"\config\LansaRel.Roles.xml");
-                    ds3.Tables[0].Rows[1]["Privileges"] = "3677113";
-                    ds3.WriteXml(installpath + @"\config\LansaRel.Roles.xml");
+                    DataSet roles = new DataSet();
+                    roles.ReadXml(installpath + @"\config\LansaRel.Roles.xml");
+                    roles.Tables[0].Rows[1]["Privileges"] = "3677113";
+                    roles.WriteXml(installpath + @"\config\LansaRel.Roles.xml");
 
                 }
             }
@@ -1536,20 +1536,20 @@ namespace LansaRel.CustomActions
 
         private INetFwMgr NetFwV4Mgr()
         {
-            Type progID = RegisteredClass("{304CE942-6E39-40D8-943A-B913C40C9CD4}");
-            return Activator.CreateInstance(progID) as INetFwMgr;
+            Type comType = RegisteredClass("{304CE942-6E39-40D8-943A-B913C40C9CD4}");
+            return Activator.CreateInstance(comType) as INetFwMgr;
         }
 
         private INetFwOpenPort NetFwV4OpenPort()
         {
-            Type progID = RegisteredClass("{0CA545C6-37AD-4A6C-BF92-9F7610067EF5}");
-            return Activator.CreateInstance(progID) as INetFwOpenPort;
+            Type comType = RegisteredClass("{0CA545C6-37AD-4A6C-BF92-9F7610067EF5}");
+            return Activator.CreateInstance(comType) as INetFwOpenPort;
         }
 
         private INetFwAuthorizedApplication NetFwV4AuthorizedApplication()
         {
-            Type progID = RegisteredClass("{EC9846B3-2762-4A6B-A214-6ACB603462D2}");
-            return Activator.CreateInstance(progID) as INetFwAuthorizedApplication;
+            Type comType = RegisteredClass("{EC9846B3-2762-4A6B-A214-6ACB603462D2}");
+            return Activator.CreateInstance(comType) as INetFwAuthorizedApplication;
         }
 
         /// <summary>
@@ -1617,14 +1617,14 @@ namespace LansaRel.CustomActions
                 return false;
             }
 
-            INetFwAuthorizedApplication version = NetFwV4AuthorizedApplication();
-            version.Enabled = enabled;
-            version.Scope = NET_FW_SCOPE_.NET_FW_SCOPE_ALL;
-            version.Name = name;
-            version.ProcessImageFileName = imageName;
+            INetFwAuthorizedApplication authorizedApp = NetFwV4AuthorizedApplication();
+            authorizedApp.Enabled = enabled;
+            authorizedApp.Scope = NET_FW_SCOPE_.NET_FW_SCOPE_ALL;
+            authorizedApp.Name = name;
+            authorizedApp.ProcessImageFileName = imageName;
 
             INetFwProfile profile = mgr.LocalPolicy.CurrentProfile;
-            profile.AuthorizedApplications.Add(version);
+            profile.AuthorizedApplications.Add(authorizedApp);
 
             return true;
         }

@@ -12,7 +12,7 @@ namespace LansaRel.Explorer
 	/// file's associated one, and records it in Global.OpenDocs, whose checker returns the
 	/// document once the program lets the file go.
 	/// </summary>
-	internal class StartDocProccessThread
+	internal class StartDocProcessThread
 	{
 		private ProgressDialog prgs;
 		private Document doc;
@@ -24,7 +24,7 @@ namespace LansaRel.Explorer
 		private bool readOnly;
 		private bool manualReturn;
 
-		public StartDocProccessThread(ProgressDialog prgs, Document doc, Activity openAct, IntPtr pidlFQ,
+		public StartDocProcessThread(ProgressDialog prgs, Document doc, Activity openAct, IntPtr pidlFQ,
 			OpenWithList.AssociatedProgramInfo api, bool auto, bool isMine, bool readOnly, bool manualReturn)
 		{
 			this.prgs = prgs;

@@ -16,7 +16,7 @@ namespace LansaRel.Explorer.PublishWizard
 	/// <summary>
 	/// Wizard step base that exposes the typed wizard and the share it is building.
 	/// </summary>
-	public class BaseStep2 : LansaRel.Controls.BaseStep
+	public class PublishBaseStep : LansaRel.Controls.BaseStep
     {
 		Wizard wizard;
 		/// <summary>

@@ -10,9 +10,9 @@ namespace LansaRel.Explorer.PublishWizard {
 	/// Grid that begins editing text and combo cells on a single click and toggles check boxes
 	/// itself, so the wizard's grids need no double click.
 	/// </summary>
-	internal class DataGridView2 : DataGridView {
+	internal class SingleClickDataGridView : DataGridView {
 
-		public 	DataGridView2() : base() {
+		public 	SingleClickDataGridView() : base() {
 			AllowUserToAddRows = false;
 			AllowUserToDeleteRows = false;
 			AllowUserToResizeColumns = false;
@@ -24,9 +24,9 @@ namespace LansaRel.Explorer.PublishWizard {
 			RowHeadersVisible = false;
 			RowTemplate.Height = 22;
 
-			EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(DataGridView2_EditingControlShowing);
-			CellClick += new DataGridViewCellEventHandler(DataGridView2_CellClick);
-			CellContentClick += new DataGridViewCellEventHandler(DataGridView2_CellContentClick);
+			EditingControlShowing += new DataGridViewEditingControlShowingEventHandler(SingleClickDataGridView_EditingControlShowing);
+			CellClick += new DataGridViewCellEventHandler(SingleClickDataGridView_CellClick);
+			CellContentClick += new DataGridViewCellEventHandler(SingleClickDataGridView_CellContentClick);
 		}
 
 		private void CommitCheckboxChange() {
@@ -38,7 +38,7 @@ namespace LansaRel.Explorer.PublishWizard {
 			}
 		}
 
-		private void DataGridView2_CellContentClick(object sender, DataGridViewCellEventArgs e) {
+		private void SingleClickDataGridView_CellContentClick(object sender, DataGridViewCellEventArgs e) {
 			CommitCheckboxChange();
 		}
 
@@ -46,7 +46,7 @@ namespace LansaRel.Explorer.PublishWizard {
 		/// Negative indexes mean a header click; only body cells of writable text or combo columns
 		/// start editing.
 		/// </summary>
-		private void DataGridView2_CellClick(object sender, DataGridViewCellEventArgs e) {
+		private void SingleClickDataGridView_CellClick(object sender, DataGridViewCellEventArgs e) {
 			if (CurrentCell != null && e.RowIndex >= 0 && e.ColumnIndex >= 0) {
 				if (!CurrentCell.IsInEditMode && !Columns[e.ColumnIndex].ReadOnly) {
 					if (Columns[e.ColumnIndex] is DataGridViewTextBoxColumn || Columns[e.ColumnIndex] is DataGridViewComboBoxColumn) {
@@ -57,7 +57,7 @@ namespace LansaRel.Explorer.PublishWizard {
 			}
 		}
 
-		private void DataGridView2_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e) {
+		private void SingleClickDataGridView_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e) {
 			if (EditingControl is TextBox) {
 				TextBox tb = (TextBox)EditingControl;
 				// Moving the editing text box to 0,0 inside its host window, then giving it a
