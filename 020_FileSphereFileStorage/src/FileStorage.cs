@@ -418,7 +418,7 @@ namespace LansaRel.FileStorage
 			if(FileExist(id))
 			{
 				FileDriver fileDriver = new FileDriver(driver, FileStoragePath + id);				
-				return fileDriver.GetPreview() as Stream;
+				return fileDriver.GetPreview();
 			}
 			return null;			
 		}

@@ -292,9 +292,9 @@ namespace LansaRelHotfix
 				// build 189, so the result is "1.3.189".
 				int Major = (int)(fullversion >> 16 & 0xff00) >> 8;
 				int Minor = (int)(fullversion >> 16 & 0xff);
-				int Buile =  (int)(fullversion & 0xffff);
+				int Build =  (int)(fullversion & 0xffff);
 
-				return new Version(Major, Minor, Buile).ToString();
+				return new Version(Major, Minor, Build).ToString();
 			}
 		}
 

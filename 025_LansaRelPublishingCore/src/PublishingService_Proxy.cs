@@ -88,9 +88,9 @@ namespace LansaRel.Publishing.Core
 
     private string GetConfigValue(string name)
     {
-        string dir = AppDomain.CurrentDomain.BaseDirectory + "web.config";
+        string configPath = AppDomain.CurrentDomain.BaseDirectory + "web.config";
         ConfigXmlDocument configDoc = new ConfigXmlDocument();
-        configDoc.Load(dir);
+        configDoc.Load(configPath);
         XmlNode node = configDoc.SelectSingleNode("/configuration/system.net/mailSettings/smtp");
         return node.Attributes[name].Value;
     }
@@ -407,10 +407,10 @@ namespace LansaRel.Publishing.Core
             }
             else
             {
-                foreach (DataRow dr0 in dt4.Rows)
+                foreach (DataRow dr in dt4.Rows)
                 {
-                    PublishDocument pd2 = pl1.Documents[(int)plDocIndex[pl1.ID.ToString() + ':' + (int)dr0["PLDID"]]];
-                    pd2.EveryoneAccess = DataRowToExternalUserAccess(dr0);
+                    PublishDocument pd1 = pl1.Documents[(int)plDocIndex[pl1.ID.ToString() + ':' + (int)dr["PLDID"]]];
+                    pd1.EveryoneAccess = DataRowToExternalUserAccess(dr);
                 }
             }
         }
@@ -516,18 +516,18 @@ namespace LansaRel.Publishing.Core
             DataTable dt3 = GetPublishListExternalUserAccesses(con, pl.ID);
             if (pl.IsSecure)
             {
-                foreach (DataRow dr3 in dt3.Rows)
+                foreach (DataRow dr in dt3.Rows)
                 {
-                    PublishDocument pd = pl.Documents[(int)docIndex[(int)dr3["PLDID"]]];
-                    pd.ExternalUserAccesses.Add(DataRowToExternalUserAccess(dr3));
+                    PublishDocument pd = pl.Documents[(int)docIndex[(int)dr["PLDID"]]];
+                    pd.ExternalUserAccesses.Add(DataRowToExternalUserAccess(dr));
                 }
             }
             else
             {
-                foreach (DataRow dr0 in dt3.Rows)
+                foreach (DataRow dr in dt3.Rows)
                 {
-                    PublishDocument pd = pl.Documents[(int)docIndex[(int)dr0["PLDID"]]];
-                    pd.EveryoneAccess = DataRowToExternalUserAccess(dr0);
+                    PublishDocument pd = pl.Documents[(int)docIndex[(int)dr["PLDID"]]];
+                    pd.EveryoneAccess = DataRowToExternalUserAccess(dr);
                 }
             }
         }
@@ -652,7 +652,7 @@ namespace LansaRel.Publishing.Core
 
                 SmtpClient client = new SmtpClient();
                 if (publishList.IsSecure)
-                    eumailBody = string.Format("{0}\r\n\r\n{1}: {2}\r\n{3}: {4}\r\n{5}: {6}", emailDescription, Resource.URL, url + "&un=" + eu.Email, Resource.Username, eu.Email, Resource.Passwod, eu.Password);
+                    eumailBody = string.Format("{0}\r\n\r\n{1}: {2}\r\n{3}: {4}\r\n{5}: {6}", emailDescription, Resource.URL, url + "&un=" + eu.Email, Resource.Username, eu.Email, Resource.Password, eu.Password);
                 else
                     eumailBody = string.Format("{0}\r\n\r\n{1}: {2}", emailDescription, Resource.URL, url);
 
@@ -724,18 +724,18 @@ namespace LansaRel.Publishing.Core
         string emailDescription;
         string eumailBody;
 
-        foreach (string eu in euPasswords.Keys)
+        foreach (string email in euPasswords.Keys)
         {
             emailDescription = string.Format(Resource.EmailRepublishDescription, publishList.FSUser, companyName);
 
             SmtpClient client = new SmtpClient();
             if (publishList.IsSecure)
-                eumailBody = string.Format("{0}\r\n\r\n{1}: {2}\r\n{3}: {4}\r\n{5}: {6}", emailDescription, Resource.URL, url + "&un=" + eu, Resource.Username, eu, Resource.Passwod, (string)euPasswords[eu]);
+                eumailBody = string.Format("{0}\r\n\r\n{1}: {2}\r\n{3}: {4}\r\n{5}: {6}", emailDescription, Resource.URL, url + "&un=" + email, Resource.Username, email, Resource.Password, (string)euPasswords[email]);
             else
                 eumailBody = string.Format("{0}\r\n\r\n{1}: {2}", emailDescription, Resource.URL, url);
 
             MailAddress from = new MailAddress(emailSender, Resource.LansaRelPublishing);
-            MailAddress to = new MailAddress(eu);
+            MailAddress to = new MailAddress(email);
             MailMessage message = new MailMessage(from, to);
             message.Subject = string.Format(Resource.RepublishingMailSubject, publishList.Name);
             message.Body = eumailBody;

@@ -15,7 +15,7 @@ namespace LansaRel.Publishing.Core
         internal static string EmailRepublishDescription { get { return "{0} of {1} has republished documents to you."; } }
         internal static string URL { get { return "URL"; } }
         internal static string Username { get { return "Username"; } }
-        internal static string Passwod { get { return "Password"; } }
+        internal static string Password { get { return "Password"; } }
         internal static string LansaRelPublishing { get { return "LansaRel Publishing"; } }
         internal static string PublishingMailSubject { get { return "Published documents: {0}"; } }
         internal static string RepublishingMailSubject { get { return "Republished documents: {0}"; } }

@@ -75,10 +75,10 @@ namespace LansaRel.Record
 
 					if (Digest(description) != Digest(value)) 
 					{
-						object temp = description;
+						object oldValue = description;
 						this.size			 = value.Length;
 						description	 = value;
-						ChangeItem(this, (eCategory)eFactCategory.Modified, temp);
+						ChangeItem(this, (eCategory)eFactCategory.Modified, oldValue);
 						// A fact still awaiting its first add stays Add; only an existing fact
 						// becomes Modified and gets a new modified date.
 						if (category != eFileFactCategory.Add) 

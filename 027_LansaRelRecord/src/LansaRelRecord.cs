@@ -482,17 +482,17 @@ namespace LansaRel.Record
 		}
 		#endregion
 
-		#region StreamCopy(steam)
+		#region StreamCopy(stream)
 		private MemoryStream StreamCopy(Stream stream)
 		{
 			MemoryStream mStream = new MemoryStream();
 			byte[] buffer = new byte[2048];
 			int bRead;
-			int temp = 0;
+			int totalRead = 0;
 			while(true)
 			{				
 				bRead = stream.Read(buffer, 0 ,buffer.Length);
-				temp += bRead;
+				totalRead += bRead;
 				if(bRead == 0)
 				{
 					break;	
@@ -733,9 +733,9 @@ namespace LansaRel.Record
 				this.SetLastChanges();
 
 				//<updated>
-				bool changed2 = files.changed || infos.changed ||  facts.changed;
-				bool changed3 = metadata.changed;
-				bool changed4 = changed2 || changed3 || this.disposal.changed || this.finilize;
+				bool contentChanged = files.changed || infos.changed ||  facts.changed;
+				bool metadataChanged = metadata.changed;
+				bool anyChanged = contentChanged || metadataChanged || this.disposal.changed || this.finilize;
 				//</updated>
 		
 				Hashtable entries = new Hashtable();
@@ -775,7 +775,7 @@ namespace LansaRel.Record
 									throw new Exception(RC.Messages.FileInvalid);
 									//</error>
 								}
-								if(changed3 && !preview)
+								if(metadataChanged && !preview)
 								{
 									break;
 								}
@@ -804,7 +804,7 @@ namespace LansaRel.Record
 									//</error>
 								}
 
-								if(changed2 && !preview)
+								if(contentChanged && !preview)
 								{
 									break;
 								}
@@ -887,7 +887,7 @@ namespace LansaRel.Record
 					entries["settings.xml"] = sXml.Stream;
 				}
 				// nothing changed, rewrite the archive as it is
-				if(!changed2 && !changed3 && !changed4)
+				if(!contentChanged && !metadataChanged && !anyChanged)
 				{
 					entries["history.xml"] = hXml.Stream;
 
@@ -918,7 +918,7 @@ namespace LansaRel.Record
 				}
 				
 				//<content_change>
-				if(changed2)
+				if(contentChanged)
 				{	
 					ContentXML content = new ContentXML();
 					foreach(FileSystemEntry fse in this.Files)
@@ -1187,7 +1187,7 @@ namespace LansaRel.Record
 				//</content_change>
 				
 				//<meta_change>
-				if(changed3)
+				if(metadataChanged)
 				{
 					MetadataXML mXml = new MetadataXML();
 					foreach(Statement statement in metadata)
@@ -1202,7 +1202,7 @@ namespace LansaRel.Record
 				//</meta_change>
 				
 				// for settings.xml
-				if(changed4)
+				if(anyChanged)
 				{
 					SettingXML sXml = new SettingXML((MemoryStream)entries["settings.xml"]);
 					if(this.disposal.baseDate == DisposalData.eBaseDate.Specified)
@@ -1378,12 +1378,12 @@ namespace LansaRel.Record
 					{
 						byte[] buffer = new byte[2048];
 						int bRead;
-						int temp = 0;
+						int totalRead = 0;
 						fs.Position = 0;
 						while(true)
 						{
 							bRead = fs2.Read(buffer, 0 ,buffer.Length);
-							temp += bRead;
+							totalRead += bRead;
 							if(bRead == 0)
 							{
 								break;	

@@ -158,9 +158,9 @@ namespace LansaRel.Record.XML
                 {
                     newFile.size = Convert.ToInt64(file.Attributes["size"].InnerText);
                 }
-                foreach (XmlNode node3 in file.ChildNodes)
+                foreach (XmlNode child in file.ChildNodes)
                 {
-                    string localName = node3.LocalName;
+                    string localName = child.LocalName;
                     if (localName != null)
                     {
                         // The embeded attribute is read before the child elements, so the flag is
@@ -169,19 +169,19 @@ namespace LansaRel.Record.XML
                         {
                             if (localName == "destination")
                             {
-                                newFile.destPath = node3.InnerText;
+                                newFile.destPath = child.InnerText;
                                 // oldDestPath gets the same value as destPath, so a later rename
                                 // can be told apart from the loaded state.
-                                newFile.oldDestPath = node3.InnerText;
+                                newFile.oldDestPath = child.InnerText;
                             }
                             else if (localName == "comment")
                             {
-                                newFile.comment = node3.InnerText;
+                                newFile.comment = child.InnerText;
                             }
                         }
                         else if (!newFile.embeded)
                         {
-                            newFile.srcPath = node3.InnerText;
+                            newFile.srcPath = child.InnerText;
                         }
                         else
                         {
@@ -214,57 +214,57 @@ namespace LansaRel.Record.XML
             // The info is attached before its children are filled. Children added afterwards still
             // appear in the document because newChild is already linked.
             this.nodeListInfos.Item(0).InsertAfter(newChild, this.nodeListInfos.Item(0).LastChild);
-            XmlElement element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "name", this.fsNS.URI);
-            XmlNode node = newChild.InsertAfter(element2, newChild.LastChild);
-            element2.InnerText = name;
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "description", this.fsNS.URI);
-            node = newChild.InsertAfter(element2, node);
-            element2.InnerText = description;
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "location", this.fsNS.URI);
-            node = newChild.InsertAfter(element2, node);
-            element2.InnerText = location;
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "type", this.fsNS.URI);
-            node = newChild.InsertAfter(element2, node);
-            element2.InnerText = type.ToString();
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "creationDate", this.fsNS.URI);
-            node = newChild.InsertAfter(element2, node);
-            element2.InnerText = creationDate.ToFileTime().ToString();
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "modifiedDate", this.fsNS.URI);
-            node = newChild.InsertAfter(element2, node);
-            element2.InnerText = modifiedDate.ToFileTime().ToString();
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "disposalUserDate", this.fsNS.URI);
+            XmlElement childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "name", this.fsNS.URI);
+            XmlNode node = newChild.InsertAfter(childElement, newChild.LastChild);
+            childElement.InnerText = name;
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "description", this.fsNS.URI);
+            node = newChild.InsertAfter(childElement, node);
+            childElement.InnerText = description;
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "location", this.fsNS.URI);
+            node = newChild.InsertAfter(childElement, node);
+            childElement.InnerText = location;
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "type", this.fsNS.URI);
+            node = newChild.InsertAfter(childElement, node);
+            childElement.InnerText = type.ToString();
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "creationDate", this.fsNS.URI);
+            node = newChild.InsertAfter(childElement, node);
+            childElement.InnerText = creationDate.ToFileTime().ToString();
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "modifiedDate", this.fsNS.URI);
+            node = newChild.InsertAfter(childElement, node);
+            childElement.InnerText = modifiedDate.ToFileTime().ToString();
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "disposalUserDate", this.fsNS.URI);
             // An inherited or absent disposal is written with empty offset, offsetType and
             // baseType. GetInfos treats an empty baseType as "inherited". In this branch no
             // disposalManager attribute is written, so the reader never looks for it.
             if ((disposal != null) && !isDisposalInherited)
             {
-                element2.SetAttributeNode("disposalManager", "").InnerText = disposal.disposalManager.ToString();
+                childElement.SetAttributeNode("disposalManager", "").InnerText = disposal.disposalManager.ToString();
                 // A fixed date keeps the date itself in the element text and leaves the offset
                 // fields empty. A relative rule keeps offset, offsetType and baseType and has no
                 // text; the reader recomputes that date.
                 if (disposal.baseDate == DisposalData.eBaseDate.Specified)
                 {
-                    element2.SetAttributeNode("offset", "").InnerText = "";
-                    element2.SetAttributeNode("offsetType", "").InnerText = "";
-                    element2.SetAttributeNode("baseType", "").InnerText = DisposalData.eBaseDate.Specified.ToString();
-                    node = newChild.InsertAfter(element2, node);
-                    element2.InnerText = disposal.Date.ToFileTime().ToString();
+                    childElement.SetAttributeNode("offset", "").InnerText = "";
+                    childElement.SetAttributeNode("offsetType", "").InnerText = "";
+                    childElement.SetAttributeNode("baseType", "").InnerText = DisposalData.eBaseDate.Specified.ToString();
+                    node = newChild.InsertAfter(childElement, node);
+                    childElement.InnerText = disposal.Date.ToFileTime().ToString();
                 }
                 else
                 {
-                    element2.SetAttributeNode("offset", "").InnerText = disposal.offset.ToString();
-                    element2.SetAttributeNode("offsetType", "").InnerText = disposal.offsetType.ToString();
-                    element2.SetAttributeNode("baseType", "").InnerText = disposal.baseDate.ToString();
-                    node = newChild.InsertAfter(element2, node);
+                    childElement.SetAttributeNode("offset", "").InnerText = disposal.offset.ToString();
+                    childElement.SetAttributeNode("offsetType", "").InnerText = disposal.offsetType.ToString();
+                    childElement.SetAttributeNode("baseType", "").InnerText = disposal.baseDate.ToString();
+                    node = newChild.InsertAfter(childElement, node);
                 }
             }
             else
             {
-                element2.SetAttributeNode("offset", "").InnerText = "";
-                element2.SetAttributeNode("offsetType", "").InnerText = "";
-                element2.SetAttributeNode("baseType", "").InnerText = "";
-                node = newChild.InsertAfter(element2, node);
-                element2.InnerText = "";
+                childElement.SetAttributeNode("offset", "").InnerText = "";
+                childElement.SetAttributeNode("offsetType", "").InnerText = "";
+                childElement.SetAttributeNode("baseType", "").InnerText = "";
+                node = newChild.InsertAfter(childElement, node);
+                childElement.InnerText = "";
             }
         }
 
@@ -282,63 +282,63 @@ namespace LansaRel.Record.XML
                 // Defaults to Specified, so an info with no disposaluserdate element, or with an
                 // inherited one, skips the relative-date block below. Day and 1 are defaults used
                 // only if the attributes are not read.
-                DisposalData.eBaseDate specified = DisposalData.eBaseDate.Specified;
-                DisposalData.eOffsetType day = DisposalData.eOffsetType.Day;
-                int num = 1;
+                DisposalData.eBaseDate baseDate = DisposalData.eBaseDate.Specified;
+                DisposalData.eOffsetType offsetType = DisposalData.eOffsetType.Day;
+                int offset = 1;
 
                 // This constructed object is not kept.
                 new DisposalData();
                 bool baseDisposalManager = false;
-                foreach (XmlNode node2 in node.ChildNodes)
+                foreach (XmlNode child in node.ChildNodes)
                 {
-                    switch (node2.LocalName.ToLower())
+                    switch (child.LocalName.ToLower())
                     {
                         case "name":
-                            newInfo.name = node2.InnerText.Trim();
+                            newInfo.name = child.InnerText.Trim();
                             newInfo.oldName = newInfo.name;
                             break;
 
                         case "location":
-                            newInfo.location = node2.InnerText.Trim();
+                            newInfo.location = child.InnerText.Trim();
                             break;
 
                         case "description":
-                            newInfo.description = node2.InnerText.Trim();
+                            newInfo.description = child.InnerText.Trim();
                             break;
 
                         case "type":
-                            newInfo.type = (Info.eInfoType)Enum.Parse(typeof(Info.eInfoType), node2.InnerText.Trim());
+                            newInfo.type = (Info.eInfoType)Enum.Parse(typeof(Info.eInfoType), child.InnerText.Trim());
                             break;
 
                         case "creationdate":
-                            newInfo.creationDate = DateTime.FromFileTime(Convert.ToInt64(node2.InnerText.Trim()));
+                            newInfo.creationDate = DateTime.FromFileTime(Convert.ToInt64(child.InnerText.Trim()));
                             break;
 
                         case "modifieddate":
-                            newInfo.modifiedDate = DateTime.FromFileTime(Convert.ToInt64(node2.InnerText.Trim()));
+                            newInfo.modifiedDate = DateTime.FromFileTime(Convert.ToInt64(child.InnerText.Trim()));
                             break;
 
                         case "disposaluserdate":
-                            if (node2.Attributes["baseType"].InnerText.Trim().Length == 0)
+                            if (child.Attributes["baseType"].InnerText.Trim().Length == 0)
                             {
                                 newInfo.IsDisposalInherited = true;
                             }
                             else
                             {
                                 newInfo.IsDisposalInherited = false;
-                                baseDisposalManager = Convert.ToBoolean(node2.Attributes["disposalManager"].InnerText.Trim());
-                                specified = (DisposalData.eBaseDate)Enum.Parse(typeof(DisposalData.eBaseDate), node2.Attributes["baseType"].InnerText.Trim());
-                                if (specified == DisposalData.eBaseDate.Specified)
+                                baseDisposalManager = Convert.ToBoolean(child.Attributes["disposalManager"].InnerText.Trim());
+                                baseDate = (DisposalData.eBaseDate)Enum.Parse(typeof(DisposalData.eBaseDate), child.Attributes["baseType"].InnerText.Trim());
+                                if (baseDate == DisposalData.eBaseDate.Specified)
                                 {
                                     // For a fixed date this writes into the DisposalData already
                                     // held by newInfo rather than creating a new one.
-                                    newInfo.disposal.Set(DateTime.FromFileTime(Convert.ToInt64(node2.InnerText.Trim())));
+                                    newInfo.disposal.Set(DateTime.FromFileTime(Convert.ToInt64(child.InnerText.Trim())));
                                     newInfo.disposal.disposalManager = baseDisposalManager;
                                 }
                                 else
                                 {
-                                    day = (DisposalData.eOffsetType)Enum.Parse(typeof(DisposalData.eOffsetType), node2.Attributes["offsetType"].InnerText.Trim());
-                                    num = Convert.ToInt32(node2.Attributes["offset"].InnerText.Trim());
+                                    offsetType = (DisposalData.eOffsetType)Enum.Parse(typeof(DisposalData.eOffsetType), child.Attributes["offsetType"].InnerText.Trim());
+                                    offset = Convert.ToInt32(child.Attributes["offset"].InnerText.Trim());
                                 }
                             }
                             break;
@@ -348,31 +348,31 @@ namespace LansaRel.Record.XML
                 // any other non-Specified base. For example, creationDate 10 Jan with offset 3 and
                 // offsetType Month gives 10 Apr. AddMonths clamps to the end of the month, so 31
                 // Jan plus 1 month gives 28 or 29 Feb.
-                if (!newInfo.IsDisposalInherited && (specified != DisposalData.eBaseDate.Specified))
+                if (!newInfo.IsDisposalInherited && (baseDate != DisposalData.eBaseDate.Specified))
                 {
                     newInfo.disposal = new DisposalData();
                     newInfo.disposal.disposalManager = baseDisposalManager;
-                    DateTime date = specified == DisposalData.eBaseDate.Creation ? newInfo.creationDate : newInfo.modifiedDate;
-                    newInfo.disposal.offset = num;
-                    newInfo.disposal.offsetType = day;
-                    newInfo.disposal.baseDate = specified;
-                    switch (day)
+                    DateTime date = baseDate == DisposalData.eBaseDate.Creation ? newInfo.creationDate : newInfo.modifiedDate;
+                    newInfo.disposal.offset = offset;
+                    newInfo.disposal.offsetType = offsetType;
+                    newInfo.disposal.baseDate = baseDate;
+                    switch (offsetType)
                     {
                         case DisposalData.eOffsetType.Day:
-                            date = date.AddDays((double)num);
+                            date = date.AddDays((double)offset);
                             break;
 
                         case DisposalData.eOffsetType.Month:
-                            date = date.AddMonths(num);
+                            date = date.AddMonths(offset);
                             break;
 
                         case DisposalData.eOffsetType.Year:
-                            date = date.AddYears(num);
+                            date = date.AddYears(offset);
                             break;
                     }
                     // Set is called before the computed date is assigned. The explicit assignment
                     // afterwards is the date that remains on the object.
-                    newInfo.disposal.Set(num, day, specified);
+                    newInfo.disposal.Set(offset, offsetType, baseDate);
                     newInfo.disposal.date = date;
                 }
                 newInfo.category = Info.eInfoCategory.None;
@@ -388,22 +388,22 @@ namespace LansaRel.Record.XML
         /// </summary>
         public void SetFact(string name, DateTime creationDate, DateTime modifiedDate, long size, StatementCollection stmCollection)
         {
-            XmlElement element2;
+            XmlElement childElement;
             XmlElement newChild = this.xmlDoc.CreateElement(this.fsNS.preFix, "fact", this.fsNS.URI);
             newChild.SetAttribute("creationDate", creationDate.ToFileTime().ToString());
             newChild.SetAttribute("modifiedDate", modifiedDate.ToFileTime().ToString());
             newChild.SetAttribute("size", size.ToString());
             this.nodeListFacts.Item(0).InsertAfter(newChild, this.nodeListFacts.Item(0).LastChild);
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "name", this.fsNS.URI);
-            XmlNode node = newChild.InsertAfter(element2, newChild.LastChild);
-            element2.InnerText = name;
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "metadata", this.fsNS.URI);
-            node = newChild.InsertAfter(element2, node);
-            XmlElement element3 = this.xmlDoc.CreateElement(this.fsNS.preFix, "lansaRel", this.fsNS.URI);
-            XmlElement element4 = this.xmlDoc.CreateElement(this.fsNS.preFix, "user_define", this.fsNS.URI);
-            node = element2.InsertAfter(element3, element2.LastChild);
-            node = element2.InsertAfter(element4, element2.LastChild);
-            XmlElement element5;
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "name", this.fsNS.URI);
+            XmlNode node = newChild.InsertAfter(childElement, newChild.LastChild);
+            childElement.InnerText = name;
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "metadata", this.fsNS.URI);
+            node = newChild.InsertAfter(childElement, node);
+            XmlElement lansaRelElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "lansaRel", this.fsNS.URI);
+            XmlElement userDefineElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "user_define", this.fsNS.URI);
+            node = childElement.InsertAfter(lansaRelElement, childElement.LastChild);
+            node = childElement.InsertAfter(userDefineElement, childElement.LastChild);
+            XmlElement statementElement;
             foreach (Statement statement in stmCollection)
             {
                 // Statements in the LansaRelRecord schema go under fs:lansaRel in the fs
@@ -411,17 +411,17 @@ namespace LansaRel.Record.XML
                 // the element name, so it must be a valid XML name or CreateElement throws.
                 if (statement.SchemaId == "LansaRelRecord")
                 {
-                    element5 = this.xmlDoc.CreateElement(this.fsNS.preFix, statement.PropertyId, this.fsNS.URI);
-                    element5.SetAttribute("type", statement.Type.ToString());
-                    element5.InnerText = statement.Value;
-                    element3.InsertAfter(element5, element3.LastChild);
+                    statementElement = this.xmlDoc.CreateElement(this.fsNS.preFix, statement.PropertyId, this.fsNS.URI);
+                    statementElement.SetAttribute("type", statement.Type.ToString());
+                    statementElement.InnerText = statement.Value;
+                    lansaRelElement.InsertAfter(statementElement, lansaRelElement.LastChild);
                 }
                 else
                 {
-                    element5 = this.xmlDoc.CreateElement(statement.PropertyId);
-                    element5.SetAttribute("type", statement.Type.ToString());
-                    element5.InnerText = statement.Value;
-                    element4.InsertAfter(element5, element4.LastChild);
+                    statementElement = this.xmlDoc.CreateElement(statement.PropertyId);
+                    statementElement.SetAttribute("type", statement.Type.ToString());
+                    statementElement.InnerText = statement.Value;
+                    userDefineElement.InsertAfter(statementElement, userDefineElement.LastChild);
                 }
             }
         }
@@ -439,40 +439,40 @@ namespace LansaRel.Record.XML
                 newFact.creationDate = DateTime.FromFileTime(Convert.ToInt64(node.Attributes["creationDate"].InnerText.Trim()));
                 newFact.modifiedDate = DateTime.FromFileTime(Convert.ToInt64(node.Attributes["modifiedDate"].InnerText.Trim()));
                 newFact.size = Convert.ToInt64(node.Attributes["size"].InnerText.Trim());
-                foreach (XmlNode node2 in node.ChildNodes)
+                foreach (XmlNode child in node.ChildNodes)
                 {
-                    string str = node2.LocalName.ToLower();
-                    if (str != null)
+                    string localName = child.LocalName.ToLower();
+                    if (localName != null)
                     {
-                        if (!(str == "name"))
+                        if (!(localName == "name"))
                         {
-                            if (str == "metadata")
+                            if (localName == "metadata")
                             {
-                                foreach (XmlNode node3 in node2.ChildNodes)
+                                foreach (XmlNode groupNode in child.ChildNodes)
                                 {
-                                    string str2 = node3.LocalName.ToLower();
-                                    if (str2 != null)
+                                    string groupName = groupNode.LocalName.ToLower();
+                                    if (groupName != null)
                                     {
-                                        if (!(str2 == "lansarel"))
+                                        if (!(groupName == "lansarel"))
                                         {
-                                            if (str2 == "user_define")
+                                            if (groupName == "user_define")
                                             {
-                                                foreach (XmlNode node4 in node3.ChildNodes)
+                                                foreach (XmlNode propertyNode in groupNode.ChildNodes)
                                                 {
-                                                    Statement statement2 = new Statement();
-                                                    statement2.schemaId = "UserDefined";
-                                                    statement2.propertyId = node4.LocalName;
-                                                    statement2.type = (Statement.eType)Enum.Parse(typeof(Statement.eType), node4.Attributes["type"].InnerText.Trim());
-                                                    statement2.value = node4.InnerText;
-                                                    statement2.category = Statement.eStatementCategory.None;
-                                                    newFact.statementCollection.Add(statement2);
+                                                    Statement userStatement = new Statement();
+                                                    userStatement.schemaId = "UserDefined";
+                                                    userStatement.propertyId = propertyNode.LocalName;
+                                                    userStatement.type = (Statement.eType)Enum.Parse(typeof(Statement.eType), propertyNode.Attributes["type"].InnerText.Trim());
+                                                    userStatement.value = propertyNode.InnerText;
+                                                    userStatement.category = Statement.eStatementCategory.None;
+                                                    newFact.statementCollection.Add(userStatement);
                                                 }
                                             }
                                         }
                                         else
                                         {
                                             Statement statement;
-                                            foreach (XmlNode node5 in node3.ChildNodes)
+                                            foreach (XmlNode propertyNode in groupNode.ChildNodes)
                                             {
                                                 // LansaRelRecord statements are not created here.
                                                 // They are looked up in the fact's existing
@@ -480,8 +480,8 @@ namespace LansaRel.Record.XML
                                                 // only have their value overwritten. User-defined
                                                 // ones are added as new statements with schemaId
                                                 // "UserDefined".
-                                                statement = newFact.statementCollection["LansaRelRecord", node5.LocalName];
-                                                statement.Value = node5.InnerText;
+                                                statement = newFact.statementCollection["LansaRelRecord", propertyNode.LocalName];
+                                                statement.Value = propertyNode.InnerText;
                                                 statement.category = Statement.eStatementCategory.None;
                                             }
                                         }
@@ -490,7 +490,7 @@ namespace LansaRel.Record.XML
                             }
                             continue;
                         }
-                        newFact.name = node2.InnerText.Trim();
+                        newFact.name = child.InnerText.Trim();
                         newFact.oldDestPath = newFact.name;
                     }
                 }
@@ -536,26 +536,26 @@ namespace LansaRel.Record.XML
             }
             if (this.nodeListUserDate.Count == 0)
             {
-                XmlElement element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "userdate", this.fsNS.URI);
-                element2.SetAttribute("disposalManager", "False");
-                element2.SetAttribute("baseType", "Creation");
-                element2.SetAttribute("offsetType", "Day");
-                element2.SetAttribute("offset", "1");
-                nodeByTagName.Item(0).InsertAfter(element2, nodeByTagName.Item(0).LastChild);
+                XmlElement newChild = this.xmlDoc.CreateElement(this.fsNS.preFix, "userdate", this.fsNS.URI);
+                newChild.SetAttribute("disposalManager", "False");
+                newChild.SetAttribute("baseType", "Creation");
+                newChild.SetAttribute("offsetType", "Day");
+                newChild.SetAttribute("offset", "1");
+                nodeByTagName.Item(0).InsertAfter(newChild, nodeByTagName.Item(0).LastChild);
                 this.nodeListUserDate = this.xmlDoc.GetElementsByTagName("userdate", this.fsNS.URI);
             }
             if (this.nodeListModDate.Count == 0)
             {
-                XmlElement element3 = this.xmlDoc.CreateElement(this.fsNS.preFix, "modifiedDate", this.fsNS.URI);
-                element3.InnerText = DateTime.Now.ToFileTime().ToString();
-                nodeByTagName.Item(0).InsertAfter(element3, nodeByTagName.Item(0).LastChild);
+                XmlElement newChild = this.xmlDoc.CreateElement(this.fsNS.preFix, "modifiedDate", this.fsNS.URI);
+                newChild.InnerText = DateTime.Now.ToFileTime().ToString();
+                nodeByTagName.Item(0).InsertAfter(newChild, nodeByTagName.Item(0).LastChild);
                 this.nodeListModDate = this.xmlDoc.GetElementsByTagName("modifiedDate", this.fsNS.URI);
             }
             if (this.nodeListCreateDate.Count == 0)
             {
-                XmlElement element4 = this.xmlDoc.CreateElement(this.fsNS.preFix, "createDate", this.fsNS.URI);
-                element4.InnerText = DateTime.Now.ToFileTime().ToString();
-                nodeByTagName.Item(0).InsertAfter(element4, nodeByTagName.Item(0).LastChild);
+                XmlElement newChild = this.xmlDoc.CreateElement(this.fsNS.preFix, "createDate", this.fsNS.URI);
+                newChild.InnerText = DateTime.Now.ToFileTime().ToString();
+                nodeByTagName.Item(0).InsertAfter(newChild, nodeByTagName.Item(0).LastChild);
                 this.nodeListCreateDate = this.xmlDoc.GetElementsByTagName("createDate", this.fsNS.URI);
             }
             if (this.xmlDoc.GetElementsByTagName("finilize", this.fsNS.URI).Count == 0)
@@ -665,8 +665,8 @@ namespace LansaRel.Record.XML
             {
                 return new DisposalData();
             }
-            DisposalData.eBaseDate base2 = (DisposalData.eBaseDate)Enum.Parse(typeof(DisposalData.eBaseDate), this.nodeListUserDate.Item(0).Attributes["baseType"].InnerText.Trim());
-            if (base2 == DisposalData.eBaseDate.Specified)
+            DisposalData.eBaseDate baseDate = (DisposalData.eBaseDate)Enum.Parse(typeof(DisposalData.eBaseDate), this.nodeListUserDate.Item(0).Attributes["baseType"].InnerText.Trim());
+            if (baseDate == DisposalData.eBaseDate.Specified)
             {
                 data.Set(DateTime.FromFileTime(Convert.ToInt64(this.nodeListUserDate.Item(0).InnerText.Trim())));
             }
@@ -674,7 +674,7 @@ namespace LansaRel.Record.XML
             {
                 DisposalData.eOffsetType type = (DisposalData.eOffsetType)Enum.Parse(typeof(DisposalData.eOffsetType), this.nodeListUserDate.Item(0).Attributes["offsetType"].InnerText.Trim());
                 int offset = Convert.ToInt32(this.nodeListUserDate.Item(0).Attributes["offset"].InnerText.Trim());
-                data.Set(offset, type, base2);
+                data.Set(offset, type, baseDate);
                 data.Date = date;
             }
             data.disposalManager = Convert.ToBoolean(this.nodeListUserDate.Item(0).Attributes["disposalManager"].InnerText.Trim());
@@ -699,10 +699,10 @@ namespace LansaRel.Record.XML
             }
             set
             {
-                FinilizeClass class2 = value;
+                FinilizeClass finilize = value;
                 XmlNodeList nodeByTagName = this.xmlDoc.GetElementsByTagName("finilize", this.fsNS.URI);
-                nodeByTagName.Item(0).Attributes["isFinilize"].InnerText = class2.isFinilize.ToString();
-                nodeByTagName.Item(0).InnerText = class2.comment;
+                nodeByTagName.Item(0).Attributes["isFinilize"].InnerText = finilize.isFinilize.ToString();
+                nodeByTagName.Item(0).InnerText = finilize.comment;
             }
         }
 
@@ -758,28 +758,28 @@ namespace LansaRel.Record.XML
             XmlElement newChild = this.xmlDoc.CreateElement(this.fsNS.preFix, "change", this.fsNS.URI);
             newChild.SetAttributeNode("index", "").InnerText = num.ToString();
             this.nodeList.Item(0).InsertAfter(newChild, this.nodeList.Item(0).LastChild);
-            XmlElement element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "source", this.fsNS.URI);
-            element2.InnerText = history.Source;
-            newChild.InsertAfter(element2, newChild.LastChild);
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "category", this.fsNS.URI);
-            element2.InnerText = history.category;
-            newChild.InsertAfter(element2, newChild.LastChild);
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "user", this.fsNS.URI);
-            element2.InnerText = history.User;
-            newChild.InsertAfter(element2, newChild.LastChild);
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "date", this.fsNS.URI);
+            XmlElement childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "source", this.fsNS.URI);
+            childElement.InnerText = history.Source;
+            newChild.InsertAfter(childElement, newChild.LastChild);
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "category", this.fsNS.URI);
+            childElement.InnerText = history.category;
+            newChild.InsertAfter(childElement, newChild.LastChild);
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "user", this.fsNS.URI);
+            childElement.InnerText = history.User;
+            newChild.InsertAfter(childElement, newChild.LastChild);
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "date", this.fsNS.URI);
             // Stored as a file time, which GetHistories reads back with FromFileTime.
-            element2.InnerText = history.Date.ToFileTime().ToString();
-            newChild.InsertAfter(element2, newChild.LastChild);
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "type", this.fsNS.URI);
-            element2.InnerText = history.Type;
-            newChild.InsertAfter(element2, newChild.LastChild);
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "description", this.fsNS.URI);
-            element2.InnerText = history.Description;
-            newChild.InsertAfter(element2, newChild.LastChild);
-            element2 = this.xmlDoc.CreateElement(this.fsNS.preFix, "success", this.fsNS.URI);
-            element2.InnerText = history.Success.ToString();
-            newChild.InsertAfter(element2, newChild.LastChild);
+            childElement.InnerText = history.Date.ToFileTime().ToString();
+            newChild.InsertAfter(childElement, newChild.LastChild);
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "type", this.fsNS.URI);
+            childElement.InnerText = history.Type;
+            newChild.InsertAfter(childElement, newChild.LastChild);
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "description", this.fsNS.URI);
+            childElement.InnerText = history.Description;
+            newChild.InsertAfter(childElement, newChild.LastChild);
+            childElement = this.xmlDoc.CreateElement(this.fsNS.preFix, "success", this.fsNS.URI);
+            childElement.InnerText = history.Success.ToString();
+            newChild.InsertAfter(childElement, newChild.LastChild);
         }
 
         public HistoryItemCollection GetHistories()
@@ -789,36 +789,36 @@ namespace LansaRel.Record.XML
             {
                 HistoryItem newHistory = new HistoryItem();
                 newHistory.Index = Convert.ToInt32(node.Attributes["index"].InnerText);
-                foreach (XmlNode node2 in node.ChildNodes)
+                foreach (XmlNode child in node.ChildNodes)
                 {
-                    switch (node2.LocalName.ToLower())
+                    switch (child.LocalName.ToLower())
                     {
                         case "source":
-                            newHistory.Source = node2.InnerText.Trim();
+                            newHistory.Source = child.InnerText.Trim();
                             break;
 
                         case "category":
-                            newHistory.category = node2.InnerText.Trim();
+                            newHistory.category = child.InnerText.Trim();
                             break;
 
                         case "user":
-                            newHistory.User = node2.InnerText.Trim();
+                            newHistory.User = child.InnerText.Trim();
                             break;
 
                         case "date":
-                            newHistory.Date = DateTime.FromFileTime(Convert.ToInt64(node2.InnerText.Trim()));
+                            newHistory.Date = DateTime.FromFileTime(Convert.ToInt64(child.InnerText.Trim()));
                             break;
 
                         case "type":
-                            newHistory.Type = node2.InnerText.Trim();
+                            newHistory.Type = child.InnerText.Trim();
                             break;
 
                         case "description":
-                            newHistory.Description = node2.InnerText.Trim();
+                            newHistory.Description = child.InnerText.Trim();
                             break;
 
                         case "success":
-                            newHistory.Success = Convert.ToBoolean(node2.InnerText.Trim());
+                            newHistory.Success = Convert.ToBoolean(child.InnerText.Trim());
                             break;
                     }
                 }

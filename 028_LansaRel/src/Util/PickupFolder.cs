@@ -98,9 +98,9 @@ namespace LansaRel.Util
 					string password = accounts[1];
 					int lookAt = username.IndexOfAny(new char[] { '\\', '@' });
 					if (lookAt == -1)
-						API.LogonUser(username, null, password, API.LOGON32_LOGON_INTERACTIVE, 0, ref htoken);
+						API.LogonUser(username, null, password, API.LOGON32_LOGON_INTERACTIVE, LogonProvider.LOGON32_PROVIDER_DEFAULT, ref htoken);
 					else
-						API.LogonUser(username.Substring(lookAt + 1), username.Substring(0, lookAt), password, API.LOGON32_LOGON_INTERACTIVE, 0, ref htoken);
+						API.LogonUser(username.Substring(lookAt + 1), username.Substring(0, lookAt), password, API.LOGON32_LOGON_INTERACTIVE, LogonProvider.LOGON32_PROVIDER_DEFAULT, ref htoken);
 					// If the logon fails, the code falls back from impersonation to a network
 					// connection for the rest of this instance's life.
 					if (htoken == IntPtr.Zero)

@@ -270,10 +270,10 @@ namespace LansaRel.Util.Instance
 			MD5 md5 = new MD5CryptoServiceProvider();
 			byte[] keyBytes = md5.ComputeHash(Encoding.ASCII.GetBytes(param));
 			string key = Convert.ToBase64String(keyBytes, 0, keyBytes.Length);
-			byte[] key2Bytes = md5.ComputeHash(Encoding.ASCII.GetBytes(InstanceManager.Key));
-			string key2 = Convert.ToBase64String(key2Bytes, 0, key2Bytes.Length);
+			byte[] instanceKeyBytes = md5.ComputeHash(Encoding.ASCII.GetBytes(InstanceManager.Key));
+			string instanceKey = Convert.ToBase64String(instanceKeyBytes, 0, instanceKeyBytes.Length);
 
-			return Cryptography.Encrypt(key2, key);
+			return Cryptography.Encrypt(instanceKey, key);
 		}
 
 		/// <summary>
@@ -286,8 +286,8 @@ namespace LansaRel.Util.Instance
 			string server = Configuration.GetConnectionStringValue(cnnStr, "Data Source");
 			if (server.ToLower().IndexOf("\\lansarel") != -1)
 			{
-				string anotherCnnStr = Configuration.SetConnectionStringValue(cnnStr, "initial catalog", "master");
-				anotherCnnStr = Configuration.SetConnectionStringValue(anotherCnnStr, "password", oldPass);
+				string masterCnnStr = Configuration.SetConnectionStringValue(cnnStr, "initial catalog", "master");
+				masterCnnStr = Configuration.SetConnectionStringValue(masterCnnStr, "password", oldPass);
 
 				OleDbParameter[] parameters;
 				// With the "LansaRel" password the current login is moved to a random password,
@@ -302,11 +302,11 @@ namespace LansaRel.Util.Instance
 						parameters = new OleDbParameter[2];
 						parameters[0] = new OleDbParameter("old", oldPass);
 						parameters[1] = new OleDbParameter("new", rand);
-						ExecuteProcedure(anotherCnnStr, "sp_password", parameters);
+						ExecuteProcedure(masterCnnStr, "sp_password", parameters);
 						#endregion
 
 						#region sp_addlogin
-						string randCnnStr = Configuration.SetConnectionStringValue(anotherCnnStr, "password", rand);
+						string randCnnStr = Configuration.SetConnectionStringValue(masterCnnStr, "password", rand);
 
 						parameters = new OleDbParameter[2];
 						parameters[0] = new OleDbParameter("loginame", "f!le$phe1e");
@@ -328,7 +328,7 @@ namespace LansaRel.Util.Instance
 
 				// From here both strings log in as f!le$phe1e, so the following sp_password
 				// changes that login's password.
-				anotherCnnStr = Configuration.SetConnectionStringValue(anotherCnnStr, "User ID", "f!le$phe1e");
+				masterCnnStr = Configuration.SetConnectionStringValue(masterCnnStr, "User ID", "f!le$phe1e");
 				cnnStr = Configuration.SetConnectionStringValue(cnnStr, "User ID", "f!le$phe1e");
 
 				if (newPass != oldPass)
@@ -342,7 +342,7 @@ namespace LansaRel.Util.Instance
 					{
 						// After the password changes, the registry value holding the old password
 						// is removed so the next run uses the product code password.
-						ExecuteProcedure(anotherCnnStr, "sp_password", parameters);
+						ExecuteProcedure(masterCnnStr, "sp_password", parameters);
 						ClearMSDESetting();
 					}
 					catch
@@ -522,13 +522,13 @@ namespace LansaRel.Util.Instance
 
 				string server = Configuration.GetConnectionStringValue(cnnStr, "Data Source");
 
-				string anotherCnnStr = Configuration.SetConnectionStringValue(cnnStr, "initial catalog", "master");
-				if (!CheckConnectionString(anotherCnnStr) && server.ToLower().IndexOf("\\lansarel") != -1)
+				string masterCnnStr = Configuration.SetConnectionStringValue(cnnStr, "initial catalog", "master");
+				if (!CheckConnectionString(masterCnnStr) && server.ToLower().IndexOf("\\lansarel") != -1)
 				{
 					// Change LansaRel data source into MachineName
 					string localServer = System.Environment.MachineName + @"\LansaRel";
-					anotherCnnStr = Configuration.SetConnectionStringValue(anotherCnnStr, "Data Source", localServer);
-					if (!CheckConnectionString(anotherCnnStr))
+					masterCnnStr = Configuration.SetConnectionStringValue(masterCnnStr, "Data Source", localServer);
+					if (!CheckConnectionString(masterCnnStr))
 					{
 						cannotConnect = true;
 					}
@@ -597,13 +597,13 @@ namespace LansaRel.Util.Instance
 					dbName = Configuration.GetConnectionStringValue(connectionString, "Initial Catalog");
 				}
 
-				string anotherCnnStr = Configuration.SetConnectionStringValue(connectionString, "Initial Catalog", "master");
+				string masterCnnStr = Configuration.SetConnectionStringValue(connectionString, "Initial Catalog", "master");
 
 				// Mssql - Drop database first
-				ExecuteSql(anotherCnnStr, String.Format(SQL.MsSql.DropDb, dbName));
+				ExecuteSql(masterCnnStr, String.Format(SQL.MsSql.DropDb, dbName));
 
 				// Mssql - Create database
-				ExecuteSql(anotherCnnStr, String.Format(SQL.MsSql.CreateDb, dbName));
+				ExecuteSql(masterCnnStr, String.Format(SQL.MsSql.CreateDb, dbName));
 
 				// Mssql - Set MS SQL Server max memory to 21MB
 				try
