@@ -191,7 +191,7 @@ namespace LansaRel.MSOffice
 		{
 			if(support is MsWord && LansaRel.MSOffice.Global.GetLansaRelOdi(docPath) != null)
 			{
-				new FieldUpdater(docPath, (Microsoft.Office.Interop.Word.Document)support.IsOpen(docPath));
+				new FieldUpdater(docPath, (Microsoft.Office.Interop.Word.Document)support.FindOpenDocument(docPath));
 			}
 		}
 
@@ -485,10 +485,10 @@ namespace LansaRel.MSOffice
 
 		private void Insert_Click(CommandBarButton Ctrl, ref bool CancelDefault)
 		{
-			string files = Command.GetDocumentFile(OfficeRC.Labels.InsertFile, false, null);
-			if(files.Length > 0)
+			string file = Command.GetDocumentFile(OfficeRC.Labels.InsertFile, false, null);
+			if(file.Length > 0)
 			{
-				support.InsertFile(files, ",.bmp,.gif,.jpg,.jpeg,.png,.tif,.tiff,.wmf,.emf,".IndexOf("," + Path.GetExtension(files).ToLower() + ",") != -1
+				support.InsertFile(file, ",.bmp,.gif,.jpg,.jpeg,.png,.tif,.tiff,.wmf,.emf,".IndexOf("," + Path.GetExtension(file).ToLower() + ",") != -1
 					? InsertFileType.Picture : InsertFileType.File);
 			}
 		}
@@ -498,13 +498,13 @@ namespace LansaRel.MSOffice
 		/// </summary>
 		private void Compare_Click(CommandBarButton Ctrl, ref bool CancelDefault)
 		{
-			string files = Command.GetDocumentFile(OfficeRC.Labels.Compare, false, support.OpenDialogFilter);
-			if(files.Length > 0)
+			string file = Command.GetDocumentFile(OfficeRC.Labels.Compare, false, support.OpenDialogFilter);
+			if(file.Length > 0)
 			{
 				InMerge = true;
 				try
 				{
-					support.OpenDocumentFromLocation(files, false);
+					support.OpenDocumentFromLocation(file, false);
 				}
 				finally
 				{
@@ -515,10 +515,10 @@ namespace LansaRel.MSOffice
 
 		private void Compare2000_Click(CommandBarButton Ctrl, ref bool CancelDefault)
 		{
-			string files = Command.GetDocumentFile(OfficeRC.Labels.Compare2000, false, support.OpenDialogFilter);
-			if(files.Length > 0)
+			string file = Command.GetDocumentFile(OfficeRC.Labels.Compare2000, false, support.OpenDialogFilter);
+			if(file.Length > 0)
 			{
-				support.CompareAndMerge(files, true);
+				support.CompareAndMerge(file, true);
 			}
 		}
 

@@ -101,7 +101,7 @@ namespace LansaRel.MSOffice
 					_propDescr = _propDescr.Substring(0, _propDescr.IndexOf(' '));
 
 					string[] md = _propDescr.Split(new char[]{':'});
-					string _data = (string) doc.GetPropertyValue(md[0], md[1]);					
+					string _data = doc.GetPropertyValue(md[0], md[1]);					
 
 					// Access levels are stored as numbers and shown by name; type 2 values are
 					// file times shown in short "g" form.

@@ -374,7 +374,7 @@ namespace LansaRel.MSOffice
         {
         }
 
-        object IOfficeSupport.IsOpen(string filepath)
+        object IOfficeSupport.FindOpenDocument(string filepath)
         {
             System.Collections.IEnumerator enumerator = ((Excel._Application)applicationObject).Workbooks.GetEnumerator();
 			while(enumerator.MoveNext())

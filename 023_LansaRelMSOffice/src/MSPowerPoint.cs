@@ -15,9 +15,9 @@ namespace LansaRel.MSOffice
 	public class MSPowerPoint:IOfficeSupport
 	{
 		private PowerPoint.Application applicationObject;
-		private RefreshMenuItemsHandler m=null;
-		private DocumentOpenHandler n=null;
-		private DocumentBeforeSaveHandler o=null;
+		private RefreshMenuItemsHandler refreshMenuItems=null;
+		private DocumentOpenHandler documentOpen=null;
+		private DocumentBeforeSaveHandler presentationBeforeSave=null;
 		bool InSave=false;
 		bool InFsSave=false;
 		bool iMenuAdded=false;
@@ -35,20 +35,20 @@ namespace LansaRel.MSOffice
 		#region "* Events"
 		private event RefreshMenuItemsHandler OnRefreshMenuItems
 		{
-			add{m+=value;}
-			remove{m-=value;}
+			add{refreshMenuItems+=value;}
+			remove{refreshMenuItems-=value;}
 		}
 		
 		private event DocumentOpenHandler OnDocumentOpen
 		{
-			add{n+=value;}
-			remove{n-=value;}
+			add{documentOpen+=value;}
+			remove{documentOpen-=value;}
 		}
 		
 		private event DocumentBeforeSaveHandler OnPresentationBeforeSave
 		{
-			add{o+=value;}
-			remove{o-=value;}
+			add{presentationBeforeSave+=value;}
+			remove{presentationBeforeSave-=value;}
 		}
 		#endregion
 
@@ -463,7 +463,7 @@ namespace LansaRel.MSOffice
 
 		}
 
-		object IOfficeSupport.IsOpen(string filepath)
+		object IOfficeSupport.FindOpenDocument(string filepath)
 		{
 			IEnumerator eDocs=this.applicationObject.Presentations.GetEnumerator();
 			while(eDocs.MoveNext())
@@ -480,7 +480,7 @@ namespace LansaRel.MSOffice
 		{
 			try
 			{
-				object isOpenDoc=((IOfficeSupport)this).IsOpen(filepath);
+				object isOpenDoc=((IOfficeSupport)this).FindOpenDocument(filepath);
 				// An already open file is brought forward by activating its first window and is
 				// not opened again.
 				if(isOpenDoc!=null)
@@ -656,16 +656,16 @@ namespace LansaRel.MSOffice
 
 		private void WindowActivate(PowerPoint.Presentation pres,PowerPoint.DocumentWindow win)
 		{
-			if(m!=null)
-				m(WindowActivation.Active);
+			if(refreshMenuItems!=null)
+				refreshMenuItems(WindowActivation.Active);
 		}
 
 		private void WindowDeactivate(PowerPoint.Presentation pres,PowerPoint.DocumentWindow win)
 		{
 			// The deactivation refresh happens only while a single presentation is open.
-			if(m!=null)
+			if(refreshMenuItems!=null)
 				if(this.applicationObject.Presentations.Count==1)
-					m(WindowActivation.Deactive);
+					refreshMenuItems(WindowActivation.Deactive);
 
 		}
 
@@ -673,21 +673,21 @@ namespace LansaRel.MSOffice
 		{
 			set
 			{
-				m+=value;
+				refreshMenuItems+=value;
 			}
 		}
 
 		private void PresentationOpen(PowerPoint.Presentation pres)
 		{
-			if(n!=null)
-				n(pres.FullName);
+			if(documentOpen!=null)
+				documentOpen(pres.FullName);
 		}
 
 		DocumentOpenHandler IOfficeSupport.OnDocumentOpen
 		{
 			set
 			{
-				n+=value;
+				documentOpen+=value;
 			}
 		}
 
@@ -737,7 +737,7 @@ namespace LansaRel.MSOffice
 		{
 			set
 			{
-				o+=value;
+				presentationBeforeSave+=value;
 			}
 		}
 		#endregion

@@ -97,10 +97,10 @@ namespace LansaRel.MSOffice
 						// When MRUListActive exists and is not 1, the recent-file list is switched
 						// off and 0 is reported. When the key or value is missing, or the read
 						// fails, the default of 4 is used.
-						if (mruListActive !=null && (int)mruListActive!=(int)1)
+						if (mruListActive !=null && (int)mruListActive!=1)
 							retVal = 0;
 						else
-							retVal = (int)rk.GetValue("SizeOfMRUList", (int)4);
+							retVal = (int)rk.GetValue("SizeOfMRUList", 4);
 					}
 				} 
 				catch 
@@ -399,7 +399,7 @@ namespace LansaRel.MSOffice
 			}
 		}
 
-		object IOfficeSupport.IsOpen(string filepath)
+		object IOfficeSupport.FindOpenDocument(string filepath)
 		{
 			IEnumerator ie = applicationObject.Presentations.GetEnumerator();
 			while (ie.MoveNext())

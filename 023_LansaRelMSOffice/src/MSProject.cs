@@ -168,7 +168,7 @@ namespace LansaRel.MSOffice
 				}
 				catch
 				{
-					return (object)null;
+					return null;
 				}
 			}
 		}
@@ -266,14 +266,14 @@ namespace LansaRel.MSOffice
 			{
 				try
 				{
-					object fileMenu = this.applicationObject.GetType().InvokeMember("CommandBars",(BindingFlags.GetProperty),null,this.applicationObject,new object[]{});
-					object fileItems = fileMenu.GetType().InvokeMember("Item",(BindingFlags.GetProperty),null,fileMenu,new object[]{"File"});
-					Microsoft.Office.Core.CommandBarButton saveBtn = (Microsoft.Office.Core.CommandBarButton)fileItems.GetType().InvokeMember("FindControl",BindingFlags.InvokeMethod, null,fileItems,
-													new object[] {System.Reflection.Missing.Value,(int)3/*Save FID*/,System.Reflection.Missing.Value,true, true});
+					object commandBars = this.applicationObject.GetType().InvokeMember("CommandBars",(BindingFlags.GetProperty),null,this.applicationObject,new object[]{});
+					object fileBar = commandBars.GetType().InvokeMember("Item",(BindingFlags.GetProperty),null,commandBars,new object[]{"File"});
+					Microsoft.Office.Core.CommandBarButton saveBtn = (Microsoft.Office.Core.CommandBarButton)fileBar.GetType().InvokeMember("FindControl",BindingFlags.InvokeMethod, null,fileBar,
+													new object[] {System.Reflection.Missing.Value,3/*Save FID*/,System.Reflection.Missing.Value,true, true});
 					// The document counts as being in edit mode when the built-in Save control on
 					// the File bar (id 3) is disabled. Any failure to find or cast it falls
 					// through to false.
-					return (bool)!((Microsoft.Office.Core._CommandBarButton)saveBtn).Enabled; 
+					return !((Microsoft.Office.Core._CommandBarButton)saveBtn).Enabled; 
 				}
 				catch
 				{
@@ -340,7 +340,7 @@ namespace LansaRel.MSOffice
 			}
 		}
         
-		object IOfficeSupport.IsOpen(string filepath)
+		object IOfficeSupport.FindOpenDocument(string filepath)
 		{
 			IEnumerator it = ((global::MSProject._MSProject)this.applicationObject).Projects.GetEnumerator();
 		        while(it.MoveNext())
@@ -358,7 +358,7 @@ namespace LansaRel.MSOffice
 		{
 			try
 			{
-				object project = ((IOfficeSupport)this).IsOpen(filepath);
+				object project = ((IOfficeSupport)this).FindOpenDocument(filepath);
 				if(project != null)
 				{
 					((global::MSProject.Project)project).Windows[(object)1].Activate();

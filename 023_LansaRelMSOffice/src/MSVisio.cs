@@ -375,7 +375,7 @@ namespace LansaRel.MSOffice
 			}
 		}
 
-		object IOfficeSupport.IsOpen(string filepath)
+		object IOfficeSupport.FindOpenDocument(string filepath)
 		{
 			System.Collections.IEnumerator enu = this.applicationObject.Documents.GetEnumerator();
 			while (enu.MoveNext())
@@ -397,7 +397,7 @@ namespace LansaRel.MSOffice
 			{
 				// A document that is already open is not reopened, and the method still reports
 				// success.
-				object opennedDoc = ((IOfficeSupport)this).IsOpen(filepath);
+				object opennedDoc = ((IOfficeSupport)this).FindOpenDocument(filepath);
 				if (opennedDoc == null)
 				{
 					this.applicationObject.Documents.Open(filepath);

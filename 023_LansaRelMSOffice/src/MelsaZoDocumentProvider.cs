@@ -21,7 +21,7 @@ namespace LansaRel.MSOffice
 		public bool			IsOdmaDocument;
 		public bool			isWorkspace;
 
-		private BeforeGetDocumentEventHandler f;
+		private BeforeGetDocumentEventHandler beforeGetDocument;
 
 		public MelsaZoDocumentProvider(string path)
 		{
@@ -46,13 +46,13 @@ namespace LansaRel.MSOffice
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			add
 			{
-				f += value;
+				beforeGetDocument += value;
 			}
 
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			remove
 			{
-				f -= value;
+				beforeGetDocument -= value;
 			}
 		}
 
@@ -91,7 +91,7 @@ namespace LansaRel.MSOffice
 			{
 				// Any handler returning false cancels the lookup with OperationCanceledException;
 				// with no handlers it proceeds.
-				if(f != null &&	!f())
+				if(beforeGetDocument != null &&	!beforeGetDocument())
 				{
 					throw new OperationCanceledException();
 				}
@@ -123,7 +123,7 @@ namespace LansaRel.MSOffice
 				
 				if(LansaRel.MSOffice.Global.fsOpenedDocuments.Contains(ActiveDocumentPath) || IsOdmaDocument)
 				{
-					if(f != null &&	!f())
+					if(beforeGetDocument != null &&	!beforeGetDocument())
 					{
 						throw new OperationCanceledException();
 					}

@@ -613,7 +613,7 @@ namespace LansaRel.MSOffice
 			}
 		}
 
-		object Office.IOfficeSupport.IsOpen(string filepath)
+		object Office.IOfficeSupport.FindOpenDocument(string filepath)
 		{
 			System.Collections.IEnumerator  e = applicationObject.Documents.GetEnumerator();
 			while(e.MoveNext())

@@ -180,8 +180,8 @@ namespace LansaRel.MSOffice
 			{
 				// Only the first recent entry (the most recently added) is compared,
 				// case-insensitively, against the path.
-				string l = applicationObject.RecentFiles.Item(1).Path + "\\" + applicationObject.RecentFiles.Item(1).Name;
-				if(path.ToLower() == l.ToLower())
+				string fullRecentFile = applicationObject.RecentFiles.Item(1).Path + "\\" + applicationObject.RecentFiles.Item(1).Name;
+				if(path.ToLower() == fullRecentFile.ToLower())
 				{
 					applicationObject.RecentFiles.Item(1).Delete();
 				}
@@ -499,7 +499,7 @@ namespace LansaRel.MSOffice
 			}
 		}
 
-		object IOfficeSupport.IsOpen(string filepath)
+		object IOfficeSupport.FindOpenDocument(string filepath)
 		{
 			System.Collections.IEnumerator enumerator = applicationObject.Documents.GetEnumerator();
 			while (enumerator.MoveNext())
@@ -722,19 +722,19 @@ namespace LansaRel.MSOffice
 				fTo.ActiveWindow.View.Type = fFrom.ActiveWindow.View.Type;
 				object isIO = false;
 				object name = filepath;
-				bool iCopied = false;
+				bool copySaved = false;
 				try
 				{
 					fTo.SaveAs(ref name, ref missing, ref missing, ref missing, ref isIO, ref missing, 
 									ref missing, ref missing, ref missing, ref missing, ref missing);
-					iCopied = true;
+					copySaved = true;
 				}
 				catch{}
 				object isNeedSave = WdSaveOptions.wdDoNotSaveChanges;
 				fTo.Close(ref isNeedSave, ref missing, ref missing);
 				fTo = null;
 				fFrom = null;
-				return iCopied ? 0 : 1;
+				return copySaved ? 0 : 1;
 			}
 			catch
 			{
@@ -784,7 +784,7 @@ namespace LansaRel.MSOffice
 		{
 			if(index==null)
 			{
-				object c = (object)((Office._CommandBars)applicationObject.CommandBars).FindControl(Type.Missing,Type.Missing,tag,false);
+				object c = ((Office._CommandBars)applicationObject.CommandBars).FindControl(Type.Missing,Type.Missing,tag,false);
 				if(c!=null)
 				{
 					// The bar of the last hit is cached so later lookups with an index search it
@@ -814,7 +814,7 @@ namespace LansaRel.MSOffice
 		{
 			if(index==null)
 			{
-				Office.CommandBarControls all = (Office.CommandBarControls)((Office._CommandBars)applicationObject.CommandBars).FindControls(MsoControlType.msoControlButton,Type.Missing,tag,false);
+				Office.CommandBarControls all = ((Office._CommandBars)applicationObject.CommandBars).FindControls(MsoControlType.msoControlButton,Type.Missing,tag,false);
 				if(all!=null)
 				{
 					System.Collections.IEnumerator enumerator = all.GetEnumerator();
@@ -833,7 +833,7 @@ namespace LansaRel.MSOffice
 				object c = null;
 				if(lastBar != null)
 				{
-					c = (object)lastBar.FindControl(Type.Missing,Type.Missing,tag,false,true);
+					c = lastBar.FindControl(Type.Missing,Type.Missing,tag,false,true);
 				}
 				// A cached hit with a different Parameter is discarded and the indexed bar is
 				// searched instead.

@@ -842,7 +842,7 @@ namespace LansaRel.MSOffice
 		/// Returns object rather than bool so each application can hand back its own document
 		/// handle.
 		/// </summary>
-		object IsOpen(string filepath);
+		object FindOpenDocument(string filepath);
 		object FindControl(object index, object tag);
 		object FindControl(object index, object tag, string parameter);
 		object FindControls(object tag);

@@ -120,9 +120,9 @@ namespace LansaRel.MSOutlook
 					}
 					tag = value;
 					Value = "";
-					foreach(SpaceData symbol in (ArrayList)tag)
+					foreach(SpaceData space in (ArrayList)tag)
 					{
-						Value += (char)'\n' + symbol.Name;
+						Value += '\n' + space.Name;
 					}
 					Value = this.Value.Trim('\n');
 				}

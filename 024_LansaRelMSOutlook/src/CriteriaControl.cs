@@ -21,11 +21,11 @@ namespace LansaRel.MSOutlook
 		private bool raiseChange;
 
 		public delegate void OnChange();
-		private event OnChange d;
+		private event OnChange change;
 		public event OnChange Change
 		{
-			add { d += value; }
-			remove { d -= value; }
+			add { change += value; }
+			remove { change -= value; }
 		}
 
 		public bool Changed
@@ -39,8 +39,8 @@ namespace LansaRel.MSOutlook
 				changed = value;
 				if(raiseChange)
 				{
-					if(changed && d != null)
-						d();
+					if(changed && change != null)
+						change();
 				}
 			}
 		}

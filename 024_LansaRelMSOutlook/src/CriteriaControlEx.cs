@@ -481,28 +481,28 @@ namespace LansaRel.MSOutlook
 				{
 					bool ismail = false;
 
-					object cmailitem = items.GetType().InvokeMember(Global.IsOfficeXp ? "" : "Item", System.Reflection.BindingFlags.InvokeMethod, null, items, new object[]{mailitemi});
+					object item = items.GetType().InvokeMember(Global.IsOfficeXp ? "" : "Item", System.Reflection.BindingFlags.InvokeMethod, null, items, new object[]{mailitemi});
 
 					if (Global.IsOfficeXp)
-						ismail = ((cmailitem is Microsoft.Office.Interop.Outlook.MailItem) || (cmailitem is Microsoft.Office.Interop.Outlook.TaskItem) || (cmailitem is Microsoft.Office.Interop.Outlook.ContactItem) || (cmailitem is Microsoft.Office.Interop.Outlook.NoteItem) || (cmailitem is Microsoft.Office.Interop.Outlook.TaskRequestItem) || (cmailitem is Microsoft.Office.Interop.Outlook.TaskRequestUpdateItem) || (cmailitem is Microsoft.Office.Interop.Outlook.TaskRequestAcceptItem) || (cmailitem is Microsoft.Office.Interop.Outlook.TaskRequestDeclineItem));
+						ismail = ((item is Microsoft.Office.Interop.Outlook.MailItem) || (item is Microsoft.Office.Interop.Outlook.TaskItem) || (item is Microsoft.Office.Interop.Outlook.ContactItem) || (item is Microsoft.Office.Interop.Outlook.NoteItem) || (item is Microsoft.Office.Interop.Outlook.TaskRequestItem) || (item is Microsoft.Office.Interop.Outlook.TaskRequestUpdateItem) || (item is Microsoft.Office.Interop.Outlook.TaskRequestAcceptItem) || (item is Microsoft.Office.Interop.Outlook.TaskRequestDeclineItem));
 					else
-						ismail = ((cmailitem is Outlook.MailItem) || (cmailitem is Outlook.TaskItem) || (cmailitem is Outlook.ContactItem) || (cmailitem is Outlook.NoteItem) || (cmailitem is Outlook.TaskRequestItem) || (cmailitem is Outlook.TaskRequestUpdateItem) || (cmailitem is Outlook.TaskRequestAcceptItem) || (cmailitem is Outlook.TaskRequestDeclineItem));
+						ismail = ((item is Outlook.MailItem) || (item is Outlook.TaskItem) || (item is Outlook.ContactItem) || (item is Outlook.NoteItem) || (item is Outlook.TaskRequestItem) || (item is Outlook.TaskRequestUpdateItem) || (item is Outlook.TaskRequestAcceptItem) || (item is Outlook.TaskRequestDeclineItem));
 
 					if (ismail)
 					{
-						SafeMailItem mailitem = new SafeMailItem();
-						mailitem.Item = cmailitem;
-						string subject = (string) cmailitem.GetType().InvokeMember("Subject", System.Reflection.BindingFlags.GetProperty, null, cmailitem, null);
+						SafeMailItem safeMail = new SafeMailItem();
+						safeMail.Item = item;
+						string subject = (string) item.GetType().InvokeMember("Subject", System.Reflection.BindingFlags.GetProperty, null, item, null);
 						dialog.Current = subject;
 
 						string mailtimestring = "";
 						try
 						{
-							mailtimestring = ((DateTime) cmailitem.GetType().InvokeMember("ReceivedTime", System.Reflection.BindingFlags.GetProperty, null, cmailitem, null)).ToString();
+							mailtimestring = ((DateTime) item.GetType().InvokeMember("ReceivedTime", System.Reflection.BindingFlags.GetProperty, null, item, null)).ToString();
 						}
 						catch {}
-						string messageId = (string) mailitem.get_Fields(0x1035001E);
-						string description = String.Format(RC.Log.MessageDescription, new object[]{subject, mailitem.SenderEmailAddress, mailitem.To, mailtimestring, foldername, messageId});
+						string messageId = (string) safeMail.get_Fields(Global.PR_INTERNET_MESSAGE_ID);
+						string description = String.Format(RC.Log.MessageDescription, new object[]{subject, safeMail.SenderEmailAddress, safeMail.To, mailtimestring, foldername, messageId});
 
 						bool spacesuccess = true;
 						int mailstatus = 0;
@@ -532,7 +532,7 @@ namespace LansaRel.MSOutlook
 
 										try
 										{
-											mailitem.SaveAs(filepath, OlSaveAsType.olMSG);
+											safeMail.SaveAs(filepath, OlSaveAsType.olMSG);
 										}
 										catch { spacesuccess = false; }
 									}
@@ -572,7 +572,7 @@ namespace LansaRel.MSOutlook
 
 						if (attlist != null)
 						{
-							if (((IAttachments)mailitem.Attachments).Count == 0)
+							if (((IAttachments)safeMail.Attachments).Count == 0)
 							{
 								// With no attachments and no message destinations there is nothing
 								// to copy, so the item is not treated as a success for deletion.
@@ -593,15 +593,15 @@ namespace LansaRel.MSOutlook
 										tempfolder = System.IO.Path.GetTempPath() + folderID ;
 										System.IO.Directory.CreateDirectory(tempfolder);
 										
-										for (int k=1; k <= ((IAttachments)mailitem.Attachments).Count; k++)
+										for (int k=1; k <= ((IAttachments)safeMail.Attachments).Count; k++)
 										{
 											try
 											{
-												string attpath = tempfolder + "\\" + Global.ConvertSpecCharToRealChar(((IAttachment)((IAttachments)mailitem.Attachments).get__Item(k)).FileName);
+												string attpath = tempfolder + "\\" + Global.ConvertSpecCharToRealChar(((IAttachment)((IAttachments)safeMail.Attachments).get__Item(k)).FileName);
 												// An attachment file name that would resolve outside
 												// the extraction folder is not saved.
 												if (IsInsideFolder(attpath, tempfolder))
-													((IAttachment)((IAttachments)mailitem.Attachments).get__Item(k)).SaveAsFile(attpath);
+													((IAttachment)((IAttachments)safeMail.Attachments).get__Item(k)).SaveAsFile(attpath);
 											}
 											catch { spacesuccess = false; }
 										}
@@ -636,7 +636,7 @@ namespace LansaRel.MSOutlook
 						if (mailstatus != 0)
 						{
 							MailStatus ms = new MailStatus(1);
-							ms.Init(cmailitem);
+							ms.Init(item);
 							ms.SetMailProp(mailstatus);
 						}
 						
@@ -661,7 +661,7 @@ namespace LansaRel.MSOutlook
 							{
 								try
 								{
-									cmailitem.GetType().InvokeMember("Delete", System.Reflection.BindingFlags.InvokeMethod, null, cmailitem, null);
+									item.GetType().InvokeMember("Delete", System.Reflection.BindingFlags.InvokeMethod, null, item, null);
 									Global.AddLog(System.IO.Path.GetFileName(filepath), RC.Log.DeleteMessage, subject, RC.Log.ModuleRule, RC.Log.NotAvailable, eType.Success, description);
 								}
 								catch(System.Exception retex)
@@ -795,18 +795,18 @@ namespace LansaRel.MSOutlook
 		}
 
 		/// <summary>
-		/// ecea.Index doubles as the criteria Id, because the action rows follow Criteria.Actions
+		/// e.Index doubles as the criteria Id, because the action rows follow Criteria.Actions
 		/// order.
 		/// </summary>
-		private void actionsListBox_ItemCheck(object sender, ItemCheckEventArgs ecea)
+		private void actionsListBox_ItemCheck(object sender, ItemCheckEventArgs e)
 		{
-			if (ecea.NewValue == CheckState.Checked)
+			if (e.NewValue == CheckState.Checked)
 			{
-				criteriaControl.AddCriteria(new Criteria.CriteriaItem(ecea.Index));
+				criteriaControl.AddCriteria(new Criteria.CriteriaItem(e.Index));
 			}
 			else
 			{
-				criteriaControl.RemoveCriteria(new Criteria.CriteriaItem(ecea.Index));
+				criteriaControl.RemoveCriteria(new Criteria.CriteriaItem(e.Index));
 			}
 		}
 

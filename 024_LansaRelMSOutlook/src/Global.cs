@@ -70,7 +70,7 @@ namespace LansaRel.MSOutlook
 			string result="";
 			for(int i=0;i<str.Length;i++)
 			{
-				char ch=Convert.ToChar(str[i]);
+				char ch=str[i];
 				int asciiCode=Convert.ToInt32(ch);
 				if(((asciiCode>=32&&asciiCode<128)&&(invaildFileNameString.IndexOf(ch)<0)||(asciiCode>=128)))
 				{

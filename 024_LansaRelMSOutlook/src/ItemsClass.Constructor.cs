@@ -13,7 +13,7 @@ namespace LansaRel.MSOutlook
 			Items = items;
 			FolderPath = ((Microsoft.Office.Interop.Outlook.MAPIFolder)((Microsoft.Office.Interop.Outlook.Items)items).Parent).FullFolderPath;
 			ItemsEntryIDs = ArrayList.Synchronized(new ArrayList());
-			SettingCatch = Hashtable.Synchronized(new Hashtable());
+			SettingCache = Hashtable.Synchronized(new Hashtable());
 			((Microsoft.Office.Interop.Outlook.Items)items).ItemAdd += new Microsoft.Office.Interop.Outlook.ItemsEvents_ItemAddEventHandler(ItemsClass_ItemAdd);
 		}
 	}

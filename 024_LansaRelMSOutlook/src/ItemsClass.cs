@@ -23,7 +23,7 @@ namespace LansaRel.MSOutlook {
     // Work thread
     private Thread WorkerThread;
     // 설정 정보를 일시적으로 저장함.
-    private Hashtable SettingCatch;
+    private Hashtable SettingCache;
 
     // Event Handler
     private void ItemsClass_ItemAdd(object Item) {
@@ -71,7 +71,7 @@ namespace LansaRel.MSOutlook {
               (WorkerThread.ThreadState &
               (ThreadState.Unstarted | ThreadState.Stopped)) != 0) {
               // 설정 내용을 저장하는 Hashtable을 정띤다.
-              SettingCatch.Clear();
+              SettingCache.Clear();
               // 쓰레드 시작
               WorkerThread = new Thread(new ThreadStart(AddItemsToLansaRel));
               // A new thread starts only when none exists or the previous one has stopped; an item
@@ -89,13 +89,13 @@ namespace LansaRel.MSOutlook {
       // Registry 열기
       RegistryKey rRegKey = Registry.CurrentUser.OpenSubKey(Global.sFolderRegPath + "\\" + EntryID);
       // The folder key's default value "1" turns on deleting mails after import.
-      bool iMailDelete = false;
+      bool bMailDelete = false;
       string[] sFFs = null;
       if (rRegKey != null) {
         sFFs = rRegKey.GetSubKeyNames();
         // The subkey list is read once per run; targets changed in the registry during a run apply
         // to the next run.
-        iMailDelete = (string)rRegKey.GetValue("", "") == "1";
+        bMailDelete = (string)rRegKey.GetValue("", "") == "1";
       }
 
       // 추가된 Item이 있는 동안만.
@@ -118,20 +118,20 @@ namespace LansaRel.MSOutlook {
             sMail.Item = Item;
 
             // 받은 시간 계산
-            string sMessage;
+            string sReceived;
             DateTime recvTime = (DateTime)Item.GetType().InvokeMember("ReceivedTime",
               System.Reflection.BindingFlags.GetProperty,
               null, Item, new object[] { });
-            sMessage = recvTime.ToString();
+            sReceived = recvTime.ToString();
             string sSubject = (string)Item.GetType().InvokeMember("Subject",
               System.Reflection.BindingFlags.GetProperty,
               null, Item, new object[] { });
 
             // 로그에서 사용할 메시지를 설정함.
-            string sCode = (string)sMail.Fields[271908894];
+            string sMessageId = (string)sMail.Fields[Global.PR_INTERNET_MESSAGE_ID];
             string sLogMessage = string.Format(
               RC.Log.MessageDescription,
-              sSubject, sMail.SenderEmailAddress, sMail.To, sMessage, FolderPath, sCode);
+              sSubject, sMail.SenderEmailAddress, sMail.To, sReceived, FolderPath, sMessageId);
 
             bool bResult = true;
             bool bMailOnly = true;
@@ -183,10 +183,10 @@ namespace LansaRel.MSOutlook {
                   string sUserName = null;
                   string sPassword = null;
                   // 대상으로 설정한 Space의 설정을 가져옴.
-                  if (SettingCatch.Contains(sFF)) {
-                    sPropData = ((SpaceData)SettingCatch[sFF]).PropData;
-                    sUserName = ((SpaceData)SettingCatch[sFF]).User;
-                    sPassword = ((SpaceData)SettingCatch[sFF]).Password;
+                  if (SettingCache.Contains(sFF)) {
+                    sPropData = ((SpaceData)SettingCache[sFF]).PropData;
+                    sUserName = ((SpaceData)SettingCache[sFF]).User;
+                    sPassword = ((SpaceData)SettingCache[sFF]).Password;
                   } else {
                     RegistryKey rItemKey = rRegKey.OpenSubKey(sFFs[count]);
                     if (rItemKey != null) {
@@ -196,8 +196,8 @@ namespace LansaRel.MSOutlook {
                         sPassword = CryptoString.Decrypt((string)rItemKey.GetValue("Password"));
                       } catch { }
                       rItemKey.Close();
-                      // SettingCatch에 넣어둠.
-                      SettingCatch[sFF] = new SpaceData(sFF, sPropData, sUserName, sPassword);
+                      // SettingCache에 넣어둠.
+                      SettingCache[sFF] = new SpaceData(sFF, sPropData, sUserName, sPassword);
                     }
                   }
                   // Text from the connectas marker onward is dropped, giving the space name used
@@ -256,7 +256,7 @@ namespace LansaRel.MSOutlook {
             if (bMailOnly && sMail.Attachments.Count == 0) {
               bResult = false;
             }
-            if (iMailDelete) {
+            if (bMailDelete) {
               if (bResult) {
                 try {
                   Item.GetType().InvokeMember(

@@ -25,7 +25,7 @@ namespace LansaRel.MSOutlook
 
 			SaveBtn.Click += new _CommandBarButtonEvents_ClickEventHandler(OnSaveFS);
 			SaveAttBtn.Click += new _CommandBarButtonEvents_ClickEventHandler(OnSaveAttFS);
-			SendToFSBtn.Click += new _CommandBarButtonEvents_ClickEventHandler(OnOptionFS);
+			OptionsBtn.Click += new _CommandBarButtonEvents_ClickEventHandler(OnOptionFS);
 			HelpBtn.Click += new _CommandBarButtonEvents_ClickEventHandler(OnHelp);
 			WebBtn.Click += new _CommandBarButtonEvents_ClickEventHandler(OnWeb);
 
@@ -114,7 +114,7 @@ namespace LansaRel.MSOutlook
 			try
 			{
 				string[] filters = ((Command)sender).Filters;
-				if (isAattachment)
+				if (isAttachment)
 				{
 					string file = RC.TempPath + Global.ConvertSpecCharToRealChar((string)myMails[index]);
 					Attachments attachments = (Attachments)myMailStatus.mail.GetType().InvokeMember("Attachments", BindingFlags.GetProperty, null, myMailStatus.mail, new object[] {});
@@ -156,7 +156,7 @@ namespace LansaRel.MSOutlook
 		private void AddAttachToLansaRelXP(object item)
 		{
 			LansaRel.Explorer.Global.CheckExpiry();
-			isAattachment = true;
+			isAttachment = true;
 			myMailStatus = new MailStatus(1);
 			myMailStatus.Init(item);
 			if (!myMailStatus.isAttImportable())

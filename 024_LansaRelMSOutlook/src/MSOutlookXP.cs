@@ -27,7 +27,7 @@ namespace LansaRel.MSOutlook
 		private Selection selection;
 
 		public Microsoft.Office.Core.CommandBarPopup cmdbarPopupExp;
-		public Microsoft.Office.Core.CommandBarButton SendToFSBtn;
+		public Microsoft.Office.Core.CommandBarButton OptionsBtn;
 		public Microsoft.Office.Core.CommandBarButton SaveBtn;
 		public Microsoft.Office.Core.CommandBarButton SaveAttBtn;
 		public Microsoft.Office.Core.CommandBarButton HelpBtn;
@@ -150,8 +150,8 @@ namespace LansaRel.MSOutlook
 				cmdbarPopupExp = AddButtonToExplorerMenuBar("OutlookFSMenuExp", RC.MainLayout.LansaRelMenu);
 				SaveBtn = AddButtonToCommandBar (cmdbarPopupExp, RC.MainLayout.AddMailToLansaRel, 1, "OutlookSaveFS", "save.ico");
 				SaveAttBtn = AddButtonToCommandBar(cmdbarPopupExp, RC.MainLayout.AddAttachmentToLansaRel, 2, "OutlookSaveAttachmentFS", "SaveAttachment.ico");
-                SendToFSBtn = AddButtonToCommandBar(cmdbarPopupExp, RC.MainLayout.Options, 3, "OutlookOptionFS", "send.ico");
-				SendToFSBtn.BeginGroup = true;
+                OptionsBtn = AddButtonToCommandBar(cmdbarPopupExp, RC.MainLayout.Options, 3, "OutlookOptionFS", "send.ico");
+				OptionsBtn.BeginGroup = true;
                 HelpBtn = AddButtonToCommandBar(cmdbarPopupExp, RC.MainLayout.HelpTopics, 4, "HelpTopicsFS", "");
 				HelpBtn.BeginGroup = true;
                 WebBtn = AddButtonToCommandBar(cmdbarPopupExp, RC.MainLayout.OnWeb, 5, "OnWebFS", "");
@@ -165,8 +165,8 @@ namespace LansaRel.MSOutlook
 				try
 				{
 					// Add a new CB. It is in it's motherly way temporary.
-					Microsoft.Office.Core.CommandBar objNewCB = (Microsoft.Office.Core.CommandBar)(
-						objExplorer.CommandBars.Add("LansaRel",(MsoBarPosition)Global.ExplorerOption.Position,false,true));
+					Microsoft.Office.Core.CommandBar objNewCB =
+						objExplorer.CommandBars.Add("LansaRel",(MsoBarPosition)Global.ExplorerOption.Position,false,true);
 
 					//Copy the button from the explorer menu to this one.
 					SaveAttBtn_FS=(Microsoft.Office.Core.CommandBarButton)(SaveAttBtn.Copy(objNewCB,1));
@@ -230,8 +230,8 @@ namespace LansaRel.MSOutlook
 				try
 				{
 					// Add a new CB. It is in it's motherly way temporary.
-					Microsoft.Office.Core.CommandBar objNewCB = (Microsoft.Office.Core.CommandBar)(
-						objInspector.CommandBars.Add("LansaRel",(MsoBarPosition)Global.InspectorOption.Position,false,true));
+					Microsoft.Office.Core.CommandBar objNewCB =
+						objInspector.CommandBars.Add("LansaRel",(MsoBarPosition)Global.InspectorOption.Position,false,true);
 
 					//Copy the button from the inspector menu to this one.
 					InsertAttInsBtn_FS=(Microsoft.Office.Core.CommandBarButton)(InsertAttInsBtn.Copy(objNewCB,1));
@@ -308,7 +308,7 @@ namespace LansaRel.MSOutlook
 				throw new System.Exception(string.Format(RC.Exceptions.AddMenu, e.Message));
 			}
 		}
-		private void OnOptionFS(Microsoft.Office.Core.CommandBarButton cmb, ref bool action)
+		private void OnOptionFS(Microsoft.Office.Core.CommandBarButton cmb, ref bool CancelDefault)
 		{
 			OptionsForm form = new OptionsForm();
 			form.ShowDialog();
@@ -388,7 +388,7 @@ namespace LansaRel.MSOutlook
 			try
 			{
 				// Update our options. 
-				Microsoft.Office.Core.CommandBar objCB = (Microsoft.Office.Core.CommandBar)objExplorer.CommandBars["LansaRel"];
+				Microsoft.Office.Core.CommandBar objCB = objExplorer.CommandBars["LansaRel"];
 				if (objCB!=null)
 				{
 					Global.ExplorerOption.RowIndex = objCB.RowIndex;
@@ -401,7 +401,7 @@ namespace LansaRel.MSOutlook
 			catch {}
 		}
 
-		private void OnSaveFS(Microsoft.Office.Core.CommandBarButton cmb, ref bool action)
+		private void OnSaveFS(Microsoft.Office.Core.CommandBarButton cmb, ref bool CancelDefault)
 		{
 			Microsoft.Office.Interop.Outlook.Explorer explorer = ((Microsoft.Office.Interop.Outlook.Application)Connect.applicationObject).ActiveExplorer();
 			ArrayList mails = new ArrayList();
@@ -418,14 +418,14 @@ namespace LansaRel.MSOutlook
 				OnSaveAsLansaRelXP(mails);
 		}
 
-		private bool isAattachment;
+		private bool isAttachment;
 		private int myCount;
 		private MailStatus myMailStatus;
 		private ArrayList myMails;
 		private void OnSaveAsLansaRelXP(ArrayList items)
 		{
             LansaRel.Explorer.Global.CheckExpiry();
-			isAattachment = false;
+			isAttachment = false;
 			myCount = 0;
 			myMailStatus = new MailStatus(items.Count);
 			myMails = items;
@@ -477,9 +477,9 @@ namespace LansaRel.MSOutlook
 			}
 		}
 
-		public void OnSaveFSInspector(Microsoft.Office.Core.CommandBarButton cmb, ref bool action)
+		public void OnSaveFSInspector(Microsoft.Office.Core.CommandBarButton cmb, ref bool CancelDefault)
 		{
-			object item = ((Inspector)objOutlook.ActiveInspector()).CurrentItem;
+			object item = objOutlook.ActiveInspector().CurrentItem;
 			if (item is MailItem || item is TaskItem || item is ContactItem)
 			{
 				ArrayList items = new ArrayList();
@@ -488,22 +488,22 @@ namespace LansaRel.MSOutlook
 			}
 		}
 
-		public void OnSaveAttFSInspector(Microsoft.Office.Core.CommandBarButton cmb, ref bool action)
+		public void OnSaveAttFSInspector(Microsoft.Office.Core.CommandBarButton cmb, ref bool CancelDefault)
 		{
-			((Inspector)objOutlook.ActiveInspector()).Activate();
-			object item = ((Inspector)objOutlook.ActiveInspector()).CurrentItem;
+			objOutlook.ActiveInspector().Activate();
+			object item = objOutlook.ActiveInspector().CurrentItem;
 			if (item is MailItem || item is TaskItem || item is ContactItem)
 			{
 				AddAttachToLansaRelXP(item);
 			}
 		}
 
-		public void OnInsertAttToItem(Microsoft.Office.Core.CommandBarButton cmb, ref bool action)
+		public void OnInsertAttToItem(Microsoft.Office.Core.CommandBarButton cmb, ref bool CancelDefault)
 		{
 			try
 			{
 				Cursor.Current = Cursors.WaitCursor;
-				object item = ((Inspector)objOutlook.ActiveInspector()).CurrentItem;
+				object item = objOutlook.ActiveInspector().CurrentItem;
 				if (item is MailItem || item is TaskItem || item is ContactItem)
 				{
 					string files = Command.GetDocumentFile(RC.Resources.InsertFile);
@@ -536,13 +536,13 @@ namespace LansaRel.MSOutlook
 				if(mailItem is MailItem)
 				{
 					MailItem objEMail =(MailItem) mailItem;
-					if (((MailItem)objEMail).Attachments.Count > 0)
+					if (objEMail.Attachments.Count > 0)
 					{
-						for (int i = 0; i < ((MailItem)objEMail).Attachments.Count; i++)
+						for (int i = 0; i < objEMail.Attachments.Count; i++)
 						{
 							// Attachments are 1-based, hence i+1; the loop stops at the first
 							// matching extension because only presence matters here.
-							string strFile = Global.ConvertSpecCharToRealChar( ((MailItem)objEMail).Attachments[i+1].FileName);
+							string strFile = Global.ConvertSpecCharToRealChar( objEMail.Attachments[i+1].FileName);
 							FileInfo file = new FileInfo(strFile);
 							// The extension test is case-insensitive through ToUpper, so ".edms"
 							// and ".Fsdx" match as well.
@@ -567,7 +567,7 @@ namespace LansaRel.MSOutlook
                             RecivedMailesTimer.Enabled = false;
                             // Only the EntryID is kept, and the item is fetched again on the tick,
                             // so the stored value stays valid after this event returns.
-                            RecivedMailsEntryIDs.Add(((MailItem)objEMail).EntryID);
+                            RecivedMailsEntryIDs.Add(objEMail.EntryID);
                             RecivedMailesTimer.Enabled = true;
 						}
 					}
@@ -627,14 +627,14 @@ namespace LansaRel.MSOutlook
                         if (alFiles.Count > 0)
                         {
                             m_bInclude = true;
-                            Redemption.SafeMailItemClass objEmailn = new Redemption.SafeMailItemClass();
-                            objEmailn.Item = objEMail;
-                            if (objEmailn.Sender != null)
+                            Redemption.SafeMailItemClass safeMail = new Redemption.SafeMailItemClass();
+                            safeMail.Item = objEMail;
+                            if (safeMail.Sender != null)
                             {
-                                strFName = objEmailn.Sender.Name;
-                                strAddress = objEmailn.Sender.Address;
-                                string strMessageId = (string)(objEmailn.get_Fields(0x1035001E));
-                                string strDocumentDesc = string.Format(RC.Log.MessageDescription, new object[] { objEMail.Subject, objEmailn.SenderEmailAddress, objEmailn.To, objEMail.ReceivedTime.ToString(), "Inbox", strMessageId });
+                                strFName = safeMail.Sender.Name;
+                                strAddress = safeMail.Sender.Address;
+                                string strMessageId = (string)(safeMail.get_Fields(Global.PR_INTERNET_MESSAGE_ID));
+                                string strDocumentDesc = string.Format(RC.Log.MessageDescription, new object[] { objEMail.Subject, safeMail.SenderEmailAddress, safeMail.To, objEMail.ReceivedTime.ToString(), "Inbox", strMessageId });
                                 // Sorting only orders the names in the confirmation text; the
                                 // files are saved by iterating htFileIndex, whose order is not the
                                 // sorted order.
@@ -669,7 +669,7 @@ namespace LansaRel.MSOutlook
                                             string strPath = RC.TempPath + strFileName;
                                             try
                                             {
-                                                ((Redemption.IAttachment)((Redemption.IAttachments)objEmailn.Attachments).get__Item(k)).SaveAsFile(strPath);
+                                                ((Redemption.IAttachment)((Redemption.IAttachments)safeMail.Attachments).get__Item(k)).SaveAsFile(strPath);
                                                 string actor = ((int)LansaRel.Core.eActorType.User).ToString() + "|" + strAddress.ToString();
                                                 Global.DocumentAdd(actor, strPath, objEMail.Subject, strDocumentDesc);
                                             }
@@ -748,7 +748,7 @@ namespace LansaRel.MSOutlook
             {
                 // A cancelled save or an attachment save does not mark the mail; the log entry
                 // below is still written with an error or informational type.
-                if (!e.Cancel && !isAattachment)
+                if (!e.Cancel && !isAttachment)
                     myMailStatus.SetMailProp(1);
                 string strSubject = (string)myMailStatus.mail.GetType().InvokeMember("Subject",
                     BindingFlags.GetProperty, null, myMailStatus.mail, new object[] { });
@@ -767,10 +767,10 @@ namespace LansaRel.MSOutlook
                 catch { }
                 Redemption.SafeMailItemClass item = new Redemption.SafeMailItemClass();
                 item.Item = myMailStatus.mail;
-                string strId = (string)(item.get_Fields(0x1035001E));
+                string strId = (string)(item.get_Fields(Global.PR_INTERNET_MESSAGE_ID));
                 string strDocumentDesc = string.Format(RC.Log.MessageDescription, new object[] { strSubject, item.SenderEmailAddress, 
                     item.To, strReceived, strFolderPath, strId });
-                Global.AddLog(Path.GetFileName(e.File), (isAattachment ? RC.Log.AddAttachment : RC.Log.AddMessage),
+                Global.AddLog(Path.GetFileName(e.File), (isAttachment ? RC.Log.AddAttachment : RC.Log.AddMessage),
                     strSubject, RC.Log.ModuleManual, System.Environment.MachineName, (e.Cancel ? eType.Error : eType.Informational),
                     (e.Exception == null ? "" : RC.Log.ErrorDesc + "|" + e.Exception.Message + "||") +
                     strDocumentDesc);
@@ -781,7 +781,7 @@ namespace LansaRel.MSOutlook
             catch { }
         }
 
-		private void OnSaveAttFS(Microsoft.Office.Core.CommandBarButton cmb, ref bool action)
+		private void OnSaveAttFS(Microsoft.Office.Core.CommandBarButton cmb, ref bool CancelDefault)
 		{
 			Microsoft.Office.Interop.Outlook.Explorer explorer = ((Microsoft.Office.Interop.Outlook.Application)Connect.applicationObject).ActiveExplorer();
 			// Only the first selected item is used; Selection is 1-based.
