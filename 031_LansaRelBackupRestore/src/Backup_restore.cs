@@ -657,7 +657,7 @@ namespace LansaRel.BackupRestore
 				// A package without a version entry leaves the field null; this fixed value then
 				// stands for the version passed on to the database restore.
 				if(lansaRelVersion == null)
-					lansaRelVersion = "-2.2.188";
+					lansaRelVersion = RC.Consts.VersionBefore188;
 			}
 			catch
 			{
@@ -748,7 +748,7 @@ namespace LansaRel.BackupRestore
 					{
 						// Any registry failure, including a missing key, leaves the text
 						// Undefined, which is kept for the rest of the object's life.
-						lansaRelVersion = "Undefined";
+						lansaRelVersion = RC.Consts.VersionUndefined;
 					}
 				}
 				return lansaRelVersion;

@@ -27,8 +27,7 @@ namespace LansaRel.BackupRestore
 					if (string.Compare(parameterName, name, true) == 0)
 					{
 						succeeded = true;
-						string parameterValue = parameter.Substring(parameter.IndexOf('=') + 1).Trim();
-						return parameterValue;
+						return parameter.Substring(parameter.IndexOf('=') + 1).Trim();
 					}
 				}
 			}

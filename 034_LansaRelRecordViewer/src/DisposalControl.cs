@@ -184,7 +184,7 @@ namespace LansaRel.Record.Viewer
 			Info i = null;
 			// The record node is recognised by reference. Every other node is looked up in Infos
 			// by its text.
-			if ((object)treeView1.SelectedNode == (object)treeView1.Nodes["-1"])
+			if (treeView1.SelectedNode == treeView1.Nodes["-1"])
 			{
 				data = Parent.lansaRelRecord.Disposal;
 			}
@@ -220,7 +220,7 @@ namespace LansaRel.Record.Viewer
 				data.DisposalManager = Convert.ToBoolean(value);
 			}
 			DateTime dtRef;
-			if ((object)treeView1.SelectedNode == (object)treeView1.Nodes["-1"])
+			if (treeView1.SelectedNode == treeView1.Nodes["-1"])
 			{
 				// For a specific base date the stored date is shown directly, without calculation.
 				if (data.BaseDate == DisposalData.eBaseDate.Specified)
@@ -261,7 +261,7 @@ namespace LansaRel.Record.Viewer
 			// only the placeholder.
 			if (treeView1.SelectedNode.Parent == null)
 			{
-				if ((object)treeView1.SelectedNode == (object)treeView1.Nodes["0"])
+				if (treeView1.SelectedNode == treeView1.Nodes["0"])
 				{
 					disposalView.Visible = false;
 					infoRootLabel.Visible = true;

@@ -29,7 +29,6 @@ namespace LansaRel.Record.Viewer {
 		private System.Windows.Forms.ToolStripMenuItem findTargetMenuItemFactList;
 		private System.Windows.Forms.ToolStripMenuItem renameMenuItemFactList;
 		private LansaRel.Controls.GradientLable label1;
-		private string invalidFileChars = "\\/:*?\"<>|";
 		public FactsControl(LansaRelRecordView Parent) :base(Parent) {
 			InitializeComponent();
 			// The header labels and the view switcher start hidden.
@@ -279,8 +278,8 @@ namespace LansaRel.Record.Viewer {
 				throw new Exception(LansaRel.Record.RC.Messages.DuplicateFact);
 			}
 			// '/' is on the list, so a typed name cannot place a fact in another folder.
-			if(name.IndexOfAny(invalidFileChars.ToCharArray()) != -1) {
-				throw new Exception(LansaRel.Record.RC.Messages.InvalidCharInFactName + "\n\\/:*?\"<>|");
+			if(name.IndexOfAny(RC.Consts.invalidFileChars.ToCharArray()) != -1) {
+				throw new Exception(LansaRel.Record.RC.Messages.InvalidCharInFactName + "\n" + RC.Consts.invalidFileChars);
 			}
 		}
 

@@ -125,13 +125,13 @@ namespace LansaRel.Record.Viewer
                     throw (new Exception("A info with the name you specified already exists."));
                 }
 
-                Info t = Parent.lansaRelRecord.Infos[viewWindow.SelectedItems[0].Text];
-                t.Name = e.Label.Trim();
+                Info info = Parent.lansaRelRecord.Infos[viewWindow.SelectedItems[0].Text];
+                info.Name = e.Label.Trim();
                 // Cancelling keeps the list from applying the raw, untrimmed label; the trimmed
                 // name is written back by hand on the next line so the item text always equals
                 // Info.Name.
                 e.CancelEdit = true;
-                viewWindow.SelectedItems[0].Text = t.Name;
+                viewWindow.SelectedItems[0].Text = info.Name;
             }
             catch (Exception ex)
             {

@@ -139,8 +139,8 @@ public class LansaRelRecordView : UserControl
         // A WM_KEYDOWN (0x100) for 'S' (83) with Ctrl (0x11) held, where a negative key state
         // means down. Only when Save is enabled, so previews cannot be saved this way.
         if (toolStripButtonSave.Enabled &&
-            msg.Msg == 0x100 && msg.WParam == (IntPtr)83 &&
-            Win32.User.API.GetKeyState(0x11) < 0)
+            msg.Msg == (int)WM.WM_KEYDOWN && msg.WParam == (IntPtr)(int)Keys.S &&
+            Win32.User.API.GetKeyState((int)Keys.ControlKey) < 0)
         {
             Save();
             return false;

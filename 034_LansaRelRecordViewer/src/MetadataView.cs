@@ -327,24 +327,24 @@ namespace LansaRel.Record.Viewer
 				// A space is never the upper case of a letter, so the first id that starts with a
 				// letter always opens a heading.
 				char firstChar = ' ';
-				char otherPos = ' ';
+				char leadChar = ' ';
 				bool otherAdded = false;
 				foreach(Statement stm in stmL)
 				{
-					otherPos = stm.PropertyId[0];
+					leadChar = stm.PropertyId[0];
 					// "Other" is added once, at the first id that does not start with a letter.
 					// Later ids of that kind go under whatever heading came last.
-					if(!otherAdded && ! Char.IsLetter(otherPos))
+					if(!otherAdded && ! Char.IsLetter(leadChar))
 					{
 						viewWindow.AddCategory("Other");
 						otherAdded = true;
 					}
 	
-					else if(Char.IsLetter(otherPos))
+					else if(Char.IsLetter(leadChar))
 					{						
-						if(Char.ToUpper(otherPos) != firstChar)
+						if(Char.ToUpper(leadChar) != firstChar)
 						{
-							firstChar = Char.ToUpper(otherPos);
+							firstChar = Char.ToUpper(leadChar);
 							viewWindow.AddCategory(firstChar.ToString());
 						}
 					}

@@ -40,29 +40,29 @@ namespace LansaRel.Record.Viewer {
 			int scrollValue = oldAutoScrollPosition.Y;
 			
 			// Total child height, counting wantedHeight instead of the control's current height.
-			int k = 0;
+			int totalHeight = 0;
 			bool addHeight = true; // if control should be resized later
 			foreach (Control con in this.Controls) {
 				if (con == control) {
-					k += wantedHeight;
+					totalHeight += wantedHeight;
 					// Stays true if control is not a child, so resizing still happens.
 					addHeight = wantedHeight > con.Height;
 				} else {
-					k += con.Height;
+					totalHeight += con.Height;
 				}
 			}
 
 			// Enlarge the panel before the child when growing, shrink the child first otherwise.
 			// Children of 100 and 150, second wanting 200, give 310.
 			if (addHeight) {
-				this.Height = k + 10;
+				this.Height = totalHeight + 10;
 				control.Height = wantedHeight;
 			} else {
 				if (!this.VerticalScroll.Visible)
 					this.VerticalScroll.Value = 0;
 				
 				control.Height = wantedHeight;
-				this.Height = k + 10;
+				this.Height = totalHeight + 10;
 			}
 
 			// AutoScrollPosition reads negative but is set positive: scrolled 120 pixels reads

@@ -34,7 +34,7 @@ namespace ImageDriver
 				properties.Add("BitDepth", this.GetBitDepth());
 				// A failure partway through keeps the keys added so far, so some keys may exist
 				// while later ones are absent.
-				properties.Add("ColorReperens",this.GetColorReperens());
+				properties.Add("ColorReperens",this.GetColorRepresentation());
 				properties.Add("Compression",this.GetCompressionType());
 
 				img.Dispose(); 
@@ -159,7 +159,7 @@ namespace ImageDriver
 			return sImageType;
 		}
 
-		private string GetColorReperens()
+		private string GetColorRepresentation()
 		{ 
 			string color;
 			switch (img.PixelFormat)

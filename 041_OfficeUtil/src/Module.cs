@@ -18,53 +18,53 @@ internal unsafe class Module
 	[DllImport("kernel32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int CloseHandle(
-		void* p0);
+		void* hObject);
 	[DllImport("kernel32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int DeviceIoControl(
-		void* p0,
-		uint p1,
-		void* p2,
-		uint p3,
-		void* p4,
-		uint p5,
-		uint* p6,
-		[Out] _OVERLAPPED* p7);
+		void* hDevice,
+		uint dwIoControlCode,
+		void* lpInBuffer,
+		uint nInBufferSize,
+		void* lpOutBuffer,
+		uint nOutBufferSize,
+		uint* lpBytesReturned,
+		[Out] _OVERLAPPED* lpOverlapped);
 	[DllImport("kernel32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void* CreateFileW(
-		[In] ushort* p0,
-		uint p1,
-		uint p2,
-		[In] _SECURITY_ATTRIBUTES* p3,
-		uint p4,
-		uint p5,
-		[In] void* p6);
+		[In] ushort* lpFileName,
+		uint dwDesiredAccess,
+		uint dwShareMode,
+		[In] _SECURITY_ATTRIBUTES* lpSecurityAttributes,
+		uint dwCreationDisposition,
+		uint dwFlagsAndAttributes,
+		[In] void* hTemplateFile);
 	[DllImport("kernel32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int GetDiskFreeSpaceW(
-		[In] ushort* p0,
-		[Out] uint* p1,
-		[Out] uint* p2,
-		[Out] uint* p3,
-		[Out] uint* p4);
+		[In] ushort* lpRootPathName,
+		[Out] uint* lpSectorsPerCluster,
+		[Out] uint* lpBytesPerSector,
+		[Out] uint* lpNumberOfFreeClusters,
+		[Out] uint* lpTotalNumberOfClusters);
 	[DllImport("kernel32", EntryPoint="GetVersionExW", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int GetVersionExW(
-		[In, Out] _OSVERSIONINFOW* p0);
+		[In, Out] _OSVERSIONINFOW* lpVersionInformation);
 	/// <summary>
-	/// Opens a compound file as an IStorage; the interface written to p5 must be released by the
+	/// Opens a compound file as an IStorage; the interface written to ppstgOpen must be released by the
 	/// caller.
 	/// </summary>
 	[DllImport("ole32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int StgOpenStorage(
-		[In] ushort* p0,
-		[In] IStorage* p1,
-		uint p2,
-		[In] ushort** p3,
-		uint p4,
-		[Out] IStorage** p5);
+		[In] ushort* pwcsName,
+		[In] IStorage* pstgPriority,
+		uint grfMode,
+		[In] ushort** snbExclude,
+		uint reserved,
+		[Out] IStorage** ppstgOpen);
 	[DllImport("ole32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern void CoUninitialize();
@@ -75,43 +75,43 @@ internal unsafe class Module
 	[DllImport("kernel32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern HINSTANCE__* LoadLibraryW(
-		[In] ushort* p0);
+		[In] ushort* lpLibFileName);
 	/// <summary>
-	/// Alternative to StgOpenStorage, chosen when UseStgOpenStorageEx is set; p6 selects the
-	/// interface returned through p7.
+	/// Alternative to StgOpenStorage, chosen when UseStgOpenStorageEx is set; riid selects the
+	/// interface returned through ppObjectOpen.
 	/// </summary>
 	[DllImport("ole32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern unsafe int StgOpenStorageEx(
-		[In] ushort* p0,
-		uint p1,
-		uint p2,
-		uint p3,
-		[In] tagSTGOPTIONS* p4,
-		[In] void* p5,
-		[In] _GUID* p6,
-		[Out] void** p7);
+		[In] ushort* pwcsName,
+		uint grfMode,
+		uint stgfmt,
+		uint grfAttrs,
+		[In] tagSTGOPTIONS* pStgOptions,
+		[In] void* pSecurityDescriptor,
+		[In] _GUID* riid,
+		[Out] void** ppObjectOpen);
 	/// <summary>
-	/// Converts multibyte text to UTF-16; calling with p5 of zero returns the required buffer
+	/// Converts multibyte text to UTF-16; calling with cchWideChar of zero returns the required buffer
 	/// length in characters.
 	/// </summary>
 	[DllImport("kernel32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int MultiByteToWideChar(
-		uint p0,
-		uint p1,
-		sbyte* p2,
-		int p3,
-		[Out] ushort* p4,
-		int p5);
+		uint CodePage,
+		uint dwFlags,
+		sbyte* lpMultiByteStr,
+		int cbMultiByte,
+		[Out] ushort* lpWideCharStr,
+		int cchWideChar);
 	[DllImport("kernel32", SetLastError=false, CallingConvention=CallingConvention.Winapi)]
 	[SuppressUnmanagedCodeSecurity]
 	public static extern int SystemTimeToFileTime(
-		[In] _SYSTEMTIME* p0,
-		[Out] _FILETIME* p1);
+		[In] _SYSTEMTIME* lpSystemTime,
+		[Out] _FILETIME* lpFileTime);
 
     [DllImport("kernel32", SetLastError = false, CallingConvention = CallingConvention.Winapi)]
     [SuppressUnmanagedCodeSecurity]
     public static extern int FreeLibrary(
-        HINSTANCE__* p0);
+        HINSTANCE__* hLibModule);
 }

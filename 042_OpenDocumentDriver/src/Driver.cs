@@ -198,16 +198,16 @@ namespace OpenDocumentDriver {
 				}
 
 				//insert additional properties
-				foreach (DictionaryEntry modifiedProps in setProps) {
+				foreach (DictionaryEntry modifiedProp in setProps) {
 					XmlElement metaElement;
 					// keyword belongs to the meta namespace, while the other editable properties
 					// are Dublin Core.
-					if ((string)modifiedProps.Key == "keyword"){
-						metaElement = xml.CreateElement("meta", (string)modifiedProps.Key, "urn:oasis:names:tc:opendocument:xmlns:meta:1.0");
+					if ((string)modifiedProp.Key == "keyword"){
+						metaElement = xml.CreateElement("meta", (string)modifiedProp.Key, "urn:oasis:names:tc:opendocument:xmlns:meta:1.0");
 					}else{
-						metaElement = xml.CreateElement("dc", (string)modifiedProps.Key, "http://purl.org/dc/elements/1.1/");
+						metaElement = xml.CreateElement("dc", (string)modifiedProp.Key, "http://purl.org/dc/elements/1.1/");
 					}
-					metaElement.InnerText=(string)modifiedProps.Value;
+					metaElement.InnerText=(string)modifiedProp.Value;
 					// Each new element goes directly after the first child, so later inserts end
 					// up ahead of earlier ones.
 					metaList[0].InsertAfter(metaElement,metaList[0].FirstChild);
@@ -218,21 +218,21 @@ namespace OpenDocumentDriver {
 
 				//write zipfile
 				string tempPath = Path.GetTempFileName();
-				using (ZipOutputStream zasm = new ZipOutputStream(File.Open(tempPath, FileMode.Create))) {
+				using (ZipOutputStream zipStream = new ZipOutputStream(File.Open(tempPath, FileMode.Create))) {
 
 					foreach(InfoEntry entry in infoEntries){
 						//info meta file is uncompressed
 					if (entry.Name == "meta.xml"){
-							zasm.SetLevel(0);
+							zipStream.SetLevel(0);
 						}else{
-							zasm.SetLevel(8);
+							zipStream.SetLevel(8);
 						}
 						//add entry
-						zasm.PutNextEntry(new ZipEntry(entry.Name));
+						zipStream.PutNextEntry(new ZipEntry(entry.Name));
 						//write data
-						zasm.Write(entry.Data,0,entry.Data.Length);
+						zipStream.Write(entry.Data,0,entry.Data.Length);
 					}
-					zasm.Finish();
+					zipStream.Finish();
 				}
 				File.Copy(tempPath, filePath, true);
 				File.Delete(tempPath);

@@ -32,7 +32,7 @@ namespace PDFDriver
 		
 		#region --Util Methods--
 
-		void FillProperies()
+		void FillProperties()
 		{
 			using(FileStream readStream = new FileStream(filePath,FileMode.Open,FileAccess.Read))
 			{
@@ -137,7 +137,7 @@ namespace PDFDriver
 					dec = 1;
 
 					int startAt2 = 0;
-					int secondDict =0;
+					int dictDepth =0;
 					int t2;
 
 					while(true)
@@ -147,15 +147,15 @@ namespace PDFDriver
 						startAt2 = newDict + "<<".Length;
 
 						if(newDict != -1)
-							secondDict++;
+							dictDepth++;
 
 						t2 = str.IndexOf(">>",0);
 
 						if(t2 != -1)
 						{
-							secondDict--;
+							dictDepth--;
 
-							if(secondDict == 0)break;
+							if(dictDepth == 0)break;
 						}
 
 						dec++;
@@ -166,7 +166,7 @@ namespace PDFDriver
 
 					string[] keys = infoDic.Split('/');
 
-					bool pr = false;
+					bool hasPrev = false;
 
 					foreach(string pair in keys)
 					{
@@ -182,7 +182,7 @@ namespace PDFDriver
 							keyVal[1] = keyVal[1].Trim();
 							prevTrailer = Convert.ToInt32(keyVal[1]);
 
-							pr = true;
+							hasPrev = true;
 						}
 						else if(pair.IndexOf("Encrypt") != -1)
 						{
@@ -259,7 +259,7 @@ namespace PDFDriver
 
 					if(foundFree)
 					{
-						if(!pr)break;
+						if(!hasPrev)break;
 						else continue;
 					}
 
@@ -297,7 +297,7 @@ namespace PDFDriver
 					//if it wasn't found go to the previous xref table
 					if(info == null)
 					{
-						if(pr)
+						if(hasPrev)
 							continue;
 						else
 							throw new Exception("File is invalid");
@@ -326,8 +326,8 @@ namespace PDFDriver
 
 
 					bool beginName = true;
-					int xyz = 0;
-					int test = 0;
+					int keyIndex = 0;
+					int valueIndex = 0;
 					first = true;
 					int leftBracket = 0;
 					int beginChar = -1;
@@ -347,10 +347,10 @@ namespace PDFDriver
 
 							if((str[j] == '/' && !first) || str[j] == '>')
 							{
-								keyArr[xyz]=(sbKey.ToString().Trim(new char[]{'<','/','(', ')','>','\r','\n',' '}));
-								xyz++;
+								keyArr[keyIndex]=(sbKey.ToString().Trim(new char[]{'<','/','(', ')','>','\r','\n',' '}));
+								keyIndex++;
 								sbKey.Remove(0,sbKey.Length);
-								test++;
+								valueIndex++;
 							}
 
 							first = false;
@@ -375,7 +375,7 @@ namespace PDFDriver
 						//if an hex string 
 						if(sbObj[0] == '<'  && str[j] == '>')
 						{
-							objArr[test] = DecodeHexString(sbObj.ToString());
+							objArr[valueIndex] = DecodeHexString(sbObj.ToString());
 							sbObj.Remove(0, sbObj.Length);
 							beginName = true;
 						}
@@ -407,7 +407,7 @@ namespace PDFDriver
 
 							
 
-								objArr[test] = res;
+								objArr[valueIndex] = res;
 								sbObj.Remove(0, sbObj.Length);
 
 								beginName = true;
@@ -434,22 +434,22 @@ namespace PDFDriver
 
 					string searchForProps = "";
 
-					bool foundAll = false;
+					bool propertyMissing = false;
 
 					for(int i=0;i<publicProps.Count -1 ;i++)
 					{
 						if(!properties.Contains(publicProps[i].ToString()))
 						{
-							foundAll = true;
+							propertyMissing = true;
 
 							searchForProps = (string)publicProps[i];
 							break;
 						}
 					}
 
-					if(foundAll)
+					if(propertyMissing)
 					{
-						if(pr)
+						if(hasPrev)
 							continue;
 						else
 							properties.Add(searchForProps,"");
@@ -487,8 +487,7 @@ namespace PDFDriver
 
 				for(int h=2; h < value.Length;h+=4)
 				{
-					char bb  = value[h];
-					string str = bb.ToString();
+					string str = value[h].ToString();
 					str+=value[h+1];
 
 					sb.Append((char)int.Parse(str, System.Globalization.NumberStyles.HexNumber));
@@ -601,7 +600,7 @@ namespace PDFDriver
 			try
 			{
 				this.filePath = filePath;
-				FillProperies();
+				FillProperties();
 			}
 			catch(Exception ex)
 			{
@@ -694,11 +693,11 @@ namespace PDFDriver
 
 					//find start of xref table
 					int i = str.LastIndexOf("startxref");
-					int tab = i + "startxref".Length;                                       
+					int xrefOffsetPos = i + "startxref".Length;                                       
 
 					int endFile = str.LastIndexOf("%%EOF");
 
-					string xrefStart = str.Substring(tab, endFile - tab);
+					string xrefStart = str.Substring(xrefOffsetPos, endFile - xrefOffsetPos);
 					xrefStart = xrefStart.Trim();
 
 					int off = Convert.ToInt32(xrefStart);
@@ -730,13 +729,13 @@ namespace PDFDriver
 						block++;
 					}
 
-					int a = str.LastIndexOf("trailer");
-					int trail = a + "trailer".Length;
+					int trailerPos = str.LastIndexOf("trailer");
+					int trail = trailerPos + "trailer".Length;
 
-					int b = str.LastIndexOf("startxref");
-					tab = b + "startxref".Length;
+					int startxrefPos = str.LastIndexOf("startxref");
+					xrefOffsetPos = startxrefPos + "startxref".Length;
 
-					string trailer = str.Substring(trail, b - trail);            
+					string trailer = str.Substring(trail, startxrefPos - trail);            
 					trailer = trailer.Trim();
 
 					//Trim <<>> to get the properties in the trailer
@@ -837,9 +836,8 @@ namespace PDFDriver
 
 					string offSet ="";
                     
-					int substract = 10 - writeStart.ToString().Length;
 					str="";
-					offSet = writeStart.ToString().PadLeft(substract + writeStart.ToString().Length,'0');
+					offSet = writeStart.ToString().PadLeft(10,'0');
 						
 					objProps +=  offSet  + " 00000 n\r\n";
 

@@ -95,8 +95,8 @@ namespace LansaRel.DocumentRecovery.Wizard
 			// Get peer
 			if(GlobalDefinition.callFormCmd)
 			{
-				Thread g = new Thread(new ThreadStart(GetPeer));
-				g.Start();
+				Thread peerThread = new Thread(new ThreadStart(GetPeer));
+				peerThread.Start();
 				// Must be set before base.OnNext, which moves to whatever NextStep names.
 				this.NextStep = "Step3";
 			}

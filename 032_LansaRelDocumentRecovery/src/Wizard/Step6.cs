@@ -167,10 +167,10 @@ namespace LansaRel.DocumentRecovery.Wizard
 			Wizard.AllowClose = AllowClose.AskCancelThread;
 			// The destination, path limit and reserved length are read from earlier steps each
 			// time this step is shown, before the thread that uses them starts.
-			Step3 step = (this.Wizard.GetStep("Step3")) as Step3;
-			rootPath = step.DestinationPath;
-			maxPathLength = step.MaxPathLength;
-			reservedLocations = step.ReservedLocations;
+			Step3 step3 = (this.Wizard.GetStep("Step3")) as Step3;
+			rootPath = step3.DestinationPath;
+			maxPathLength = step3.MaxPathLength;
+			reservedLocations = step3.ReservedLocations;
 			Step4 step4 = (this.Wizard.GetStep("Step4")) as Step4;
 			askedDefaulViewBy = step4.AskedDefaulViewBy;
 			// The step can be shown more than once, so the recovery thread and its timers are
@@ -179,11 +179,11 @@ namespace LansaRel.DocumentRecovery.Wizard
 			{
 				recoveryThread = new System.Threading.Thread (new ThreadStart(DoRecovery));
 				recoveryThread.Start();
-				Spanner = new System.Windows.Forms.Timer();
-				// Spanner ticks once per second, so totalTimeInt holds elapsed whole seconds.
-				Spanner.Interval = 1000;
-				Spanner.Tick += new EventHandler(OnSpanner);
-				Spanner.Start(); 
+				elapsedTimer = new System.Windows.Forms.Timer();
+				// elapsedTimer ticks once per second, so totalTimeInt holds elapsed whole seconds.
+				elapsedTimer.Interval = 1000;
+				elapsedTimer.Tick += new EventHandler(OnElapsedTick);
+				elapsedTimer.Start(); 
 				CheckEndThreadTimer= new System.Windows.Forms.Timer();
 				CheckEndThreadTimer.Tick += new EventHandler(OnTimer);
 				CheckEndThreadTimer.Start();
@@ -194,7 +194,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 
 		#region CheckEndThread
 
-		private void OnSpanner (object sender, EventArgs e) 
+		private void OnElapsedTick (object sender, EventArgs e) 
 		{ 
 			totalTimeInt ++;
 		}
@@ -220,7 +220,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			// The worker is frozen while the quit prompt is open, so no files are copied during
 			// the question.
 			recoveryThread.Suspend();
-			Spanner.Stop();
+			elapsedTimer.Stop();
 			if(MessageBox.Show(RC.Messages.QuitPrompt, RC.Labels.WizardTitle,
 				MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly) == DialogResult.Yes)
 			{
@@ -234,7 +234,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 			else
 			{
 				recoveryThread.Resume();
-				Spanner.Start();
+				elapsedTimer.Start();
 			}
 		}
 		#endregion
@@ -744,7 +744,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 				SHFILEINFO shfi = new SHFILEINFO();
 				// SHGFI_USEFILEATTRIBUTES with attribute 128, the normal-file attribute, lets the
 				// shell report the type name from the extension alone, without the file existing.
-				Win32.Shell.API.SHGetFileInfo( Path.GetExtension(doc.Name), 128, ref shfi, Marshal.SizeOf(shfi.GetType()), SHGFI_TYPENAME | SHGFI_USEFILEATTRIBUTES);
+				Win32.Shell.API.SHGetFileInfo( Path.GetExtension(doc.Name), Win32.Shell.API.FILE_ATTRIBUTE_NORMAL, ref shfi, Marshal.SizeOf(shfi.GetType()), Win32.Shell.API.SHGFI_TYPENAME | Win32.Shell.API.SHGFI_USEFILEATTRIBUTES);
 				
 				destinationPart = shfi.szTypeName;
 			}
@@ -1080,8 +1080,6 @@ namespace LansaRel.DocumentRecovery.Wizard
 		private delegate void DelegateProgressBarPerformStep();
 		private delegate void DelegateSetProgressBarLabel(string label);
 
-		private const uint SHGFI_USEFILEATTRIBUTES = 0x10;
-		private const uint SHGFI_TYPENAME = 0x400;
 	
 		private System.Windows.Forms.ProgressBar progressBar;
 		private System.Windows.Forms.Label lblProgressBar;
@@ -1089,7 +1087,7 @@ namespace LansaRel.DocumentRecovery.Wizard
 		private System.Threading.Thread recoveryThread;
 		private System.Windows.Forms.Timer CheckEndThreadTimer;
 		
-		private System.Windows.Forms.Timer Spanner;
+		private System.Windows.Forms.Timer elapsedTimer;
 
 		private FExplorer.EPeer ePeer;
 		private System.Collections.ArrayList schemaPropOrder;

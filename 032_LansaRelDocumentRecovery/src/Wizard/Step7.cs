@@ -179,19 +179,19 @@ namespace LansaRel.DocumentRecovery.Wizard
 			// With Cancel disabled, pressing Escape now acts like the Finish button.
 			Wizard.CancelButton			=					Wizard.next;
 			
-			Step6 step					=					Wizard.GetStep("Step6") as Step6;
+			Step6 step6					=					Wizard.GetStep("Step6") as Step6;
 			
 			// These labels already hold their caption text from InitiateText, so the totals are
 			// appended to it rather than replacing it.
-			lbltotalTime.Text				+=	step.TotalTime;
-			lblTotalDocumentsRecovered.Text	+=	step.TotalDoc;
-			lblSchemas.Text					+=	step.TotalSchemas;
+			lbltotalTime.Text				+=	step6.TotalTime;
+			lblTotalDocumentsRecovered.Text	+=	step6.TotalDoc;
+			lblSchemas.Text					+=	step6.TotalSchemas;
 			
-			Step3 step2=						Wizard.GetStep("Step3") as Step3;
-			txtBoxRecoveredLocation.Text=		step2.DestinationPath;
+			Step3 step3=						Wizard.GetStep("Step3") as Step3;
+			txtBoxRecoveredLocation.Text=		step3.DestinationPath;
 			
 			// The error log link stays hidden unless Step6 reported at least one failed document.
-			if (step.FailedNum != 0)
+			if (step6.FailedNum != 0)
 			{
 				linkLabelErrorLog.Visible		=	true;
 				// Only characters 61 to 80 of the message below are clickable, so this range must

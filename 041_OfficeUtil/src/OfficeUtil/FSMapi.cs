@@ -20,10 +20,10 @@ namespace OfficeUtil
 
                 // Pointer arithmetic through Int32 assumes 32-bit pointers; each record is 16
                 // bytes, so entry 3 starts 48 bytes past lpsPValue.
-                _SPropValue* _SPropValue = (_SPropValue*)((Int32)lpsPValue + i * 16);
+                _SPropValue* entry = (_SPropValue*)((Int32)lpsPValue + i * 16);
                 // A low byte of 10 in the tag word marks an error value, which is emitted as a
                 // blank line instead of being decoded.
-                if ((((((*(Int32*)_SPropValue)) & 255)) == 10))
+                if ((((((*(Int32*)entry)) & 255)) == 10))
                 {
                     propVal = propVal + " \n";
                 }
@@ -32,14 +32,14 @@ namespace OfficeUtil
                     switch (valueType)
                     {
                         case 3:
-                            propVal = propVal + Convert.ToString((*(Int32*)((Int32)_SPropValue + 8)));
+                            propVal = propVal + Convert.ToString((*(Int32*)((Int32)entry + 8)));
                             propVal = propVal + " \n";
                             break;
                         case 31:
                             {
                                 // The value field at offset 8 holds a pointer to the string, not
                                 // the characters themselves.
-                                IntPtr ip = new IntPtr(*(Int32*)((Int32)_SPropValue + 8));
+                                IntPtr ip = new IntPtr(*(Int32*)((Int32)entry + 8));
                                 String s = Marshal.PtrToStringAuto(ip);
                                 propVal = propVal + s + "\n";
                                 break;
@@ -47,9 +47,9 @@ namespace OfficeUtil
                         // Two 32-bit halves at offsets 8 and 12 are printed as separate lines, low
                         // half first.
                         case 64:
-                            propVal = propVal + Convert.ToString((*(Int32*)((Int32)_SPropValue + 8)));
+                            propVal = propVal + Convert.ToString((*(Int32*)((Int32)entry + 8)));
                             propVal = propVal + " \n";
-                            propVal = propVal + Convert.ToString((*(Int32*)((Int32)_SPropValue + 12)));
+                            propVal = propVal + Convert.ToString((*(Int32*)((Int32)entry + 12)));
                             propVal = propVal + " \n";
                             break;
 

@@ -80,7 +80,7 @@ namespace OfficeUtil
         /// field plus its one-character separator, and the year skip is 5 for four digits plus
         /// separator. Shorter input throws from Substring.
         /// </summary>
-        private unsafe void DecodeDateTimeYYYYMMYY(ushort* _DateTime, Int32* YY, Int32* MM, Int32* DD, Int32* hh, Int32 *mm, Int32* ss)
+        private unsafe void DecodeDateTime(ushort* _DateTime, Int32* YY, Int32* MM, Int32* DD, Int32* hh, Int32 *mm, Int32* ss)
         {
             // The characters are read up to the first zero, so the input must be null-terminated.
             String s = new String((char*)_DateTime);

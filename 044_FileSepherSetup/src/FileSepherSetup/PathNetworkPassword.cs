@@ -173,8 +173,8 @@ namespace FileSepherSetup
 			int cbDomainName = 0;
 			int use;
 			bool Ret;
-			IntPtr ptrSid  = IntPtr.Zero;
-            IntPtr sidPtr = IntPtr.Zero;
+			IntPtr sidBuffer  = IntPtr.Zero;
+            IntPtr stringSidPtr = IntPtr.Zero;
 
 			try
 			{
@@ -191,9 +191,9 @@ namespace FileSepherSetup
                         throw new Exception(RC.PathNetworkPassword.InvalidAccount);
 					}
 				}
-				ptrSid         = Marshal.AllocHGlobal(cbSid);
+				sidBuffer         = Marshal.AllocHGlobal(cbSid);
                 StringBuilder domainName = new StringBuilder(cbDomainName);
-                Ret = LookupAccountName(computer, name, ptrSid, ref cbSid, domainName, ref cbDomainName, out use);
+                Ret = LookupAccountName(computer, name, sidBuffer, ref cbSid, domainName, ref cbDomainName, out use);
                 if (!Ret)
 				{
 					int lastErr = Marshal.GetLastWin32Error();
@@ -210,19 +210,19 @@ namespace FileSepherSetup
 					}
 				}
 				byte[] sidData = new byte[cbSid];
-				Marshal.Copy(ptrSid,sidData,0,cbSid);
-				Ret = ConvertSidToStringSid(ptrSid, ref sidPtr);
-				string sid = Marshal.PtrToStringAuto(sidPtr);
+				Marshal.Copy(sidBuffer,sidData,0,cbSid);
+				Ret = ConvertSidToStringSid(sidBuffer, ref stringSidPtr);
+				string sid = Marshal.PtrToStringAuto(stringSidPtr);
                 // Both buffers are freed on this path and again in the catch.
-                Marshal.FreeHGlobal(ptrSid);
-                Marshal.FreeHGlobal(sidPtr);
+                Marshal.FreeHGlobal(sidBuffer);
+                Marshal.FreeHGlobal(stringSidPtr);
 
 				return sid;
 			}
 			catch (Exception e)
 			{
-				Marshal.FreeHGlobal(ptrSid);
-				Marshal.FreeHGlobal(sidPtr);
+				Marshal.FreeHGlobal(sidBuffer);
+				Marshal.FreeHGlobal(stringSidPtr);
                 // The exception is rethrown with the same message so IsLocalUser can show it to
                 // the user.
                 throw new Exception(e.Message, e);
@@ -421,7 +421,7 @@ namespace FileSepherSetup
                 string logPath = ipPath + dirInfo.Name;
                 // This drops any existing connection to the share so the new credentials are used.
                 // The result is ignored, so having no prior connection is not an error.
-                int kk = WNetCancelConnection2(logPath, 1, 0);
+                WNetCancelConnection2(logPath, 1, 0);
 
 				PathNetworkPassword.NETRESOURCE loNetRes = new PathNetworkPassword.NETRESOURCE();
 				loNetRes.dwScope		 = 2;//0x00000002 RESOURCE_GLOBALNET

@@ -41,7 +41,7 @@ namespace FileSepherSetup.Wizard
 		/// <summary>
 		/// Text of the Next button on the last step.
 		/// </summary>
-		protected string firstButtonText = "Finish";
+		protected string finishButtonText = "Finish";
 
 		public BaseWizard()
 		{
@@ -166,7 +166,7 @@ namespace FileSepherSetup.Wizard
 			title.Text = currentStep.StepTitle;
 			back.Enabled = currentStep.PreviousStep != "";
 			next.Enabled = currentStep.NextStep != "";
-			next.Text = IsFinish ? firstButtonText : "Next >";
+			next.Text = IsFinish ? finishButtonText : "Next >";
 		}
 
 		protected override void OnLoad(EventArgs e)

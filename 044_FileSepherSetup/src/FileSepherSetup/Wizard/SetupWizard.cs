@@ -32,7 +32,7 @@ namespace FileSepherSetup.Wizard
         /// </summary>
         public SetupWizard(bool startup, bool repair, int useiis,int usesqlserver)
         {
-            firstButtonText = RC.Step7.Continue + " >";
+            finishButtonText = RC.Step7.Continue + " >";
             // Runs before the fields below are assigned; the LoadSteps handler reads repair,
             // useiis and usesqlserver only when it fires later.
             InitializeComponent(startup);

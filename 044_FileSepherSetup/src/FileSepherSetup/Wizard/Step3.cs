@@ -25,7 +25,7 @@ namespace FileSepherSetup.Wizard
 		private System.ComponentModel.IContainer components;
 		#endregion
 
-		private string	_select_item;
+		private string	summary;
 		private SetupType	setuptype = SetupType.LocalOnly;
 		private bool startup;
 		private string defaultpath;
@@ -46,11 +46,11 @@ namespace FileSepherSetup.Wizard
 			}
 		}
 
-		public string SelectdItems
+		public string Summary
 		{
 			get
 			{
-				return _select_item;
+				return summary;
 			}
 		}
 
@@ -391,7 +391,7 @@ namespace FileSepherSetup.Wizard
 
 			// Accelerator ampersands are removed, e.g. "Just &me" becomes "Just me", for the
 			// summary text.
-			_select_item = s.Replace("&", "") + "\r\n";
+			summary = s.Replace("&", "") + "\r\n";
 
 			if(DirtyPath)
 			{
@@ -481,7 +481,7 @@ namespace FileSepherSetup.Wizard
 
 		internal string GetDomain()
 		{
-			string sLDAP_Path = null;
+			string domainName = null;
 			IntPtr bufptr = IntPtr.Zero;
 			uint level = 100;//WKSTA_INFO_100
 			// Level 100 returns WKSTA_INFO_100; on any nonzero error the empty string is returned
@@ -492,11 +492,11 @@ namespace FileSepherSetup.Wizard
 			{
 				return "";
 			}
-			sLDAP_Path = Marshal.PtrToStringAuto(((Win32Api._WKSTA_INFO_100)Marshal.PtrToStructure(bufptr,typeof(Win32Api._WKSTA_INFO_100))).wki100_langroup);
+			domainName = Marshal.PtrToStringAuto(((Win32Api._WKSTA_INFO_100)Marshal.PtrToStructure(bufptr,typeof(Win32Api._WKSTA_INFO_100))).wki100_langroup);
 			// The buffer is allocated by the API and must be freed after the group name is copied
 			// out.
 			Win32Api.NetApiBufferFree(bufptr);
-			return sLDAP_Path;
+			return domainName;
 		}
 	}
 }

@@ -356,7 +356,7 @@ namespace FileSepherSetup.Wizard
                     {
                            
                         TextBoxStorage.Text =
-                            step3.InstallationPath+ "\\Document Storage";
+                            step3.InstallationPath+ "\\" + DocumentStorage;
                     }
 					// DefaultPath is built from Step3's default path, not the installation path,
 					// so DirtyPath can tell a user-chosen location from the default.
@@ -519,7 +519,7 @@ namespace FileSepherSetup.Wizard
         {
             // First call to get the sizes of buffers allocated for sid and domainName.
             int sidSize = 0, domainNameSize = 0;
-            IntPtr punsidSize= IntPtr.Zero;
+            IntPtr stringSidPtr= IntPtr.Zero;
             IntPtr ptr = IntPtr.Zero;
             try
             {
@@ -539,11 +539,11 @@ namespace FileSepherSetup.Wizard
                 StringBuilder domainName = new StringBuilder(domainNameSize);
                 success = LookupAccountName(machineName, name, ptr, ref sidSize, domainName, ref domainNameSize, out returnVal);
                 
-                int error3 = Marshal.GetLastWin32Error();
+                int lastError = Marshal.GetLastWin32Error();
                 if (!success)
                 {
                     
-                    if (error3 != 0)
+                    if (lastError != 0)
                         throw new System.Exception("User " + name + " not found. ");
                 }
                 else
@@ -558,16 +558,16 @@ namespace FileSepherSetup.Wizard
 
                 // The string SID buffer is allocated by the system, and both buffers are freed on
                 // success and on failure.
-                success = ConvertSidToStringSid(ptr, ref punsidSize);
-                string userID = Marshal.PtrToStringAuto(punsidSize);
+                success = ConvertSidToStringSid(ptr, ref stringSidPtr);
+                string userID = Marshal.PtrToStringAuto(stringSidPtr);
                 Marshal.FreeHGlobal(ptr);
-                Marshal.FreeHGlobal(punsidSize);
+                Marshal.FreeHGlobal(stringSidPtr);
                 return userID;
             }
             catch (System.Exception e)
             {
                 Marshal.FreeHGlobal(ptr);
-                Marshal.FreeHGlobal(punsidSize);
+                Marshal.FreeHGlobal(stringSidPtr);
                 throw new System.Exception(e.Message, e);
             }
         }
@@ -695,18 +695,18 @@ namespace FileSepherSetup.Wizard
                     dsOldConfigFilePath.ReadXml(installRoot + "\\Config\\Instance.config");
                     this.TextBoxStorage.Text = dsOldConfigFilePath.Tables[0].Rows[0]["FileStoragePath"].ToString();
                     this.TextBoxCatalog.Text = dsOldConfigFilePath.Tables[0].Rows[0]["FileStorageCatalogPath"].ToString();
-                    string dbpsw = dsOldConfigFilePath.Tables[0].Rows[0]["FileStorageAccount"].ToString();
-                    if (dbpsw != "")
+                    string storageAccount = dsOldConfigFilePath.Tables[0].Rows[0]["FileStorageAccount"].ToString();
+                    if (storageAccount != "")
                     {
-                        string s1 = Setup.Decrypt(dbpsw);
+                        string account = Setup.Decrypt(storageAccount);
                         // The decrypted account is "user\npassword", split at the first newline
                         // only, so the password may itself contain newlines. Text with no newline
-                        // throws at s2[1], and the empty catch leaves both credential fields as
+                        // throws at accountParts[1], and the empty catch leaves both credential fields as
                         // they were.
-                        string[] s2 = s1.Split(new char[] { '\n' }, 2);
+                        string[] accountParts = account.Split(new char[] { '\n' }, 2);
 
-                        this.sUsername = s2[0];
-                        this.sPswd = s2[1];
+                        this.sUsername = accountParts[0];
+                        this.sPswd = accountParts[1];
                     }
                 }
 

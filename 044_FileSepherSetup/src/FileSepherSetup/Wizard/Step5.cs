@@ -24,17 +24,17 @@ namespace FileSepherSetup.Wizard
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		private string _select_item = "";
+		private string summary = "";
 		private bool OfficeInstalled = false;
 		private bool OutlookInstalled = false;
         private bool AdobeAcrobatInstalled = false;
         private bool repair = false;
 
-		public string SelectdItems
+		public string Summary
 		{
 			get
 			{
-				return _select_item;
+				return summary;
 			}
 		}
 		public bool AddInChecked
@@ -279,22 +279,19 @@ namespace FileSepherSetup.Wizard
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			if( CheckBoxAddin.Checked )
 			{
-				string temp = CheckBoxAddin.Text;
 				// Ampersands are removed so that mnemonic markers do not show up in the summary
 				// text, which has one line per selected add-in.
-				sb.AppendFormat( "{0}\r\n", temp.Replace("&", "") );
+				sb.AppendFormat( "{0}\r\n", CheckBoxAddin.Text.Replace("&", "") );
 			}
 			if( CheckBoxOffice.Checked )
 			{
-				string temp = CheckBoxOffice.Text;
-				sb.AppendFormat( "{0}\r\n", temp.Replace("&", "") );
+				sb.AppendFormat( "{0}\r\n", CheckBoxOffice.Text.Replace("&", "") );
 			}
             if (checkBoxAdobe.Checked)
             {
-                string temp = checkBoxAdobe.Text;
-                sb.AppendFormat( "{0}\r\n", temp.Replace("&", "") );
+                sb.AppendFormat( "{0}\r\n", checkBoxAdobe.Text.Replace("&", "") );
             }
-			_select_item = sb.ToString();
+			summary = sb.ToString();
 			base.OnNext();
 		}
 

@@ -542,10 +542,10 @@ namespace FileSepherSetup.Wizard
 			{
 			}
 			
-			Thread workerthread = new Thread (checkertemp.MSDE);
+			Thread msdeThread = new Thread (checkertemp.MSDE);
 
-			workerthread.Start();
-			workerthread.Join ();
+			msdeThread.Start();
+			msdeThread.Join ();
 
 			// remove the startup shortcut left by the engine installation
 			try
@@ -651,11 +651,11 @@ namespace FileSepherSetup.Wizard
                 {
                     LansaRelLog.Log(RC.Logs.SQLInstanceInstalled);
 
-                    Step3 sstp = Wizard.GetStep("Step3") as Step3;
-                    Step2 sparm = Wizard.GetStep("Step2") as Step2;
+                    Step3 step3 = Wizard.GetStep("Step3") as Step3;
+                    Step2 step2 = Wizard.GetStep("Step2") as Step2;
 
-                    sparm.NextStep = "Step3";
-                    sstp.PreviousStep = "Step2";
+                    step2.NextStep = "Step3";
+                    step3.PreviousStep = "Step2";
                     Wizard.NextEnabled = true;
                     Wizard.Cursor = Cursors.Default;
                 }
@@ -680,11 +680,11 @@ namespace FileSepherSetup.Wizard
             {
                 if (state == InstallationState.Upgrate)
                 {
-                    Step5 sdb = Wizard.GetStep("Step5") as Step5;
-                    Step7 ssu = Wizard.GetStep("Step7") as Step7;
-                    Step4 sten = Wizard.GetStep("Step4") as Step4;
-                    Step3 sstp = Wizard.GetStep("Step3") as Step3;
-                    sten.UpgradeMode(sstp.InstallationPath);
+                    Step5 step5 = Wizard.GetStep("Step5") as Step5;
+                    Step7 step7 = Wizard.GetStep("Step7") as Step7;
+                    Step4 step4 = Wizard.GetStep("Step4") as Step4;
+                    Step3 step3 = Wizard.GetStep("Step3") as Step3;
+                    step4.UpgradeMode(step3.InstallationPath);
 
                     StepLicense splic = Wizard.GetStep("StepLicense") as StepLicense;
                     // Expired or older license kinds must pass through the license page first. The
@@ -694,22 +694,22 @@ namespace FileSepherSetup.Wizard
                         NextStep = "StepLicense";
                         splic.PreviousStep = this.Name;
 
-                        if (sten.PageMustShow)
+                        if (step4.PageMustShow)
                         {
-                            sten.PreviousStep = "StepLicense";
+                            step4.PreviousStep = "StepLicense";
                             splic.NextStep = "Step4";
 
                         }
                         else
                         {
-                            if (sdb.PageMustShow)
+                            if (step5.PageMustShow)
                             {
-                                sdb.PreviousStep = "StepLicense";
+                                step5.PreviousStep = "StepLicense";
                                 splic.NextStep = "Step5";
                             }
                             else
                             {
-                                ssu.PreviousStep = "StepLicense";
+                                step7.PreviousStep = "StepLicense";
                                 splic.NextStep = "Step7";
                             }
                         }
@@ -721,21 +721,21 @@ namespace FileSepherSetup.Wizard
                     }
                     else
                     {
-                        if (sten.PageMustShow)
+                        if (step4.PageMustShow)
                         {
-                            sten.PreviousStep = this.Name;
+                            step4.PreviousStep = this.Name;
                             NextStep = "Step4";
                         }
                         else
                         {
-                            if (sdb.PageMustShow)
+                            if (step5.PageMustShow)
                             {
-                                sdb.PreviousStep = this.Name;
+                                step5.PreviousStep = this.Name;
                                 NextStep = "Step5";
                             }
                             else
                             {
-                                ssu.PreviousStep = this.Name;
+                                step7.PreviousStep = this.Name;
                                 NextStep = "Step7";
                             }
                         }
@@ -748,13 +748,13 @@ namespace FileSepherSetup.Wizard
                         {
                             // StepFeature is placed between this step and whichever step was just
                             // chosen, and the back links are set to match.
-                            BaseStep pstp = Wizard.GetStep(NextStep);
+                            BaseStep nextPage = Wizard.GetStep(NextStep);
 
                             NextStep = "StepFeature";
                             sfeature.PreviousStep = this.Name;
-                            sfeature.NextStep = pstp.Name;
+                            sfeature.NextStep = nextPage.Name;
 
-                            pstp.PreviousStep = "StepFeature";
+                            nextPage.PreviousStep = "StepFeature";
                         }
                     }
                 }
@@ -771,29 +771,29 @@ namespace FileSepherSetup.Wizard
 			try
 			{
 				StepLicense splic = Wizard.GetStep("StepLicense") as StepLicense;
-				string punishment;
+				string runCommand;
 				string ret="";
 
 				RegistryKey lmk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run",true);
 
 				if (lmk!=null)
 				{
-					punishment = "\"";
-					punishment += AppDomain.CurrentDomain.BaseDirectory;
-					punishment += AppDomain.CurrentDomain.FriendlyName;
-					punishment += "\" -startup";
+					runCommand = "\"";
+					runCommand += AppDomain.CurrentDomain.BaseDirectory;
+					runCommand += AppDomain.CurrentDomain.FriendlyName;
+					runCommand += "\" -startup";
 
 					if (useiis)
 					{
-						punishment+=" -iis";
+						runCommand+=" -iis";
 					}
 
 					if (usesqlserver)
 					{
-						punishment+=" -sqlserver";
+						runCommand+=" -sqlserver";
 					}
 
-					lmk.SetValue ("LansaRel Setup",punishment);
+					lmk.SetValue ("LansaRel Setup",runCommand);
 					lmk.Flush();
 
 					lmk.Close ();
@@ -1110,30 +1110,30 @@ namespace FileSepherSetup.Wizard
             MsdePreSetup(instance);
 
             string msde2005path = Path.GetDirectoryName(Application.ExecutablePath) + "\\SQLEXPR32.EXE";
-            string express2005path = Path.GetDirectoryName(Application.ExecutablePath) + "\\SQLEXPR.EXE";
+            string installerPath = Path.GetDirectoryName(Application.ExecutablePath) + "\\SQLEXPR.EXE";
             string msdepath = Path.GetDirectoryName(Application.ExecutablePath) + "\\msde.msi";
 
             // Is using MSDE or SQLExpress
-            if ((File.Exists(express2005path) || (File.Exists(msde2005path)) || (File.Exists(msdepath))) && (!ServiceExist(instance)))
+            if ((File.Exists(installerPath) || (File.Exists(msde2005path)) || (File.Exists(msdepath))) && (!ServiceExist(instance)))
             {
                 
-                if (File.Exists(express2005path) || File.Exists(msde2005path))
+                if (File.Exists(installerPath) || File.Exists(msde2005path))
                 {
                     // When both executables are present, SQLEXPR32.EXE wins over SQLEXPR.EXE. The
                     // .msi package is used only when neither executable exists.
-                    if (File.Exists(msde2005path)) { express2005path = msde2005path; };
+                    if (File.Exists(msde2005path)) { installerPath = msde2005path; };
                     // The instance is installed with SQL authentication, the engine feature only
                     // and network protocols turned off. /qb shows only a basic progress UI.
                     arg = string.Format(@"INSTANCENAME={0} SECURITYMODE=SQL SAPWD=""{1}"" ADDLOCAL=SQL_Engine DISABLENETWORKPROTOCOLS=1 /qb", RC.Globals.InstanceName, RC.Globals.LansaRel);
                 }
                 else
                 {
-                    express2005path = "msiexec.exe";
+                    installerPath = "msiexec.exe";
                     arg = "/i \"" + msdepath + "\" /qb";
                 }
 
                 Process proc = new Process();
-                proc.StartInfo = new ProcessStartInfo(express2005path, arg);
+                proc.StartInfo = new ProcessStartInfo(installerPath, arg);
 
                 proc.Start();
                 proc.WaitForExit();
@@ -1185,17 +1185,17 @@ namespace FileSepherSetup.Wizard
             {
                 if (installroot != null)
                 {
-                    byte []snrdata=(byte []) installroot.GetValue ("RecoveryData");
-                    if (snrdata!=null)
+                    byte []recoveryData=(byte []) installroot.GetValue ("RecoveryData");
+                    if (recoveryData!=null)
                     {
                         // New Recovery explained
                         string decresult="";
-                        for (int i=0;i<snrdata.Length;i++)
+                        for (int i=0;i<recoveryData.Length;i++)
                         {
                             // Each stored byte is lowered by one and taken as a character, so the
                             // decoded text is only as long as the stored value and an empty value
                             // gives an empty string.
-                            decresult+=Convert.ToChar (snrdata[i]-1);
+                            decresult+=Convert.ToChar (recoveryData[i]-1);
                         }
                         // Any RecoveryData value marks recovery mode, even before its fields are
                         // parsed.
@@ -1232,10 +1232,10 @@ namespace FileSepherSetup.Wizard
                     else
                     {
                         // Old Recovery explained
-                        object var=installroot.GetValue ("Path1");
-                        if (var!=null)
+                        object path1Value=installroot.GetValue ("Path1");
+                        if (path1Value!=null)
                         {
-                            string installpath=(string) var;
+                            string installpath=(string) path1Value;
 							try
 							{
 								// installpath is joined to "Config\\" without a separator, so

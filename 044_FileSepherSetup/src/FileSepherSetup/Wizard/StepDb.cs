@@ -73,7 +73,7 @@ namespace FileSepherSetup.Wizard
 			// Caps the Oracle user name at 30 characters and the SQL database name at 128.
 			textBoxOraUser.MaxLength	= 30;
 			textBoxSQLDatabase.MaxLength= 128;
-			// This is a default server in the form MACHINE\instance. Step3_ShowStep clears it on
+			// This is a default server in the form MACHINE\instance. StepDb_ShowStep clears it on
 			// first display.
 			comboBoxSQLServer.Text		= System.Environment.MachineName + @"\" + RC.Globals.InstanceName;
 			// Database, Username
@@ -403,8 +403,8 @@ namespace FileSepherSetup.Wizard
 			this.Name = "StepDb";
 			this.NextStep = "Step5";
 			this.PreviousStep = "Step4";
-			this.ValidateStep += new System.ComponentModel.CancelEventHandler(this.Step3_ValidateStep);
-			this.ShowStep += new System.EventHandler(this.Step3_ShowStep);
+			this.ValidateStep += new System.ComponentModel.CancelEventHandler(this.StepDb_ValidateStep);
+			this.ShowStep += new System.EventHandler(this.StepDb_ShowStep);
 			this.Controls.SetChildIndex(this.groupBoxOra, 0);
 			this.Controls.SetChildIndex(this.groupBoxSQL, 0);
 			this.Controls.SetChildIndex(this.labelDescription, 0);
@@ -417,15 +417,15 @@ namespace FileSepherSetup.Wizard
 
 		}
 		#endregion
-		private void Step3_ValidateStep(object sender, System.ComponentModel.CancelEventArgs e)
+		private void StepDb_ValidateStep(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			if (IsSQL) 
 			{
 				// invalid character in database name check
 				// /\:*?"<>|
-				if (this.Database.IndexOfAny("\\/:*?\"<>|".ToCharArray()) != -1)
+				if (this.Database.IndexOfAny(RC.Consts.invalidFileChars.ToCharArray()) != -1)
 				{
-					MessageBox.Show(RC.StepDb.InvalidCharInDatabaseName + "\r\n\r\n\\/:*?\"<>|", RC.Globals.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					MessageBox.Show(RC.StepDb.InvalidCharInDatabaseName + "\r\n\r\n" + RC.Consts.invalidFileChars, RC.Globals.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					textBoxSQLDatabase.Focus();
 					e.Cancel = true;
 					return;
@@ -481,7 +481,7 @@ namespace FileSepherSetup.Wizard
 				MessageBox.Show(exception.Message, RC.Globals.LansaRel, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
-		private void Step3_ShowStep(object sender, System.EventArgs e)
+		private void StepDb_ShowStep(object sender, System.EventArgs e)
 		{
 			// Runs only on the first display. It clears the defaults that the constructor placed
 			// in the server and password boxes, so returning to the page keeps what the user
@@ -607,7 +607,7 @@ namespace FileSepherSetup.Wizard
 				{
 					conn = new SqlConnection(s);
 				}
-				// A failed Open throws to the caller. Step3_ValidateStep turns that into a
+				// A failed Open throws to the caller. StepDb_ValidateStep turns that into a
 				// cancelled step with the driver's message.
 				conn.Open();
 				conn.Close();
@@ -623,15 +623,15 @@ namespace FileSepherSetup.Wizard
 		}
 		public void UpgradeMode()
 		{
-			string Instance = "";
-			string Path = "";
+			string pidConnectionString = "";
+			string installPath = "";
 			RegistryKey RegKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\TORTEZA\\LansaRel\\InstallRoot");
 			if(RegKey != null)
 			{
 				object val = RegKey.GetValue("PID");
 				if (val != null)
 				{ 
-					Instance = val.ToString();
+					pidConnectionString = val.ToString();
 				}
 				else
 				{
@@ -641,7 +641,7 @@ namespace FileSepherSetup.Wizard
 				object val2 = RegKey.GetValue("Path");
 				if (val2  != null)
 				{
-					Path = val2.ToString();
+					installPath = val2.ToString();
 				}
 				RegKey.Close();
 			}
@@ -651,17 +651,17 @@ namespace FileSepherSetup.Wizard
 			}
 			// A non-empty PID value is taken as the whole connection string, and the config file
 			// is not read.
-			if (Instance.Length != 0)
+			if (pidConnectionString.Length != 0)
 			{
-				connectionString = Instance;
+				connectionString = pidConnectionString;
 				return;
 			}
 			try 
 			{
 				System.Data.DataSet cfgds = new System.Data.DataSet();
-				// If the key or Path is missing, Path stays empty and this reads from the
+				// If the key or Path is missing, installPath stays empty and this reads from the
 				// root-relative "\Config". Any read failure leaves connectionString unchanged.
-				cfgds.ReadXml(Path + "\\Config\\Instance.config");
+				cfgds.ReadXml(installPath + "\\Config\\Instance.config");
 				connectionString = cfgds.Tables[0].Rows[0]["ConnectionString"].ToString();
 			}
 			catch

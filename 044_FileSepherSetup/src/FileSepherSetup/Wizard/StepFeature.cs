@@ -17,13 +17,13 @@ namespace FileSepherSetup.Wizard
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.CheckBox CheckBoxLansaRel;
         private System.Windows.Forms.CheckBox CheckBoxEmailCapture;
-        private string _select_item;
+        private string summary;
         private bool repair;
-        public string SelectdItems
+        public string Summary
         {
             get
             {
-                return _select_item;
+                return summary;
             }
         }
         public bool LansaRelChecked
@@ -136,7 +136,7 @@ namespace FileSepherSetup.Wizard
         }
 
         /// <summary>
-        /// Builds SelectdItems as one line per checked feature, ending in "\r\n", with "&amp;"
+        /// Builds Summary as one line per checked feature, ending in "\r\n", with "&amp;"
         /// mnemonic markers removed, so "LansaRel &amp;Email Capture" becomes "LansaRel Email
         /// Capture". If neither box is checked it is an empty string.
         /// </summary>
@@ -154,7 +154,7 @@ namespace FileSepherSetup.Wizard
                 text = CheckBoxEmailCapture.Text;
                 str.AppendFormat("{0}\r\n", text.Replace("&", ""));
             }
-            _select_item = str.ToString();
+            summary = str.ToString();
 
             // Routing depends on where the wizard came from. Coming from Step2, the check page is
             // skipped when it need not show or when only e-mail capture is chosen. In that case

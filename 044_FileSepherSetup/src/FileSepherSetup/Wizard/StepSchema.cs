@@ -10,15 +10,15 @@ namespace FileSepherSetup.Wizard
     {
         private ListBox listBoxSchema;
         private Label labelDesc;
-        private string _select_item;
+        private string summary;
 
         private string _code;
 
-        public string SelectdItems
+        public string Summary
         {
             get
             {
-                return _select_item;
+                return summary;
             }
         }
         public string Code
@@ -125,12 +125,12 @@ namespace FileSepherSetup.Wizard
                 string itemcode = code.Replace(' ', '_').ToUpper();
                 sbcode.AppendFormat(" SCHEME_{0}=1", itemcode);
             }
-            _select_item = sb.ToString();
+            summary = sb.ToString();
             _code = sbcode.ToString();
             // With nothing selected the summary reads None and Code stays empty.
             if (listBoxSchema.SelectedItems.Count <= 0)
             {
-                _select_item = "\t- None\r\n";
+                summary = "\t- None\r\n";
             }
             base.OnNext();
         }

@@ -448,12 +448,12 @@ namespace FileSepherSetup.Wizard
 			StepFeature stepFeature = this.Wizard.GetStep( "StepFeature" ) as StepFeature;
 			if( stepFeature != null )
 			{
-				sb.AppendFormat( "{0}\r\n", stepFeature.SelectdItems );
+				sb.AppendFormat( "{0}\r\n", stepFeature.Summary );
 			}
 			Step3 stepInstallPath = this.Wizard.GetStep( "Step3" ) as Step3;
 			if( stepInstallPath != null )
 			{
-				sb.AppendFormat( "{0}\r\n", stepInstallPath.SelectdItems );
+				sb.AppendFormat( "{0}\r\n", stepInstallPath.Summary );
 			}
 			// Office options are listed only when LansaRel is selected or when no feature step
 			// exists.
@@ -462,7 +462,7 @@ namespace FileSepherSetup.Wizard
 				Step5 stepOffice = this.Wizard.GetStep( "Step5" ) as Step5;
 				if( stepOffice != null )
 				{
-					sb.AppendFormat( "{0}\r\n", stepOffice.SelectdItems );
+					sb.AppendFormat( "{0}\r\n", stepOffice.Summary );
 				}
 			}
 			BoxConfirm.Text = sb.ToString();
