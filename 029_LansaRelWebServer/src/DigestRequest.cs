@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Security.Cryptography;
 
 namespace LansaRel.WebServer
 {
@@ -50,7 +51,9 @@ namespace LansaRel.WebServer
 		protected virtual string GetCurrentNonce()
 		{
 			DateTime ts = DateTime.Now + TimeSpan.FromMinutes( Server.NonceLifeTime );
-            string newNonceStr = ts.ToString("G");
+            // The time stamp carries its signature with this server's private key, so that a
+            // nonce the client makes up is refused (RFC 2617, 3.2.1).
+            string newNonceStr = SignNonce(ts.ToString("G"));
             
 			Encoding encoder = new ASCIIEncoding();
             Byte[] encodedNonce = encoder.GetBytes(newNonceStr);
@@ -58,6 +61,21 @@ namespace LansaRel.WebServer
             string newNonce = b64Nonce.TrimEnd('=');
 
             return newNonce;
+		}
+
+		private static readonly byte[] nonceKey = NewNonceKey();
+
+		private static byte[] NewNonceKey()
+		{
+			byte[] key = new byte[32];
+			new RNGCryptoServiceProvider().GetBytes(key);
+			return key;
+		}
+
+		internal static string SignNonce(string timeStamp)
+		{
+			using (HMACSHA256 hmac = new HMACSHA256(nonceKey))
+				return timeStamp + "|" + Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(timeStamp)));
 		}
 
 		public string Qop

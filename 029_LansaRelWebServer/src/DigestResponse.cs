@@ -101,7 +101,10 @@ namespace LansaRel.WebServer
 				byte[] bD64 = Convert.FromBase64String( encoded );
 
 				string decoded = (new ASCIIEncoding()).GetString( bD64  );
-				nonce_since = DateTime.Parse( decoded );
+				int sign = decoded.LastIndexOf( '|' );
+				if( sign < 0 || DigestRequest.SignNonce( decoded.Substring( 0, sign ) ) != decoded )
+					return false;
+				nonce_since = DateTime.Parse( decoded.Substring( 0, sign ) );
 			}
 			catch( FormatException )
 			{

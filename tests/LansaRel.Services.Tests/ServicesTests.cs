@@ -78,6 +78,27 @@ namespace LansaRel.Services.Tests
 		}
 
 		[Fact]
+		public void WebServerTakesOnlyItsOwnDigestNonce()
+		{
+			Configuration cfg = new Configuration(ServicesFixture.Name);
+			int port = ServicesFixture.FreePort();
+			File.WriteAllText(cfg.WebServerConfigFile, "<configuration><Type>LansaRel</Type><Port>" + port + "</Port><VirtualRoot>/SvcTest/</VirtualRoot>"
+				+ "<PhysicalPath>" + fx.Temp + "</PhysicalPath><AuthenticationMethod>digest</AuthenticationMethod></configuration>");
+			fx.Start(2, port);
+			Func<string, string> challenge = nonce => {
+				var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + port + "/SvcTest/a.txt");
+				if (nonce != null)
+					request.Headers["Authorization"] = "Digest username=\"digestuser\", nonce=\"" + nonce + "\", uri=\"/SvcTest/a.txt\"";
+				var e = Assert.Throws<WebException>(() => request.GetResponse());
+				return e.Response.Headers["WWW-Authenticate"];
+			};
+			string issued = System.Text.RegularExpressions.Regex.Match(challenge(null), "nonce=\"([^\"]*)\"").Groups[1].Value;
+			Assert.Contains("stale=false", challenge(issued));
+			string madeUp = Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(DateTime.Now.AddYears(1).ToString("G")));
+			Assert.Contains("stale=true", challenge(madeUp));
+		}
+
+		[Fact]
 		public void WebServerServesAFileWithBasicAuthentication()
 		{
 			Configuration cfg = new Configuration(ServicesFixture.Name);
