@@ -33,6 +33,11 @@ namespace LansaRel.Explorer
 		private bool IsFormLansaRel=false;
 		private bool IsFileDrop=false;
 		private bool IsRightMouseButton=false;
+		/// <summary>
+		/// Whether DragEnter refused the drop. DragOver keeps it refused, since QueryDrop alone
+		/// does not refuse a folder dropped onto itself or into a list view.
+		/// </summary>
+		private bool IsRefused=false;
 
 		private ShellFolder sfParent;	//ShellFolder object of the owner object (Browser,TreeView etc..)
 		/// <summary>
@@ -388,6 +393,7 @@ namespace LansaRel.Explorer
 					}
 				}
 			}
+			IsRefused=pdwEffect==0;
 			return 0;
 		}
 
@@ -607,8 +613,10 @@ namespace LansaRel.Explorer
 		/// <see cref="LansaRel.Win32.Shell.IDropTarget.DragOver "/>
 		uint LansaRel.Win32.Shell.IDropTarget.DragOver(int grfKeyState, POINT pt, ref int pdwEffect)
 		{
-			// Recomputed on every move so Ctrl or Shift changes show in the cursor at once.
+			// Recomputed on every move so Ctrl or Shift changes show in the cursor at once; a drop
+			// that DragEnter refused stays refused.
 			QueryDrop(grfKeyState,ref pdwEffect);
+			if(IsRefused)pdwEffect=0;
 			return 0;
 		}
 

@@ -297,6 +297,28 @@ namespace LansaRel.Explorer.Tests
 			}
 		}
 
+		[Fact]
+		public void AFolderDraggedOntoItselfStaysRefusedWhileItMoves()
+		{
+			string folder = RC.ContextMenu.New.Replace("&", "") + " " + RC.ContextMenu.Folder.Replace("&", "") + "\r";
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+			{
+				Click(form.Folder, null, RC.ContextMenu.Folder);
+				Click(form.Folder, null, RC.ContextMenu.Refresh);
+				IntPtr[] created = Item(form.Folder, folder);
+				IntPtr pidl = PIDLManager.Concatinate(form.Folder.pidlFQ, created[0]);
+				LansaRel.Win32.Shell.IDropTarget target = new DropTarget(new ShellFolder(pidl, PIDLManager.GetLastItem(pidl)));
+				// The folder, dragged from the space, as the view's data object carries it.
+				string ids = new LansaRelDataFormat(form.Folder.pidlFQ, created, LansaRelDataFormat.eType.DragDrop).ShellIDList;
+				IntPtr data = System.Runtime.InteropServices.Marshal.GetIUnknownForObject(new DataObject(LansaRelDataFormat.ShellIDListArrayFormat.Name, new MemoryStream(System.Text.Encoding.ASCII.GetBytes(ids))));
+				int effect = (int)(DragDropEffects.Copy | DragDropEffects.Move);
+				target.DragEnter(data, 0, new LansaRel.Win32.Winbase.POINT(), ref effect);
+				Assert.Equal(0, effect);
+				target.DragOver(0, new LansaRel.Win32.Winbase.POINT(), ref effect);
+				Assert.Equal(0, effect);
+			}
+		}
+
 		// The publishing site's host (PublishingHost) and the SMTP server that .ci/run installs
 		// (aiosmtpd, keeping each message as a file under mail's new/), on the fixture's ports,
 		// while run runs.
