@@ -287,9 +287,9 @@ namespace LansaRel.Explorer {
 						bool IsDefaultPeer = (string.Compare(EPeers.DefaultPeerName,data.Name,true) == 0);
 						if (data.FolderFlag == FolderFlag.Peer && EPeers.RemovePeer(data.Name))
 						{
-							// Removing the default store moves the default elsewhere first, so the
-							// shell never points at a removed one.
-							if (IsDefaultPeer) DoSetAsDefault();
+							// Removing the default store moves the default to the document space
+							// first, so the shell never points at a removed one.
+							if (IsDefaultPeer) { iCmd = (int)CidlSpecial.SetDefDocSpace; DoSetAsDefault(); }
 							try
 							{
 								pd.Current = data.Name;

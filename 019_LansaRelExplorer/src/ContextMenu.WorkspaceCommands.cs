@@ -454,7 +454,11 @@ namespace LansaRel.Explorer
 						if(LansaRel.Explorer.EPeers.RemovePeer(pd.Name))
 						{
 							if(wasDefault)
+							{
+								// The default moves to the document space, not to the first selected item.
+								iCmd = (int)CidlSpecial.SetDefDocSpace;
 								DoSetAsDefault();
+							}
 
 							FolderInfo fi = FoldersInfo.GetSpecialFolder(FolderFlag.RemoteSpace, pd.Name);
 							fi.Parent.Childs.Remove(fi);
