@@ -342,6 +342,7 @@ namespace LansaRel.Explorer {
 				curActorID = actor.ID;
 				curActorFullName = textBoxUserName.Text = actor.FullName;
 				AddAllPermissions();
+				allow = disAllow = 0;
 				isActorChanged = changed = true;
 			}
 		}

@@ -594,6 +594,24 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void AnEntryGivenAnotherActorReturnsTheRightsThatItsListShows()
+		{
+			using (EditPermissionEntryForm form = new EditPermissionEntryForm(EPeers.DefaultPeer, core.Peer.Actor.ID, core.Peer.Actor.FullName, (int)ePermission.ReadData, 0, false, true))
+			{
+				form.Show();
+				// Change, and the picker's first account is chosen.
+				Answered(((Button)form.Controls.Find("buttonChange", true)[0]).PerformClick, delegate(Form picker)
+				{
+					foreach (ListView accounts in picker.Controls.OfType<ListView>())
+						accounts.Items[0].Selected = true;
+					return false;
+				});
+				Assert.True(form.IsActorChanged);
+				Assert.Equal(((LansaRel.Controls.CheckedListBoxPNEx)form.Controls.Find("checkedListBoxPrms", true)[0]).Pos, form.Allow);
+			}
+		}
+
+		[Fact]
 		public void ADocumentRenamedInTheViewCanBeRenamedAgain()
 		{
 			Document doc;
