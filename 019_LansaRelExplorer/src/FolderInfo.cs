@@ -371,7 +371,7 @@ namespace LansaRel.Explorer
 		{
 			get
 			{
-				return Flag == FolderFlag.PUBLIC_SPACE_LINKS || (Flag == FolderFlag.PUBLIC_SPACE_PROFILES && !EPeers.DefaultPeer.HasPrivilage(ePrivilege.publish_profile));
+				return Flag == FolderFlag.PUBLIC_SPACE_LINKS || (Flag == FolderFlag.PUBLIC_SPACE_PROFILES && EPeers.DefaultPeer.HasPrivilage(ePrivilege.publish_profile));
 			}
 		}
 		#endregion

@@ -507,6 +507,14 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void OnlyAUserWithThePublishPrivilegeCanPublishIntoTheProfilesFolder()
+		{
+			FolderInfo profiles = new FolderInfo(null, "Profiles", FolderFlag.PUBLIC_SPACE_PROFILES, FoldersInfo.NoViewByItem);
+			Assert.True(EPeers.DefaultPeer.HasPrivilage(ePrivilege.publish_profile));
+			Assert.True(profiles.IsPublishContainAble);
+		}
+
+		[Fact]
 		public void StopPublishRightAfterRepublishInThePropertiesStopsTheRepublishedDocument()
 		{
 			Document doc;
