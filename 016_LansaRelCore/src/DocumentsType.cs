@@ -244,8 +244,8 @@ namespace LansaRel.Core
 				Web_SetDriver(schemaID, driver);
 				return;
 			}
-			ValidateDriver(driver);
 			this.peer.Actor.CheckPrivilege(ePrivilege.ManagePeerConfiguration);
+			ValidateDriver(driver);
 
 			string driverFinal = driver;
 			string driverPath = System.IO.Path.GetDirectoryName(driver);

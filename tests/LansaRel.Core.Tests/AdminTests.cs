@@ -31,6 +31,13 @@ namespace LansaRel.Core.Tests
 		}
 
 		[Fact]
+		public void DeniesSettingADriverBeforeLoadingIt()
+		{
+			Peer other = Peers.Get(CoreFixture.InstanceName, new GenericIdentity("nobody"));
+			Assert.Throws<LessPrivilegeException>(() => other.DocumentsType.SetDriver("Notes", typeof(Peer).Assembly.Location));
+		}
+
+		[Fact]
 		public void SetsTheDriverOfADocumentType()
 		{
 			string driver = LansaRel.Core.Environment.Path.Drivers + "NTFSDriver.dll";
