@@ -36,7 +36,7 @@ namespace LansaRel.Record
 			string description, bool success)
 		{
 			return Add(new HistoryItem(source, category, user, date, type, 
-			description, success));
+			description, success) { Index = items.Count });
 		}
 
 		new internal void Clear()
