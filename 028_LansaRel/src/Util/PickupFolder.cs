@@ -337,10 +337,10 @@ namespace LansaRel.Util
 		}
 		public void Remove()
 		{
+			UnPickUp();
 			BeginImpersonation();
 			try
 			{
-				UnPickUp();
 				Directory.Delete(fsPath, true);
 			}
 			catch (Exception ex)
