@@ -62,7 +62,7 @@ namespace LansaRel.Controls
                 wellKnownIDHash["local system"] = "S-1-5-18";
                 wellKnownIDHash["system"] = "S-1-5-18";
                 wellKnownIDHash["network"] = "S-1-5-2";
-                wellKnownIDHash["self"] = "S-1-5-2";
+                wellKnownIDHash["self"] = "S-1-5-10";
                 wellKnownIDHash["principal self"] = "S-1-5-10";
                 wellKnownIDHash["service"] = "S-1-5-6";
                 wellKnownIDHash["terminal server user"] = "S-1-5-13";

@@ -173,5 +173,12 @@ namespace LansaRel.Tests
                 wizard.AllowClose = AllowClose.AlwaysAllow;
             }
         }
+
+        [Fact]
+        public void PickedSelfGetsThePrincipalSelfSid()
+        {
+            // A well-known principal comes back from the picker by name only, without a SID path.
+            Assert.Equal("S-1-5-10", DirectoryObjectPicker.WellKnownSID.GetWellKnownSID("Self"));
+        }
     }
 }
