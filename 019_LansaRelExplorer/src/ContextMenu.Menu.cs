@@ -718,9 +718,9 @@ namespace LansaRel.Explorer
 						return 0;
 					}
 				
-				// A verb with nonzero high 16 bits is a pointer to an ANSI verb string; otherwise
+				// A verb with any bit set above its low 16 is a pointer to an ANSI verb string; otherwise
 				// it is the command offset itself. An unknown string runs no command.
-				if((ici.verb & 0xFFFF0000L) != 0)
+				if((ici.verb & ~0xFFFFL) != 0)
 					try
 					{
 						iCmd = MenuItemID.Get(Marshal.PtrToStringAnsi((IntPtr)ici.verb));

@@ -34,7 +34,7 @@ namespace LansaRel.Explorer {
 			ici.cbSize = (uint)Marshal.SizeOf(ici);
 			ici.fMask = (uint)Marshal.ReadInt32(lptici, 4);
 			ici.hWnd = Marshal.ReadIntPtr(lptici, 8);
-			ici.verb = Marshal.ReadInt32(lptici, 8 + IntPtr.Size);
+			ici.verb = Marshal.ReadIntPtr(lptici, 8 + IntPtr.Size);
 
 			return cm.InvokeCommand(ref ici);
 		}

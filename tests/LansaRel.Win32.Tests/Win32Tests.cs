@@ -97,5 +97,22 @@ namespace LansaRel.Win32.Tests
 			Assert.True(User.API.DestroyMenu(menu));
 			Assert.Equal(-1, User.API.GetMenuItemCount(menu));
 		}
+
+		// A context menu command (019 ContextMenu.InvokeCommand) is passed with its command offset
+		// in the pointer-sized verb field, which the callee tests for a string pointer.
+		[Fact]
+		public void CommandInfoVerbFillsItsPointerSizedField()
+		{
+			CMINVOKECOMMANDINFO ici = new CMINVOKECOMMANDINFO();
+			ici.cbSize = (uint)Marshal.SizeOf(ici);
+			ici.verb = 3;
+			IntPtr p = Marshal.AllocHGlobal((int)ici.cbSize);
+			for (int i = 0; i < ici.cbSize; i++)
+				Marshal.WriteByte(p, i, 0xFF);
+			Marshal.StructureToPtr(ici, p, false);
+			IntPtr verb = Marshal.ReadIntPtr(p, (int)Marshal.OffsetOf(typeof(CMINVOKECOMMANDINFO), "verb"));
+			Marshal.FreeHGlobal(p);
+			Assert.Equal((IntPtr)3, verb);
+		}
 	}
 }

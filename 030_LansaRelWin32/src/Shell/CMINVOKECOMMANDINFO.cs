@@ -12,9 +12,9 @@ public struct CMINVOKECOMMANDINFO
     public UInt32 fMask;               
     public IntPtr hWnd;                    
     /// <summary>
-    /// verb holds a command offset; a string verb would need a pointer here instead.
+    /// verb holds a command offset or a pointer to an ANSI verb string, so it is pointer-sized.
     /// </summary>
-    public Int32 verb;                    
+    public nint verb;                    
     /// <summary>
     /// Both strings marshal as ANSI, so non-ANSI characters are lost.
     /// </summary>
