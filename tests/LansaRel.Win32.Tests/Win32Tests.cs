@@ -114,5 +114,14 @@ namespace LansaRel.Win32.Tests
 			Marshal.FreeHGlobal(p);
 			Assert.Equal((IntPtr)3, verb);
 		}
+
+		// The shell view calls its browser's ICommDlgBrowser by vtable slot, after IUnknown's three.
+		[Fact]
+		public void CommDlgBrowserMethodsTakeTheShellsSlots()
+		{
+			Assert.Equal(3, Marshal.GetComSlotForMethodInfo(typeof(ICommDlgBrowser).GetMethod("OnDefaultCommand")));
+			Assert.Equal(4, Marshal.GetComSlotForMethodInfo(typeof(ICommDlgBrowser).GetMethod("OnStateChange")));
+			Assert.Equal(5, Marshal.GetComSlotForMethodInfo(typeof(ICommDlgBrowser).GetMethod("IncludeObject")));
+		}
 	}
 }

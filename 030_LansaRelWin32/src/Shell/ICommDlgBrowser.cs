@@ -14,13 +14,13 @@ namespace LansaRel.Win32.Shell
 public interface ICommDlgBrowser
 {
     [MethodImpl(MethodImplOptions.PreserveSig)]
-    UInt32 IncludeObject( [In][Out] ref IntPtr ppshv, IntPtr pidl);
-
-    [MethodImpl(MethodImplOptions.PreserveSig)]
     UInt32 OnDefaultCommand( [In][Out] ref IntPtr ppshv );
 
     [MethodImpl(MethodImplOptions.PreserveSig)]
     UInt32 OnStateChange( [In][Out] ref IntPtr ppshv, UInt32 uChange);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    UInt32 IncludeObject( [In][Out] ref IntPtr ppshv, IntPtr pidl);
 
 }
 
