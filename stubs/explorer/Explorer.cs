@@ -289,6 +289,9 @@ namespace LansaRel.Stubs.Explorer
 			using (OpenFileDialog dialog = new OpenFileDialog())
 			{
 				dialog.Title = ofn.title;
+				// As the shell's chooser: the given folder, else the current one (Mono's default, the
+				// desktop folder, may not exist, and then the typed names are refused).
+				dialog.InitialDirectory = ofn.initialDir ?? Environment.CurrentDirectory;
 				dialog.Multiselect = (ofn.flags & OpenFileName.OFN_ALLOWMULTISELECT) != 0;
 				dialog.FileOk += delegate(object sender, System.ComponentModel.CancelEventArgs e)
 				{
