@@ -393,6 +393,7 @@ namespace LansaRel.BackupRestore
 			catch(System.Exception ex)
 			{
 				sMessage = ex.Message;
+				throw;
 			}
 
 		}

@@ -80,7 +80,7 @@ namespace LansaRel.Recovery.Tests
 		// The program takes Windows paths (MONO_IOMAP): a leading '/' marks a switch.
 		static string Win(string path) => path.Replace('/', '\\');
 
-		static void Run(params string[] args) => Start(typeof(Wizard).Assembly.Location, args);
+		static int Run(params string[] args) => Start(typeof(Wizard).Assembly.Location, args);
 
 		internal static int Start(string exe, params string[] args)
 		{
@@ -175,6 +175,15 @@ namespace LansaRel.Recovery.Tests
 			string log = File.ReadAllText(Assert.Single(Directory.GetFiles(a + "Log")));
 			Assert.Contains("OleDb", log);
 			Assert.DoesNotContain("copied successfully", log);
+		}
+
+		[Fact]
+		public void ConsoleBackupReportsAMissingStorageFolder()
+		{
+			string a = Tree("nostorage-a", true);
+			Directory.Delete(a + "Storage", true);
+			InstallRoot(a);
+			Assert.Equal(1, Run("/backup", "/out", Win(tmp + "nostorage-a/backup"), "/ignoredb"));
 		}
 
 		[Fact]
