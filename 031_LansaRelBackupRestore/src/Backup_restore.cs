@@ -431,6 +431,7 @@ namespace LansaRel.BackupRestore
 			}
 			catch
 			{
+				throw;
 			}
 
 		}

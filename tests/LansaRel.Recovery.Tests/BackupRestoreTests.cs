@@ -187,6 +187,13 @@ namespace LansaRel.Recovery.Tests
 		}
 
 		[Fact]
+		public void ConsoleRestoreReportsAMissingPackage()
+		{
+			InstallRoot(Tree("missing-b", true));
+			Assert.Equal(1, Run("/restore", "/in", Win(tmp + "missing-b/backup.none"), "/ignoredb"));
+		}
+
+		[Fact]
 		public void ConsoleRefusesAnIncompleteCommandLine()
 		{
 			string a = Tree("args-a", true, "1_001.000_report_.txt");
