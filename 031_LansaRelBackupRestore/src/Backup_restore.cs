@@ -665,6 +665,7 @@ namespace LansaRel.BackupRestore
 			{
 				if(package != null) 
 					package.Close();
+				throw;
 			}
 
 			return iExtractCount;

@@ -194,6 +194,16 @@ namespace LansaRel.Recovery.Tests
 		}
 
 		[Fact]
+		public void ConsoleRestoreOfACorruptPackageKeepsTheSettings()
+		{
+			string b = Tree("corrupt-b", true);
+			File.WriteAllText(tmp + "corrupt-b/backup.bad", new string('x', 1024));
+			InstallRoot(b);
+			Assert.Equal(1, Run("/restore", "/in", Win(tmp + "corrupt-b/backup.bad"), "/ignoredb"));
+			Assert.Contains("<AuditEnabled>True</AuditEnabled>", File.ReadAllText(b + "Config/Instance.config"));
+		}
+
+		[Fact]
 		public void ConsoleRefusesAnIncompleteCommandLine()
 		{
 			string a = Tree("args-a", true, "1_001.000_report_.txt");
