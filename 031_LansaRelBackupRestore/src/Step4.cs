@@ -180,6 +180,15 @@ namespace LansaRel.BackupRestore
             }
             else
             {
+                // EndInvoke throws the error that Do ended with, if any.
+                try
+                {
+                    ((MethodInvoker)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, RC.Wizard.Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
                 NextStep = "Step5";
                 Wizard.MoveNext();
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using LansaRel.BackupRestore;
 using LansaRel.Controls;
@@ -94,14 +95,17 @@ namespace LansaRel.Recovery.Tests
 			}
 		}
 
-		// The child process of the wizard and recovery jobs.
-		static void Main(string[] args)
+		// The child process of the wizard and recovery jobs; its exit code, the message boxes shown.
+		static int Main(string[] args)
 		{
 			if (args[0] == "recover")
 				DocumentRecoveryTests.Recover(args[1]);
 			else
 				RunWizard(args[0] == "backup", args[1]);
+			return boxes;
 		}
+
+		static int boxes;
 
 		static void AssertRestored(string a, string b)
 		{
@@ -222,7 +226,16 @@ namespace LansaRel.Recovery.Tests
 		static void RunWizard(bool backup, string package)
 		{
 			using (var wizard = new Wizard())
+			using (var timer = new Timer { Interval = 100, Enabled = true })
 			{
+				timer.Tick += delegate
+				{
+					foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+					{
+						boxes++;
+						box.Close();
+					}
+				};
 				wizard.Show();
 				Application.DoEvents();
 				Next(wizard);                                                   // Step1 -> Step2
@@ -263,6 +276,13 @@ namespace LansaRel.Recovery.Tests
 			InstallRoot(b);
 			Assert.Equal(0, Start(typeof(BackupRestoreTests).Assembly.Location, "restore", package));
 			AssertRestored(a, b);
+		}
+
+		[Fact]
+		public void WizardReportsAFailedRestore()
+		{
+			InstallRoot(Tree("wizard-c", true));
+			Assert.Equal(1, Start(typeof(BackupRestoreTests).Assembly.Location, "restore", tmp + "wizard-c/backup.none"));
 		}
 	}
 }
