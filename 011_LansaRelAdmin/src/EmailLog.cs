@@ -23,8 +23,8 @@ namespace LansaRel.Admin
 
 		private int ColumnCount = 0;
 		/// <summary>
-		/// These values are static and are not set anywhere in this class, so the filter range is
-		/// shared by every EmailLog instance.
+		/// These values are static, so the filter range is shared by every EmailLog instance.
+		/// OnFilter sets them from the range confirmed in the filter dialog.
 		/// </summary>
 		private static DateTime FromTimeEmailLog = System.DateTime.Now;
 		private static DateTime ToTimeEmailLog = System.DateTime.Now;
@@ -381,7 +381,13 @@ namespace LansaRel.Admin
 			Filteration filteration = new Filteration(NodeFlag.ActivityLog); 
 			
 			if(DialogResult.OK == filteration.ShowDialog())
+			{
+				// The dialog stores the range in the activity log's fields.
+				DurationCheckedEmailLog = GlobalDefinitions.peerInfo.DurationCheckedActLog;
+				FromTimeEmailLog = GlobalDefinitions.peerInfo.FromTimeActLog;
+				ToTimeEmailLog = GlobalDefinitions.peerInfo.ToTimeActLog;
 				FillList();
+			}
 		}
 
 

@@ -410,5 +410,68 @@ namespace LansaRel.Admin.Tests
 				Assert.True(dialogs.Pending == 0, string.Join("; ", dialogs.Seen));
 			}
 		}
+
+		// The email log (Audit, a node of a licensed edition) shows Log\Outlook*.log, one file
+		// for each row given; its view is driven as the console's component drives it.
+		EmailLog ShowEmailLog(params string[] rows)
+		{
+			string log = Path.Combine(fx.Root, "Log");
+			Directory.CreateDirectory(log);
+			foreach (string old in Directory.GetFiles(log, "Outlook*.log"))
+				System.IO.File.Delete(old);
+			for (int i = 0; i < rows.Length; i++)
+				System.IO.File.WriteAllText(Path.Combine(log, "Outlook " + i + ".log"), "Date Time\tVersion\tName\tCategory\tSource\tModule\tUser\tSpace\tType\tDescription\n"
+					+ rows[i] + "\t4.2\tmail" + i + ".doc\tAdd\tsubject\tExtract\tuser\tSpace\tSuccess\tadded\n");
+			EmailLog view = new EmailLog(fx.OpenConsole());
+			view.Show();
+			return view;
+		}
+
+		static string[] Names(EmailLog view)
+		{
+			return ((ConsoleWindow)view.console).Rows.Select(r => r[0]).OrderBy(n => n).ToArray();
+		}
+
+		// Runs the Filter command (6): the given day only, or no range.
+		static void FilterEmailLog(EmailLog view, DateTime? day)
+		{
+			using (Dialogs dialogs = new Dialogs().Then("Filteration", filter =>
+			{
+				Dialogs.Field<CheckBox>(filter, "chkDuration").Checked = day != null;
+				if (day != null)
+					Dialogs.Field<DateTimePicker>(filter, "dateTimePickerFrom").Value = Dialogs.Field<DateTimePicker>(filter, "dateTimePickerTo").Value = day.Value;
+				Dialogs.Click(filter, "btnOk");
+			}))
+			{
+				view.Command(6, null, false);
+				Assert.Equal(0, dialogs.Pending);
+			}
+		}
+
+		// Answers a file dialog with the path, as typed into its name box.
+		static Action<Form> Choose(string path)
+		{
+			return form =>
+			{
+				FileDialog owner = Dialogs.Field<FileDialog>(form, "owner");
+				Dialogs.Field<ComboBox>(owner, "fileNameComboBox").Text = path;
+				Dialogs.Click(owner, "openSaveButton");
+			};
+		}
+
+		[Fact]
+		public void FiltersTheEmailLogByDate()
+		{
+			EmailLog view = ShowEmailLog("2024-03-01 10:00:00", "2024-05-01 10:00:00");
+			try
+			{
+				FilterEmailLog(view, new DateTime(2024, 3, 1));
+				Assert.Equal(new[] { "mail0.doc" }, Names(view));
+			}
+			finally
+			{
+				FilterEmailLog(view, null);
+			}
+		}
 	}
 }
