@@ -434,13 +434,15 @@ namespace LansaRel.Admin
 				string rowString = string.Empty;
 				// Get colomn header
 				IntPtr columnNameCell = IntPtr.Zero;
-				// ColumnCount is 9 after Show, so the saved header has nine names. The header is
-				// always tab-separated, even when the CSV filter is chosen.
+				// The header has the nine list columns, the Date one named "Date Time", and
+				// Description, the ten names that OnOpen reads back. The header is always
+				// tab-separated, even when the CSV filter is chosen.
 				for(int j = 0; j < ColumnCount; j++)
 				{   
 					headerCtrl2.GetColumnText(j, out columnNameCell);
-					rowString += Marshal.PtrToStringAuto(columnNameCell) + "\t";
+					rowString += (j == 5 ? "Date Time" : Marshal.PtrToStringAuto(columnNameCell)) + "\t";
 				}
+				rowString += RC.Labels.Description;
 				rowString = rowString.Trim(); 
 				file.WriteLine(rowString);
 
@@ -466,10 +468,11 @@ namespace LansaRel.Admin
 									break;
 							}
 
-						// Column 6 (Time) is written like the other columns, so a saved file holds
-						// date and time as separate fields rather than one "Date Time" field.
-						rowString += resultItem.Columns[j];
+						// The "Date Time" field holds the date and the time, which OnOpen parses
+						// into columns 5 and 6; column 6 (Time) is written as well and is not read.
+						rowString += j == 5 ? resultItem.Columns[5] + " " + resultItem.Columns[6] : resultItem.Columns[j];
 					}
+					rowString += (saveFileDialog.FilterIndex == 2 ? "," : "\t") + resultItem.Description;
 					file.WriteLine(rowString);
 					#endregion For each ResultItem
 				}

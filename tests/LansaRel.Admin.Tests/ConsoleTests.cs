@@ -473,5 +473,27 @@ namespace LansaRel.Admin.Tests
 				FilterEmailLog(view, null);
 			}
 		}
+
+		[Fact]
+		public void OpensTheEmailLogSavedBeforeClearing()
+		{
+			EmailLog view = ShowEmailLog("2024-03-01 10:00:00");
+			ConsoleWindow console = (ConsoleWindow)view.console;
+			string[] shown = console.Rows[0];
+			string saved = NewFile("saved.txt", "");
+			System.IO.File.Delete(saved);
+			using (Dialogs dialogs = new Dialogs().ThenMessage(DialogResult.Yes).Then("DialogForm", Choose(saved)))
+			{
+				view.Command(8, null, false);		// Clear, saving the log first
+				Assert.Equal(0, dialogs.Pending);
+			}
+			Assert.Empty(console.Rows);
+			using (Dialogs dialogs = new Dialogs().Then("DialogForm", Choose(saved)))
+			{
+				view.Command(7, null, false);		// Open
+				Assert.True(dialogs.Pending == 0 && console.Rows.Count == 1, string.Join("; ", dialogs.Seen));
+			}
+			Assert.Equal(shown, console.Rows[0]);
+		}
 	}
 }
