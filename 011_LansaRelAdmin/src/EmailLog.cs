@@ -401,6 +401,16 @@ namespace LansaRel.Admin
 				if(res == DialogResult.Cancel)
 					return;
 
+				// Every log file is deleted below, so the save takes the rows of all of them,
+				// loaded again whatever the filter or an opened file shows.
+				if(res == DialogResult.Yes)
+				{
+					bool durationChecked = DurationCheckedEmailLog;
+					DurationCheckedEmailLog = false;
+					FillList();
+					DurationCheckedEmailLog = durationChecked;
+				}
+
 				// If the save dialog is cancelled, the logs are kept and nothing is deleted.
 				if(res == DialogResult.Yes && !SaveLog())
 					return;

@@ -495,5 +495,28 @@ namespace LansaRel.Admin.Tests
 			}
 			Assert.Equal(shown, console.Rows[0]);
 		}
+
+		[Fact]
+		public void SavesTheWholeEmailLogBeforeClearingAFilteredOne()
+		{
+			EmailLog view = ShowEmailLog("2024-03-01 10:00:00", "2024-05-01 10:00:00");
+			string saved = NewFile("saved.txt", "");
+			System.IO.File.Delete(saved);
+			try
+			{
+				FilterEmailLog(view, new DateTime(2024, 3, 1));
+				using (Dialogs dialogs = new Dialogs().ThenMessage(DialogResult.Yes).Then("DialogForm", Choose(saved)))
+				{
+					view.Command(8, null, false);		// Clear, saving the log first
+					Assert.Equal(0, dialogs.Pending);
+				}
+			}
+			finally
+			{
+				FilterEmailLog(view, null);
+			}
+			Assert.Empty(Directory.GetFiles(Path.Combine(fx.Root, "Log"), "Outlook*.log"));
+			Assert.Equal(new[] { "mail0.doc", "mail1.doc" }, System.IO.File.ReadLines(saved).Skip(1).Select(l => l.Split('\t')[0]).OrderBy(n => n).ToArray());
+		}
 	}
 }
