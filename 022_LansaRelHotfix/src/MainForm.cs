@@ -583,8 +583,9 @@ namespace LansaRelHotfix
 
 				result = "Fixed succeessfully";
 
-				// Without replaced files nothing waits for a reboot, so no restart is offered.
-				if (updatefiles)
+				// Without replaced files nothing waits for a reboot, so no restart is offered. A quiet
+				// run asks nothing, as it shows nothing, and the files are replaced at the next restart.
+				if (updatefiles && !silent)
 				{
 					if (DialogResult.Yes == MessageBox.Show("You must restart the system for the new configuration to take effect.\r\nWould you like to restart it now?", fsfxnet20_name, MessageBoxButtons.YesNo, MessageBoxIcon.Warning))
 					{
