@@ -452,8 +452,8 @@ namespace LansaRel.Controls
 
 		/// <summary>
 		/// A row is checked when all its bits are in val (mask 6 with val 7 yes, mask 8 no). With
-		/// enable false, matching rows are also locked. Rows already locked keep their state unless
-		/// they match.
+		/// enable false, matching rows are also locked and the others unlocked. Otherwise rows
+		/// already locked keep their state unless they match.
 		/// </summary>
 		private void SetCheckedValue(CheckItem item, int val, bool enable)
 		{
@@ -475,6 +475,8 @@ namespace LansaRel.Controls
 					checkedAll |= cur;
 					this.SetItemEnabled(i, item, enable);
 				}
+				else if(!enable)
+					this.SetItemEnabled(i, item, true);
 			}
 
 			// Bits in val that no regular row covers go into the catch-all row's Tag, and that row

@@ -180,5 +180,18 @@ namespace LansaRel.Tests
             // A well-known principal comes back from the picker by name only, without a SID path.
             Assert.Equal("S-1-5-10", DirectoryObjectPicker.WellKnownSID.GetWellKnownSID("Self"));
         }
+
+        [Fact]
+        public void RowsLeftOutOfASmallerDisabledMaskCanBeCheckedAgain()
+        {
+            using (var list = new CheckedListBoxPNEx())
+            {
+                list.AddItem("Read", 1);
+                list.AddItem("Write", 2);
+                list.PosDisabled = 3; // one entry inherits both rights
+                list.PosDisabled = 1; // the next inherits Read only
+                Assert.True(list.Controls[0].Controls[1].Controls["CheckBox1"].Enabled);
+            }
+        }
     }
 }
