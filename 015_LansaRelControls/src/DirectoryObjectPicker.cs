@@ -351,7 +351,8 @@ namespace LansaRel.Controls
 		
         /// <summary>
         /// Runs Initialize and then the dialog, and reads the result into SelectedObjects when the
-        /// picker returns a data object.
+        /// picker returns a data object. Without one the dialog was cancelled: SelectedObjects is
+        /// emptied and Cancel returned.
         /// </summary>
         public DialogResult ShowDialog(IntPtr hwndParent)
         {
@@ -367,7 +368,9 @@ namespace LansaRel.Controls
                 if (Marshal.IsComObject(pdo)) // the object picker stand-in hands over a managed data object
                     Marshal.ReleaseComObject(pdo);
             }
-			return DialogResult.OK;
+            else
+                selectedObjects.Clear();
+			return ptrData != System.IntPtr.Zero ? DialogResult.OK : DialogResult.Cancel;
         }
 
         /// <summary>

@@ -182,6 +182,33 @@ namespace LansaRel.Tests
         }
 
         [Fact]
+        public void CancelledPickerReturnsCancelAndNoAccounts()
+        {
+            var picker = new DirectoryObjectPicker { MultiSelect = false };
+            bool cancel = false;
+            EventHandler answer = (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms)
+                    if (dialog.Modal)
+                    {
+                        Find<ListView>(dialog).Items[0].Selected = true;
+                        dialog.DialogResult = cancel ? DialogResult.Cancel : DialogResult.OK;
+                        return;
+                    }
+            };
+            Application.Idle += answer;
+            try
+            {
+                Assert.Equal(DialogResult.OK, picker.ShowDialog(IntPtr.Zero));
+                Assert.Single(picker.SelectedObjects);
+                cancel = true;
+                Assert.Equal(DialogResult.Cancel, picker.ShowDialog(IntPtr.Zero));
+                Assert.Empty(picker.SelectedObjects);
+            }
+            finally { Application.Idle -= answer; }
+        }
+
+        [Fact]
         public void RowsLeftOutOfASmallerDisabledMaskCanBeCheckedAgain()
         {
             using (var list = new CheckedListBoxPNEx())
