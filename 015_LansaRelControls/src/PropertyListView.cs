@@ -735,13 +735,13 @@ namespace LansaRel.Controls
 				MultipleValue = multipleValue;
 			}
 
-			public Item(string name, string value, ArrayList values, DataType dataType, bool onlyFromList, bool multipleValue) 
+			public Item(string name, string value, ArrayList values, DataType dataType, bool editable, bool multipleValue) 
 			{
 				Name = name;
 				Value = value;
 				Values = values;
 				RowType = RowType.Item;
-				ControlType = onlyFromList ? ControlType.DropDown : ControlType.DropDownList;
+				ControlType = editable ? ControlType.DropDown : ControlType.DropDownList;
 				DataType = dataType;
 				MultipleValue = multipleValue;
 			}
