@@ -64,8 +64,8 @@ namespace LansaRel.FileStorage.Setting
 			catch
 			{}
 
-			// Every indexing failure is swallowed except IndexingInitialFailed. That one is also
-			// caught by the outer catch, so this method never reports an error to the caller.
+			// Every indexing failure is swallowed except IndexingInitialFailed, which the outer
+			// catch passes on to the caller.
 			try
 			{
 				IndexingService idxSrv = new IndexingService();
@@ -115,8 +115,11 @@ namespace LansaRel.FileStorage.Setting
 					}
 				}
 			}
-			catch
-			{}              
+			catch(Exception e)
+			{
+				if(e.Message == GlobalDef.IndexingInitialFailed)
+					throw;
+			}              
 		}
 
 		public void UninitialSrorage(string storagePath, string catalogName, string catalogPath, bool deleteStorageFiles)
