@@ -352,7 +352,6 @@ namespace LansaRel.Explorer
 				{
 					IsFileDrop=true;
 				}
-				Marshal.Release(pDataObject);
 			}
 
 			LansaRelDataFormat lansarelData=null; 
@@ -504,7 +503,6 @@ namespace LansaRel.Explorer
 						cnt=allpidls.Length;
 						param=null;
 					}
-					Marshal.Release(pDataObject);
 				}
 
 				// Verbs are chosen only for internal drops; file drops keep DEFAULT_DROP.

@@ -319,6 +319,21 @@ namespace LansaRel.Explorer.Tests
 			}
 		}
 
+		[Fact]
+		public void ADroppedFileIsAddedAndTheSourceKeepsItsDataObject()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "dropped" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
+			System.IO.File.WriteAllText(file, "dropped");
+			LansaRel.Win32.Shell.IDropTarget target = new DropTarget(Folder(RC.MainLayout.DocumentSpace));
+			IntPtr data = System.Runtime.InteropServices.Marshal.GetIUnknownForObject(new DataObject(DataFormats.FileDrop, new[] { file }));
+			int effect = (int)(DragDropEffects.Copy | DragDropEffects.Move);
+			target.DragEnter(data, 0, new LansaRel.Win32.Winbase.POINT(), ref effect);
+			Answered(delegate { target.Drop(data, 0, new LansaRel.Win32.Winbase.POINT(), ref effect); });
+			Assert.NotNull(Item(Folder(RC.MainLayout.DocumentSpace), Path.GetFileName(file)));
+			// The source's own reference is still there beside a new one.
+			Assert.Equal(2, System.Runtime.InteropServices.Marshal.AddRef(data));
+		}
+
 		// The publishing site's host (PublishingHost) and the SMTP server that .ci/run installs
 		// (aiosmtpd, keeping each message as a file under mail's new/), on the fixture's ports,
 		// while run runs.
