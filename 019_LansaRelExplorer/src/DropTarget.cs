@@ -303,6 +303,8 @@ namespace LansaRel.Explorer
 		{
 
 			string sIDs="";
+			// Each drag starts with neither format, whatever an earlier drag found.
+			IsFormLansaRel=IsFileDrop=false;
 
 			//Identify the dropped formats
 			//first try for IDataObject then COM Object

@@ -320,6 +320,25 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void FilesDraggedAfterADocumentsDragAreTakenAsFiles()
+		{
+			Document doc;
+			string name = Added(core.Peer, "drag", out doc);
+			ShellFolder space = Folder(RC.MainLayout.DocumentSpace);
+			LansaRel.Win32.Shell.IDropTarget target = new DropTarget(space);
+			// The document dragged over its own space and away, then a file dragged in.
+			string ids = new LansaRelDataFormat(space.pidlFQ, Item(space, name), LansaRelDataFormat.eType.DragDrop).ShellIDList;
+			IntPtr data = System.Runtime.InteropServices.Marshal.GetIUnknownForObject(new DataObject(LansaRelDataFormat.ShellIDListArrayFormat.Name, new MemoryStream(System.Text.Encoding.ASCII.GetBytes(ids))));
+			int effect = (int)(DragDropEffects.Copy | DragDropEffects.Move);
+			target.DragEnter(data, 0, new LansaRel.Win32.Winbase.POINT(), ref effect);
+			target.DragLeave();
+			data = System.Runtime.InteropServices.Marshal.GetIUnknownForObject(new DataObject(DataFormats.FileDrop, new[] { Path.Combine(Path.GetTempPath(), "dragged.txt") }));
+			effect = (int)(DragDropEffects.Copy | DragDropEffects.Move);
+			target.DragEnter(data, 0, new LansaRel.Win32.Winbase.POINT(), ref effect);
+			Assert.Equal((int)DragDropEffects.Copy, effect);
+		}
+
+		[Fact]
 		public void ADroppedFileIsAddedAndTheSourceKeepsItsDataObject()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "dropped" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
