@@ -351,12 +351,10 @@ namespace LansaRel.Explorer {
 		private void checkedListBoxPrms_ItemCheck(CheckedListBoxPNEx.ItemCheckExEventArgs e) {
 			if (!internalCheck) {
 				changed = true;
-				// Only the side whose box was ticked is read back. The other mask keeps its last
-				// value.
-				if (e.Check == CheckedListBoxPNEx.CheckItem.Pos)
-					allow = checkedListBoxPrms.Pos;
-				else
-					disAllow = checkedListBoxPrms.Neg;
+				// Both sides are read back: in exclusive mode a tick on one side can clear boxes
+				// on the other without raising ItemCheck for them.
+				allow = checkedListBoxPrms.Pos;
+				disAllow = checkedListBoxPrms.Neg;
 			}
 		}
 	}

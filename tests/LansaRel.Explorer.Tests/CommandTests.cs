@@ -654,6 +654,19 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void AnEntryAllowedFullAccessNoLongerDeniesARightThatItDenied()
+		{
+			using (EditPermissionEntryForm form = new EditPermissionEntryForm(EPeers.DefaultPeer, core.Peer.Actor.ID, core.Peer.Actor.FullName, 0, (int)ePermission.ReadData, false, true))
+			{
+				form.Show();
+				// Allow is ticked on Full, the first row; Read Data's deny goes off.
+				((CheckBox)form.Controls.Find("CustomCheckListBox0", true)[0].Controls["CheckBox1"]).Checked = true;
+				Assert.Equal((int)ePermission.Full, form.Allow);
+				Assert.Equal(0, form.DisAllow);
+			}
+		}
+
+		[Fact]
 		public void ADocumentRenamedInTheViewCanBeRenamedAgain()
 		{
 			Document doc;
