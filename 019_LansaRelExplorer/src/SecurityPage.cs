@@ -642,11 +642,10 @@ namespace LansaRel.Explorer
                                 // Each actor's allow and deny pair is packed into one long, allow
                                 // in the high 32 bits and deny in the low 32, so one equality test
                                 // compares both. For example p=1, n=2 gives 0x0000000100000002.
-                                // The deny value is added as a signed int, so a negative deny
-                                // borrows from the high half; it still compares equal whenever
-                                // both halves match.
+                                // The deny value is added unsigned, so a deny with the top bit
+                                // set stays in the low half and the allow unpacked below stays p.
                                 mask =(long)(((long) p) <<32);
-                                mask += n;
+                                mask += (uint) n;
                                 if(permlist1.Contains(key))
                                 {
                                     if((long)permlist1[key] != mask)
