@@ -371,7 +371,7 @@ namespace LansaRel.Explorer
 	
 			//firstline
 			string[] firstLine = orgFQPath.Split(new char[]{'\n'}, 2);
-			string fqPathTemplate = "{0}\t{1}\n" + firstLine[1];
+			string fqPathTemplate = "{0}\t{1}\n" + firstLine[1].Replace("{", "{{").Replace("}", "}}");
 			//newline items (including name and is peer space)
 			string[] nlFields = firstLine[0].Split('\t');
 			string savedPeer = null;

@@ -613,6 +613,29 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void AShortcutToAFolderWithBracesInItsNameOpens()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "Budget {draft} " + Guid.NewGuid().ToString("N").Substring(0, 6));
+			Directory.CreateDirectory(dir);
+			System.IO.File.WriteAllText(Path.Combine(dir, "plan.txt"), "plan");
+			string link = dir + ".fslnk";
+			using (BrowserForm form = Open(RC.MainLayout.DocumentSpace))
+			{
+				// The folder is pasted into the space as a drop pastes it.
+				CMINVOKECOMMANDINFO paste = new CMINVOKECOMMANDINFO { verb = MenuItemID.Paste, parameters = dir };
+				Answered(() => new ContextMenu(form.Folder, null, 0).InvokeCommand(ref paste));
+				Click(form.Folder, null, RC.ContextMenu.Refresh);
+				// Its shortcut, as Create Shortcut writes a folder's: folder type, no document, peer, path.
+				FolderInfo folder = FoldersInfo.FindFolderInfo(PIDLManager.GetFullPath(PIDLManager.Concatinate(form.Folder.pidlFQ, Item(form.Folder, Path.GetFileName(dir) + "\r")[0]), true));
+				System.IO.File.WriteAllText(link, Global.FolderExt[folder.Flag] + "\n0\n" + core.Peer.Name + "\n" + folder.FullyQualifiedPath + "\n");
+			}
+			// The shell resolves the shortcut through its handler, which opens the folder's menu.
+			object shortcut = new LansaRelShortcut();
+			((IPersistFile)shortcut).Load(link, 0);
+			Assert.DoesNotContain(Answered(() => ((IShellLinkW)shortcut).Resolve(IntPtr.Zero, 0)), shown => shown.Contains("correct format"));
+		}
+
+		[Fact]
 		public void AddDocumentsAddsTheFilesPickedInTheFileChooser()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "pick" + Guid.NewGuid().ToString("N").Substring(0, 6));
