@@ -571,9 +571,9 @@ namespace LansaRel.Explorer
 					// InvokeCommand receives the offset that is left after the shell subtracts it.
 					mii.wID = item.ID + idCmdFirst;
 					mii.dwTypeData = item.Dispaly;
-					mii.hSubMenu = 0;
+					mii.hSubMenu = IntPtr.Zero;
 					if( item.SubMenu != null)
-						mii.hSubMenu = ((IntPtr)item.SubMenu).ToInt32();
+						mii.hSubMenu = (IntPtr)item.SubMenu;
 				
 					if(sfParent == null)
 						Win32.User.API.InsertMenuItem((IntPtr)menu, 4, true, ref mii);

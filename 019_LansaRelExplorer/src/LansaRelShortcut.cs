@@ -316,7 +316,7 @@ namespace LansaRel.Explorer
 				int iMenuPos = 0;
 				MENUITEMINFO mii = new MENUITEMINFO();
 
-				mii.cbSize = 48;
+				mii.cbSize = (uint)Marshal.SizeOf(mii);
 				mii.fMask = (uint)(MIIM.ID | MIIM.TYPE | MIIM.STATE);
 				mii.wID = idCmdFirst + CMD_OPEN;
 				mii.fType = 0;

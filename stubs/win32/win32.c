@@ -9,6 +9,7 @@
    and dropped-file lists. */
 #include <fcntl.h>
 #include <semaphore.h>
+#include <stddef.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <string.h>
@@ -92,12 +93,14 @@ intptr_t PackDDElParam(int msg, uintptr_t lo, uintptr_t hi)
     return (intptr_t)((lo & 0xFFFF) | (hi & 0xFFFF) << 16);
 }
 
-/* Menus are item lists kept here. Handles are small numbers (callers keep them in 32-bit
-   fields, e.g. MENUITEMINFO.hSubMenu). Nothing can show a menu, so TrackPopupMenu returns 0, as
-   when the user cancels it. MENUITEMINFO follows LansaRel.Win32.User.MENUITEMINFO. */
+/* Menus are item lists kept here. Handles are small numbers. Nothing can show a menu, so
+   TrackPopupMenu returns 0, as when the user cancels it. MENUITEMINFO follows
+   LansaRel.Win32.User.MENUITEMINFO; as in Windows, its cbSize must be the structure's size, or
+   that of the older one without hbmpItem. */
 typedef struct {
     unsigned int cbSize, fMask, fType, fState;
-    int wID, hSubMenu;
+    int wID;
+    void *hSubMenu;
     void *hbmpChecked, *hbmpUnchecked, *dwItemData;
     char *dwTypeData;
     unsigned int cch;
@@ -139,7 +142,7 @@ int DestroyMenu(void *hMenu);
 static void menu_item_free(MENUITEMINFO *item)
 {
     free(item->dwTypeData);
-    if (item->hSubMenu) DestroyMenu((void *)(intptr_t)item->hSubMenu);
+    if (item->hSubMenu) DestroyMenu(item->hSubMenu);
 }
 
 int DestroyMenu(void *hMenu)
@@ -161,7 +164,7 @@ int GetMenuItemCount(void *hMenu)
 int InsertMenuItem(void *hMenu, int item, int byPosition, const MENUITEMINFO *info)
 {
     int m = menu_slot(hMenu), at;
-    if (m < 0) return 0;
+    if (m < 0 || (info->cbSize != sizeof *info && info->cbSize != offsetof(MENUITEMINFO, hbmpItem))) return 0;
     at = byPosition ? (item < 0 || item > menus[m].count ? menus[m].count : item) : menu_item(m, item, 0);
     if (at < 0) at = menus[m].count;
     menus[m].items = realloc(menus[m].items, (menus[m].count + 1) * sizeof *menus[m].items);
@@ -186,7 +189,7 @@ int InsertMenuItem(void *hMenu, int item, int byPosition, const MENUITEMINFO *in
 int GetMenuItemInfo(void *hMenu, unsigned int item, int byPosition, MENUITEMINFO *info)
 {
     int m = menu_slot(hMenu), i = m < 0 ? -1 : menu_item(m, item, byPosition);
-    if (i < 0) return 0;
+    if (i < 0 || (info->cbSize != sizeof *info && info->cbSize != offsetof(MENUITEMINFO, hbmpItem))) return 0;
     const MENUITEMINFO *it = &menus[m].items[i];
     unsigned int mask = info->fMask;
     if (mask & (MIIM_FTYPE | MIIM_TYPE)) info->fType = it->fType;

@@ -613,6 +613,16 @@ namespace LansaRel.Explorer.Tests
 		}
 
 		[Fact]
+		public void AShortcutsMenuGetsItsOpenItem()
+		{
+			// The shell asks the shortcut's handler for its items in a normal context menu.
+			IntPtr menu = LansaRel.Win32.User.API.CreatePopupMenu();
+			((IContextMenu_0)new LansaRelShortcut()).QueryContextMenu(menu, 0, 100, 0x7FFF, 0);
+			Assert.Equal(101u, LansaRel.Win32.User.API.GetMenuItemID(menu, 0));
+			LansaRel.Win32.User.API.DestroyMenu(menu);
+		}
+
+		[Fact]
 		public void AShortcutToAFolderWithBracesInItsNameOpens()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "Budget {draft} " + Guid.NewGuid().ToString("N").Substring(0, 6));

@@ -15,7 +15,7 @@ namespace LansaRel.Win32.User
 		public uint fType;
 		public uint fState;
 		public int wID;
-		public int hSubMenu;
+		public IntPtr hSubMenu;
 		public IntPtr hbmpChecked;
 		public IntPtr hbmpUnchecked;
 		public IntPtr dwItemData;
