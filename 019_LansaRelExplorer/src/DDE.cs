@@ -35,6 +35,8 @@ namespace LansaRel.Explorer
 		//Variables for remote server
 		protected IntPtr remoteDDEserver = (IntPtr)0;
 		protected IntPtr remoteServerHWND = (IntPtr)0;
+		// The command posted to the server, freed when the server acknowledges it.
+		protected IntPtr hCommands = (IntPtr)0;
 		#endregion 
 		#region Construtors
 		public DDE(System.ComponentModel.IContainer container)
@@ -223,6 +225,14 @@ namespace LansaRel.Explorer
 			// Any DDE Ack messages from client apps
 			if (m.Msg == LansaRel.Win32.Const.WM_DDE_ACK)
 			{
+				// The ack of our command gives its memory back: the server has read it.
+				IntPtr status, acked;
+				if (this.hCommands != (IntPtr)0 && LansaRel.Win32.User.API.UnpackDDElParam(Win32.Const.WM_DDE_ACK, m.LParam, out status, out acked) && acked == this.hCommands)
+				{
+					LansaRel.Win32.User.API.FreeDDElParam(Win32.Const.WM_DDE_ACK, m.LParam);
+					LansaRel.Win32.Kernel.API.GlobalFree(this.hCommands);
+					this.hCommands = (IntPtr)0;
+				}
 				// Seperate the atoms from the l-param
 				int atomApp = unchecked((int) m.LParam.ToInt64());
 				int atomTopic = unchecked((int) m.LParam.ToInt64());	// Defined for completeness, but not required
@@ -402,9 +412,13 @@ namespace LansaRel.Explorer
 					// Release shared global memory
 					LansaRel.Win32.Kernel.API.GlobalUnlock( gMemLocal);
 
-					// Post a message to the dde server, with a pointer to our magical ddeCommand
-					LansaRel.Win32.User.API.PostMessage(this.remoteDDEserver,Win32.Const.WM_DDE_EXECUTE,m_Window.Handle,gMemLocal);
-					Marshal.FreeHGlobal( gMem2) ;LansaRel.Win32.Kernel.API.GlobalFree( gMemLocal) ;
+					// Post a message to the dde server, with a pointer to our magical ddeCommand;
+					// the server reads it until it acks, and the ack frees it (here if the post fails)
+					if(LansaRel.Win32.User.API.PostMessage(this.remoteDDEserver,Win32.Const.WM_DDE_EXECUTE,m_Window.Handle,gMemLocal))
+						this.hCommands=gMemLocal;
+					else
+						LansaRel.Win32.Kernel.API.GlobalFree( gMemLocal) ;
+					Marshal.FreeHGlobal( gMem2) ;
 					
 					// Our ddeCommand has been executed, so terminate conversation with
 					// the dde server.

@@ -46,6 +46,12 @@ namespace LansaRel.Win32.User
 		public static extern IntPtr PackDDElParam(int msg, IntPtr uiLo, IntPtr uiHi);
 
 		[DllImport("user32")]
+		public static extern bool UnpackDDElParam(int msg, IntPtr lParam, out IntPtr puiLo, out IntPtr puiHi);
+
+		[DllImport("user32")]
+		public static extern bool FreeDDElParam(int msg, IntPtr lParam);
+
+		[DllImport("user32")]
 		public static extern IntPtr GetParent(IntPtr hWnd);
 
 		[DllImport("user32")]
