@@ -196,9 +196,7 @@ namespace LansaRel.Record
 							SettingXML settings = new SettingXML(StreamCopy(zipStream));
 							disposal = settings.GetDisposal();
 							modifiedDate = settings.GetModifiedDate();
-							// creationDate is loaded from the modified date, so after a load
-							// Created and Modified are equal.
-							creationDate = settings.GetModifiedDate();
+							creationDate = settings.GetCreateDate();
 							if(settings.Finilize.isFinilize)
 							{
 								status = eStatus.Finalized;

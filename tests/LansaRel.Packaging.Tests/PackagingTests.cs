@@ -165,6 +165,28 @@ namespace LansaRel.Tests
         }
 
         [Fact]
+        public void RecordKeepsItsCreationDateWhenSavedAgain()
+        {
+            string path = Path.Combine(dir, "dated.fsrc");
+            LansaRelRecord record = new LansaRelRecord();
+            record.Save(path);
+            record.Close();
+            DateTime created = DateTime.Now;
+            System.Threading.Thread.Sleep(100);
+
+            LansaRelRecord loaded = new LansaRelRecord();
+            loaded.Load(path);
+            loaded.Metadata["LansaRelRecord", "Title"].Value = "Changed";
+            loaded.Save(path);
+            loaded.Close();
+
+            LansaRelRecord again = new LansaRelRecord();
+            again.Load(path);
+            Assert.True(again.Created <= created && again.Modified > created);
+            again.Close();
+        }
+
+        [Fact]
         public void RecordLoadOfNonZipFails()
         {
             string path = Path.Combine(dir, "bad.fsrc");
