@@ -506,7 +506,10 @@ namespace LansaRel.MSOffice
             {
                 ((Excel._Workbook)((Excel._Application)applicationObject).ActiveWorkbook).Save();
             }
-            catch{}
+            catch(Exception ex)
+            {
+                MessageBox.Show(ex.Message, ((Excel._Application)applicationObject).Name, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
         }
 
         bool IOfficeSupport.CloseActiveDocument()

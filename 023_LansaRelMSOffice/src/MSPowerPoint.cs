@@ -554,8 +554,9 @@ namespace LansaRel.MSOffice
 			{
 				this.applicationObject.ActivePresentation.Save();
 			}
-			catch
+			catch(Exception ex)
 			{
+				MessageBox.Show(ex.Message,this.applicationObject.Name,MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}
 		}
 

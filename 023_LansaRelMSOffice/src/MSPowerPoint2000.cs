@@ -471,7 +471,12 @@ namespace LansaRel.MSOffice
 			try 
 			{
 				applicationObject.ActivePresentation.Save();
-			} catch {}
+			}
+			catch(Exception e)
+			{
+				MessageBox.Show(e.Message, ((IOfficeSupport)this).Name,
+					MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
 		}
 
 		void IOfficeSupport.OnBeginShutdown()

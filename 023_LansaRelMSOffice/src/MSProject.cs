@@ -446,8 +446,9 @@ namespace LansaRel.MSOffice
 			{
 				((global::MSProject._MSProject)this.applicationObject).FileSave();
 			}
-			catch
+			catch(Exception e1)
 			{
+				MessageBox.Show(e1.Message, ((global::MSProject._MSProject)this.applicationObject).Name,MessageBoxButtons.OK,MessageBoxIcon.Warning);
 			}
 		}
 

@@ -457,8 +457,9 @@ namespace LansaRel.MSOffice
 			{
                 this.applicationObject.ActiveDocument.Save();
 			}
-			catch
+			catch(Exception e)
 			{
+				MessageBox.Show(e.Message, this.applicationObject.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 

@@ -744,9 +744,9 @@ namespace LansaRel.MSOffice
 			{
 				applicationObject.ActiveDocument.Save();
 			}
-			catch
+			catch(Exception ex)
 			{
-				
+				MessageBox.Show(ex.Message,applicationObject.Name,MessageBoxButtons.OK,MessageBoxIcon.Exclamation);
 			}
 		}
 		

@@ -624,7 +624,12 @@ namespace LansaRel.MSOffice
 			{
 				applicationObject.ActiveDocument.Save();
 			}
-			catch{}
+			catch(Exception ex)
+			{
+				System.Windows.Forms.MessageBox.Show(ex.Message, applicationObject.Name,
+					System.Windows.Forms.MessageBoxButtons.OK,
+					System.Windows.Forms.MessageBoxIcon.Warning);
+			}
 		}
 		
 		bool IOfficeSupport.CloseActiveDocument()

@@ -59,6 +59,28 @@ namespace LansaRel.Office.Tests
 			return app;
 		}
 
+		public static T Connected<T>(T app)
+		{
+			Array custom = null;
+			new Connect().OnConnection(app, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
+			return app;
+		}
+
+		/// <summary>The texts of the message boxes answered OK (here or by a Pick still answering).</summary>
+		static string answered = "";
+
+		/// <summary>The texts of the message boxes shown while the action runs, each answered OK.</summary>
+		public static string Boxes(Action action)
+		{
+			answered = "";
+			System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
+			answer.Tick += (s, e) => answered += LansaRel.Start.Tests.Helpers.AnswerBoxes(System.Windows.Forms.DialogResult.OK);
+			answer.Start();
+			action();
+			answer.Stop();
+			return answered;
+		}
+
 		public static CommandBarButton Item(_CommandBars bars, string tag)
 		{
 			return (CommandBarButton)bars.FindControl(Type.Missing, Type.Missing, tag, Type.Missing);
@@ -146,7 +168,7 @@ namespace LansaRel.Office.Tests
 				int ticks = 0;
 				answer.Tick += (s, e) =>
 				{
-					LansaRel.Start.Tests.Helpers.AnswerBoxes(System.Windows.Forms.DialogResult.OK);
+					answered += LansaRel.Start.Tests.Helpers.AnswerBoxes(System.Windows.Forms.DialogResult.OK);
 					if (++ticks == 50)
 						answer.Stop();
 				};
@@ -398,6 +420,37 @@ namespace LansaRel.Office.Tests
 				+ " Using File for <http://www.lansarel.com/schemas/File#>", null)).Subjects.Count == 1));
 			Assert.StartsWith("%PDF-1.4", Host.Text(core.Peer.Documents.Get((int)found.Subjects[0])));
 			Host.CloseReport();
+		}
+
+		[Fact]
+		public void AStoredProjectThatCannotBeSavedIsReported()
+		{
+			Host.Recent(core, "plan.mpp", "plan");
+			MSProject.Application project = Host.Connected(new MSProject.Application());
+			Host.Click(project.CommandBars, "FSRecent0");
+			System.IO.File.SetAttributes(project.ActiveProject.FullName, FileAttributes.ReadOnly);
+
+			Assert.Contains("denied", Host.Boxes(() => Host.Click(project.CommandBars, "SaveFS")));
+		}
+
+		[Fact]
+		public void AStoredPresentationThatCannotBeSavedIsReported()
+		{
+			Host.Recent(core, "slides.ppt", "slides");
+			Microsoft.Office.Interop.PowerPoint.Application powerPoint = Host.Connected(new Microsoft.Office.Interop.PowerPoint.Application());
+			Host.Click(powerPoint.CommandBars, "FSRecent0");
+			System.IO.File.SetAttributes(powerPoint.ActivePresentation.FullName, FileAttributes.ReadOnly);
+			// Saved in place only where policy enforces it (else the add-in asks for a new version).
+			RegistryKey policy = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Policies\LansaRel\Options");
+			policy.SetValue("Enforce", 1);
+			try
+			{
+				Assert.Contains("denied", Host.Boxes(() => Host.Click(powerPoint.CommandBars, "SaveFS")));
+			}
+			finally
+			{
+				policy.DeleteValue("Enforce");
+			}
 		}
 
 		[Fact]

@@ -24,7 +24,8 @@ namespace Microsoft.Office.Interop
 		public DocumentProperties BuiltInDocumentProperties = new DocumentProperties();
 		public DocumentProperties BuiltinDocumentProperties { get { return BuiltInDocumentProperties; } }
 		internal static string Full(object path) { return (string)path; }
-		public void Save() { if (host.BeforeSave(this, false)) return; System.IO.File.WriteAllText(file, Text); Saved = true; }
+		/// <summary>A file marked read-only is not written, as on Windows (under Mono, root could write it).</summary>
+		public void Save() { if (host.BeforeSave(this, false)) return; if (new FileInfo(file).IsReadOnly) throw new UnauthorizedAccessException("Access to the path '" + file + "' is denied."); System.IO.File.WriteAllText(file, Text); Saved = true; }
 		internal void SaveTo(object path, bool rename)
 		{
 			if (rename && host.BeforeSave(this, true)) return;
