@@ -53,12 +53,10 @@ namespace LansaRel.Office.Tests
 
 		public static WordApp.Application Word()
 		{
-			WordApp.Application app = new WordApp.Application();
-			Array custom = null;
-			new Connect().OnConnection(app, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
-			return app;
+			return Connected(new WordApp.Application());
 		}
 
+		/// <summary>The host application with the add-in connected, as Office connects it.</summary>
 		public static T Connected<T>(T app)
 		{
 			Array custom = null;
@@ -338,9 +336,7 @@ namespace LansaRel.Office.Tests
 			string file = Path.GetTempFileName();
 			WordApp.Application word = Host.Word();
 			word.Documents.Open(file, false, true);
-			Excel.Application excel = new Excel.Application();
-			Array custom = null;
-			new Connect().OnConnection(excel, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
+			Excel.Application excel = Host.Connected(new Excel.Application());
 			excel.Workbooks.Open(file, null, null, null, null, null, null, null, null, null, null, null, null);
 
 			Host.Click(word.CommandBars, "CloseFS");
